@@ -1,0 +1,551 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+/// <summary>
+/// Game parameters. Initialize on scene start.
+/// </summary>
+public class GameParameters : MonoBehaviour 
+{
+	/// <summary>
+	/// The instance.
+	/// </summary>
+	public static GameParameters instance;
+	
+	/// <summary>
+	/// The initialized.
+	/// </summary>
+	public bool initialized;
+	
+	/// <summary>
+	/// The time to change gear.
+	/// </summary>
+	public float timeToChangeGear;
+	
+	/// <summary>
+	/// The distance between stars in star group.
+	/// </summary>
+	public float distanceBetweenStarsInGroup;
+	
+	/// <summary>
+	/// The minimum dist to next star group.
+	/// </summary>
+	public float minDistToNextStarGroup;
+	
+	/// <summary>
+	/// The distance between car and next star group.
+	/// </summary>
+	public float distanceBetweenCarAndNextStarGroup;
+	
+	/// <summary>
+	/// The points for distance.
+	/// </summary>
+	public float pointsForDistance;
+	
+	/// <summary>
+	/// The cash for distance.
+	/// </summary>
+	public float cashForDistance;
+	
+	/// <summary>
+	/// The points for near miss combo.
+	/// </summary>
+	public float pointsForNearMissCombo;
+	
+	/// <summary>
+	/// The cash for near miss combo.
+	/// </summary>
+	public float cashForNearMissCombo;
+	
+	/// <summary>
+	/// The points for near miss combo wrong way multiplier.
+	/// </summary>
+	public float pointsForNearMissComboWrongWayMultiplier;
+	
+	/// <summary>
+	/// The cash for near miss combo wrong way multiplier.
+	/// </summary>
+	public float cashForNearMissComboWrongWayMultiplier;
+	
+	/// <summary>
+	/// The points for near miss.
+	/// </summary>
+	public float pointsForNearMiss;
+	
+	/// <summary>
+	/// The cash for near miss.
+	/// </summary>
+	public float cashForNearMiss;
+	
+	/// <summary>
+	/// The points for each meter over 100kmh.
+	/// </summary>
+	public float pointsForEachMeterOver100Kmh;
+	
+	/// <summary>
+	/// The cash for each meter over 100kmh.
+	/// </summary>
+	public float cashForEachMeterOver100Kmh;
+	
+	/// <summary>
+	/// The points for wrong way.
+	/// </summary>
+	public float pointsForWrongWay;
+	
+	/// <summary>
+	/// The cash for wrong way.
+	/// </summary>
+	public float cashForWrongWay;
+	
+	/// <summary>
+	/// The points for star.
+	/// </summary>
+	public float pointsForStar;
+	
+	/// <summary>
+	/// The cash for star.
+	/// </summary>
+	public float cashForStar;
+	
+	/// <summary>
+	/// The points for each meter on max speed.
+	/// </summary>
+	public float pointsForEachMeterOnMaxSpeed;
+	
+	/// <summary>
+	/// The cash for each meter on max speed.
+	/// </summary>
+	public float cashForEachMeterOnMaxSpeed;
+	
+	/// <summary>
+	/// The turbo boost max speed mod.
+	/// </summary>
+	public float turboBoostMaxSpeedMod;
+	
+	/// <summary>
+	/// The turbo boost time to max mod.
+	/// </summary>
+	public float turboBoostTimeToMaxMod;
+	
+	/// <summary>
+	/// The nitro refill for near miss.
+	/// </summary>
+	public float nitroRefillForNearMiss;
+	
+	/// <summary>
+	/// The nitro refill for1s.
+	/// </summary>
+	public float nitroRefillFor1s;
+	
+	/// <summary>
+	/// The nitro time to max mod.
+	/// </summary>
+	public float nitroTimeToMaxMod;
+	
+	/// <summary>
+	/// The nitro time to change gear.
+	/// </summary>
+	public float nitroTimeToChangeGear;
+	
+	/// <summary>
+	/// The nitro max speed mod.
+	/// </summary>
+	public float nitroMaxSpeedMod;
+	
+	/// <summary>
+	/// The police over speed mod.
+	/// </summary>
+	public float policeOverSpeedMod = 0.5f;
+	
+	/// <summary>
+	/// The ray distance.
+	/// </summary>
+	public float rayDistance = 20.0f;
+	
+	/// <summary>
+	/// The searching time to scale of rounded rectangle.
+	/// </summary>
+	public float searchingTime = 3.0f;
+	
+	/// <summary>
+	/// The following time to scale of rounded rectangle.
+	/// </summary>
+	public float followingTime = 2.0f;
+	
+	/// <summary>
+	/// The viewfinder scale time.
+	/// </summary>
+	public float viewfinderScaleTime = 0.05f;
+	
+	/// <summary>
+	/// The size of the shoot area (whether you hit the player or not).
+	/// </summary>
+	public float shootSize = 4.0f;
+	
+	/// <summary>
+	/// The over taking time.
+	/// </summary>
+	public float overTakingTime = 2.5f;
+	
+	/// <summary>
+	/// The over taking distance.
+	/// </summary>
+	public float overtakeDistance;
+	
+	/// <summary>
+	/// The points for escape.
+	/// </summary>
+	public int pointsForEscape;
+	
+	/// <summary>
+	/// The cash for escape.
+	/// </summary>
+	public int cashForEscape;
+	
+	/// <summary>
+	/// The points for finish.
+	/// </summary>
+	public int pointsForFinish;
+	
+	/// <summary>
+	/// The cash for finish.
+	/// </summary>
+	public int cashForFinish;
+	
+	/// <summary>
+	/// The speed on start.
+	/// </summary>
+	public int speedOnStart;
+	
+	/// <summary>
+	/// The canister modification.
+	/// </summary>
+	public float canisterModificator;
+	
+	/// <summary>
+	/// The canister capacity.
+	/// </summary>
+	public float canisterCapacity;
+	
+	/// <summary>
+	/// The daily video limit.
+	/// </summary>
+	public int dailyVideoLimit;
+	
+	/// <summary>
+	/// The free car alternative prize.
+	/// </summary>
+	public int freeCarAlternativePrize = 80000;
+	
+	/// <summary>
+	/// The daily race waiting time.
+	/// </summary>
+	public int dailyRaceWaitingTime = 3;
+	
+	/// <summary>
+	/// The points to exp.
+	/// </summary>
+	public float pointsToExp = 1000.0f;
+	 
+	/// <summary>
+	/// The cotinue time.
+	/// </summary>
+	public int cotinueTime;
+	
+	/// <summary>
+	/// The soft currency video rewards.
+	/// </summary>
+	public int[] softVideo = new int[7];
+	
+	/// <summary>
+	/// The premium currency video rewards.
+	/// </summary>
+	public int[] premiumVideo = new int[7];
+	
+	/// <summary>
+	/// The police gas bonus.
+	/// </summary>
+	public float policeGasBonus = 10.0f;
+	
+	/// <summary>
+	/// The oil braking time.
+	/// </summary>
+	public float oilBrakingMain = 0.5f;
+	
+	/// <summary>
+	/// The continue extra radar time.
+	/// </summary>
+	public float continueExtraRadar;
+	
+	/// <summary>
+	/// The premium to soft.
+	/// </summary>
+	public int premiumToSoft = 1000;
+	
+	/// <summary>
+	/// The server content version
+	/// </summary>
+	public string version = string.Empty;
+
+	/// <summary>
+	/// Time in seconds after which new content is checked.
+	/// </summary>
+	public int checkNewContent;
+	
+	/// <summary>
+	/// The free car I.
+	/// </summary>
+	public int freeCarID;
+	
+	/// <summary>
+	/// The gameplay tutorial.
+	/// </summary>
+	public bool tutorialGameplay;
+	
+	/// <summary>
+	/// The garage tutorial.
+	/// </summary>
+	public bool tutorialGarage;
+	
+	/// <summary>
+	/// The customize tutorial.
+	/// </summary>
+	public bool tutorialCustomize;
+	
+	/// <summary>
+	/// The default order of avatars.
+	/// </summary>
+	public int[] avatarsOrder;
+	
+	/// <summary>
+	/// The anomaly detecting level.
+	/// </summary>
+	public float anomalyDetectingLevel = 1.0f;
+	
+	/// <summary>
+	/// The radar tutorial.
+	/// </summary>
+	public bool tutorialRadar;
+	
+	/// <summary>
+	/// The emp tutorial.
+	/// </summary>
+	public bool tutorialEMP;
+	
+	/// <summary>
+	/// The comic readings.
+	/// </summary>
+	public bool comics;
+	
+	/// <summary>
+	/// The local notifications.
+	/// </summary>
+	public bool localNotifications;
+	
+	/// <summary>
+	/// The boss race exp modificator.
+	/// </summary>
+	public float bossExpModificator;
+	
+	/// <summary>
+	/// The daily race exp modificator.
+	/// </summary>
+	public float dailyExpModificator;
+	
+	/// <summary>
+	/// The soft car free amount
+	/// </summary>
+	public int softStartAmount;
+	
+	/// <summary>
+	/// The hard car free amount.
+	/// </summary>
+	public int hardStartAmount;
+	
+	/// <summary>
+	/// Aggressive ad system used if true
+	/// </summary>
+	public bool aggresiveAdSystem;
+	
+	/// <summary>
+	/// Initalize data read from file
+	/// </summary>
+	void Start()
+	{
+		// Publish the instance before loading starts, so other scripts can read the default field
+		// values while the load coroutine is still waiting.
+		instance = this;
+		TryLoadData();
+	}
+	
+	private void TryLoadData()
+	{
+		// The coroutine is started by name, so renaming WaitForSwrve without changing this string
+		// silently stops the parameters from ever loading.
+		StartCoroutine("WaitForSwrve");
+	}
+	
+	IEnumerator WaitForSwrve()
+	{
+		var startTime = Time.time;
+		
+		// Poll every 0.01s until Swrve reports ready or Global.contentWaitTime seconds pass; after
+		// the timeout the data loads anyway, whatever the Swrve state.
+		while (!SwrveController.IsReady() && Time.time-startTime < Global.contentWaitTime)
+			yield return new WaitForSeconds(0.01f);
+		
+		// Yield one more frame so loading never runs in the same frame as the readiness check.
+		yield return 0;
+		
+		LoadData();
+	}
+
+	/// <summary>
+	/// Loads Game parameters from file
+	/// </summary>
+	private void LoadData()
+	{
+		// Guard so a second call cannot re-read the table or repeat the ad counter increment
+		// below.
+		if (initialized) return;
+		initialized = true;
+
+        // A file in persistentDataPath takes priority over the table built into Resources.
+        string dataFilePath = Application.persistentDataPath + "/GAME_PARAMETERS.txt";
+		string dataCsv;
+		string[] linesData;
+		if(File.Exists(dataFilePath))
+		{
+			dataCsv = File.ReadAllText(dataFilePath);
+			linesData = dataCsv.Split('\n');
+		}
+		else
+		{
+			dataFilePath = "text/GAME_PARAMETERS";
+			TextAsset rawData = Resources.Load(dataFilePath) as TextAsset;
+		
+			// If the Resources asset is missing, rawData is null and this line throws.
+			linesData = rawData.text.Split('\n');
+		}
+		
+		// Line 0 of the table is a header and is skipped, so dict[k] holds the second column of
+		// file line k+1.
+		var dict = new string[linesData.Length - 1];
+		
+		for(int x = 1; x < linesData.Length; x++)
+		{
+			// Each row needs at least two tab-separated columns. A trailing newline leaves an
+			// empty last line, and row[1] then throws.
+			string[] row = linesData[x].Split('\t');
+			
+			dict[x - 1] = row[1];
+		}
+
+		// Every index below depends on the row order of the table. Inserting or removing a row
+		// shifts all later fields.
+		version = dict[0];
+		// Convert.ToSingle uses the current culture, so the decimal separator in the table must
+		// match the device locale.
+		timeToChangeGear = Convert.ToSingle(dict[1]);
+		distanceBetweenStarsInGroup = Convert.ToSingle(dict[2]);
+		minDistToNextStarGroup = Convert.ToSingle(dict[3]);
+		distanceBetweenCarAndNextStarGroup = Convert.ToSingle(dict[4]);
+		pointsForDistance = Convert.ToSingle(dict[5]);
+		cashForDistance = Convert.ToSingle(dict[6]);
+		pointsForNearMissCombo = Convert.ToSingle(dict[7]);
+		cashForNearMissCombo = Convert.ToSingle(dict[8]);
+		pointsForNearMissComboWrongWayMultiplier = Convert.ToSingle(dict[9]);
+		cashForNearMissComboWrongWayMultiplier = Convert.ToSingle(dict[10]);
+		pointsForNearMiss = Convert.ToSingle(dict[11]);
+		cashForNearMiss = Convert.ToSingle(dict[12]);
+		pointsForEachMeterOver100Kmh = Convert.ToSingle(dict[13]);
+		cashForEachMeterOver100Kmh = Convert.ToSingle(dict[14]);
+		pointsForWrongWay = Convert.ToSingle(dict[15]);
+		cashForWrongWay = Convert.ToSingle(dict[16]);
+		pointsForStar = Convert.ToSingle(dict[17]);
+		cashForStar = Convert.ToSingle(dict[18]);
+		pointsForEachMeterOnMaxSpeed = Convert.ToSingle(dict[19]);
+		cashForEachMeterOnMaxSpeed = Convert.ToSingle(dict[20]);
+
+		turboBoostMaxSpeedMod = Convert.ToSingle(dict[21]);
+		turboBoostTimeToMaxMod = Convert.ToSingle(dict[22]);
+		nitroRefillForNearMiss = Convert.ToSingle(dict[23]);
+		nitroRefillFor1s = Convert.ToSingle(dict[24]);
+		nitroTimeToMaxMod = Convert.ToSingle(dict[25]);
+		nitroTimeToChangeGear = Convert.ToSingle(dict[26]);
+		nitroMaxSpeedMod = Convert.ToSingle(dict[27]);
+
+		policeOverSpeedMod = Convert.ToSingle(dict[28]);
+		rayDistance = Convert.ToSingle(dict[29]);
+		overtakeDistance = Convert.ToSingle(dict[30]);
+
+		pointsForEscape = Convert.ToInt32(dict[31]);
+		cashForEscape = Convert.ToInt32(dict[32]);
+		pointsForFinish = Convert.ToInt32(dict[33]);
+		cashForFinish = Convert.ToInt32(dict[34]);
+
+		speedOnStart = Convert.ToInt32(dict[35]);
+
+		searchingTime = Convert.ToSingle(dict[36]);
+		followingTime = Convert.ToSingle(dict[37]);
+		viewfinderScaleTime = Convert.ToSingle(dict[38]);
+		shootSize = Convert.ToSingle(dict[39]);
+		overTakingTime = Convert.ToSingle(dict[40]);
+
+		canisterModificator = Convert.ToSingle(dict[41]);
+		canisterCapacity = Convert.ToSingle(dict[42]);
+		freeCarAlternativePrize = Convert.ToInt32(dict[43]);
+		dailyRaceWaitingTime = Convert.ToInt32(dict[44]);
+		pointsToExp = Convert.ToSingle(dict[45]);
+		policeGasBonus = Convert.ToSingle(dict[46]);
+		oilBrakingMain = Convert.ToSingle(dict[47]);
+		premiumToSoft = Convert.ToInt32(dict[48]);
+
+		// Rows 49 to 55 fill the seven soft rewards and rows 56 to 62 the seven premium rewards,
+		// matching the array size of 7.
+		for(int i = 49; i < 56; i++) softVideo[i - 49] = Convert.ToInt32(dict[i]);
+		for(int i = 56; i < 63; i++) premiumVideo[i - 56] = Convert.ToInt32(dict[i]);
+
+		dailyVideoLimit = Convert.ToInt32(dict[63]);
+		cotinueTime = Convert.ToInt32(dict[64]);
+
+		continueExtraRadar = Convert.ToSingle(dict[65]);
+		
+		checkNewContent = Convert.ToInt32(dict[66]);
+
+		freeCarID = Convert.ToInt32(dict[67]);
+
+		// Avatar order is a single cell of semicolon-separated ints, e.g. "2;0;1" gives {2, 0, 1}.
+		string[] splited = dict[68].Split(';');
+		avatarsOrder = new int[splited.Length];
+		for(int i = 0; i < splited.Length; i++) avatarsOrder[i] = Convert.ToInt32(splited[i]);
+		
+		anomalyDetectingLevel = Convert.ToSingle(dict[69]);
+		
+		// Convert.ToBoolean accepts only "True" or "False", ignoring case. A value such as "1"
+		// throws.
+		tutorialGameplay = Convert.ToBoolean(dict[70]);
+		tutorialGarage = Convert.ToBoolean(dict[71]);
+		tutorialCustomize = Convert.ToBoolean(dict[72]);
+		tutorialRadar = Convert.ToBoolean(dict[73]);
+		tutorialEMP = Convert.ToBoolean(dict[74]);
+		comics = Convert.ToBoolean(dict[75]);
+		localNotifications = Convert.ToBoolean(dict[76]);
+		bossExpModificator = Convert.ToSingle(dict[77]);
+		dailyExpModificator = Convert.ToSingle(dict[78]);
+		softStartAmount = Convert.ToInt32(dict[79]);
+		hardStartAmount = Convert.ToInt32(dict[80]);
+		aggresiveAdSystem = Convert.ToBoolean(dict[81]);
+
+		// This runs only once per scene load, because of the initialized guard.
+		if (aggresiveAdSystem)
+			MoPubLib.AdManagerBase<AdManager>.Instance.IncrementGameCounter();
+		
+		// The daily race wait is given in hours, e.g. 3 becomes a retry time of 3:00:00.
+		TimeSpan time = new TimeSpan(dailyRaceWaitingTime,0,0);
+		Global.retryTime = time;
+	}
+}
