@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using UnityEngine.EventSystems;
 using MIVEFEN.ExtendedInput.Navigation;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using MIVEFEN.ExtendedInput;
 
 using MIVEFEN.Rater.Example;

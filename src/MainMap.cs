@@ -1,11 +1,9 @@
 using UnityEngine;
 using System.Collections;
-using Tweening;
 using System;
 
 using MIVEFEN.ExtendedInput;
 using MIVEFEN.ExtendedInput.Navigation;
-using MIVEFEN.ExtendedInput.UI;
 
 public class MainMap : MonoBehaviour {
 	

@@ -7,7 +7,6 @@ using MIVEFEN.ExtendedInput.Navigation;
 using MIVEFEN.Rater.Example;
 using MIVEFEN.Rater.Standard;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class MenuController2 : MonoBehaviour
 {

@@ -110,7 +110,7 @@ public class UserProperties : MonoBehaviour
 		} else {}
 	}
 
-	public void SendUserProperties(string name, int value, bool onlyHigher){
+	public void SendUserProperties(string name, int value, bool onlyHigher = false){
 		float floatValue = System.Convert.ToSingle(value);
 		SendUserProperties(name, floatValue, onlyHigher);
 	}

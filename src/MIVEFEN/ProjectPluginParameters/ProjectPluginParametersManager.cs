@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using MIVEFEN.LitJson;
+using LitJson;
 using UnityEngine;
 
 namespace MIVEFEN.ProjectPluginParameters

@@ -1,6 +1,4 @@
-using SimpleJSON;
 using MIVEFEN.Rater.Controller;
-using UnitySocialStore.UI;
 using UnityEngine;
 
 namespace MIVEFEN.Rater

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using MIVEFEN.Common;
 using MIVEFEN.ExtendedInput.Extensions.Printables;
 using UnityEngine;
 

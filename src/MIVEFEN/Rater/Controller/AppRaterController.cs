@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using MIVEFEN.LitJson;
+using LitJson;
 using MIVEFEN.ProjectPluginParameters;
 
 namespace MIVEFEN.Rater.Controller
@@ -222,7 +223,7 @@ namespace MIVEFEN.Rater.Controller
 
 		public static bool ShowAppRater( string trigger )
 		{
-			if( CanShowRaterForTrigger( trigger ) == RaterShowResult.Success )
+			if( CanShowRaterForTrigger( trigger ) == RaterShowResult.Ok )
 			{
 				ShownInSession = true;
 
@@ -279,10 +280,10 @@ namespace MIVEFEN.Rater.Controller
 			{
 				if (!pair.Value.IsSatisfied())
 				{
-					return RaterShowResult.ConditionNotSatisfied;
+					return RaterShowResult.ConditionsNotSatisfied;
 				}
 			}
-			return RaterShowResult.Success;
+			return RaterShowResult.Ok;
 		}
 
 		//	Callbacks

@@ -1,0 +1,103 @@
+using UnityEngine;
+using System;
+using System.IO;
+using System.Xml.Serialization;
+
+/// <summary>
+/// Owns the saved game. The whole PrefsContainer is kept as one XML string under PREFS_KEY in
+/// DistributedPrefs (PlayerPrefs, or iCloud when that is switched on). It is loaded in Awake, so
+/// prefsContainer is ready before any Start runs, and Global.prefsLoaded tells the Loader.
+/// </summary>
+public class PrefsManager : MonoBehaviour {
+
+	public const string PREFS_KEY = "PrefsContainer";
+
+	public static PrefsManager instance;
+	public static PrefsContainer prefsContainer;
+
+	// Building a serializer is slow, so one is shared.
+	private static XmlSerializer serializer;
+
+	void Awake() {
+		if (instance != null) {
+			Destroy(gameObject);
+			return;
+		}
+		instance = this;
+		DontDestroyOnLoad(gameObject);
+
+		LoadPrefs();
+	}
+
+	void OnDestroy() {
+		if (instance == this) {
+			instance = null;
+		}
+	}
+
+	/// <summary>
+	/// Reads the saved container, or starts a new one when nothing is saved or the saved text
+	/// cannot be read. Fields missing from the saved text keep PrefsContainer's defaults.
+	/// </summary>
+	public void LoadPrefs() {
+		prefsContainer = null;
+		string xml = DistributedPrefs.GetString(PREFS_KEY, "");
+		if (xml != "") {
+			try {
+				using (StringReader reader = new StringReader(xml)) {
+					prefsContainer = GetSerializer().Deserialize(reader) as PrefsContainer;
+				}
+			}
+			catch (Exception e) {
+				Debug.LogError("PrefsManager: saved prefs could not be read, starting new ones: " + e.Message);
+				prefsContainer = null;
+			}
+		}
+
+		if (prefsContainer == null) {
+			prefsContainer = NewContainer();
+		}
+
+		// The tilt option lives in prefs; the race reads it from Global.
+		Global.tiltSensitivity = prefsContainer.sensitivity;
+
+		Global.prefsLoaded = true;
+	}
+
+	/// <summary>
+	/// Writes the container back and flushes the store to disk.
+	/// </summary>
+	public void SavePrefs() {
+		if (prefsContainer == null) {
+			return;
+		}
+		DistributedPrefs.SetString(PREFS_KEY, ToXml(prefsContainer));
+		DistributedPrefs.Save();
+	}
+
+	/// <summary>
+	/// A first-run container: PrefsContainer's defaults, with sound and music on full and the tilt
+	/// sensitivity in the middle (0 would be silent and the slowest tilt).
+	/// </summary>
+	private static PrefsContainer NewContainer() {
+		PrefsContainer container = new PrefsContainer();
+		container.soundValue = 1f;
+		container.musicValue = 1f;
+		container.sensitivity = 0.5f;
+		return container;
+	}
+
+	private static string ToXml(PrefsContainer container) {
+		using (StringWriter writer = new StringWriter()) {
+			GetSerializer().Serialize(writer, container);
+			return writer.ToString();
+		}
+	}
+
+	private static XmlSerializer GetSerializer() {
+		if (serializer == null) {
+			serializer = new XmlSerializer(typeof(PrefsContainer));
+		}
+		return serializer;
+	}
+}
