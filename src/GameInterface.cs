@@ -13,7 +13,7 @@ public class GameInterface : MonoBehaviour {
 
 	public static GameInterface instance;
 
-	//ovladani
+	// controls
 	/// <summary>
 	/// Parent of the on-screen controls; hidden by DisableInterface while a popup or panel is up.
 	/// </summary>
@@ -34,7 +34,7 @@ public class GameInterface : MonoBehaviour {
 	/// </summary>
 	public GameObject[] camIcon;
 
-	//ukazatele
+	// indicators
 	public Transform fuelBar;
 	public TextMesh speedText;
 	public Material nitroMat;
@@ -53,7 +53,7 @@ public class GameInterface : MonoBehaviour {
 	public FloatingText floatingFuel;
 	public GameObject guiBlend;
 
-	//cile
+	// goals
 	public GameObject objectives;
 	public TextMesh[] objectivesText;
 	public GameObject bossObjectives;
@@ -62,7 +62,7 @@ public class GameInterface : MonoBehaviour {
 	public GameObject[] star;
 	public GameObject objectiveCompleted;
 
-	//okna
+	// windows
 	public PauseWindow pauseWindow;
 	public OptionsPane optionsPane;
 	public GameObject resultWindow;
@@ -396,7 +396,8 @@ public class GameInterface : MonoBehaviour {
 		}
 		pauseWindow.gameObject.SetActive(false);
 		Time.timeScale = 1f;
-		GameController.instance.isPaused = false;
+		// A count still running ends the pause itself.
+		GameController.instance.isPaused = counting;
 		EnableInterface();
 	}
 

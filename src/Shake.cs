@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Camera shake on a crash and under nitro. Each frame of a shake moves the object by a random
-/// offset of up to the current strength on each axis, and takes that offset away again next frame
-/// before anything else moves it, so the camera's own following is never thrown off. The strength
+/// offset of up to the current strength on each axis, and takes that offset away again at the start
+/// of the next frame, so the offsets never add up into the camera's own movement. The strength
 /// fades to 0 over the shake's time.
 /// </summary>
 public class Shake : MonoBehaviour {
@@ -17,7 +17,6 @@ public class Shake : MonoBehaviour {
 	private float timeLeft;
 
 	private Vector3 offset;
-	private Vector3 shakenPos;
 	private bool shaken;
 
 	void Awake () {
@@ -45,11 +44,10 @@ public class Shake : MonoBehaviour {
 	}
 
 	void Update () {
-		// The offset is taken away only if nothing has moved the object since it was applied.
-		if (shaken && tr.localPosition == shakenPos) {
+		if (shaken) {
 			tr.localPosition -= offset;
+			shaken = false;
 		}
-		shaken = false;
 	}
 
 	void LateUpdate () {
@@ -58,7 +56,6 @@ public class Shake : MonoBehaviour {
 		}
 		offset = new Vector3(Random.Range(-strength, strength), Random.Range(-strength, strength), Random.Range(-strength, strength));
 		tr.localPosition += offset;
-		shakenPos = tr.localPosition;
 		shaken = true;
 
 		timeLeft -= Time.deltaTime;

@@ -94,6 +94,13 @@ namespace UnityEngine
 				Debug.LogError("Can't destroy Transform component of '" + obj.name + "'. If you want to destroy the game object, please call 'Destroy' on the game object instead.");
 				return;
 			}
+			GameObject owner = obj as GameObject;
+			if ((object)owner == null && obj is Component) owner = ((Component)obj).m_gameObject;
+			if ((object)owner != null && !owner.m_live)
+			{
+				Debug.LogError("Destroying assets is not permitted to avoid data loss.");
+				return;
+			}
 			Engine.QueueDestroy(obj, t);
 		}
 

@@ -178,11 +178,11 @@ public class iTween : MonoBehaviour
 	}
 
 	// Start values are read when the tween starts (after its delay); a running tween of the same kind on
-	// the object gives way to it.
+	// the object gives way to it (not for ValueTo, MoveBy and RotateBy, which can run side by side).
 	void Begin()
 	{
 		running = true;
-		if (kind != Kind.ValueTo)
+		if (kind != Kind.ValueTo && kind != Kind.MoveBy && kind != Kind.RotateBy)
 		{
 			foreach (iTween other in GetComponents<iTween>())
 			{
