@@ -287,7 +287,7 @@ public class CustomizeController : MonoBehaviour {
                 decalSkill.sprite = SpritesContainer.instance.extraTime;
                 decalSkillText.text = "Fuel for extra\n" + DecalsData.instance.extraTime[selectedDecalIndex] + " seconds!";
             }
-            else if (DecalsData.instance.cashModifier[selectedDecalIndex] > 0)
+            else if (DecalsData.instance.cashModifier[selectedDecalIndex] > 1)
             {
                 decalSkill.sprite = SpritesContainer.instance.cashMultiplier;
                 // cashModifier is a multiplier, so a value of 1.25 is shown as "+25% cash".

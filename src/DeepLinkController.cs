@@ -123,7 +123,7 @@ public class DeepLinkController : MonoBehaviour
         int[] array2 = new int[array.Length];
         for (int i = 0; i < array.Length; i++)
         {
-            array2[i] = Convert.ToInt32(array[i]);
+            int.TryParse(array[i], out array2[i]);
         }
         if (ShopManager.instance.GetMoney() >= (decimal) soft && ShopManager.instance.GetPremium() >= (decimal) premium)
         {
@@ -160,11 +160,11 @@ public class DeepLinkController : MonoBehaviour
                     carsInfo[array2[0]-1].available = true;
                     carsInfo[array2[0]-1].Save(array2[0]-1);
                     break;
-                case "upgrade":
+                case "decal":
                     carsInfo[array2[0]-1].available = true;
                     carsInfo[array2[0]-1].Save(array2[0] - 1);
                     break;
-                case "decal":
+                case "upgrade":
                     switch (array[1])
                     {
                         case "N":
@@ -173,7 +173,7 @@ public class DeepLinkController : MonoBehaviour
                                 if(carsInfo[array2[0]-1].nitro < CarsData.instance.cars[array2[0]-1].upgradeCounts)
                                 {
                                     carsInfo[array2[0]-1].nitro += 1;
-                                    carsInfo[array2[0]-1].Save();
+                                    carsInfo[array2[0]-1].Save(array2[0]-1);
                                 }
                                 
                             }
@@ -184,7 +184,7 @@ public class DeepLinkController : MonoBehaviour
                                 if (carsInfo[array2[0]-1].tankCapacity < CarsData.instance.cars[array2[0]-1].upgradeCounts)
                                 {
                                     carsInfo[array2[0]-1].tankCapacity += 1;
-                                    carsInfo[array2[0]-1].Save();
+                                    carsInfo[array2[0]-1].Save(array2[0]-1);
                                 }
 
                             }
@@ -195,7 +195,7 @@ public class DeepLinkController : MonoBehaviour
                                 if (carsInfo[array2[0]-1].speed < CarsData.instance.cars[array2[0]-1].upgradeCounts)
                                 {
                                     carsInfo[array2[0]-1].speed += 1;
-                                    carsInfo[array2[0]-1].Save();
+                                    carsInfo[array2[0]-1].Save(array2[0]-1);
                                 }
 
                             }
@@ -225,7 +225,7 @@ public class DeepLinkController : MonoBehaviour
         int[] array2 = new int[array.Length];
         for (int i = 0; i < array.Length; i++)
         {
-            array2[i] = Convert.ToInt32(array[i]);
+            int.TryParse(array[i], out array2[i]);
         }
         string text = item;
         switch (text)
@@ -267,7 +267,7 @@ public class DeepLinkController : MonoBehaviour
                             if(carsInfo[array2[0]-1].nitro < CarsData.instance.cars[array2[0]-1].upgradeCounts)
                             {
                                 carsInfo[array2[0]-1].nitro += 1;
-                                carsInfo[array2[0]-1].Save();
+                                carsInfo[array2[0]-1].Save(array2[0]-1);
                             }
                         }
                         break;
@@ -277,7 +277,7 @@ public class DeepLinkController : MonoBehaviour
                             if (carsInfo[array2[0]-1].tankCapacity < CarsData.instance.cars[array2[0]-1].upgradeCounts)
                             {
                                 carsInfo[array2[0]-1].tankCapacity += 1;
-                                carsInfo[array2[0]-1].Save();
+                                carsInfo[array2[0]-1].Save(array2[0]-1);
                             }
                         }
                         break;
@@ -287,7 +287,7 @@ public class DeepLinkController : MonoBehaviour
                             if (carsInfo[array2[0]-1].speed < CarsData.instance.cars[array2[0]-1].upgradeCounts)
                             {
                                 carsInfo[array2[0]-1].speed += 1;
-                                carsInfo[array2[0]-1].Save();
+                                carsInfo[array2[0]-1].Save(array2[0]-1);
                             }
                         }
                         break;

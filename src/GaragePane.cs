@@ -969,7 +969,7 @@ public class GaragePane : MonoBehaviour
 			}
 			else
 			{
-				if (DecalsData.instance.cashModifier[carDecal] > 0)
+				if (DecalsData.instance.cashModifier[carDecal] > 1.0f)
 				{
 					decalSkill.sprite = SpritesContainer.instance.cashMultiplier;
 					// The modifier is a multiplier. Example: 1.25 is shown as "+25% cash".

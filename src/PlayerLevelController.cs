@@ -65,6 +65,8 @@ public class PlayerLevelController : MonoBehaviour {
 		yield return 0; // delay a frame
 		LoadData();
 		CheckLevel();
+		// A new start has no race in progress: the level it starts on has been shown.
+		lastLvl = Global.playerLevel;
 	}
 
 	public void CheckLevel(){
@@ -96,7 +98,7 @@ public class PlayerLevelController : MonoBehaviour {
 		}
 		PrefsManager.prefsContainer.playerExp = Global.playerExp;
 		PrefsManager.instance.SavePrefs();
-		UserProperties.instance.SendUserProperties("Level", Global.playerLevel, true);
+		UserProperties.instance.SendUserProperties("player_level", Global.playerLevel, true);
 	}
 	
 	public void SaveCurrentLevel(){

@@ -84,6 +84,8 @@ public class PrefsManager : MonoBehaviour {
 		container.soundValue = 1f;
 		container.musicValue = 1f;
 		container.sensitivity = 0.5f;
+		// A new player is on level 1 (Global.playerLevel's start), so CheckLevel finds no level gap to keep.
+		container.playerLevel = 1;
 		return container;
 	}
 

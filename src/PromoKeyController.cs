@@ -175,11 +175,8 @@ public class PromoKeyController : MonoBehaviour
 				
 				if(usedKeys == 3)
 				{
-					if(FreeCarPane.instance.carOwned)
-					{
-						PrefsManager.prefsContainer.keysPrizeCar = false;
-						PrefsManager.instance.SavePrefs();
-					}
+					PrefsManager.prefsContainer.keysPrizeCar = !FreeCarPane.instance.carOwned;
+					PrefsManager.instance.SavePrefs();
 					
 					
 					MenuController2.instance.Back();

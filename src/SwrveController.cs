@@ -184,15 +184,15 @@ public class SwrveController : MonoBehaviour
                 yield return new WaitForSeconds(0.1f);
             }   
 
-            // If we've timed out, stop
-            if(waitTime < 0) yield break;
+            // If we've timed out, stop and let the current content be used
+            if(waitTime < 0) { contentReady = true; yield break; }
 
-            // On success pass the received text on, otherwise stop
+            // On success pass the received text on, otherwise let the current content be used
             if(string.IsNullOrEmpty(request.error))
             {
                 FileDownloaded(request.text);
             }
-            else yield break;
+            else contentReady = true;
         }
     }
 
