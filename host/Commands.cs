@@ -19,7 +19,6 @@ namespace Host
 			// A device's loaders read decimals with its culture; the tables are written with a dot.
 			CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 			Engine.Reset(saveFolder);
-			Engine.Reachability = NetworkReachability.NotReachable;
 			FreshProcess();
 			Scenes.Register();
 			Engine.LoadScene(Scenes.First);

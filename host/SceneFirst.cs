@@ -31,7 +31,8 @@ namespace Host
 		{
 			Transform data = Build.Object("Data").transform;
 
-			Part<SwrveComponent>(data);
+			// The game's push listener, registered with the SDK as the scene's Swrve setup does.
+			Part<SwrveComponent>(data).SDK.PushNotificationListener = new CustomPushNotificationListener();
 			Part<SwrveController>(data);
 			Part<SwrveEvents>(data);
 			Part<UserProperties>(data);

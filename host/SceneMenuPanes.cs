@@ -40,7 +40,7 @@ namespace Host
 		// The scene's fixed counts (the tables may still be loading when the menu is built): the garage shows
 		// the CARS rows but the last (the daily race car), decals as CarInfo keeps flags for, one box an
 		// ACHIEVEMENTS row (as PrefsContainer keeps them).
-		const int GarageCars = 10, Decals = 12, Achievements = 66;
+		const int GarageCarCount = 10, DecalCount = 12, AchievementCount = 66;
 
 		static partial void BuildMenuPanes(Transform menuRoot, Camera interfaceCamera)
 		{
@@ -52,24 +52,24 @@ namespace Host
 
 			GarageSkillsHints hints = BuildGarageSkillsHints(menuRoot);
 			GarageTutorial tutorial = BuildGarageTutorial(menuRoot);
-			BuildGarage(menuRoot, interfaceCamera, hints);
+			BuildGaragePane(menuRoot, interfaceCamera, hints);
 			Build.Fill(tutorial);
-			mc.shop = BuildShop(menuRoot, interfaceCamera);
-			BuildAchievements(menuRoot, interfaceCamera);
-			BuildFreeCar(menuRoot, mc);
-			BuildOptions(menuRoot);
+			mc.shop = BuildMenuShop(menuRoot, interfaceCamera);
+			BuildAchievementsPane(menuRoot, interfaceCamera);
+			BuildFreeCarPane(menuRoot, mc);
+			BuildOptionsPane(menuRoot);
 		}
 
 		// ---- garage ----
 
-		static void BuildGarage(Transform root, Camera cam, GarageSkillsHints hints)
+		static void BuildGaragePane(Transform root, Camera cam, GarageSkillsHints hints)
 		{
 			GaragePane garage = Build.Object("Garage", root).AddComponent<GaragePane>();
 			garage.pane = PaneObject("Garage.Pane", garage.transform, 0f, 0f);
 			Transform p = garage.pane.transform;
 
 			// The car and its turntable: dragging the free area turns the garage camera.
-			garage.cars = new GameObject[GarageCars];
+			garage.cars = new GameObject[GarageCarCount];
 			garage.pagination = new SpriteRenderer[garage.cars.Length];
 			for (int i = 0; i < garage.cars.Length; i++)
 			{
@@ -81,7 +81,7 @@ namespace Host
 				garage.cars[i] = car;
 				garage.pagination[i] = PaneSprite("Garage.Page" + i, p, -225f + 50f * i, -330f);
 			}
-			garage.paginationSprite = BlankSprites("Garage.PageSprite", 4);
+			garage.paginationSprite = PaneBlankSprites("Garage.PageSprite", 4);
 			GarageSlider slider = PaneObject("Garage.Slider", p, 0f, 0f, 0f).AddComponent<GarageSlider>();
 			Build.Box(slider.gameObject, slider.transform.position, 1f, MenuLayer).GetComponent<BoxCollider>().size = new Vector3(400f, 250f, 1f);
 			slider.cam = cam;
@@ -133,8 +133,8 @@ namespace Host
 			garage.nitroBar = PaneObject("Garage.NitroBar", s, 300f, 100f);
 			garage.tankBar = PaneObject("Garage.TankBar", s, 300f, 50f);
 
-			garage.upgrades = BuildUpgrades(p);
-			garage.customize = BuildCustomize(p);
+			garage.upgrades = BuildUpgradesPane(p);
+			garage.customize = BuildCustomizePane(p);
 
 			Build.Fill(garage);
 			garage.pane.SetActive(false);
@@ -177,7 +177,7 @@ namespace Host
 
 		/// <summary>The upgrade screen: one buy button a stat (it is part of the stat's "can upgrade" group, so a
 		/// maxed stat hides it), four level sprites and three stars a stat.</summary>
-		static GameObject BuildUpgrades(Transform pane)
+		static GameObject BuildUpgradesPane(Transform pane)
 		{
 			UpgradesController up = Build.Inactive<UpgradesController>("Garage.Upgrades", pane);
 			Transform t = up.transform;
@@ -214,12 +214,12 @@ namespace Host
 			up.nitroUIUpgraded = new GameObject[] { PaneObject("Upgrades.NitroMaxed", t, 0f, -260f, PaneZ, false) };
 			up.tankUIUpgraded = new GameObject[] { PaneObject("Upgrades.TankMaxed", t, 300f, -260f, PaneZ, false) };
 
-			up.speedSprites = LevelSprites("Upgrades.SpeedLevel", t, -300f);
-			up.nitroSprites = LevelSprites("Upgrades.NitroLevel", t, 0f);
-			up.tankSprites = LevelSprites("Upgrades.TankLevel", t, 300f);
-			up.speedStar = Stars("Upgrades.SpeedStar", t, -300f);
-			up.nitroStar = Stars("Upgrades.NitroStar", t, 0f);
-			up.tankStar = Stars("Upgrades.TankStar", t, 300f);
+			up.speedSprites = UpgradeLevelSprites("Upgrades.SpeedLevel", t, -300f);
+			up.nitroSprites = UpgradeLevelSprites("Upgrades.NitroLevel", t, 0f);
+			up.tankSprites = UpgradeLevelSprites("Upgrades.TankLevel", t, 300f);
+			up.speedStar = UpgradeStars("Upgrades.SpeedStar", t, -300f);
+			up.nitroStar = UpgradeStars("Upgrades.NitroStar", t, 0f);
+			up.tankStar = UpgradeStars("Upgrades.TankStar", t, 300f);
 
 			up.decalSkill = PaneSprite("Upgrades.DecalSkill", t, -60f, 0f);
 			up.upgradeSkill = PaneSprite("Upgrades.UpgradeSkill", t, -160f, 0f);
@@ -229,14 +229,14 @@ namespace Host
 			return up.gameObject;
 		}
 
-		static GameObject[] LevelSprites(string name, Transform parent, float x)
+		static GameObject[] UpgradeLevelSprites(string name, Transform parent, float x)
 		{
 			GameObject[] sprites = new GameObject[4];
 			for (int i = 0; i < 4; i++) sprites[i] = PaneSprite(name + i, parent, x, -60f).gameObject;
 			return sprites;
 		}
 
-		static GameObject[] Stars(string name, Transform parent, float x)
+		static GameObject[] UpgradeStars(string name, Transform parent, float x)
 		{
 			GameObject[] stars = new GameObject[3];
 			for (int i = 0; i < 3; i++) stars[i] = PaneObject(name + (i + 1), parent, x - 40f + 40f * i, -160f, PaneZ, false);
@@ -245,7 +245,7 @@ namespace Host
 
 		/// <summary>The customize screen: paint, decal and decal colour arrows, the decal's buy and equip buttons, one
 		/// pagination dot for "no decal" and one a decal.</summary>
-		static GameObject BuildCustomize(Transform pane)
+		static GameObject BuildCustomizePane(Transform pane)
 		{
 			CustomizeController cust = Build.Inactive<CustomizeController>("Garage.Customize", pane);
 			Transform t = cust.transform;
@@ -275,9 +275,9 @@ namespace Host
 
 			cust.decalSkill = PaneSprite("Customize.DecalSkill", t, 300f, 100f);
 			cust.decalSkillText = PaneText("Customize.DecalSkillText", cust.decalSkill.transform);
-			cust.pagination = new SpriteRenderer[Decals + 1];
+			cust.pagination = new SpriteRenderer[DecalCount + 1];
 			for (int i = 0; i < cust.pagination.Length; i++) cust.pagination[i] = PaneSprite("Customize.Page" + i, t, -300f + 50f * i, -330f);
-			cust.decalsSprite = BlankSprites("Customize.DecalSprite", Decals);
+			cust.decalsSprite = PaneBlankSprites("Customize.DecalSprite", DecalCount);
 			Build.Fill(cust);
 			return cust.gameObject;
 		}
@@ -286,7 +286,7 @@ namespace Host
 
 		/// <summary>MenuController2.shop: the gold tab (double cash and the six real-money gold packs) and the cash
 		/// tab (double cash and the six gold-to-cash packs); the same pack buttons' methods act by the open tab.</summary>
-		static GameObject BuildShop(Transform root, Camera cam)
+		static GameObject BuildMenuShop(Transform root, Camera cam)
 		{
 			ShopPaneController shop = Build.Inactive<ShopPaneController>("Shop", root);
 			Transform t = shop.transform;
@@ -303,14 +303,14 @@ namespace Host
 			shop.price = new TextMesh[8];
 			shop.doubleCashBtnGold = new GameObject[2];
 			shop.doubleCashBtnDark = new GameObject[2];
-			shop.PremiumPane = ShopTab(shop, "Shop.GoldPane", "Shop.DoubleCash", "Shop.Gold", 0);
-			shop.MoneyPane = ShopTab(shop, "Shop.CashPane", "Shop.DoubleCash2", "Shop.Cash", 1);
+			shop.PremiumPane = MenuShopTab(shop, "Shop.GoldPane", "Shop.DoubleCash", "Shop.Gold", 0);
+			shop.MoneyPane = MenuShopTab(shop, "Shop.CashPane", "Shop.DoubleCash2", "Shop.Cash", 1);
 			shop.MoneyPane.SetActive(false);
 			Build.Fill(shop);
 			return shop.gameObject;
 		}
 
-		static GameObject ShopTab(ShopPaneController shop, string name, string doubleCash, string pack, int tab)
+		static GameObject MenuShopTab(ShopPaneController shop, string name, string doubleCash, string pack, int tab)
 		{
 			GameObject pane = PaneObject(name, shop.transform, 0f, 0f);
 			Transform t = pane.transform;
@@ -331,7 +331,7 @@ namespace Host
 
 		/// <summary>One box a row of ACHIEVEMENTS; AchievementsPane.SortBoxes stacks them from local y 568 down in
 		/// steps of 150 (claimable first) on a list that puts the first box at y 200 on screen.</summary>
-		static void BuildAchievements(Transform root, Camera cam)
+		static void BuildAchievementsPane(Transform root, Camera cam)
 		{
 			AchievementsPane pane = Build.Object("Achievements", root).AddComponent<AchievementsPane>();
 			pane.pane = PaneObject("Achievements.Pane", pane.transform, 0f, 0f);
@@ -342,8 +342,8 @@ namespace Host
 			list.dMaxBorder = PaneObject("Achievements.ListBottom", pane.pane.transform, 0f, 9000f);
 			pane.swipe = Build.Fill(list);
 
-			pane.achievementBox = new AchievementBox[Achievements];
-			for (int i = 0; i < Achievements; i++)
+			pane.achievementBox = new AchievementBox[AchievementCount];
+			for (int i = 0; i < AchievementCount; i++)
 			{
 				float y = -368f + 568f - 150f * i;
 				AchievementBox box = PaneObject("Achievements.Box" + i, list.transform, 0f, y).AddComponent<AchievementBox>();
@@ -366,7 +366,7 @@ namespace Host
 
 		/// <summary>The free car pane (the garage shows the prize car behind it), the player's own key or the button
 		/// that makes it, the enter-key popup (its field opens the keyboard) and the message popup.</summary>
-		static void BuildFreeCar(Transform root, MenuController2 mc)
+		static void BuildFreeCarPane(Transform root, MenuController2 mc)
 		{
 			FreeCarPane free = Build.Object("FreeCar", root).AddComponent<FreeCarPane>();
 			free.pane = PaneObject("FreeCar.Pane", free.transform, 0f, 0f);
@@ -417,7 +417,7 @@ namespace Host
 
 		/// <summary>The options pane: the steering chooser (six modes), the sound, music and tilt sensitivity sliders,
 		/// the pad binding group and window, and restore purchases.</summary>
-		static void BuildOptions(Transform root)
+		static void BuildOptionsPane(Transform root)
 		{
 			OptionsPane options = Build.Object("Options", root).AddComponent<OptionsPane>();
 			options.pane = PaneObject("Options.Pane", options.transform, 0f, 0f);
@@ -426,7 +426,7 @@ namespace Host
 			options.currentSteering = PaneSprite("Options.CurrentSteering", p, -300f, 200f);
 			options.steeringTitle = PaneText("Options.SteeringTitle", p);
 			options.steeringDescription = PaneText("Options.SteeringDescription", p);
-			options.steeringSprite = BlankSprites("Options.SteeringSprite", 5);
+			options.steeringSprite = PaneBlankSprites("Options.SteeringSprite", 5);
 
 			options.steeringType = PaneObject("Options.SteeringChooser", p, 0f, 0f, PanePopupZ);
 			Transform s = options.steeringType.transform;
@@ -442,9 +442,9 @@ namespace Host
 			MenuButton("Options.SteeringClose", s, options, "BackButtonAction", 500f, -250f, PanePopupZ);
 			options.steeringType.SetActive(false);
 
-			Slider("Options.Sound", p, SliderVert.SliderType.sound, 200f);
-			Slider("Options.Music", p, SliderVert.SliderType.music, 100f);
-			Slider("Options.Sensitivity", p, SliderVert.SliderType.sensitivity, 0f);
+			OptionsSlider("Options.Sound", p, SliderVert.SliderType.sound, 200f);
+			OptionsSlider("Options.Music", p, SliderVert.SliderType.music, 100f);
+			OptionsSlider("Options.Sensitivity", p, SliderVert.SliderType.sensitivity, 0f);
 
 			options.inputBindingGroup = PaneObject("Options.PadBinding", p, -450f, 50f);
 			MenuButton("Options.Rebind", options.inputBindingGroup.transform, options, "RebindAction", -450f, 50f);
@@ -469,7 +469,7 @@ namespace Host
 
 		/// <summary>A SliderVert whose handle (a GameSliderButton, hit by the interface camera's MultiTouchManager)
 		/// runs 300 units, from x 150 (0) to x 450 (1).</summary>
-		static void Slider(string name, Transform pane, SliderVert.SliderType type, float y)
+		static void OptionsSlider(string name, Transform pane, SliderVert.SliderType type, float y)
 		{
 			SliderVert slider = Build.Inactive<SliderVert>(name + "Slider", pane);
 			slider.transform.position = new Vector3(300f, y, PaneZ);
@@ -508,7 +508,7 @@ namespace Host
 			return PaneObject(name, parent, x, y).AddComponent<SpriteRenderer>();
 		}
 
-		static Sprite[] BlankSprites(string name, int n)
+		static Sprite[] PaneBlankSprites(string name, int n)
 		{
 			Sprite[] sprites = new Sprite[n];
 			for (int i = 0; i < n; i++) sprites[i] = new Sprite { name = name + i };

@@ -501,8 +501,9 @@ namespace Host
 			go.transform.position = new Vector3(-200f, 0f, 0f);
 			PoliceCar police = go.AddComponent<PoliceCar>();
 			police.wheelObjs = new Transform[0];
+			// The helicopter's pivot is on the road (the rocket rests 13 above it); its search light moves on the road
+			// under it, and the EMP hits when the crosshair is on the car.
 			GameObject heli = Build.Object("Helicopter");
-			heli.transform.position = new Vector3(0f, 20f, 0f);
 			police.helicopter = heli.transform;
 			police.helicopterLight = At("Helicopter.Light", heli.transform).transform;
 			police.viewfinder = Off("Helicopter.Crosshair", heli.transform).transform;

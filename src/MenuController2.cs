@@ -196,7 +196,17 @@ public class MenuController2 : MonoBehaviour
 		else
 		{
 			SoundManager.instance.PlayMenuMusic();
-			ShowMainMap();
+			// Back from a race's result window by "garage" (GameInterface.OpenGarage): the garage, not the map.
+			if (global::Global.garageFirst)
+			{
+				global::Global.garageFirst = false;
+				GaragePane.instance.Open(-1);
+				currentPane = Pane.garage;
+			}
+			else
+			{
+				ShowMainMap();
+			}
 			// The level-up pane is shown only when a level change is pending and the level differs
 			// from the last one shown.
 			if (PrefsManager.prefsContainer.levelUp == 1 && global::Global.playerLevel != PlayerLevelController.instance.lastLvl)

@@ -325,9 +325,6 @@ namespace Tests
 			string folder = NewFolder();
 			Game.SetParameter(folder, 71, "True");
 			Game.SetParameter(folder, 72, "True");
-			// The garage tutorial's first step asks to tap a skill of car 1, which the bundled table gives none.
-			string skills = File.ReadAllText(Path.Combine(Engine.ResourcesFolder, "text", "CAR_SKILLS.txt"));
-			File.WriteAllText(Path.Combine(folder, "CAR_SKILLS.txt"), skills.Replace("car1\tCash_Multiplier\t0.05", "car1\tMore_Coins\t1.2\tCash_Multiplier\t0.05"));
 			ToMap(folder);
 
 			Game.Run("tap Map.Garage");
@@ -446,8 +443,6 @@ namespace Tests
 		static string ToMap(string folder = null, Action<PrefsContainer> setup = null)
 		{
 			if (folder == null) folder = NewFolder();
-			// The network is the device's, not the game's: every test here starts offline.
-			Game.Run("net off");
 			Game.Start(folder);
 			if (setup != null)
 			{
@@ -471,7 +466,6 @@ namespace Tests
 			File.WriteAllText(config, "{\"apprater_config_id\":\"test\",\"apprater_enabled\":\"true\",\"apprater_trigger\":\"show_apprater_2\"," +
 				"\"apprater_config_url\":\"file\",\"apprater_link\":\"market://details?id=test\",\"apprater_cond_gamesession\":\"1\"," +
 				"\"apprater_cond_game_counter\":\"1\",\"apprater_cond_minimum_game_balance\":\"0\",\"apprater_cond_minimum_win_in_row\":\"0\"}");
-			Game.Run("net off");
 			Game.Start(folder);
 			AppRaterController.SetConfigUrlOverride(config);
 			Game.Run("consent");

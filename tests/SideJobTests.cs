@@ -62,20 +62,27 @@ namespace Tests
 			return Global.loaderDone && Engine.CurrentScene == "NewMainMenu";
 		}
 
-		/// <summary>The start, carried into NewMainMenu (consent given once, it stays given).</summary>
-		static void ToMenu(string folder)
+		/// <summary>A launch on the save folder; online, the device has a network from the first frame.</summary>
+		static void Launch(string folder, bool online)
 		{
 			Game.Start(folder);
+			if (online) Game.Run("net on");
+		}
+
+		/// <summary>A launch carried into NewMainMenu (consent given once, it stays given).</summary>
+		static void ToMenu(string folder, bool online)
+		{
+			Launch(folder, online);
 			Game.Run("consent");
 			Game.Until(InMenu, 30f, "the loader done in NewMainMenu");
 			Game.Run("wait 4");
 		}
 
 		/// <summary>The next launch on the same device: the engine saves PlayerPrefs as the program ends.</summary>
-		static void Relaunch(string folder)
+		static void Relaunch(string folder, bool online)
 		{
 			Commands.Stop();
-			ToMenu(folder);
+			ToMenu(folder, online);
 		}
 
 		static string NewFolder(string name)
@@ -135,9 +142,10 @@ namespace Tests
 		}
 
 		/// <summary>The first launch to the map: avatar chosen and accepted.</summary>
-		static string ToMap()
+		static string ToMap(bool online)
 		{
-			string folder = Game.ToMenu();
+			string folder = Game.NewFolder();
+			ToMenu(folder, online);
 			Game.Run("tap FirstScreen.Avatar2\ntap FirstScreen.Select\nwait 1");
 			return folder;
 		}
@@ -152,10 +160,9 @@ namespace Tests
 			// from -1, so a checkNewContent of 0 means the first visit).
 			string url1;
 			string content1 = ContentFolder(out url1, CheckNewContentRow, 0, SoftStartAmountRow, 1234);
-			string folder = NewFolder("save");
-			Game.Run("net on");
+			string folder = Game.NewFolder();
 			ContentUrl(url1);
-			ToMenu(folder);
+			ToMenu(folder, true);
 
 			// The 14 tables came through persistentDataPath/temp into place, the URL is remembered, and the
 			// loaders read the new copies.
@@ -170,7 +177,7 @@ namespace Tests
 			string url2;
 			string content2 = ContentFolder(out url2, CheckNewContentRow, 0, SoftStartAmountRow, 1234, DailyVideoLimitRow, 9);
 			Commands.Stop();
-			Game.Start(folder);
+			Launch(folder, true);
 			Game.Until(SwrveController.IsReady, 2f, "the content check at start");
 			Assert.Empty(Temp(folder));
 			ContentUrl(url2);
@@ -183,7 +190,7 @@ namespace Tests
 			Assert.Equal(5, GameParameters.instance.dailyVideoLimit);
 
 			// The launch after: replaceContent moves them into place first, and the loaders read them.
-			Relaunch(folder);
+			Relaunch(folder, true);
 			AssertSameTables(content2, folder);
 			Assert.Empty(Temp(folder));
 			Assert.Equal(0, PlayerPrefs.GetInt("replaceContent"));
@@ -195,10 +202,9 @@ namespace Tests
 		{
 			string url1;
 			string content1 = ContentFolder(out url1, SoftStartAmountRow, 1234);
-			string folder = NewFolder("save");
-			Game.Run("net on");
+			string folder = Game.NewFolder();
 			ContentUrl(url1);
-			ToMenu(folder);
+			ToMenu(folder, true);
 			AssertSameTables(content1, folder);
 
 			// The campaign names a folder where the tenth table is missing: its download fails.
@@ -206,7 +212,7 @@ namespace Tests
 			string content2 = ContentFolder(out url2, SoftStartAmountRow, 4321);
 			File.Delete(Path.Combine(content2, "MISSION_WORDS.txt"));
 			ContentUrl(url2);
-			Relaunch(folder);
+			Relaunch(folder, true);
 
 			// The Loader still opened the menu; the tables and the remembered URL are the old ones.
 			Assert.True(Global.loaderDone);
@@ -221,8 +227,7 @@ namespace Tests
 		[Fact]
 		public void AnalyticsReportEventsUserPropertiesAndPurchasesToSwrveAndTheScreenToGoogleAnalytics()
 		{
-			Game.Run("net on");
-			ToMap();
+			ToMap(true);
 
 			// Google Analytics logs the Loader screen.
 			Assert.Contains("Loader", GoogleAnalyticsV3.Screens);
@@ -257,8 +262,7 @@ namespace Tests
 		[Fact]
 		public void TheDailyWheelReportsTheCurrencyGivenAndAPaidSpinAsAPurchase()
 		{
-			Game.Run("net on");
-			string folder = ToMap();
+			string folder = ToMap(true);
 
 			// A DAILY_REWARD table whose first day holds only cash, so the free spin's reward is a currency.
 			string[] rows = File.ReadAllText(Bundled("DAILY_REWARD")).Split('\n');
@@ -268,7 +272,7 @@ namespace Tests
 			File.WriteAllText(Path.Combine(folder, "DAILY_REWARD.txt"), string.Join("\n", rows));
 
 			// The next launch opens the daily reward; the free spin.
-			Relaunch(folder);
+			Relaunch(folder, true);
 			Assert.True(DailyRewardPane.instance.pane.activeSelf, "daily reward open");
 			int money = Prefs.moneyBalance;
 			Game.Run("tap Daily.Spin\nwait 12");
@@ -293,7 +297,7 @@ namespace Tests
 		[Fact]
 		public void OfflineNothingIsReported()
 		{
-			ToMap();
+			ToMap(false);
 			Assert.Empty(SwrveSDK.Log);
 			Assert.Contains("Loader", GoogleAnalyticsV3.Screens);
 		}
@@ -301,8 +305,7 @@ namespace Tests
 		[Fact]
 		public void EventsWithoutPayloadWaitForTheSdkAndGoOutInOrder()
 		{
-			Game.Run("net on");
-			ToMap();
+			ToMap(true);
 			SwrveSDK sdk = SwrveComponent.Instance.SDK;
 			int before = SwrveSDK.Log.Count;
 
@@ -324,8 +327,7 @@ namespace Tests
 		[Fact]
 		public void AdsInitialiseWithTheParameterIdsAndTheLoaderDoesNotWaitForAnAdThatDoesNotFill()
 		{
-			string folder = NewFolder("save");
-			Game.Start(folder);
+			Game.Start();
 			Game.Run("consent");
 			Game.Until(() => Engine.CurrentScene == "NewMainMenu", 30f, "NewMainMenu loaded");
 			int menuFrame = Engine.FrameCount;
@@ -362,7 +364,7 @@ namespace Tests
 		[Fact]
 		public void ABoughtPackTurnsAdsOff()
 		{
-			string folder = ToMap();
+			string folder = ToMap(false);
 			Assert.True(AdManager.Instance.AdsEnabled);
 			Unibiller.CompletePurchaseForTest(Premium2);
 			Game.Run("wait 1");
@@ -406,8 +408,7 @@ namespace Tests
 		[Fact]
 		public void DeepLinksGrantSendAndBuyWhileTheMessageLocksTheButtons()
 		{
-			Game.Run("net on");
-			ToMap();
+			ToMap(true);
 			SwrveSDK sdk = SwrveComponent.Instance.SDK;
 			ActionWatch watch = new ActionWatch(sdk.GlobalCustomButtonListener);
 			sdk.GlobalCustomButtonListener = watch;
@@ -452,8 +453,7 @@ namespace Tests
 		{
 			// Issue 11.4: "upgrade" made the car available and the upgrade switch sat under "decal", and the
 			// upgrades were saved into the garage's active car.
-			Game.Run("net on");
-			ToMap();
+			ToMap(true);
 			string activeCar = Prefs.carsInfo[Prefs.activeCarNr];
 			int money = Prefs.moneyBalance;
 			Game.Run("swrve-action swrve://deeplink?purchase_item=upgrade&item_parameters=3;N&item_amount=1&currency_soft=100&currency_hard=0&no_currency_event=x");
@@ -471,8 +471,7 @@ namespace Tests
 		[Fact]
 		public void DeepLinkGotoOpensTheScreen()
 		{
-			Game.Run("net on");
-			ToMap();
+			ToMap(true);
 			MenuController2 menu = MenuController2.instance;
 
 			Game.Run("swrve-action swrve://deeplink?goto=garage");
@@ -516,8 +515,7 @@ namespace Tests
 		public void TheStartSchedulesTheWeeklyNotificationsAndAnOpenedPushSendsItsEvent()
 		{
 			DateTime now = DateTime.Now;
-			Game.Run("net on");
-			ToMap();
+			ToMap(true);
 
 			// The Android plugin: cleared, then Friday, Saturday, Sunday and Wednesday at 17:00, weekly, each at
 			// least four hours ahead.
@@ -543,7 +541,6 @@ namespace Tests
 
 			// A push opened: the game's listener sends the payload's event (once a session).
 			SwrveSDK sdk = SwrveComponent.Instance.SDK;
-			sdk.PushNotificationListener = new CustomPushNotificationListener();
 			sdk.DeliverPushOpened(new Dictionary<string, object> { { "event", "push.weekly.opened" } });
 			Assert.Contains("[swrve] event push.weekly.opened {}", SwrveSDK.Log);
 			sdk.DeliverPushOpened(new Dictionary<string, object> { { "event", "push.other.opened" } });
