@@ -19,6 +19,8 @@ namespace Host
 			// A device's loaders read decimals with its culture; the tables are written with a dot.
 			CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 			Engine.Reset(saveFolder);
+			// This machine is offline: `net on` after the start tells the game otherwise.
+			Engine.Reachability = NetworkReachability.NotReachable;
 			FreshProcess();
 			Scenes.Register();
 			Engine.LoadScene(Scenes.First);

@@ -1077,6 +1077,7 @@ namespace Host
 				goals.conditionValueText[i] = Label("Result.GoalValue" + (i + 1), g, -100f, y);
 			}
 			Build.Fill(result);
+			hud.resultWindow = result.gameObject;
 		}
 
 		/// <summary>

@@ -31,8 +31,8 @@ namespace Tests
 			return folder;
 		}
 
-		/// <summary>Starts the game again on an existing save folder (the next launch on the same device). The host
-		/// settings (Engine.Reachability, SwrveSDK.ResourcesFile) are kept: a test that changes them puts them back.</summary>
+		/// <summary>Starts the game again on an existing save folder (the next launch on the same device), offline
+		/// until the test says `net on`.</summary>
 		public static void Start(string folder)
 		{
 			Commands.Start(folder);

@@ -23,6 +23,7 @@ namespace Tests
 		/// own copy of a table, which the game prefers to the bundled one.</summary>
 		static string ToMap(Action<string> prepare = null)
 		{
+			Engine.Reachability = NetworkReachability.NotReachable;
 			string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(folder);
 			if (prepare != null) prepare(folder);
@@ -54,12 +55,34 @@ namespace Tests
 			return Engine.Find(name, true) != null;
 		}
 
+		/// <summary>
+		/// A launch on a device that has played before (start done, today's daily reward taken, and the given
+		/// progress), carried to the map.
+		/// </summary>
+		static string Launch(Action<PrefsContainer> progress)
+		{
+			Engine.Reachability = NetworkReachability.NotReachable;
+			string folder = Game.Start();
+			PrefsContainer pc = PrefsManager.prefsContainer;
+			pc.start = 1;
+			pc.dailyReward = DateTime.Now.ToString();
+			progress(pc);
+			PrefsManager.instance.SavePrefs();
+			Commands.Stop();
+			Game.Start(folder);
+			Game.Run("consent");
+			Game.Until(() => Global.loaderDone && Engine.CurrentScene == "NewMainMenu", 30f, "the menu");
+			Game.Until(() => MainMap.instance != null && MainMap.instance.pane.activeSelf, 10f, "the map");
+			Game.Run("wait 3");
+			return folder;
+		}
+
 		/// <summary>Taps the pin twice and the pre-race popup's RACE; stage changes (a stage with other settings)
 		/// are made to Global on the way, in loader_scene, before the race scene reads it.</summary>
-		static void ToRace(int pin, Action stage = null)
+		static void ToRace(int pin, Action stage = null, string race = "StageInfo.Race")
 		{
 			Game.Run("tap Pin" + pin + "\ntap Pin" + pin + "\nwait 1");
-			Vector3 point = Engine.ScreenPointOf(Engine.Find("StageInfo.Race", true));
+			Vector3 point = Engine.ScreenPointOf(Engine.Find(race, true));
 			HostInput.TouchDown(new Vector2(point.x, point.y));
 			Game.Run("wait 0.05");
 			HostInput.TouchUp();
@@ -304,7 +327,6 @@ namespace Tests
 			int score = Convert.ToInt32((Convert.ToInt32(Gc.scoreOverTake) + Convert.ToInt32(Gc.distanceOver100 * rates.pointsForEachMeterOver100Kmh)
 				+ Convert.ToInt32(Gc.distanceTravelled * rates.pointsForDistance) + Convert.ToInt32(Gc.scoreWrongWay * rates.pointsForWrongWay)
 				+ Convert.ToInt32(Gc.maxSpeedDistance * rates.pointsForEachMeterOnMaxSpeed)) * (Global.stageBonus - 1f + Gc.pointsModifier));
-			foreach (string e in Engine.Errors) output.WriteLine("E: " + e);
 			Assert.Equal(1, OverTake.instance.overTaked);
 			Assert.True(money > 0 && score > 0);
 			Assert.Equal(cash + money, pc.moneyBalance);
@@ -312,7 +334,7 @@ namespace Tests
 			Assert.Equal(Global.NumbersDivider(score), Shown("Result.Score").text);
 			Assert.Equal(score, pc.best[0]);
 			Assert.Equal(score, pc.leaderboard[0]);
-			Assert.Equal(score / rates.pointsToExp, pc.playerExp);
+			Assert.Equal(Convert.ToInt32(score / rates.pointsToExp), pc.playerExp);
 			Assert.Equal(1, pc.levelUp);
 			Assert.Equal(1, pc.gamesPlayed);
 			// Race 1's second star is 1000 m: its best is saved, and with it the star.
@@ -326,6 +348,74 @@ namespace Tests
 			Assert.True(Active("Garage.Pane"));
 			Assert.False(Active("Map"));
 			Assert.False(Global.garageFirst);
+		}
+
+		[Fact]
+		public void TheBossPopupStartsTheBossWhoRunsAFullTankToItsEndValueAndBeatingItWinsTheStar()
+		{
+			// Race 11 is a boss race on near misses (11); the ten before it have their stars, and the player drives
+			// the stage's suggested car 2.
+			Launch(pc =>
+			{
+				for (int t = 0; t < 10; t++)
+				{
+					pc.star[t * 3] = 1;
+					pc.trackUnlocked[t] = 1;
+				}
+				pc.trackUnlocked[10] = 1;
+				pc.activeCarNr = 1;
+				pc.steering = 1;
+			});
+			AdManager.FillAdsForTest();
+			ToRace(10, () => { Global.trafficCarLimit = 0; Global.trafficCarLimitMax = 0; }, "BossStageInfo.Race");
+			Assert.True(Global.isBoss);
+			BossRace boss = BossRace.instance;
+			Assert.Equal(TracksData.instance.stage[10].scoreToBeat[0], boss.bossEndValue);
+			Assert.True(Active("HUD.BossStandings"));
+			Game.Run("tap Boosts.Start");
+			Game.Until(() => !Gc.starting, 3f, "the launch");
+			SteerTo(1);
+			Game.Until(() => Car.currentSpeed > 110f, 10f, "speed");
+
+			for (int i = 0; i < 6; i++) PassACar();
+			// The boss gains evenly over one full tank of the player's car, on the race's clock.
+			Assert.Equal(boss.bossEndValue * Gc.totalTime / Gc.startMaxTime, boss.currentBossValue, 1);
+			Assert.True(boss.playerFirst);
+			Assert.Equal("1.", Shown("HUD.BossPlace1").text);
+			Assert.Equal("6", Shown("HUD.BossScore1").text);
+
+			// A crash: the boss's continue popup; a watched video continues the boss race.
+			Place("Race/OneLaneBlockShort", 60f, 1);
+			Game.Until(() => Gc.bossRepairPopup.activeSelf, 5f, "the boss's continue popup");
+			Assert.False(Gc.repairPopup.activeSelf);
+			Game.Run("tap BossRepair.Video");
+			Assert.False(Gc.gameOver);
+			Assert.True(Gc.videoContinue);
+			Assert.Equal(1, Gc.continueCounter);
+			Game.Until(() => !Gc.isPaused, 3f, "the count to end");
+			Game.Until(() => Car.currentSpeed > 110f, 10f, "speed");
+
+			for (int i = 0; i < 6; i++) PassACar();
+			Place("Race/OneLaneBlockShort", 60f, 1);
+			Game.Until(() => Gc.bossRepairPopup.activeSelf, 5f, "the boss's continue popup");
+			// Resigning lets the boss finish its run, then the race ends; 12 near misses beat its 11.
+			Game.Run("tap BossRepair.Resign");
+			Game.Until(() => GameInterface.instance.resultWindow.activeSelf, 8f, "the result window");
+			Game.Run("wait 1");
+			PrefsContainer saved = PrefsManager.prefsContainer;
+			Assert.Equal(12, saved.bestScore[30]);
+			Assert.Equal(boss.bossEndValue, saved.scoreReq[30]);
+			Assert.True(Global.newStar);
+			Assert.True(Active("Result.Boss"));
+			Assert.Empty(Engine.Errors);
+		}
+
+		/// <summary>A car ahead in the next lane to the right, passed close at speed: one near miss.</summary>
+		void PassACar()
+		{
+			int count = OverTake.instance.overTaked;
+			Place("Race/Car1", 50f, 2);
+			Game.Until(() => OverTake.instance.overTaked == count + 1, 5f, "a near miss");
 		}
 
 		[Fact]
