@@ -2,8 +2,6 @@
 // its blocks and speed radars, the player cars, traffic, road works, police traps, pickups; and the race's
 // interface (HUD, boosts panel, continue popups, pause, options, results, shop, tutorial) seen through the
 // MultiTouchManager camera.
-using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Hosting;
 using MIVEFEN.ExtendedInput;
@@ -49,8 +47,7 @@ namespace Host
 
 		static void BuildRace()
 		{
-			// The prefabs the scene's scripts hold are loaded (built once) before the scene's objects, so no
-			// placeholder filling of a scene object is taken for one of them.
+			// The prefabs the scene's scripts hold (each built once, on its first load).
 			RacePrefabs prefabs = LoadRacePrefabs();
 
 			Transform road = BuildRoad();
@@ -78,7 +75,7 @@ namespace Host
 			Build.Object("OverTake").AddComponent<OverTake>();
 			Build.Object("ConditionsChecker").AddComponent<ConditionsChecker>();
 
-			Build.Fill(gc, "repairIconCrash", 2, "repairIconTimeout", 2, "repairIconBusted", 2);
+			Build.Fill(gc);
 			Build.Fill(hud);
 		}
 
@@ -87,7 +84,7 @@ namespace Host
 		/// <summary>The templates the scene's scripts instantiate.</summary>
 		class RacePrefabs
 		{
-			public GameObject star, coin2, coin3, canister, letter, gear, logo, explosion;
+			public GameObject star, coin2, coin3, canister, letter, gear, logo;
 			public GameObject[] wordLetters;
 			public GameObject wordGear, wordLogo;
 		}
@@ -107,7 +104,6 @@ namespace Host
 			p.letter = Prefab("Race/Letter");
 			p.gear = Prefab("Race/Gear");
 			p.logo = Prefab("Race/Logo");
-			p.explosion = Prefab("Race/Explosion");
 			p.wordLetters = new GameObject[9];
 			for (int i = 0; i < 9; i++) p.wordLetters[i] = Prefab("Race/Word" + LetterNames[i]);
 			p.wordGear = Prefab("Race/WordGear");
@@ -181,10 +177,11 @@ namespace Host
 		}
 
 		/// <summary>
-		/// A player car: PlayerCarControl on a rigidbody with the car's box (3.4 wide, 1.5 high, 8 long: a car at two
-		/// units a metre, facing +x as the race turns it), on the traffic layer as traffic sees it; PlayerCarCollision, PlayerCarColor and
-		/// EngineSoundController beside it. Under it the body (carAll, with the animation the arrest plays), the
-		/// renderers the paint goes on, lights, nitro flames, smoke and the EMP spot.
+		/// A player car: PlayerCarControl on a rigidbody with the car's box (3.4 wide, 1.5 high, 8 long: a car at
+		/// two units a metre, facing +x as the race turns it), on the traffic layer as traffic sees it;
+		/// PlayerCarCollision, PlayerCarColor and EngineSoundController beside it (the car's engine takes over from
+		/// the scene's). Under it the body (carAll, with the animation the arrest plays), the renderers the paint
+		/// goes on, lights, nitro flames, smoke and the EMP spot.
 		/// </summary>
 		static GameObject PlayerCarPrefab(string name)
 		{
@@ -997,7 +994,6 @@ namespace Host
 			result.rewardMultiplier = Label("Result.RewardBonus", r, 100f, -110f);
 			result.scorePercentage = Label("Result.ScorePercent", r, -100f, -140f);
 			result.rewardPercentage = Label("Result.RewardPercent", r, 100f, -140f);
-			result.purchasePrice = Label("Result.DoublePrice", r, 450f, -10f);
 			result.starSprite = new SpriteRenderer[3];
 			result.check = new GameObject[3];
 			result.condition = new TextMesh[3];
@@ -1020,11 +1016,13 @@ namespace Host
 			standings.avatar1 = Pic("Result.BossAvatar1", standings.transform).GetComponent<SpriteRenderer>();
 			standings.avatar2 = Pic("Result.BossAvatar2", standings.transform).GetComponent<SpriteRenderer>();
 
-			// Double cash: by video, or by buying it (the shop's first pack).
-			result.videoWindow = UI("Result.VideoWindow", r, -450f, 0f, -45f);
-			RaceButton("Result.Video", result.videoWindow.transform, result, "TryShowVideo", -450f, 0f, -45f, 120f);
-			result.purchaseWindow = UI("Result.PurchaseWindow", r, 450f, 0f, -45f);
-			RaceButton("Result.BuyDouble", result.purchaseWindow.transform, popups.shopPaneController, "TryBuy1", 450f, 0f, -45f, 120f);
+			// Double cash: by buying it (the shop's first pack) or by a video; the two windows wait off the screen's
+			// sides and slide in by 310 once the stars have played (online, double cash not owned yet).
+			result.purchaseWindow = UI("Result.PurchaseWindow", r, -760f, 0f, -45f);
+			RaceButton("Result.BuyDouble", result.purchaseWindow.transform, popups.shopPaneController, "TryBuy1", -760f, 0f, -45f, 120f);
+			result.purchasePrice = Label("Result.DoublePrice", result.purchaseWindow.transform, -760f, -80f);
+			result.videoWindow = UI("Result.VideoWindow", r, 760f, 0f, -45f);
+			RaceButton("Result.Video", result.videoWindow.transform, result, "TryShowVideo", 760f, 0f, -45f, 120f);
 			result.doubledText = UI("Result.Doubled", r, 100f, -50f, -45f, false);
 			result.iconPremium = UI("Result.GoldIcon", r, 300f, -50f, -45f);
 			result.pointsIcon = Pic("Result.PointsIcon", r).GetComponent<SpriteRenderer>();

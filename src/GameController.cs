@@ -1571,11 +1571,11 @@ public class GameController : MonoBehaviour {
 		}
 	}
 	/// <summary>
-	/// With the repair popup open, a watched video pays for a continue and logs why the run ended.
-	/// Otherwise it doubles the cash on the result screen.
+	/// With a repair popup open (the boss race has its own), a watched video pays for a continue and
+	/// logs why the run ended. Otherwise it doubles the cash on the result screen.
 	/// </summary>
 	public void VideoWatched() {
-		if ( repairPopup.activeSelf ) {
+		if ( repairPopup.activeSelf || bossRepairPopup.activeSelf ) {
 			videoContinue = true;
 			PrefsManager.prefsContainer.videoContinueCounter++;
 			PrefsManager.instance.SavePrefs();

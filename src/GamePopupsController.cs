@@ -671,16 +671,9 @@ public class GamePopupsController : MonoBehaviour
 	{
 		if (!Boosts.instance.locked)
 		{
-			// The price is in the random boost's BOOSTS currency, as BuyRandom debits it: 0 is cash.
-			bool cash = BoostsData.instance.randomBoost.boostCurrency == 0;
-			if ((cash ? ShopManager.instance.GetMoney() : ShopManager.instance.GetPremium()) >= TracksData.instance.stage[Convert.ToInt32(Global.currentMode)].randomBoostPrice)
+			if (ShopManager.instance.GetPremium() >= TracksData.instance.stage[Convert.ToInt32(Global.currentMode)].randomBoostPrice)
 			{
 				BuyRandom();
-			}
-			else if (cash)
-			{
-				ShowNoMoneyPopup(Convert.ToInt32(TracksData.instance.stage[Convert.ToInt32(Global.currentMode)].randomBoostPrice - ShopManager.instance.GetMoney()));
-				Global.shopTrigger = "buyBoostMissing";
 			}
 			else
 			{

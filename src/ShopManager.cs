@@ -90,9 +90,10 @@ public class ShopManager : MonoBehaviour
 			{
 				ShopPaneController.instance.UpdateButtons();
 			}
-			if(GameInterface.instance != null && (GameInterface.instance.resultWindow.activeSelf || GameController.instance.repairPopup.activeSelf))
+			if(GameInterface.instance != null && (GameInterface.instance.resultWindow.activeSelf || GameController.instance.repairPopup.activeSelf || GameController.instance.bossRepairPopup.activeSelf))
 			{
-				ResultWindow2.instance.ShowDoubleCash();
+				// Over a continue popup there is no result yet: it is doubled when it comes (doubleMoney).
+				if(ResultWindow2.instance != null) ResultWindow2.instance.ShowDoubleCash();
 				GamePopupsController.instance.ShowDoubleCashPopup();
 			}
 			else if(MenuController2.instance != null)
@@ -238,9 +239,10 @@ public class ShopManager : MonoBehaviour
 					ShopPaneController.instance.UpdateButtons();
 				}
 				
-				if(GameInterface.instance != null && (GameInterface.instance.resultWindow.activeSelf || GameController.instance.repairPopup.activeSelf))
+				if(GameInterface.instance != null && (GameInterface.instance.resultWindow.activeSelf || GameController.instance.repairPopup.activeSelf || GameController.instance.bossRepairPopup.activeSelf))
 				{
-					ResultWindow2.instance.ShowDoubleCash();
+					// Over a continue popup there is no result yet: it is doubled when it comes (doubleMoney).
+					if(ResultWindow2.instance != null) ResultWindow2.instance.ShowDoubleCash();
 					GamePopupsController.instance.ShowDoubleCashPopup();
 				}
 				else if(MenuController2.instance != null)

@@ -1,3 +1,9 @@
+// The race's jobs (issue 9): the race, the pre-race boosts, continuing after a crash, an empty tank or an arrest,
+// the results, the boss race, the daily race, the tutorial race and the pause; each driven from the start through
+// the host's scenes and commands as a player would, asserting what the game computed. The races are given a
+// stage without traffic of its own where a test needs a known road: the test then puts the traffic, the
+// pickups and the road works there itself (as TrafficGenerator would), and the game meets them through the
+// engine stand-in's overlap messages.
 using System;
 using System.IO;
 using System.Linq;
@@ -5,7 +11,6 @@ using Host;
 using UnityEngine;
 using UnityEngine.Hosting;
 using Xunit;
-using Xunit.Abstractions;
 using Object = UnityEngine.Object;
 
 namespace Tests
@@ -13,9 +18,6 @@ namespace Tests
 	[Collection("Engine")]
 	public class RaceTests
 	{
-		readonly ITestOutputHelper output;
-		public RaceTests(ITestOutputHelper output) { this.output = output; }
-
 		static GameController Gc { get { return GameController.instance; } }
 		static PlayerCarControl Car { get { return GameController.instance.playerObj; } }
 
@@ -82,6 +84,12 @@ namespace Tests
 		static void ToRace(int pin, Action stage = null, string race = "StageInfo.Race")
 		{
 			Game.Run("tap Pin" + pin + "\ntap Pin" + pin + "\nwait 1");
+			Race(stage, race);
+		}
+
+		/// <summary>Taps the pre-race popup's RACE (see ToRace).</summary>
+		static void Race(Action stage = null, string race = "StageInfo.Race")
+		{
 			Vector3 point = Engine.ScreenPointOf(Engine.Find(race, true));
 			HostInput.TouchDown(new Vector2(point.x, point.y));
 			Game.Run("wait 0.05");
@@ -109,6 +117,16 @@ namespace Tests
 			}
 		}
 
+		/// <summary>The stage without traffic of its own (its traffic limit 0): nothing is on the road that the test does
+		/// not put there.</summary>
+		static void NoTraffic()
+		{
+			Global.trafficCarLimit = 0;
+			Global.trafficCarLimitMax = 0;
+		}
+
+		/// <summary>Puts a prefab of the race on a lane ahead of the car; a traffic car is registered for near misses
+		/// as TrafficGenerator registers the cars it places.</summary>
 		static GameObject Place(string prefab, float ahead, int lane)
 		{
 			GameObject go = (GameObject)Object.Instantiate(Resources.Load(prefab));
@@ -122,13 +140,6 @@ namespace Tests
 			return go;
 		}
 
-		void Log(string what)
-		{
-			output.WriteLine(what + ": v=" + Car.currentSpeed + " g=" + Car.gearIndex + " x=" + Car.transform.position.x + " z=" + Car.transform.position.z
-				+ " fuel=" + Gc.gameTime + " over=" + Gc.gameOver + " paused=" + Gc.isPaused + " nm=" + OverTake.instance.overTaked
-				+ " stars=" + Gc.stars + " police=" + Gc.policeMode + " crash=" + Gc.crashType);
-		}
-
 		[Fact]
 		public void ARaceLaunchesShiftsSteersUsesNitroBurnsFuelScoresMeetsThePoliceAndCrashes()
 		{
@@ -136,7 +147,7 @@ namespace Tests
 			PrefsManager.prefsContainer.steering = 1;
 			// Race 1 with no traffic of its own and a speed radar as soon as the road allows one: the test puts the
 			// traffic, the pickups and the road work on the road itself.
-			ToRace(0, () => { Global.trafficCarLimit = 0; Global.trafficCarLimitMax = 0; Global.radarChance = 100; });
+			ToRace(0, () => { NoTraffic(); Global.radarChance = 100; });
 			Engine.Seed(1);
 			int gold = PrefsManager.prefsContainer.premiumBalance;
 			Game.Run("tap Boosts.Start");
@@ -217,10 +228,10 @@ namespace Tests
 			Game.Run("tap NoCash.Cancel");
 			Assert.False(Active("NoCashPopup"));
 
-			// The random boost costs cash; of the two left, the chances can only draw the faster nitro refill.
-			int cash = pc.moneyBalance;
+			// The random boost costs gold; of the two left, the chances can only draw the faster nitro refill.
+			ShopManager.instance.CreditPremiumBalance(stage.randomBoostPrice);
 			Game.Run("tap Boosts.Random\nwait 3");
-			Assert.Equal(cash - stage.randomBoostPrice, pc.moneyBalance);
+			Assert.Equal(0, pc.premiumBalance);
 			Assert.True(Gc.fasterNitroRefill);
 			Assert.False(Gc.turbo);
 			Assert.Equal(1, pc.firstRandomBoost);
@@ -240,7 +251,7 @@ namespace Tests
 			PrefsContainer pc = PrefsManager.prefsContainer;
 			pc.steering = 1;
 			AdManager.FillAdsForTest();
-			ToRace(0, () => { Global.trafficCarLimit = 0; Global.trafficCarLimitMax = 0; Global.radarChance = 100; });
+			ToRace(0, () => { NoTraffic(); Global.radarChance = 100; });
 			TracksData.StageData stage = TracksData.instance.stage[0];
 			int gold = pc.premiumBalance;
 			Game.Run("tap Boosts.Start");
@@ -304,7 +315,7 @@ namespace Tests
 			ToMap();
 			PrefsContainer pc = PrefsManager.prefsContainer;
 			pc.steering = 1;
-			ToRace(0, () => { Global.trafficCarLimit = 0; Global.trafficCarLimitMax = 0; });
+			ToRace(0, NoTraffic);
 			int cash = pc.moneyBalance;
 			Game.Run("tap Boosts.Start");
 			Game.Until(() => !Gc.starting, 3f, "the launch");
@@ -367,7 +378,7 @@ namespace Tests
 				pc.steering = 1;
 			});
 			AdManager.FillAdsForTest();
-			ToRace(10, () => { Global.trafficCarLimit = 0; Global.trafficCarLimitMax = 0; }, "BossStageInfo.Race");
+			ToRace(10, NoTraffic, "BossStageInfo.Race");
 			Assert.True(Global.isBoss);
 			BossRace boss = BossRace.instance;
 			Assert.Equal(TracksData.instance.stage[10].scoreToBeat[0], boss.bossEndValue);
@@ -378,6 +389,8 @@ namespace Tests
 			Game.Until(() => Car.currentSpeed > 110f, 10f, "speed");
 
 			for (int i = 0; i < 6; i++) PassACar();
+			// The goals are counted once a second.
+			Game.Run("wait 1");
 			// The boss gains evenly over one full tank of the player's car, on the race's clock.
 			Assert.Equal(boss.bossEndValue * Gc.totalTime / Gc.startMaxTime, boss.currentBossValue, 1);
 			Assert.True(boss.playerFirst);
@@ -410,8 +423,43 @@ namespace Tests
 			Assert.Empty(Engine.Errors);
 		}
 
+		[Fact]
+		public void DoubleCashBoughtFromABossRacesContinuePopupIsAnnouncedAndKept()
+		{
+			Launch(pc =>
+			{
+				for (int t = 0; t < 10; t++)
+				{
+					pc.star[t * 3] = 1;
+					pc.trackUnlocked[t] = 1;
+				}
+				pc.trackUnlocked[10] = 1;
+				pc.activeCarNr = 1;
+				pc.steering = 1;
+			});
+			ToRace(10, NoTraffic, "BossStageInfo.Race");
+			Engine.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			Game.Run("tap Boosts.Start");
+			Game.Until(() => !Gc.starting, 3f, "the launch");
+			SteerTo(1);
+			Place("Race/OneLaneBlockShort", 60f, 1);
+			Game.Until(() => Gc.bossRepairPopup.activeSelf, 5f, "the boss's continue popup");
+
+			// No gold for the continue: the no-gold popup leads to the shop, where double cash is bought.
+			Game.Run("tap BossRepair.Gold\ntap NoCash.Shop");
+			Assert.True(Active("RaceShop"));
+			Game.Run("tap Shop.Buy1");
+			Unibiller.CompletePurchaseForTest("com.syrivex.and.fast_car_racing.iap.cashx2");
+			Game.Run("wait 0.5");
+			PrefsContainer saved = PrefsManager.prefsContainer;
+			Assert.Equal(1, saved.doubleMoney);
+			Assert.Equal(1, saved.MoPubAdsEnabled);
+			Assert.Equal("Double cash activated!", Shown("OneButton.Headline").text);
+			Assert.Empty(Engine.Errors);
+		}
+
 		/// <summary>A car ahead in the next lane to the right, passed close at speed: one near miss.</summary>
-		void PassACar()
+		static void PassACar()
 		{
 			int count = OverTake.instance.overTaked;
 			Place("Race/Car1", 50f, 2);
@@ -419,19 +467,333 @@ namespace Tests
 		}
 
 		[Fact]
-		public void Debug()
+		public void TheDailyRaceRunsCar10WithThePoliceFromTheStartPaysGoldWhenWonAndIsLockedUntilTheNextDay()
+		{
+			// A DAILY_RACE whose every race is the first one: 2000 m for 5 gold.
+			string folder = ToMap(f => File.WriteAllText(Path.Combine(f, "DAILY_RACE.txt"), DailyRaces(105)));
+			PrefsContainer pc = PrefsManager.prefsContainer;
+			pc.steering = 1;
+			int gold = pc.premiumBalance;
+			Assert.Equal("GO NOW", Shown("DailyRace.Text").text);
+			Game.Run("tap DailyRace.Go");
+			Assert.Equal("DAILY RACE", Shown("StageInfo.Stage").text);
+			Race(NoTraffic);
+			Assert.Equal(Global.PlayModeType.bonus, Global.playModeType);
+			Game.Run("tap Boosts.Start");
+			Assert.Equal("Car_44(Clone)", Car.name);
+			Assert.Equal(CarsData.instance.cars[10].gears[3].maxVel, Car.maxSpeed);
+			Game.Until(() => !Gc.starting, 3f, "the launch");
+			// The chase starts with the race; it is never escaped.
+			Assert.True(Gc.policeMode && PoliceCar.instance.trackActive);
+
+			Game.Until(() => Gc.distanceTravelled >= 2000f, 40f, "2000 m");
+			Assert.True(Gc.policeMode);
+			SteerTo(1);
+			Place("Race/OneLaneBlockShort", 60f, 1);
+			Game.Until(() => Gc.repairPopup.activeSelf, 5f, "the continue popup");
+			Assert.Equal(DailyRaceData.instance.stage[0].continuePrice.ToString(), Shown("Repair.Price").text);
+			Game.Run("tap Repair.GiveUp\nwait 1");
+			Assert.Equal(1, pc.dailyCompleted);
+			Assert.Equal(1, pc.dailyPlayed);
+			Assert.Equal(gold + DailyRaceData.instance.stage[0].reward, pc.premiumBalance);
+			Assert.Equal(DailyRaceData.instance.stage[0].reward.ToString(), Shown("Result.Score").text);
+			Assert.Empty(Engine.Errors);
+
+			// Done for today: the map's button says so and starts nothing; a new day opens it again.
+			Game.Run("tap Result.Map");
+			Game.Until(() => MainMap.instance != null && MainMap.instance.pane.activeSelf, 8f, "the map");
+			Game.Run("wait 1");
+			Assert.Equal("COMPLETED", Shown("DailyRace.Text").text);
+			Game.Run("tap DailyRace.Go");
+			Assert.False(Active("StageInfo"));
+			pc.lastDaily = DateTime.Now.AddDays(-1).ToString();
+			Game.Run("wait 0.1");
+			Assert.Equal("GO NOW", Shown("DailyRace.Text").text);
+		}
+
+		/// <summary>A DAILY_RACE table of n copies of its first race.</summary>
+		static string DailyRaces(int n)
+		{
+			string[] lines = File.ReadAllText(Path.Combine(Engine.ResourcesFolder, "text", "DAILY_RACE.txt")).Split('\n');
+			return lines[0] + "\n" + string.Join("\n", Enumerable.Repeat(lines[1].TrimEnd('\r'), n));
+		}
+
+		[Fact]
+		public void AFirstRunStartsWithTheTutorialRaceWhoseStepsForgiveACrashThenTheRaceGoesOnAsRaceOne()
+		{
+			// GAME_PARAMETERS' tutorialGameplay on: a first run goes straight to the tutorial race.
+			string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			Game.SetParameter(folder, 70, "True");
+			Game.Start(folder);
+			Game.Run("consent");
+			Game.Until(() => Active("Tutorial.SteeringPopup"), 20f, "the steering choice");
+			TutorialController tutorial = TutorialController.instance;
+			Assert.True(Global.tutorial);
+			Assert.Equal(0f, Time.timeScale);
+			Game.Run("tap Tutorial.Tilt\ntap Tutorial.Go");
+			Assert.Equal(0, PrefsManager.prefsContainer.steering);
+			Assert.Equal(1f, Time.timeScale);
+			Assert.Equal(1, tutorial.step);
+
+			// Not steering around the block: the crash is forgiven and the lesson starts again.
+			Game.Until(() => Gc.gameOver, 10f, "the crash");
+			Game.Until(() => !Gc.gameOver && !Gc.isPaused && Car.currentSpeed > 0f, 3f, "the car back on the road");
+			Assert.True(Global.tutorial);
+			Assert.Equal(1, tutorial.step);
+
+			// Tilting into lane 1 passes the block; overtaking the slow car there ends the acceleration lesson.
+			TiltTo(Gc.tracks[1].GetCenter());
+			Game.Until(() => tutorial.step == 3, 10f, "the acceleration lesson");
+			Game.Until(() => tutorial.step == 4, 15f, "the brake lesson");
+			DriveTheBrakeLesson();
+			Game.Until(() => tutorial.step == 6, 5f, "the end of the tutorial");
+			Game.Until(() => !Global.tutorial, 5f, "the race");
+
+			// The race goes on as race 1: fuel burns and traffic comes.
+			Assert.Equal(0f, Global.currentMode);
+			float fuel = Gc.gameTime;
+			Game.Run("wait 2");
+			Assert.True(Gc.gameTime < fuel);
+			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
+		public void PauseStopsTheRaceAndShowsItsGoalsResumeGoesOnOptionsOpenFromItAndAPadIsOfferedAndMissed()
+		{
+			ToMap();
+			ToRace(0, NoTraffic);
+			Game.Run("tap Boosts.Start");
+			Game.Until(() => !Gc.starting, 3f, "the launch");
+			Game.Run("wait 1\ntap Race.Pause");
+			Assert.True(Gc.isPaused);
+			Assert.Equal(0f, Time.timeScale);
+			Assert.Equal("Score 2 000 points or more!", Shown("Pause.Goal1").text);
+			Assert.EndsWith(" / 2 000", Shown("Pause.Progress1").text);
+			float x = Car.transform.position.x;
+			Game.Run("wait 1");
+			Assert.Equal(x, Car.transform.position.x);
+
+			Game.Run("tap Pause.Options");
+			Assert.True(Active("Options.Pane") && Active("PauseWindow"));
+			Game.Run("tap Options.Close");
+			Assert.False(Active("Options.Pane"));
+			Game.Run("tap Pause.Resume");
+			Assert.False(Gc.isPaused);
+			Assert.Equal(1f, Time.timeScale);
+			Game.Run("wait 0.5");
+			Assert.True(Car.transform.position.x > x);
+
+			// A pad plugged in: the race stops and asks; steering with it, the stick steers.
+			HostInput.SetJoystickNames(new[] { "Pad" });
+			Game.Run("wait 0.1");
+			Assert.True(Gc.isPaused && Active("Pause.PadConnected"));
+			Game.Run("tap Pause.UsePad");
+			Assert.Equal(2, PrefsManager.prefsContainer.steering);
+			Game.Run("tap Pause.Resume");
+			float z = Car.transform.position.z;
+			HostInput.SetAxis("Horizontal", -1f);
+			Game.Run("wait 0.2");
+			HostInput.SetAxis("Horizontal", 0f);
+			Assert.True(Car.transform.position.z > z + 0.5f);
+
+			// The pad gone: the race stops and says so; its button opens the steering options.
+			HostInput.SetJoystickNames(new string[0]);
+			Game.Run("wait 0.1");
+			Assert.True(Gc.isPaused && Active("Pause.PadDisconnected") && Active("Pause.PadLost"));
+			Game.Run("tap Pause.PadSettings");
+			Assert.True(Active("Options.Pane"));
+			Assert.False(Active("Pause.PadDisconnected"));
+			Assert.Empty(Engine.Errors);
+		}
+
+		// ---- rules the jobs rest on ----
+
+		[Fact]
+		public void HittingACarBelow60IsABumpThatTakesItAwayAndAbove80ACrash()
 		{
 			ToMap();
 			PrefsManager.prefsContainer.steering = 1;
-			ToRace(0, () => { Global.trafficCarLimit = 0; Global.trafficCarLimitMax = 0; Global.radarChance = 100; });
-			Engine.Seed(1);
+			ToRace(0, NoTraffic);
 			Game.Run("tap Boosts.Start");
-			Game.Until(() => !Gc.starting, 5f, "launch");
-			Log("launched");
+			Game.Until(() => !Gc.starting, 3f, "the launch");
 			SteerTo(1);
-			Log("lane1");
-			for (int i = 0; i < 80; i++) { Engine.Run(0.5f); Log("t" + i + " pc=" + PoliceCar.instance.escape + " sh=" + PoliceCar.instance.shooting + " follow=" + PoliceCar.instance.followPlayer + " esc=" + PoliceCar.instance.canEscape + " emp=" + Car.empHit + " chases=" + Gc.policeChaseBonus + " rad=" + Gc.isRadarOnTrack); }
-			output.WriteLine("errors " + Engine.Errors.Count); foreach (string e in Engine.Errors.Take(20)) output.WriteLine("E: " + e);
+			Game.Run("hold Race.Brake 2");
+			TrafficCar slow = Place("Race/Car1", 14f, 1).GetComponent<TrafficCar>();
+			slow.maxSpeed = slow.currentSpeed = 5f;
+			Game.Until(() => Car.removingTrafficCar, 2f, "the bump");
+			Assert.True(Car.currentSpeed < 60f);
+			Game.Run("wait 2");
+			Assert.True(slow == null);
+			Assert.False(Gc.gameOver || Gc.carResetting);
+
+			Game.Until(() => Car.currentSpeed > 85f, 10f, "speed");
+			slow = Place("Race/Car1", 40f, 1).GetComponent<TrafficCar>();
+			slow.maxSpeed = slow.currentSpeed = 5f;
+			Game.Until(() => Gc.gameOver, 3f, "the crash");
+			Assert.Equal("traffic", Gc.crashType);
+			Assert.Equal(1, PlayerPrefs.GetInt("deadCount"));
+			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
+		public void ACanisterRefuelsUpToTheFullTankAndLettersFillTheWord()
+		{
+			ToMap();
+			PrefsManager.prefsContainer.steering = 1;
+			// A stage whose goal is a 3-letter word; its own letters come too far apart to reach in this test.
+			ToRace(0, () => { NoTraffic(); Global.wordSize = 3; Global.coin4Type = 0; Global.coin4Distance = 100000; });
+			Game.Run("tap Boosts.Start");
+			Game.Until(() => !Gc.starting, 3f, "the launch");
+			Assert.Equal(3, WordProgress.instance.word.Length);
+			SteerTo(1);
+			Game.Until(() => Gc.gameTime < Gc.startMaxTime - Gc.canisterCapacity - 2f, 15f, "some fuel burnt");
+
+			float fuel = Gc.gameTime, time = Gc.totalTime;
+			Place("Race/Canister", 40f, 1);
+			Place("Race/Canister", 80f, 1);
+			Game.Until(() => Gc.gameTime > fuel, 3f, "the first canister");
+			Assert.Equal(fuel + Gc.canisterCapacity, Gc.gameTime + (Gc.totalTime - time), 2);
+			Game.Run("wait 1.5");
+			Assert.True(Gc.gameTime > Gc.startMaxTime - 1.5f);
+
+			for (int i = 0; i < 3; i++) Place("Race/Letter", 40f + 30f * i, 1);
+			Game.Run("wait 3");
+			Assert.Equal(3, Gc.coin4Collected);
+			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
+		public void OnlineTheResultsOfferDoubleCashAndAWatchedVideoPaysTheRaceAgain()
+		{
+			ToMap();
+			PrefsContainer pc = PrefsManager.prefsContainer;
+			pc.steering = 1;
+			ToRace(0, NoTraffic);
+			Engine.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			AdManager.FillAdsForTest();
+			Game.Run("tap Boosts.Start");
+			Game.Until(() => !Gc.starting, 3f, "the launch");
+			SteerTo(1);
+			Game.Run("wait 5");
+			Place("Race/OneLaneBlockShort", 60f, 1);
+			Game.Until(() => Gc.repairPopup.activeSelf, 5f, "the continue popup");
+			int cash = pc.moneyBalance;
+			Game.Run("tap Repair.GiveUp\nwait 2");
+			int money = pc.moneyBalance - cash;
+			Assert.True(money > 0);
+			Assert.True(Active("Result.PurchaseWindow") && Active("Result.VideoWindow"));
+			Assert.Equal(ShopManager.instance.GetPrice(ShopManager.PurchaseType.doubleMoney), Shown("Result.DoublePrice").text);
+
+			Game.Run("tap Result.Video\nwait 0.5");
+			Assert.Equal(cash + 2 * money, pc.moneyBalance);
+			Assert.True(Active("Result.Doubled"));
+			Assert.Equal(Global.NumbersDivider(2 * money), Shown("Result.Reward").text);
+			Assert.False(Active("Result.VideoWindow"));
+			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
+		public void ACarsBonusLifeForgivesTheFirstCrashAndRestartRunsTheSameRaceAgain()
+		{
+			// Car 10, whose skill is an extra life.
+			Launch(pc =>
+			{
+				pc.activeCarNr = 9;
+				pc.steering = 1;
+			});
+			Assert.Equal(1, CarsData.instance.cars[9].bonusLife);
+			Game.Run("tap Pin0");
+			MenuController2.instance.ShowStageInfo();
+			Race(NoTraffic);
+			Game.Run("tap Boosts.Start");
+			Game.Until(() => !Gc.starting, 3f, "the launch");
+			SteerTo(1);
+			Place("Race/OneLaneBlockShort", 60f, 1);
+			Game.Until(() => Gc.gameOver, 3f, "the crash");
+			Game.Until(() => !Gc.gameOver, 1f, "the extra life");
+			Assert.Equal(0, Gc.bonusLife);
+			Assert.Equal(0, Gc.continueCounter);
+			Game.Run("wait 2");
+			Assert.False(Gc.repairPopup.activeSelf || Gc.isPaused);
+
+			Game.Until(() => Car.currentSpeed > 60f, 5f, "speed");
+			Place("Race/OneLaneBlockShort", 60f, 1);
+			Game.Until(() => Gc.repairPopup.activeSelf, 5f, "the continue popup");
+			Game.Run("tap Repair.GiveUp\ntap Result.Restart");
+			Game.Until(() => Engine.CurrentScene == "Postapo_day_export" && Boosts.instance != null && !GameController.instance.gameOver, 5f, "the same race again");
+			Assert.Equal(0f, Global.currentMode);
+			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
+		public void TrafficComesOnTheLanesFarAheadOfTheCar()
+		{
+			ToMap();
+			ToRace(0);
+			Game.Run("tap Boosts.Start");
+			Game.Until(() => !Gc.starting, 3f, "the launch");
+			Game.Until(() => Gc.carsGenerated > 0, 20f, "a traffic car");
+			TrafficCar car = Object.FindObjectsOfType<TrafficCar>().OrderBy(c => c.transform.position.x).Last();
+			float[] lanes = Gc.tracks.Select(t => t.GetCenter()).ToArray();
+			Assert.Contains(lanes, lane => Math.Abs(lane - car.transform.position.z) < 0.01f);
+			Assert.True(car.transform.position.x - Car.transform.position.x >= 180f);
+			Assert.True(OverTake.instance.trafficDict.ContainsValue(car));
+		}
+
+		/// <summary>Tilts the device (steering by tilt) until the car is at z.</summary>
+		static void TiltTo(float z)
+		{
+			for (int i = 0; i < 120 && Math.Abs(z - Car.transform.position.z) > 0.15f; i++)
+			{
+				HostInput.SetAcceleration(new Vector3(z > Car.transform.position.z ? -0.2f : 0.2f, -1f, 0f));
+				Engine.Step();
+			}
+			HostInput.SetAcceleration(new Vector3(0f, -1f, 0f));
+		}
+
+		/// <summary>
+		/// The brake lesson as its hints tell it: brake behind the four cars until the marks turn green (the car in
+		/// lane 2 has pulled ahead), then into lane 2, through the row, into lane 1 in front of it and past the car.
+		/// </summary>
+		static void DriveTheBrakeLesson()
+		{
+			TutorialController tutorial = TutorialController.instance;
+			Vector3 point = Engine.ScreenPointOf(Engine.Find("Race.Brake", true));
+			for (int frame = 0; frame < 60 * 30 && tutorial.step == 4; frame++)
+			{
+				TrafficCar[] cars = Object.FindObjectsOfType<TrafficCar>();
+				TrafficCar fast = cars.Where(c => c.trackIndex == 2).OrderBy(c => c.transform.position.x).LastOrDefault();
+				float rowFront = cars.Where(c => c.trackIndex != 2).Select(c => c.transform.position.x + 4f).DefaultIfEmpty(0f).Max();
+				float x = Car.transform.position.x;
+				bool brake;
+				float z;
+				if (tutorial.brakeStep < 2)
+				{
+					brake = true;
+					z = Car.transform.position.z;
+				}
+				else if (fast != null && x - 4f < rowFront + 0.5f)
+				{
+					// Into lane 2 well behind the row, then through it a little faster than the row.
+					z = Gc.tracks[2].GetCenter();
+					bool near = x + 4f > rowFront - 8f - 15f;
+					brake = near && (Math.Abs(Car.transform.position.z - z) > 0.3f || Car.currentSpeed > 50f);
+				}
+				else
+				{
+					// In front of the row: into lane 1, not closer to the lane 2 car until clear of it.
+					z = Gc.tracks[1].GetCenter();
+					brake = Math.Abs(Car.transform.position.z - z) > 0.5f && Car.currentSpeed > 40f;
+				}
+				if (brake) HostInput.AddTouch(1, new Vector2(point.x, point.y));
+				else HostInput.RemoveTouch(1);
+				float error = z - Car.transform.position.z;
+				HostInput.SetAcceleration(new Vector3(Math.Abs(error) < 0.15f ? 0f : error > 0 ? -0.2f : 0.2f, -1f, 0f));
+				Engine.Step();
+			}
+			HostInput.RemoveTouch(1);
+			HostInput.SetAcceleration(new Vector3(0f, -1f, 0f));
 		}
 	}
 }
