@@ -31,27 +31,51 @@ namespace Host
 			return go.AddComponent<T>();
 		}
 
-		/// <summary>A touchable box on the given layer: what a Touchable or OnMouseDown needs to be hit.</summary>
-		public static GameObject Box(GameObject go, Vector3 position, float size, int layer)
+		/// <summary>An active child at the given local position (its parent's place by default).</summary>
+		public static GameObject Child(string name, Transform parent, Vector3 localPosition = default(Vector3))
 		{
-			go.transform.position = position;
-			go.layer = layer;
-			BoxCollider box = go.GetComponent<BoxCollider>() ?? go.AddComponent<BoxCollider>();
-			box.size = new Vector3(size, size, 1f);
+			GameObject go = Object(name, parent);
+			go.transform.localPosition = localPosition;
 			return go;
 		}
 
-		/// <summary>A Button (control + methodName), as the scene wires them.</summary>
-		public static Button Button(string name, Transform parent, MonoBehaviour control, string method, Vector3 position, int layer)
+		/// <summary>A sprite at its parent's place.</summary>
+		public static GameObject Sprite(string name, Transform parent)
+		{
+			GameObject go = Child(name, parent);
+			go.AddComponent<SpriteRenderer>();
+			return go;
+		}
+
+		/// <summary>A text (with the renderer it draws with) at its parent's place.</summary>
+		public static TextMesh Text(string name, Transform parent)
+		{
+			GameObject go = Child(name, parent);
+			go.AddComponent<MeshRenderer>();
+			return go.AddComponent<TextMesh>();
+		}
+
+		/// <summary>A touchable square box on the given layer: what a Touchable or OnMouseDown needs to be hit.</summary>
+		public static GameObject Box(GameObject go, float size, int layer)
+		{
+			go.layer = layer;
+			go.AddComponent<BoxCollider>().size = new Vector3(size, size, 1f);
+			return go;
+		}
+
+		/// <summary>A Button or a Button subclass (control + methodName, as the scene wires them) at a world position,
+		/// with a touch box of size units on the given layer.</summary>
+		public static T Button<T>(string name, Transform parent, MonoBehaviour control, string method, Vector3 position, float size, int layer) where T : Button
 		{
 			GameObject go = Object(name, parent);
 			go.SetActive(false);
-			Button button = go.AddComponent<Button>();
+			go.transform.position = position;
+			Box(go, size, layer);
+			T button = go.AddComponent<T>();
 			button.control = control;
 			button.methodName = method;
 			// Left unset in the scenes: the button shrinks itself (a placeholder would be an inactive object whose tween never ends).
 			button.activeObject = go;
-			Box(go, position, 0.5f, layer);
 			Fill(button);
 			go.SetActive(true);
 			return button;
@@ -106,7 +130,7 @@ namespace Host
 		}
 
 		/// <summary>The placeholder for one field of the given type.</summary>
-		public static object Value(Type type, string name, Transform owner, int depth)
+		static object Value(Type type, string name, Transform owner, int depth)
 		{
 			if (type == typeof(string)) return "";
 			if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))) return Array(type, name, 0, owner, depth);

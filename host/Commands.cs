@@ -24,6 +24,8 @@ namespace Host
 			FreshProcess();
 			Scenes.Register();
 			Engine.LoadScene(Scenes.First);
+			// The same script plays the same way every time.
+			Engine.Seed(1);
 		}
 
 		// The first values of the game scripts' static fields, read before any script has run (a type's
@@ -55,7 +57,6 @@ namespace Host
 			Unibiller.ResetState();
 			SwrveSDK.ResetState();
 			GoogleAnalyticsV3.ResetState();
-			Fabric.SoundPack.Engine.ResetState();
 		}
 
 		static object Copy(object value)
@@ -118,14 +119,8 @@ namespace Host
 		/// and lets the click land (buttons answer about 0.25 s after the finger lifts).</summary>
 		public static void Tap(string name, float seconds)
 		{
-			GameObject target = Engine.Find(name, true);
-			if (target == null)
-			{
-				Console.WriteLine("no active object named " + name);
-				return;
-			}
-			Vector3 point = Engine.ScreenPointOf(target);
-			HostInput.TouchDown(new Vector2(point.x, point.y));
+			Vector3 point;
+			if (!TouchDown(name, out point)) return;
 			Engine.Run(Math.Max(seconds, 2f / 60f));
 			HostInput.TouchUp();
 			Engine.Run(0.6f);
@@ -133,16 +128,10 @@ namespace Host
 
 		/// <summary>Touches the active object NAME, moves the finger dx screen pixels sideways over a quarter of a
 		/// second (a slider handle follows it), lifts it and lets the release land.</summary>
-		public static void Drag(string name, float dx)
+		static void Drag(string name, float dx)
 		{
-			GameObject target = Engine.Find(name, true);
-			if (target == null)
-			{
-				Console.WriteLine("no active object named " + name);
-				return;
-			}
-			Vector3 point = Engine.ScreenPointOf(target);
-			HostInput.TouchDown(new Vector2(point.x, point.y));
+			Vector3 point;
+			if (!TouchDown(name, out point)) return;
 			Engine.Run(2f / 60f);
 			for (int i = 1; i <= 15; i++)
 			{
@@ -153,8 +142,23 @@ namespace Host
 			Engine.Run(0.6f);
 		}
 
+		/// <summary>Puts a finger on the active object NAME at its place on screen; false when there is none.</summary>
+		static bool TouchDown(string name, out Vector3 point)
+		{
+			point = Vector3.zero;
+			GameObject target = Engine.Find(name, true);
+			if (target == null)
+			{
+				Console.WriteLine("no active object named " + name);
+				return false;
+			}
+			point = Engine.ScreenPointOf(target);
+			HostInput.TouchDown(new Vector2(point.x, point.y));
+			return true;
+		}
+
 		/// <summary>Types text into the on-screen keyboard opened last and presses its Done key.</summary>
-		public static void Type(string text)
+		static void Type(string text)
 		{
 			TouchScreenKeyboard keyboard = TouchScreenKeyboard.last;
 			if (keyboard == null)
@@ -169,7 +173,7 @@ namespace Host
 		}
 
 		/// <summary>Presses a game key (Back, Accept, MenuLeft, MenuRight) or any KeyCode for one frame.</summary>
-		public static void Key(string name)
+		static void Key(string name)
 		{
 			KeyCode key;
 			switch (name)
@@ -199,7 +203,7 @@ namespace Host
 		}
 
 		/// <summary>Prints the text of every active TextMesh on screen.</summary>
-		public static void Show()
+		static void Show()
 		{
 			foreach (TextMesh text in Engine.AllObjects.Where(o => o.activeInHierarchy)
 				.Select(o => o.GetComponent<TextMesh>()).Where(t => t != null && !string.IsNullOrEmpty(t.text) && OnScreen(t.transform.position)))

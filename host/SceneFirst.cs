@@ -9,10 +9,10 @@ namespace Host
 	public static partial class Scenes
 	{
 		/// <summary>The rater window's layer (its buttons are hit through its own camera).</summary>
-		public const int RaterLayer = 9;
+		const int RaterLayer = 9;
 
 		/// <summary>The menu video slider's layer (its button is hit through its own camera).</summary>
-		public const int VideoSliderLayer = 10;
+		const int VideoSliderLayer = 10;
 
 		static void BuildFirst()
 		{
@@ -79,15 +79,14 @@ namespace Host
 			GameObject rater = Build.Object("Rater", null, typeof(Rater), typeof(RaterController));
 			rater.transform.position = new Vector3(200f, 0f, 0f);
 
-			GameObject window = Build.Object("RaterPopup", rater.transform);
-			window.transform.localPosition = Vector3.zero;
+			GameObject window = Build.Child("RaterPopup", rater.transform);
 			window.layer = RaterLayer;
 			window.SetActive(false);
 			Camera camera = OverlayCamera("RaterPopup.Camera", window.transform, RaterLayer, 50f);
 			camera.gameObject.SetActive(true);
 			RaterPopup popup = window.AddComponent<RaterPopup>();
-			popup.rays = Child("RaterPopup.Rays", window.transform, Vector3.zero).transform;
-			popup.rays2 = Child("RaterPopup.Rays2", window.transform, Vector3.zero).transform;
+			popup.rays = Build.Child("RaterPopup.Rays", window.transform).transform;
+			popup.rays2 = Build.Child("RaterPopup.Rays2", window.transform).transform;
 			RaterButton(popup, "Rater.Later", "Later", new Vector3(-3f, -2f, 0f));
 			RaterButton(popup, "Rater.Low", "Low", new Vector3(0f, -2f, 0f));
 			RaterButton(popup, "Rater.High", "High", new Vector3(3f, -2f, 0f));
@@ -97,7 +96,7 @@ namespace Host
 
 		static void RaterButton(RaterPopup popup, string name, string method, Vector3 localPosition)
 		{
-			GameObject go = Child(name, popup.transform, localPosition);
+			GameObject go = Build.Child(name, popup.transform, localPosition);
 			go.layer = RaterLayer;
 			go.AddComponent<BoxCollider>().size = new Vector3(2f, 1f, 1f);
 			RaterButton button = go.AddComponent<RaterButton>();
@@ -117,20 +116,19 @@ namespace Host
 			root.transform.position = new Vector3(100f, 0f, 0f);
 			Camera camera = OverlayCamera("VideoSlider.Camera", root.transform, VideoSliderLayer, 40f);
 
-			GameObject slider = Child("VideoSlider.Slider", root.transform, new Vector3(10f, -3f, 0f));
+			GameObject slider = Build.Child("VideoSlider.Slider", root.transform, new Vector3(10f, -3f, 0f));
 			slider.layer = VideoSliderLayer;
 			InstantVideo video = slider.AddComponent<InstantVideo>();
 			video.xMoveOffset = -3f;
-			video.yMoveOffset = 0f;
 			video.cam = camera;
-			video.plate = Child("VideoSlider.Plate", slider.transform, Vector3.zero);
-			video.premiumPlate = Child("VideoSlider.PremiumPlate", slider.transform, Vector3.zero);
-			video.prize = Child("VideoSlider.Prize", video.plate.transform, Vector3.zero).AddComponent<TextMesh>();
-			video.premiumPrize = Child("VideoSlider.PremiumPrize", video.premiumPlate.transform, Vector3.zero).AddComponent<TextMesh>();
+			video.plate = Build.Child("VideoSlider.Plate", slider.transform);
+			video.premiumPlate = Build.Child("VideoSlider.PremiumPlate", slider.transform);
+			video.prize = Build.Child("VideoSlider.Prize", video.plate.transform).AddComponent<TextMesh>();
+			video.premiumPrize = Build.Child("VideoSlider.PremiumPrize", video.premiumPlate.transform).AddComponent<TextMesh>();
 			video.plate.SetActive(false);
 			video.premiumPlate.SetActive(false);
 
-			GameObject play = Child("VideoSlider.Play", slider.transform, Vector3.zero);
+			GameObject play = Build.Child("VideoSlider.Play", slider.transform);
 			play.layer = VideoSliderLayer;
 			play.AddComponent<BoxCollider>().size = new Vector3(2f, 1.5f, 1f);
 			ButtonNew button = play.AddComponent<ButtonNew>();
@@ -139,19 +137,12 @@ namespace Host
 			video.button = button;
 		}
 
-		/// <summary>The Loader: loading bar with its scrolling pattern, the privacy background shown until the
-		/// player consents, and the black overlay that hides a resolution change.</summary>
+		/// <summary>The Loader: the privacy background shown until the player consents, and its loading bar with the
+		/// scrolling pattern and the black overlay that hides a resolution change.</summary>
 		static void BuildLoader()
 		{
-			GameObject root = Build.Object("Loader");
-			Loader loader = root.AddComponent<Loader>();
-			loader.loaderObject = Child("Loader.Screen", root.transform, Vector3.zero);
-			loader.wheelObject = Child("Loader.Wheel", root.transform, new Vector3(0f, 1f, 0f));
-			loader.loadingBar = Child("Loader.Bar", root.transform, new Vector3(0f, -3f, 0f)).transform;
-			loader.loadingBar.localScale = new Vector3(0f, 1f, 1f);
-			loader.ScaleProgressPattern = Child("Loader.BarPattern", loader.loadingBar, Vector3.zero).AddComponent<MeshRenderer>();
-			loader.privacyBgr = Child("Loader.Privacy", root.transform, Vector3.zero);
-			loader.blackOverlay = Child("Loader.BlackOverlay", root.transform, Vector3.zero);
+			Loader loader = Build.Object("Loader").AddComponent<Loader>();
+			loader.privacyBgr = Build.Child("Loader.Privacy", loader.transform);
 			Build.Fill(loader);
 		}
 
@@ -165,18 +156,10 @@ namespace Host
 			return component;
 		}
 
-		/// <summary>An active child at the given local position.</summary>
-		static GameObject Child(string name, Transform parent, Vector3 localPosition)
-		{
-			GameObject go = Build.Object(name, parent);
-			go.transform.localPosition = localPosition;
-			return go;
-		}
-
 		/// <summary>An orthographic camera 10 units in front of its parent that sees only the given layer; inactive.</summary>
 		static Camera OverlayCamera(string name, Transform parent, int layer, float depth)
 		{
-			GameObject go = Child(name, parent, new Vector3(0f, 0f, -10f));
+			GameObject go = Build.Child(name, parent, new Vector3(0f, 0f, -10f));
 			go.layer = layer;
 			Camera camera = go.AddComponent<Camera>();
 			camera.orthographic = true;

@@ -26,24 +26,13 @@ namespace Host
 			comic.AddComponent<BoxCollider>().size = new Vector3(17f, 10f, 1f);
 			IntroComixClick click = comic.AddComponent<IntroComixClick>();
 			click.animator = comic.AddComponent<Animator>();
-			click.source1 = Build.Object("Comic.Music", comic.transform).AddComponent<AudioSource>();
-			click.source2 = Build.Object("Comic.Sound", comic.transform).AddComponent<AudioSource>();
-			click.source3 = Build.Object("Comic.PageTurn", comic.transform).AddComponent<AudioSource>();
-			click.textBubble = new GameObject[ComicPages];
-			for (int i = 0; i < ComicPages; i++)
-			{
-				GameObject page = Build.Object("Comic.Page" + (i + 1), comic.transform);
-				click.textBubble[i] = Build.Object("Comic.Bubble" + (i + 1), page.transform);
-			}
+			Build.Fill(click, "textBubble", ComicPages);
 		}
 
 		/// <summary>loader_scene: LoaderScene with its loading bar and the bar's scrolling pattern.</summary>
 		static void BuildLoaderScene()
 		{
-			LoaderScene loader = Build.Object("LoaderScene").AddComponent<LoaderScene>();
-			loader.loadingBar = Build.Object("LoaderScene.Bar", loader.transform).transform;
-			loader.loadingBar.localScale = new Vector3(0f, 1f, 1f);
-			loader.ScaleProgressPattern = Build.Object("LoaderScene.BarPattern", loader.loadingBar).AddComponent<MeshRenderer>();
+			Build.Fill(Build.Object("LoaderScene").AddComponent<LoaderScene>());
 		}
 	}
 }

@@ -8,16 +8,16 @@ namespace Host
 	public static partial class Scenes
 	{
 		/// <summary>The interface camera's layer: every touchable menu button is on it.</summary>
-		public const int MenuLayer = 5;
+		const int MenuLayer = 5;
 
 		/// <summary>The map pins' layer: TierSwipe's tap raycast looks for a TrackPin on it.</summary>
-		public const int PinLayer = 8;
+		const int PinLayer = 8;
 
 		/// <summary>The map's drag surface's layer: seen by the interface camera (OnMouseDown), not by TouchManager or the pin raycast.</summary>
-		public const int SwipeLayer = 11;
+		const int SwipeLayer = 11;
 
 		/// <summary>The prefab MainMap.SetPins instantiates 105 times.</summary>
-		public const string PinPrefab = "TrackPin";
+		const string PinPrefab = "TrackPin";
 
 		// Names for `tap` (and tests): FirstScreen.Avatar1..5, FirstScreen.Select; the pins are named by the
 		// game itself, Pin0 .. Pin104 (a tap lands on the map's drag surface, TierSwipe, whose short-tap raycast finds
@@ -45,6 +45,8 @@ namespace Host
 			Transform root = rootGo.transform;
 			MenuController2 mc = rootGo.AddComponent<MenuController2>();
 
+			// Orthographic with orthographicSize 360 on the 1280x720 screen: one unit is one pixel, as the game's own
+			// positions assume (FirstScreen's avatars at x -359..371, pins 295 apart).
 			GameObject camGo = Build.Object("InterfaceCamera", root);
 			camGo.layer = MenuLayer;
 			camGo.transform.position = new Vector3(0f, 0f, -100f);
@@ -73,7 +75,7 @@ namespace Host
 			rootGo.SetActive(true);
 		}
 
-		static partial void RegisterMenuPrefabs()
+		static void RegisterMenuPrefabs()
 		{
 			Engine.RegisterPrefab(PinPrefab, BuildPin);
 		}
@@ -90,15 +92,15 @@ namespace Host
 			mc.avatar = profile.gameObject.AddComponent<SpriteRenderer>();
 			Button garage = MenuButton("UpperBelt.Garage", t, mc, "ShowGarageFromBelt", -250f, 310f, -30f, 120f);
 			belt.tierSprite = garage.gameObject.AddComponent<SpriteRenderer>();
-			belt.carsName = Text("UpperBelt.Car", garage.transform);
-			belt.tierText = Text("UpperBelt.Tier", garage.transform);
-			belt.tierShort = Text("UpperBelt.TierShort", garage.transform);
-			belt.levelNr = Text("UpperBelt.Level", t);
+			belt.carsName = Build.Text("UpperBelt.Car", garage.transform);
+			belt.tierText = Build.Text("UpperBelt.Tier", garage.transform);
+			belt.tierShort = Build.Text("UpperBelt.TierShort", garage.transform);
+			belt.levelNr = Build.Text("UpperBelt.Level", t);
 			belt.levelBar = Node("UpperBelt.LevelBar", t, -60f, 290f, -10f);
 			belt.ScaleProgressPattern = belt.levelBar.AddComponent<SpriteRenderer>();
-			belt.allStars = Text("UpperBelt.Stars", t);
-			belt.money = Text("UpperBelt.Money", t);
-			belt.premium = Text("UpperBelt.Gold", t);
+			belt.allStars = Build.Text("UpperBelt.Stars", t);
+			belt.money = Build.Text("UpperBelt.Money", t);
+			belt.premium = Build.Text("UpperBelt.Gold", t);
 			Button shop = MenuButton("UpperBelt.Shop", t, mc, "ShowShop", 570f, 310f);
 			shop.gameObject.AddComponent<SpriteRenderer>();
 			belt.shopButton = shop.gameObject;
@@ -125,7 +127,7 @@ namespace Host
 			first.buttonOK = MenuButton("FirstScreen.Select", pane, first, "SelectBtn", 0f, -250f).gameObject;
 			first.buttonOK.SetActive(false);
 			first.buttonDisabled = Node("FirstScreen.SelectDisabled", pane, 0f, -250f, -30f);
-			first.avatarText = Text("FirstScreen.Bio", pane);
+			first.avatarText = Build.Text("FirstScreen.Bio", pane);
 			Build.Fill(first);
 		}
 
@@ -187,7 +189,7 @@ namespace Host
 			Button go = MenuButton("DailyRace.Go", daily.transform, daily, "TryStartDaily", 280f, -280f);
 			daily.dailyRacePinPlate = go.gameObject;
 			daily.dailyRaceTextRend = go.gameObject.AddComponent<SpriteRenderer>();
-			daily.dailyText = Text("DailyRace.Text", go.transform);
+			daily.dailyText = Build.Text("DailyRace.Text", go.transform);
 			daily.indicator = Node("DailyRace.Indicator", go.transform, 310f, -250f, -35f, false);
 			Build.Fill(daily);
 			daily.gameObject.SetActive(true);
@@ -201,22 +203,22 @@ namespace Host
 			Transform t = tier.transform;
 			string n = "Tier" + (nr + 1) + ".";
 			tierLock.tierNr = nr;
-			tierLock.tierLockedText = Text(n + "Locked", t).gameObject;
-			tierLock.tierNrText = Text(n + "Name", t).gameObject;
-			tierLock.detailsText = Text(n + "Details", t).gameObject;
-			tierLock.infoText = Text(n + "Info", t).gameObject;
-			tierLock.infoText2 = Text(n + "Info2", t).gameObject;
-			tierLock.starsCollectedText = Text(n + "Stars", t);
-			tierLock.starsNeed = Text(n + "StarsNeed", t);
-			tierLock.tierPercent = Text(n + "Percent", t);
-			tierLock.tierTracks = Text(n + "Tracks", t);
-			tierLock.previousTracks = Text(n + "PreviousTracks", t);
-			tierLock.star = Sprite(n + "Star", t);
-			tierLock.lockObj = Sprite(n + "Lock", t);
-			tierLock.starsCheck = Sprite(n + "StarsCheck", t);
-			tierLock.starsCheckEmpty = Sprite(n + "StarsCheckEmpty", t);
-			tierLock.completePreviousCheck = Sprite(n + "PreviousCheck", t);
-			tierLock.completePreviousCheckEmpty = Sprite(n + "PreviousCheckEmpty", t);
+			tierLock.tierLockedText = Build.Text(n + "Locked", t).gameObject;
+			tierLock.tierNrText = Build.Text(n + "Name", t).gameObject;
+			tierLock.detailsText = Build.Text(n + "Details", t).gameObject;
+			tierLock.infoText = Build.Text(n + "Info", t).gameObject;
+			tierLock.infoText2 = Build.Text(n + "Info2", t).gameObject;
+			tierLock.starsCollectedText = Build.Text(n + "Stars", t);
+			tierLock.starsNeed = Build.Text(n + "StarsNeed", t);
+			tierLock.tierPercent = Build.Text(n + "Percent", t);
+			tierLock.tierTracks = Build.Text(n + "Tracks", t);
+			tierLock.previousTracks = Build.Text(n + "PreviousTracks", t);
+			tierLock.star = Build.Sprite(n + "Star", t);
+			tierLock.lockObj = Build.Sprite(n + "Lock", t);
+			tierLock.starsCheck = Build.Sprite(n + "StarsCheck", t);
+			tierLock.starsCheckEmpty = Build.Sprite(n + "StarsCheckEmpty", t);
+			tierLock.completePreviousCheck = Build.Sprite(n + "PreviousCheck", t);
+			tierLock.completePreviousCheckEmpty = Build.Sprite(n + "PreviousCheckEmpty", t);
 			return Build.Fill(tierLock);
 		}
 
@@ -224,15 +226,15 @@ namespace Host
 		{
 			TierLockAnims anims = tier.AddComponent<TierLockAnims>();
 			Transform t = tier.transform;
-			anims.tierEmblem = Sprite("Emblem", t);
+			anims.tierEmblem = Build.Sprite("Emblem", t);
 			anims.lock_group = Node("LockGroup", t, 0f, 0f, 0f);
-			anims.lockSmall = Sprite("LockSmall", anims.lock_group.transform);
-			anims.lockSmallOpen = Sprite("LockSmallOpen", anims.lock_group.transform);
+			anims.lockSmall = Build.Sprite("LockSmall", anims.lock_group.transform);
+			anims.lockSmallOpen = Build.Sprite("LockSmallOpen", anims.lock_group.transform);
 			anims.lockSmallOpen.SetActive(false);
 			anims.particleUnlock = Particles("ParticleUnlock", t);
-			anims.tierStar = Sprite("TierStar", t);
-			anims.tierLockedTexts = new GameObject[] { Text("LockedText1", t).gameObject, Text("LockedText2", t).gameObject };
-			anims.tierUnlockedTexts = new GameObject[] { Text("UnlockedText1", t).gameObject, Text("UnlockedText2", t).gameObject };
+			anims.tierStar = Build.Sprite("TierStar", t);
+			anims.tierLockedTexts = new GameObject[] { Build.Text("LockedText1", t).gameObject, Build.Text("LockedText2", t).gameObject };
+			anims.tierUnlockedTexts = new GameObject[] { Build.Text("UnlockedText1", t).gameObject, Build.Text("UnlockedText2", t).gameObject };
 			anims.tier = tier;
 			return Build.Fill(anims);
 		}
@@ -241,10 +243,10 @@ namespace Host
 		{
 			Clouds_anims clouds = tier.AddComponent<Clouds_anims>();
 			Transform t = tier.transform;
-			clouds.cloudA = Sprite("CloudA", t);
-			clouds.cloudB = Sprite("CloudB", t);
-			clouds.cloudC = Sprite("CloudC", t);
-			clouds.cloudD = Sprite("CloudD", t);
+			clouds.cloudA = Build.Sprite("CloudA", t);
+			clouds.cloudB = Build.Sprite("CloudB", t);
+			clouds.cloudC = Build.Sprite("CloudC", t);
+			clouds.cloudD = Build.Sprite("CloudD", t);
 			clouds.cloudsParticle = Particles("CloudsParticle", t);
 			return Build.Fill(clouds);
 		}
@@ -256,15 +258,14 @@ namespace Host
 			go.layer = PinLayer;
 			TrackPin pin = go.AddComponent<TrackPin>();
 			Transform t = go.transform;
-			pin.pin = Local("Body", t);
+			pin.pin = Build.Child("Body", t);
 			Transform body = pin.pin.transform;
-			pin.trackNrText = Text("Pin.Nr", body);
-			pin.avatar = Local("Avatar", body);
-			pin.avatar.transform.localPosition = new Vector3(0f, 90f, -5f);
+			pin.trackNrText = Build.Text("Pin.Nr", body);
+			pin.avatar = Build.Child("Avatar", body, new Vector3(0f, 90f, -5f));
 			pin.avatar.transform.localScale = Vector3.zero;
 			pin.avatarSprite = pin.avatar.AddComponent<SpriteRenderer>();
 			pin.star = new GameObject[3];
-			pin.starsEmpty = Local("StarsEmpty", body);
+			pin.starsEmpty = Build.Child("StarsEmpty", body);
 			pin.starsEmpty.SetActive(false);
 			pin.starEmpty1 = LocalSprite("StarEmpty1", pin.starsEmpty.transform, false);
 			pin.starEmpty2 = LocalSprite("StarEmpty2", pin.starsEmpty.transform, false);
@@ -275,8 +276,8 @@ namespace Host
 				pin.star[i] = LocalSprite("Star" + (i + 1), body, false);
 				pin.starParticle[i] = Particles("StarParticle" + (i + 1), body);
 			}
-			pin.trackLock = Local("Lock", body);
-			pin.lock_g = Local("LockGroup", pin.trackLock.transform);
+			pin.trackLock = Build.Child("Lock", body);
+			pin.lock_g = Build.Child("LockGroup", pin.trackLock.transform);
 			pin.lockSmall = LocalSprite("LockSmall", pin.lock_g.transform, true);
 			pin.lockSmallOpen = LocalSprite("LockSmallOpen", pin.lock_g.transform, false);
 			pin.pinPlate = LocalSprite("Plate", body, true);
@@ -302,18 +303,18 @@ namespace Host
 			StageInfo info = Build.Inactive<StageInfo>("StageInfo", root);
 			Transform t = info.transform;
 			info.transform.position = new Vector3(0f, 0f, -20f);
-			info.stageText = new TextMesh[] { Text("StageInfo.Stage", t) };
-			info.modeText = new TextMesh[] { Text("StageInfo.Mode", t) };
+			info.stageText = new TextMesh[] { Build.Text("StageInfo.Stage", t) };
+			info.modeText = new TextMesh[] { Build.Text("StageInfo.Mode", t) };
 			info.goalText = new TextMesh[3];
 			info.goalStar = new GameObject[3];
 			for (int i = 0; i < 3; i++)
 			{
-				info.goalText[i] = Text("StageInfo.Goal" + (i + 1), t);
-				info.goalStar[i] = Sprite("StageInfo.Star" + (i + 1), t);
+				info.goalText[i] = Build.Text("StageInfo.Goal" + (i + 1), t);
+				info.goalStar[i] = Build.Sprite("StageInfo.Star" + (i + 1), t);
 			}
-			info.bestScoreText = new TextMesh[] { Text("StageInfo.Best", t) };
-			info.rewardText = new TextMesh[] { Text("StageInfo.Reward", t) };
-			info.trackScreen = new SpriteRenderer[] { Sprite("StageInfo.Track", t).GetComponent<SpriteRenderer>() };
+			info.bestScoreText = new TextMesh[] { Build.Text("StageInfo.Best", t) };
+			info.rewardText = new TextMesh[] { Build.Text("StageInfo.Reward", t) };
+			info.trackScreen = new SpriteRenderer[] { Build.Sprite("StageInfo.Track", t).GetComponent<SpriteRenderer>() };
 			MenuButton("StageInfo.Race", t, info, "Race", 300f, -220f, -40f);
 			MenuButton("StageInfo.Close", t, mc, "Back", 480f, 230f, -40f);
 			Build.Fill(info);
@@ -332,11 +333,10 @@ namespace Host
 			info.CompletedPopup = Node("BossStageInfo.Completed", t, 0f, 0f, -20f, false);
 			MenuButton("BossStageInfo.RaceAgain", info.CompletedPopup.transform, info, "Race", 300f, -220f, -40f);
 			MenuButton("BossStageInfo.Close", t, mc, "Back", 480f, 230f, -40f);
-			info.bossScreen = new SpriteRenderer[] { Sprite("BossStageInfo.Screen", t).GetComponent<SpriteRenderer>() };
-			info.bossAvatar = new SpriteRenderer[] { Sprite("BossStageInfo.Boss", t).GetComponent<SpriteRenderer>() };
-			info.cloudText = new TextMesh[] { Text("BossStageInfo.Cloud", t) };
-			info.description = new TextMesh[] { Text("BossStageInfo.Description", t) };
-			info.btnText = new TextMesh[] { Text("BossStageInfo.Button", t) };
+			info.bossAvatar = new SpriteRenderer[] { Build.Sprite("BossStageInfo.Boss", t).GetComponent<SpriteRenderer>() };
+			info.cloudText = new TextMesh[] { Build.Text("BossStageInfo.Cloud", t) };
+			info.description = new TextMesh[] { Build.Text("BossStageInfo.Description", t) };
+			info.btnText = new TextMesh[] { Build.Text("BossStageInfo.Button", t) };
 			Build.Fill(info);
 			mc.bossStageInfo = info.gameObject;
 		}
@@ -346,16 +346,16 @@ namespace Host
 		{
 			TwoButtonsPopupController two = Build.Inactive<TwoButtonsPopupController>("TwoButtonsPopup", root);
 			two.transform.position = new Vector3(0f, 0f, -20f);
-			two.headline = Text("TwoButtons.Headline", two.transform);
-			two.text = Text("TwoButtons.Text", two.transform);
+			two.headline = Build.Text("TwoButtons.Headline", two.transform);
+			two.text = Build.Text("TwoButtons.Text", two.transform);
 			two.left = MenuButton("TwoButtons.Left", two.transform, mc, "TwoButtonPopupLeft", -150f, -150f, -40f).gameObject.AddComponent<TextMesh>();
 			two.right = MenuButton("TwoButtons.Right", two.transform, mc, "TwoButtonPopupRight", 150f, -150f, -40f).gameObject.AddComponent<TextMesh>();
 			mc.popupTwoButtons = Build.Fill(two);
 
 			OneButtonPopupController one = Build.Inactive<OneButtonPopupController>("OneButtonPopup", root);
 			one.transform.position = new Vector3(0f, 0f, -20f);
-			one.headline = Text("OneButton.Headline", one.transform);
-			one.text = Text("OneButton.Text", one.transform);
+			one.headline = Build.Text("OneButton.Headline", one.transform);
+			one.text = Build.Text("OneButton.Text", one.transform);
 			one.button = MenuButton("OneButton.Ok", one.transform, mc, "OneButtonPopupMid", 0f, -150f, -40f).gameObject.AddComponent<TextMesh>();
 			mc.popupOneButton = Build.Fill(one);
 
@@ -365,8 +365,8 @@ namespace Host
 			NoCashPopup noCash = Build.Inactive<NoCashPopup>("NoCashPopup", root);
 			Transform t = noCash.transform;
 			noCash.transform.position = new Vector3(0f, 0f, -20f);
-			noCash.headline = Text("NoCash.Headline", t);
-			noCash.text = Text("NoCash.Text", t);
+			noCash.headline = Build.Text("NoCash.Headline", t);
+			noCash.text = Build.Text("NoCash.Text", t);
 			noCash.left = MenuButton("NoCash.Cancel", t, mc, "NoCashButtonPopupLeft", -150f, -200f, -40f).gameObject.AddComponent<TextMesh>();
 			noCash.right = MenuButton("NoCash.Shop", t, mc, "NoCashButtonPopupRight", 150f, -200f, -40f).gameObject.AddComponent<TextMesh>();
 			noCash.purchasePopup = new GameObject[6];
@@ -378,8 +378,8 @@ namespace Host
 				GameObject pack = MenuButton("NoCash.Buy" + (i + 1), t, noCash, "Buy" + (i + 1), 0f, -20f, -40f, 120f).gameObject;
 				pack.SetActive(false);
 				noCash.purchasePopup[i] = pack;
-				noCash.price[i] = Text("NoCash.Price" + (i + 1), pack.transform);
-				noCash.amount[i] = Text("NoCash.Amount" + (i + 1), pack.transform);
+				noCash.price[i] = Build.Text("NoCash.Price" + (i + 1), pack.transform);
+				noCash.amount[i] = Build.Text("NoCash.Amount" + (i + 1), pack.transform);
 			}
 			mc.popupNoCash = Build.Fill(noCash);
 		}
@@ -388,9 +388,9 @@ namespace Host
 		{
 			BuyPopupController buy = Build.Inactive<BuyPopupController>(name + "Popup", root);
 			buy.transform.position = new Vector3(0f, 0f, -20f);
-			buy.headlineText = Text(name + ".Headline", buy.transform);
-			buy.buyText = Text(name + ".Text", buy.transform);
-			buy.priceText = Text(name + ".Price", buy.transform);
+			buy.headlineText = Build.Text(name + ".Headline", buy.transform);
+			buy.buyText = Build.Text(name + ".Text", buy.transform);
+			buy.priceText = Build.Text(name + ".Price", buy.transform);
 			MenuButton(name + ".Cancel", buy.transform, mc, back, -150f, -150f, -40f);
 			MenuButton(name + ".Confirm", buy.transform, mc, confirm, 150f, -150f, -40f);
 			return Build.Fill(buy);
@@ -412,9 +412,9 @@ namespace Host
 			{
 				daily.divider[i] = Node("Daily.Divider" + (i + 1), w, -250f, 0f, -10f).transform;
 				daily.rewardTr[i] = Node("Daily.Slot" + (i + 1), w, -250f, 0f, -10f).transform;
-				daily.rewardSprite[i] = Sprite("Daily.Reward" + (i + 1), daily.rewardTr[i]).GetComponent<SpriteRenderer>();
-				daily.rewardText[i] = Text("Daily.RewardValue" + (i + 1), daily.rewardTr[i]);
-				daily.dayRewards[i] = Sprite("Daily.DayReward" + (i + 1), p).GetComponent<SpriteRenderer>();
+				daily.rewardSprite[i] = Build.Sprite("Daily.Reward" + (i + 1), daily.rewardTr[i]).GetComponent<SpriteRenderer>();
+				daily.rewardText[i] = Build.Text("Daily.RewardValue" + (i + 1), daily.rewardTr[i]);
+				daily.dayRewards[i] = Build.Sprite("Daily.DayReward" + (i + 1), p).GetComponent<SpriteRenderer>();
 			}
 			daily.dayOrange = new GameObject[7];
 			daily.dayGray = new GameObject[7];
@@ -422,20 +422,20 @@ namespace Host
 			daily.dayText = new TextMesh[7];
 			for (int i = 0; i < 7; i++)
 			{
-				daily.dayOrange[i] = Sprite("Daily.DayToday" + (i + 1), p);
-				daily.dayGray[i] = Sprite("Daily.DayOther" + (i + 1), p);
-				daily.dayCheck[i] = Sprite("Daily.DayCheck" + (i + 1), p);
-				daily.dayText[i] = Text("Daily.Day" + (i + 1), p);
+				daily.dayOrange[i] = Build.Sprite("Daily.DayToday" + (i + 1), p);
+				daily.dayGray[i] = Build.Sprite("Daily.DayOther" + (i + 1), p);
+				daily.dayCheck[i] = Build.Sprite("Daily.DayCheck" + (i + 1), p);
+				daily.dayText[i] = Build.Text("Daily.Day" + (i + 1), p);
 			}
-			daily.currentReward = Sprite("Daily.CurrentReward", p).GetComponent<SpriteRenderer>();
-			daily.currentRewardText = Text("Daily.CurrentRewardText", p);
+			daily.currentReward = Build.Sprite("Daily.CurrentReward", p).GetComponent<SpriteRenderer>();
+			daily.currentRewardText = Build.Text("Daily.CurrentRewardText", p);
 
 			// The free spin shows first; the paid spin and continue buttons after a spin.
 			daily.freeSpinBtn = MenuButton("Daily.Spin", p, daily, "Spin", 250f, -250f).gameObject;
 			Button buy = MenuButton("Daily.BuySpin", p, daily, "TryBuySpin", 250f, -250f);
 			daily.buyBtn = buy.gameObject;
-			daily.buyBtnText = Text("Daily.BuySpinText", buy.transform);
-			daily.buyBtn2Text = Text("Daily.BuySpinText2", buy.transform);
+			daily.buyBtnText = Build.Text("Daily.BuySpinText", buy.transform);
+			daily.buyBtn2Text = Build.Text("Daily.BuySpinText2", buy.transform);
 			daily.buyBtn.SetActive(false);
 			daily.btnFreeSpinDark = Node("Daily.SpinDark", p, 250f, -250f, -25f, false);
 			daily.btnPremiumSpinDark = Node("Daily.BuySpinDark", p, 250f, -250f, -25f, false);
@@ -445,27 +445,25 @@ namespace Host
 
 			WheelOfRewards wheel = Build.Object("Daily.WheelOfRewards", p).AddComponent<WheelOfRewards>();
 			wheel.rWheel = daily.wheel;
-			wheel.wheelBlur = Sprite("Daily.WheelBlur", wheel.transform);
-			wheel.wheelBlurSR = wheel.wheelBlur.GetComponent<SpriteRenderer>();
-			wheel.reward = new GameObject[] { Sprite("Daily.WheelReward1", wheel.transform), Sprite("Daily.WheelReward2", wheel.transform) };
-			wheel.dividerBlur = new GameObject[] { Sprite("Daily.DividerBlur1", wheel.transform), Sprite("Daily.DividerBlur2", wheel.transform) };
+			wheel.wheelBlurSR = Build.Sprite("Daily.WheelBlur", wheel.transform).GetComponent<SpriteRenderer>();
+			wheel.reward = new GameObject[] { Build.Sprite("Daily.WheelReward1", wheel.transform), Build.Sprite("Daily.WheelReward2", wheel.transform) };
+			wheel.dividerBlur = new GameObject[] { Build.Sprite("Daily.DividerBlur1", wheel.transform), Build.Sprite("Daily.DividerBlur2", wheel.transform) };
 			wheel.led = new GameObject[24];
-			for (int i = 0; i < 24; i++) wheel.led[i] = Sprite("Daily.Led" + (i + 1), wheel.transform);
+			for (int i = 0; i < 24; i++) wheel.led[i] = Build.Sprite("Daily.Led" + (i + 1), wheel.transform);
 			daily.wheelOfRewards = Build.Fill(wheel);
 
 			Reward_display display = Build.Object("Daily.RewardDisplay", p).AddComponent<Reward_display>();
 			Transform d = display.transform;
-			display.glowBrush = Sprite("GlowBrush", d);
-			display.glowBrush1 = Sprite("GlowBrush1", d);
-			display.glowBrush2 = Sprite("GlowBrush2", d);
-			display.glowBrushFlare = Sprite("GlowBrushFlare", d);
-			display.rewardText = Text("Daily.RewardText", d).gameObject;
+			display.glowBrush = Build.Sprite("GlowBrush", d);
+			display.glowBrush1 = Build.Sprite("GlowBrush1", d);
+			display.glowBrush2 = Build.Sprite("GlowBrush2", d);
+			display.glowBrushFlare = Build.Sprite("GlowBrushFlare", d);
+			display.rewardText = Build.Text("Daily.RewardText", d).gameObject;
 			display.particleSpeedStar = Particles("ParticleSpeedStar", d);
-			display.particleSlowStar = Particles("ParticleSlowStar", d);
 			display.particleCoinRain = Particles("ParticleCoinRain", d);
 			display.particleStarBlink = Particles("ParticleStarBlink", d);
-			display.select_circle1 = Sprite("SelectCircle1", d);
-			display.select_circle2 = Sprite("SelectCircle2", d);
+			display.select_circle1 = Build.Sprite("SelectCircle1", d);
+			display.select_circle2 = Build.Sprite("SelectCircle2", d);
 			daily.reward_display = Build.Fill(display);
 
 			Build.Fill(daily);
@@ -476,22 +474,23 @@ namespace Host
 			LevelUpPopup levelUp = Build.Inactive<LevelUpPopup>("LevelUpPopup", root);
 			Transform t = levelUp.transform;
 			levelUp.transform.position = new Vector3(0f, 0f, -20f);
-			levelUp.levelList = Text("LevelUp.Levels", t);
-			levelUp.rewardText = Text("LevelUp.Reward", t);
+			levelUp.levelList = Build.Text("LevelUp.Levels", t);
+			levelUp.rewardText = Build.Text("LevelUp.Reward", t);
 			levelUp.levels = levelUp.levelList.transform;
 			levelUp.downBelt = Node("LevelUp.DownBelt", t, 0f, -40f, -20f).transform;
-			levelUp.levelShine = Sprite("LevelUp.Shine", t).GetComponent<SpriteRenderer>();
-			levelUp.winCircle = Sprite("LevelUp.WinCircle", t);
-			levelUp.selectCircle = Sprite("LevelUp.SelectCircle", t);
+			levelUp.levelShine = Build.Sprite("LevelUp.Shine", t).GetComponent<SpriteRenderer>();
+			levelUp.winCircle = Build.Sprite("LevelUp.WinCircle", t);
+			levelUp.selectCircle = Build.Sprite("LevelUp.SelectCircle", t);
 			levelUp.particleStar = Particles("LevelUp.ParticleStar", t);
 			MenuButton("LevelUp.Collect", t, levelUp, "Collect", 0f, -250f, -40f);
 			Build.Fill(levelUp);
 			mc.levelUp = levelUp.gameObject;
 		}
 
-		// ---- small pieces: an object at a world place, art and text the scripts read ----
+		// ---- small pieces: an object at a world place, particles, the pin's sprites, buttons ----
 
-		static GameObject Node(string name, Transform parent, float x, float y, float z, bool active = true)
+		/// <summary>An object at a world place (x, y, z) under parent.</summary>
+		static GameObject Node(string name, Transform parent, float x, float y, float z = PaneZ, bool active = true)
 		{
 			GameObject go = Build.Object(name, parent);
 			go.transform.position = new Vector3(x, y, z);
@@ -499,67 +498,27 @@ namespace Host
 			return go;
 		}
 
-		static GameObject Sprite(string name, Transform parent)
-		{
-			GameObject go = Build.Object(name, parent, typeof(SpriteRenderer));
-			go.transform.localPosition = Vector3.zero;
-			return go;
-		}
-
-		static TextMesh Text(string name, Transform parent)
-		{
-			GameObject go = Build.Object(name, parent, typeof(MeshRenderer));
-			go.transform.localPosition = Vector3.zero;
-			return go.AddComponent<TextMesh>();
-		}
-
 		/// <summary>A particle system, kept off as the scripts expect until they burst it.</summary>
 		static GameObject Particles(string name, Transform parent)
 		{
-			GameObject go = Build.Object(name, parent, typeof(ParticleSystem), typeof(ParticleSystemRenderer));
-			go.transform.localPosition = Vector3.zero;
+			GameObject go = Build.Child(name, parent);
+			go.AddComponent<ParticleSystem>();
+			go.AddComponent<ParticleSystemRenderer>();
 			go.SetActive(false);
-			return go;
-		}
-
-		// Inside a prefab: positions are local.
-		static GameObject Local(string name, Transform parent)
-		{
-			GameObject go = Build.Object(name, parent);
-			go.transform.localPosition = Vector3.zero;
 			return go;
 		}
 
 		static GameObject LocalSprite(string name, Transform parent, bool active)
 		{
-			GameObject go = Sprite(name, parent);
+			GameObject go = Build.Sprite(name, parent);
 			go.SetActive(active);
 			return go;
 		}
 
-		/// <summary>
-		/// Builds the menu's panes (garage, upgrades, customize, shop, achievements, free car/promo keys,
-		/// options, rater popup, video slider) under menuRoot. Called by BuildMenu while MenuController2 is
-		/// still inactive (its Start has not run): it sits on menuRoot's own object, reach it with
-		/// menuRoot.GetComponent&lt;MenuController2&gt;() and set the pane fields there (shop, profile, freeCar);
-		/// BuildMenu then fills what is left (Build.Fill) and activates it. MenuController2's own popups
-		/// (popupBuy, popupBuy2, popupTwoButtons, popupOneButton, popupNoCash) are already built by BuildMenu
-		/// when this runs: read them from MenuController2, don't build them again.
-		/// Units: the interface camera is orthographic with orthographicSize 360 on a 1280x720 screen, so
-		/// one unit is one pixel, as the game's own positions assume (FirstScreen's avatars at x -359..371,
-		/// pins 295 apart): it sees x in [-640,640], y in [-360,360]; it sits at z=-100 and TouchManager
-		/// hits colliders up to 300 units away. Put buttons on layer MenuLayer (5) with MenuButton below
-		/// (a Build.Button with an 80-unit box), z between -60 and 0; the map's pins are at z=139, popups
-		/// built here at z=-20.
-		/// </summary>
-		static partial void BuildMenuPanes(Transform menuRoot, Camera interfaceCamera);
-
 		/// <summary>A menu Button on the interface camera's layer, at world (x, y, z), with a box of size units.</summary>
-		public static Button MenuButton(string name, Transform parent, MonoBehaviour control, string method, float x, float y, float z = -30f, float size = 80f)
+		static Button MenuButton(string name, Transform parent, MonoBehaviour control, string method, float x, float y, float z = PaneZ, float size = 80f)
 		{
-			Button button = Build.Button(name, parent, control, method, new Vector3(x, y, z), MenuLayer);
-			button.GetComponent<BoxCollider>().size = new Vector3(size, size, 1f);
-			return button;
+			return Build.Button<Button>(name, parent, control, method, new Vector3(x, y, z), size, MenuLayer);
 		}
 	}
 }

@@ -42,7 +42,7 @@ namespace Host
 		// ACHIEVEMENTS row (as PrefsContainer keeps them).
 		const int GarageCarCount = 10, DecalCount = 12, AchievementCount = 66;
 
-		static partial void BuildMenuPanes(Transform menuRoot, Camera interfaceCamera)
+		static void BuildMenuPanes(Transform menuRoot, Camera interfaceCamera)
 		{
 			MenuController2 mc = menuRoot.GetComponent<MenuController2>();
 
@@ -52,7 +52,7 @@ namespace Host
 
 			GarageSkillsHints hints = BuildGarageSkillsHints(menuRoot);
 			GarageTutorial tutorial = BuildGarageTutorial(menuRoot);
-			BuildGaragePane(menuRoot, interfaceCamera, hints);
+			BuildGaragePane(menuRoot, hints);
 			Build.Fill(tutorial);
 			mc.shop = BuildMenuShop(menuRoot, interfaceCamera);
 			BuildAchievementsPane(menuRoot, interfaceCamera);
@@ -62,10 +62,10 @@ namespace Host
 
 		// ---- garage ----
 
-		static void BuildGaragePane(Transform root, Camera cam, GarageSkillsHints hints)
+		static void BuildGaragePane(Transform root, GarageSkillsHints hints)
 		{
 			GaragePane garage = Build.Object("Garage", root).AddComponent<GaragePane>();
-			garage.pane = PaneObject("Garage.Pane", garage.transform, 0f, 0f);
+			garage.pane = Node("Garage.Pane", garage.transform, 0f, 0f);
 			Transform p = garage.pane.transform;
 
 			// The car and its turntable: dragging the free area turns the garage camera.
@@ -73,46 +73,44 @@ namespace Host
 			garage.pagination = new SpriteRenderer[garage.cars.Length];
 			for (int i = 0; i < garage.cars.Length; i++)
 			{
-				GameObject car = PaneObject("Garage.Car" + i, p, 0f, 0f);
+				GameObject car = Node("Garage.Car" + i, p, 0f, 0f);
 				GarageCar garageCar = car.AddComponent<GarageCar>();
 				garageCar.carRenderer = car.AddComponent<MeshRenderer>();
-				garageCar.tears = new GameObject[0];
 				car.SetActive(false);
 				garage.cars[i] = car;
 				garage.pagination[i] = PaneSprite("Garage.Page" + i, p, -225f + 50f * i, -330f);
 			}
-			garage.paginationSprite = PaneBlankSprites("Garage.PageSprite", 4);
-			GarageSlider slider = PaneObject("Garage.Slider", p, 0f, 0f, 0f).AddComponent<GarageSlider>();
-			Build.Box(slider.gameObject, slider.transform.position, 1f, MenuLayer).GetComponent<BoxCollider>().size = new Vector3(400f, 250f, 1f);
-			slider.cam = cam;
+			GarageSlider slider = Node("Garage.Slider", p, 0f, 0f, 0f).AddComponent<GarageSlider>();
+			slider.gameObject.layer = MenuLayer;
+			slider.gameObject.AddComponent<BoxCollider>().size = new Vector3(400f, 250f, 1f);
 			RotateGarageCam rotate = slider.gameObject.AddComponent<RotateGarageCam>();
-			rotate.cameraRotator = PaneObject("Garage.CameraRotator", p, 0f, 0f);
+			rotate.cameraRotator = Node("Garage.CameraRotator", p, 0f, 0f);
 			rotate.garageSlider = slider;
 			slider.rotateGarageCam = rotate;
 
 			// Car switching and buying: hidden while upgrades or customize are open.
-			garage.changeCar = PaneObject("Garage.ChangeCar", p, 0f, 0f);
+			garage.changeCar = Node("Garage.ChangeCar", p, 0f, 0f);
 			Transform c = garage.changeCar.transform;
 			garage.lArrow = MenuButton("Garage.Prev", c, garage, "PreviousCar", -560f, 0f).gameObject;
 			garage.rArrow = MenuButton("Garage.Next", c, garage, "NextCar", 560f, 0f).gameObject;
 			garage.upgradeBtn = MenuButton("Garage.Upgrade", c, garage, "OpenUpgrades", -400f, -260f).gameObject;
 			garage.upgradeMaxBtn = MenuButton("Garage.UpgradeMax", c, garage, "OpenUpgrades", -400f, -260f).gameObject;
 			garage.selectBtn = MenuButton("Garage.Select", c, garage, "SelectCar", 0f, -260f).gameObject;
-			garage.selectedBtn = PaneObject("Garage.Selected", c, 0f, -260f);
+			garage.selectedBtn = Node("Garage.Selected", c, 0f, -260f);
 			garage.buyBtn = MenuButton("Garage.Buy", c, garage, "TryBuyCar", 250f, -260f).gameObject;
-			garage.price = PaneText("Garage.Price", garage.buyBtn.transform);
+			garage.price = Build.Text("Garage.Price", garage.buyBtn.transform);
 			garage.buyPremiumBtn = MenuButton("Garage.BuyGold", c, garage, "TryBuyCarPremium", 450f, -260f).gameObject;
-			garage.premium = PaneText("Garage.Gold", garage.buyPremiumBtn.transform);
-			garage.lockBelt = PaneObject("Garage.LockBelt", c, 250f, -260f);
-			garage.lockBeltText = PaneText("Garage.LockText", garage.lockBelt.transform);
-			garage.indicator = PaneObject("Garage.NewCarIndicator", garage.transform, -500f, -240f, PaneZ, false);
+			garage.premium = Build.Text("Garage.Gold", garage.buyPremiumBtn.transform);
+			garage.lockBelt = Node("Garage.LockBelt", c, 250f, -260f);
+			garage.lockBeltText = Build.Text("Garage.LockText", garage.lockBelt.transform);
+			garage.indicator = Node("Garage.NewCarIndicator", garage.transform, -500f, -240f, PaneZ, false);
 
 			// The car's name, tier and skills (the icons open their hints).
-			garage.carInfo = PaneObject("Garage.CarInfo", p, 0f, 0f);
+			garage.carInfo = Node("Garage.CarInfo", p, 0f, 0f);
 			Transform info = garage.carInfo.transform;
-			garage.carName = PaneText("Garage.CarName", info);
-			garage.carTier = PaneText("Garage.CarTier", info);
-			garage.tierShort = PaneText("Garage.TierShort", info);
+			garage.carName = Build.Text("Garage.CarName", info);
+			garage.carTier = Build.Text("Garage.CarTier", info);
+			garage.tierShort = Build.Text("Garage.TierShort", info);
 			garage.carTierSprite = PaneSprite("Garage.TierSprite", info, 400f, 200f);
 			garage.carSkill = new SpriteRenderer[4];
 			for (int i = 0; i < 4; i++)
@@ -121,22 +119,22 @@ namespace Host
 			}
 			garage.upgradeSkill = MenuButton("Garage.UpgradeSkill", info, hints, "ShowUpgradeHint", -160f, 200f).gameObject.AddComponent<SpriteRenderer>();
 			garage.decalSkill = MenuButton("Garage.DecalSkill", info, hints, "ShowDecalHint", -60f, 200f).gameObject.AddComponent<SpriteRenderer>();
-			garage.decalSkillText = PaneText("Garage.DecalSkillText", garage.decalSkill.transform);
+			garage.decalSkillText = Build.Text("Garage.DecalSkillText", garage.decalSkill.transform);
 
 			// Stats: hidden in upgrades and customize.
-			garage.stats = PaneObject("Garage.Stats", p, 0f, 0f);
+			garage.stats = Node("Garage.Stats", p, 0f, 0f);
 			Transform s = garage.stats.transform;
-			garage.speedText = PaneText("Garage.Speed", s);
-			garage.nitroText = PaneText("Garage.Nitro", s);
-			garage.tankText = PaneText("Garage.Tank", s);
-			garage.speedBar = PaneObject("Garage.SpeedBar", s, 300f, 150f);
-			garage.nitroBar = PaneObject("Garage.NitroBar", s, 300f, 100f);
-			garage.tankBar = PaneObject("Garage.TankBar", s, 300f, 50f);
+			garage.speedText = Build.Text("Garage.Speed", s);
+			garage.nitroText = Build.Text("Garage.Nitro", s);
+			garage.tankText = Build.Text("Garage.Tank", s);
+			garage.speedBar = Node("Garage.SpeedBar", s, 300f, 150f);
+			garage.nitroBar = Node("Garage.NitroBar", s, 300f, 100f);
+			garage.tankBar = Node("Garage.TankBar", s, 300f, 50f);
 
 			garage.upgrades = BuildUpgradesPane(p);
 			garage.customize = BuildCustomizePane(p);
 
-			Build.Fill(garage);
+			Build.Fill(garage, "paginationSprite", 4);
 			garage.pane.SetActive(false);
 		}
 
@@ -148,13 +146,13 @@ namespace Host
 			hints.carHintText = new TextMesh[4];
 			for (int i = 0; i < 4; i++)
 			{
-				hints.carHint[i] = PaneObject("Garage.SkillHint" + (i + 1), t, -560f + 100f * i, 120f, PaneZ, false);
-				hints.carHintText[i] = PaneText("Garage.SkillHintText" + (i + 1), hints.carHint[i].transform);
+				hints.carHint[i] = Node("Garage.SkillHint" + (i + 1), t, -560f + 100f * i, 120f, PaneZ, false);
+				hints.carHintText[i] = Build.Text("Garage.SkillHintText" + (i + 1), hints.carHint[i].transform);
 			}
-			hints.upgradeHint = PaneObject("Garage.UpgradeSkillHint", t, -160f, 120f, PaneZ, false);
-			hints.upgradeHintText = PaneText("Garage.UpgradeSkillHintText", hints.upgradeHint.transform);
-			hints.decalHint = PaneObject("Garage.DecalSkillHint", t, -60f, 120f, PaneZ, false);
-			hints.decalHintText = PaneText("Garage.DecalSkillHintText", hints.decalHint.transform);
+			hints.upgradeHint = Node("Garage.UpgradeSkillHint", t, -160f, 120f, PaneZ, false);
+			hints.upgradeHintText = Build.Text("Garage.UpgradeSkillHintText", hints.upgradeHint.transform);
+			hints.decalHint = Node("Garage.DecalSkillHint", t, -60f, 120f, PaneZ, false);
+			hints.decalHintText = Build.Text("Garage.DecalSkillHintText", hints.decalHint.transform);
 			return Build.Fill(hints);
 		}
 
@@ -164,14 +162,14 @@ namespace Host
 		{
 			GarageTutorial tutorial = Build.Object("GarageTutorial", root).AddComponent<GarageTutorial>();
 			Transform t = tutorial.transform;
-			tutorial.hint = PaneObject("Garage.TutorialHint", t, 0f, 100f, PaneZ, false);
-			tutorial.hintText = PaneText("Garage.TutorialText", tutorial.hint.transform);
+			tutorial.hint = Node("Garage.TutorialHint", t, 0f, 100f, PaneZ, false);
+			tutorial.hintText = Build.Text("Garage.TutorialText", tutorial.hint.transform);
 			Button next = MenuButton("Garage.TutorialContinue", t, tutorial, "Continue", 0f, 0f, PaneErrorZ);
 			next.GetComponent<BoxCollider>().size = new Vector3(1200f, 540f, 1f);
 			tutorial.tutorialCollider = next.gameObject;
 			tutorial.tutorialCollider.SetActive(false);
 			tutorial.tutorialArrow = new GameObject[10];
-			for (int i = 0; i < 10; i++) tutorial.tutorialArrow[i] = PaneObject("Garage.TutorialArrow" + (i + 1), t, 0f, 0f, PaneZ, false);
+			for (int i = 0; i < 10; i++) tutorial.tutorialArrow[i] = Node("Garage.TutorialArrow" + (i + 1), t, 0f, 0f, PaneZ, false);
 			return tutorial;
 		}
 
@@ -181,25 +179,25 @@ namespace Host
 		{
 			UpgradesController up = Build.Inactive<UpgradesController>("Garage.Upgrades", pane);
 			Transform t = up.transform;
-			up.speedText = PaneText("Upgrades.SpeedValue", t);
-			up.nitroText = PaneText("Upgrades.NitroValue", t);
-			up.tankText = PaneText("Upgrades.TankValue", t);
-			up.speedUpgrade = PaneText("Upgrades.SpeedGain", t);
-			up.nitroUpgrade = PaneText("Upgrades.NitroGain", t);
-			up.tankUpgrade = PaneText("Upgrades.TankGain", t);
-			up.speedWithUpgrade = PaneText("Upgrades.SpeedWithUpgrade", t);
-			up.nitroWithUpgrade = PaneText("Upgrades.NitroWithUpgrade", t);
-			up.tankWithUpgrade = PaneText("Upgrades.TankWithUpgrade", t);
-			up.speedBar = PaneObject("Upgrades.SpeedBar", t, -300f, 100f);
-			up.nitroBar = PaneObject("Upgrades.NitroBar", t, 0f, 100f);
-			up.tankBar = PaneObject("Upgrades.TankBar", t, 300f, 100f);
+			up.speedText = Build.Text("Upgrades.SpeedValue", t);
+			up.nitroText = Build.Text("Upgrades.NitroValue", t);
+			up.tankText = Build.Text("Upgrades.TankValue", t);
+			up.speedUpgrade = Build.Text("Upgrades.SpeedGain", t);
+			up.nitroUpgrade = Build.Text("Upgrades.NitroGain", t);
+			up.tankUpgrade = Build.Text("Upgrades.TankGain", t);
+			up.speedWithUpgrade = Build.Text("Upgrades.SpeedWithUpgrade", t);
+			up.nitroWithUpgrade = Build.Text("Upgrades.NitroWithUpgrade", t);
+			up.tankWithUpgrade = Build.Text("Upgrades.TankWithUpgrade", t);
+			up.speedBar = Node("Upgrades.SpeedBar", t, -300f, 100f);
+			up.nitroBar = Node("Upgrades.NitroBar", t, 0f, 100f);
+			up.tankBar = Node("Upgrades.TankBar", t, 300f, 100f);
 
 			up.buySpeedBtn = MenuButton("Upgrades.Speed", t, up, "TryUpgradeSpeed", -300f, -260f).gameObject;
 			up.buyNitroBtn = MenuButton("Upgrades.Nitro", t, up, "TryUpgradeNitro", 0f, -260f).gameObject;
 			up.buyTankBtn = MenuButton("Upgrades.Tank", t, up, "TryUpgradeTank", 300f, -260f).gameObject;
-			up.speedUpgradePrice = PaneText("Upgrades.SpeedPrice", up.buySpeedBtn.transform);
-			up.nitroUpgradePrice = PaneText("Upgrades.NitroPrice", up.buyNitroBtn.transform);
-			up.tankUpgradePrice = PaneText("Upgrades.TankPrice", up.buyTankBtn.transform);
+			up.speedUpgradePrice = Build.Text("Upgrades.SpeedPrice", up.buySpeedBtn.transform);
+			up.nitroUpgradePrice = Build.Text("Upgrades.NitroPrice", up.buyNitroBtn.transform);
+			up.tankUpgradePrice = Build.Text("Upgrades.TankPrice", up.buyTankBtn.transform);
 			up.btnCashIcon = new GameObject[]
 			{
 				PaneSprite("Upgrades.SpeedCash", up.buySpeedBtn.transform, -300f, -260f).gameObject,
@@ -210,9 +208,9 @@ namespace Host
 			up.speedUIUpgrade = new GameObject[] { up.buySpeedBtn };
 			up.nitroUIUpgrade = new GameObject[] { up.buyNitroBtn };
 			up.tankUIUpgrade = new GameObject[] { up.buyTankBtn };
-			up.speedUIUpgraded = new GameObject[] { PaneObject("Upgrades.SpeedMaxed", t, -300f, -260f, PaneZ, false) };
-			up.nitroUIUpgraded = new GameObject[] { PaneObject("Upgrades.NitroMaxed", t, 0f, -260f, PaneZ, false) };
-			up.tankUIUpgraded = new GameObject[] { PaneObject("Upgrades.TankMaxed", t, 300f, -260f, PaneZ, false) };
+			up.speedUIUpgraded = new GameObject[] { Node("Upgrades.SpeedMaxed", t, -300f, -260f, PaneZ, false) };
+			up.nitroUIUpgraded = new GameObject[] { Node("Upgrades.NitroMaxed", t, 0f, -260f, PaneZ, false) };
+			up.tankUIUpgraded = new GameObject[] { Node("Upgrades.TankMaxed", t, 300f, -260f, PaneZ, false) };
 
 			up.speedSprites = UpgradeLevelSprites("Upgrades.SpeedLevel", t, -300f);
 			up.nitroSprites = UpgradeLevelSprites("Upgrades.NitroLevel", t, 0f);
@@ -239,7 +237,7 @@ namespace Host
 		static GameObject[] UpgradeStars(string name, Transform parent, float x)
 		{
 			GameObject[] stars = new GameObject[3];
-			for (int i = 0; i < 3; i++) stars[i] = PaneObject(name + (i + 1), parent, x - 40f + 40f * i, -160f, PaneZ, false);
+			for (int i = 0; i < 3; i++) stars[i] = Node(name + (i + 1), parent, x - 40f + 40f * i, -160f, PaneZ, false);
 			return stars;
 		}
 
@@ -250,13 +248,12 @@ namespace Host
 			CustomizeController cust = Build.Inactive<CustomizeController>("Garage.Customize", pane);
 			Transform t = cust.transform;
 			cust.lArrowColor = MenuButton("Customize.PrevColor", t, cust, "PreviousColor", -560f, 80f).gameObject;
-			cust.colorBall = PaneObject("Customize.ColorBall", t, -460f, 140f);
+			cust.colorBall = Node("Customize.ColorBall", t, -460f, 140f);
 			cust.colorBall.AddComponent<MeshRenderer>();
 			MenuButton("Customize.EquipColor", t, cust, "EquipColor", -460f, 80f);
 			cust.rArrowColor = MenuButton("Customize.NextColor", t, cust, "NextColor", -360f, 80f).gameObject;
 
 			cust.lArrowDecal = MenuButton("Customize.PrevDecal", t, cust, "PreviousDecal", -560f, -40f).gameObject;
-			cust.decalBall = PaneSprite("Customize.DecalBall", t, -460f, -40f);
 			cust.rArrowDecal = MenuButton("Customize.NextDecal", t, cust, "NextDecal", -360f, -40f).gameObject;
 
 			cust.lArrowDecalColor = MenuButton("Customize.PrevDecalColor", t, cust, "PreviousDecalColor", -560f, -150f).gameObject;
@@ -264,20 +261,16 @@ namespace Host
 			cust.rArrowDecalColor = MenuButton("Customize.NextDecalColor", t, cust, "NextDecalColor", -360f, -150f).gameObject;
 
 			cust.selectBtn = MenuButton("Customize.EquipDecal", t, cust, "EquipDecal", 100f, -260f).gameObject;
-			cust.selectedBtn = PaneObject("Customize.DecalEquipped", t, 100f, -260f);
+			cust.selectedBtn = Node("Customize.DecalEquipped", t, 100f, -260f);
 			cust.buyDecal = MenuButton("Customize.BuyDecal", t, cust, "TryBuyDecal", 300f, -260f).gameObject;
-			cust.BuyDecalBtnPrice = PaneText("Customize.DecalPrice", cust.buyDecal.transform);
+			cust.BuyDecalBtnPrice = Build.Text("Customize.DecalPrice", cust.buyDecal.transform);
 			cust.buyPremiumDecal = MenuButton("Customize.BuyDecalGold", t, cust, "TryBuyDecal", 500f, -260f).gameObject;
-			cust.BuyDecalPremiumBtnPrice = PaneText("Customize.DecalGoldPrice", cust.buyPremiumDecal.transform);
-			cust.decalsBuyBtn = cust.buyDecal;
-			cust.decalsBuyPremiumBtn = cust.buyPremiumDecal;
-			cust.decalsEquipBtn = cust.selectBtn;
+			cust.BuyDecalPremiumBtnPrice = Build.Text("Customize.DecalGoldPrice", cust.buyPremiumDecal.transform);
 
 			cust.decalSkill = PaneSprite("Customize.DecalSkill", t, 300f, 100f);
-			cust.decalSkillText = PaneText("Customize.DecalSkillText", cust.decalSkill.transform);
+			cust.decalSkillText = Build.Text("Customize.DecalSkillText", cust.decalSkill.transform);
 			cust.pagination = new SpriteRenderer[DecalCount + 1];
 			for (int i = 0; i < cust.pagination.Length; i++) cust.pagination[i] = PaneSprite("Customize.Page" + i, t, -300f + 50f * i, -330f);
-			cust.decalsSprite = PaneBlankSprites("Customize.DecalSprite", DecalCount);
 			Build.Fill(cust);
 			return cust.gameObject;
 		}
@@ -293,11 +286,11 @@ namespace Host
 			MenuButton("Shop.GoldTab", t, shop, "ShowPremiumPane", -150f, 200f);
 			MenuButton("Shop.CashTab", t, shop, "ShowMoneyPane", 150f, 200f);
 
-			ShopSwipe swipe = PaneObject("Shop.Strip", t, 0f, 0f).AddComponent<ShopSwipe>();
+			ShopSwipe swipe = Node("Shop.Strip", t, 0f, 0f).AddComponent<ShopSwipe>();
 			swipe.swipeCamera = cam;
 			swipe.lm = 1 << MenuLayer;
-			swipe.lMinBorder = PaneObject("Shop.StripMin", t, -600f, 0f);
-			swipe.rMaxBorder = PaneObject("Shop.StripMax", t, 600f, 0f);
+			swipe.lMinBorder = Node("Shop.StripMin", t, -600f, 0f);
+			swipe.rMaxBorder = Node("Shop.StripMax", t, 600f, 0f);
 			shop.swipe = Build.Fill(swipe);
 
 			shop.price = new TextMesh[8];
@@ -312,17 +305,17 @@ namespace Host
 
 		static GameObject MenuShopTab(ShopPaneController shop, string name, string doubleCash, string pack, int tab)
 		{
-			GameObject pane = PaneObject(name, shop.transform, 0f, 0f);
+			GameObject pane = Node(name, shop.transform, 0f, 0f);
 			Transform t = pane.transform;
 			shop.doubleCashBtnGold[tab] = MenuButton(doubleCash, t, shop, "TryBuy1", -500f, 50f).gameObject;
-			shop.doubleCashBtnDark[tab] = PaneObject(doubleCash + "Owned", t, -500f, 50f, PaneZ, false);
-			shop.price[tab] = PaneText(doubleCash + "Price", shop.doubleCashBtnGold[tab].transform);
+			shop.doubleCashBtnDark[tab] = Node(doubleCash + "Owned", t, -500f, 50f, PaneZ, false);
+			shop.price[tab] = Build.Text(doubleCash + "Price", shop.doubleCashBtnGold[tab].transform);
 			for (int i = 0; i < 6; i++)
 			{
 				Button button = MenuButton(pack + (i + 1), t, shop, "TryBuy" + (i + 2), -250f + 250f * (i % 3), i < 3 ? 50f : -150f);
 				// Slots 2..7 show the gold packs' store prices.
-				if (tab == 0) shop.price[i + 2] = PaneText(pack + (i + 1) + "Price", button.transform);
-				else PaneText(pack + (i + 1) + "Price", button.transform);
+				if (tab == 0) shop.price[i + 2] = Build.Text(pack + (i + 1) + "Price", button.transform);
+				else Build.Text(pack + (i + 1) + "Price", button.transform);
 			}
 			return pane;
 		}
@@ -334,28 +327,28 @@ namespace Host
 		static void BuildAchievementsPane(Transform root, Camera cam)
 		{
 			AchievementsPane pane = Build.Object("Achievements", root).AddComponent<AchievementsPane>();
-			pane.pane = PaneObject("Achievements.Pane", pane.transform, 0f, 0f);
-			SwipeVertical list = PaneObject("Achievements.List", pane.pane.transform, 0f, -368f).AddComponent<SwipeVertical>();
+			pane.pane = Node("Achievements.Pane", pane.transform, 0f, 0f);
+			SwipeVertical list = Node("Achievements.List", pane.pane.transform, 0f, -368f).AddComponent<SwipeVertical>();
 			list.swipeCamera = cam;
 			list.lm = 1 << MenuLayer;
-			list.uMinBorder = PaneObject("Achievements.ListTop", pane.pane.transform, 0f, -368f);
-			list.dMaxBorder = PaneObject("Achievements.ListBottom", pane.pane.transform, 0f, 9000f);
+			list.uMinBorder = Node("Achievements.ListTop", pane.pane.transform, 0f, -368f);
+			list.dMaxBorder = Node("Achievements.ListBottom", pane.pane.transform, 0f, 9000f);
 			pane.swipe = Build.Fill(list);
 
 			pane.achievementBox = new AchievementBox[AchievementCount];
 			for (int i = 0; i < AchievementCount; i++)
 			{
 				float y = -368f + 568f - 150f * i;
-				AchievementBox box = PaneObject("Achievements.Box" + i, list.transform, 0f, y).AddComponent<AchievementBox>();
+				AchievementBox box = Node("Achievements.Box" + i, list.transform, 0f, y).AddComponent<AchievementBox>();
 				Transform b = box.transform;
-				box.achievName = PaneText("Achievements.Name" + i, b);
-				box.description = PaneText("Achievements.Description" + i, b);
-				box.barValue = PaneText("Achievements.Progress" + i, b);
-				box.rewardText = PaneText("Achievements.Reward" + i, b);
-				box.progressBar = PaneObject("Achievements.Bar" + i, b, 0f, y);
-				box.rewardButton = PaneButton<AchievClaimButton>("Achievements.Claim" + i, b, box, "ClaimReward", 400f, y, PaneZ).gameObject;
-				box.rewardButtonUnactive = PaneObject("Achievements.ClaimLater" + i, b, 400f, y);
-				box.checkIcon = PaneObject("Achievements.Claimed" + i, b, 400f, y, PaneZ, false);
+				box.achievName = Build.Text("Achievements.Name" + i, b);
+				box.description = Build.Text("Achievements.Description" + i, b);
+				box.barValue = Build.Text("Achievements.Progress" + i, b);
+				box.rewardText = Build.Text("Achievements.Reward" + i, b);
+				box.progressBar = Node("Achievements.Bar" + i, b, 0f, y);
+				box.rewardButton = Build.Button<AchievClaimButton>("Achievements.Claim" + i, b, box, "ClaimReward", new Vector3(400f, y, PaneZ), 80f, MenuLayer).gameObject;
+				box.rewardButtonUnactive = Node("Achievements.ClaimLater" + i, b, 400f, y);
+				box.checkIcon = Node("Achievements.Claimed" + i, b, 400f, y, PaneZ, false);
 				pane.achievementBox[i] = Build.Fill(box);
 			}
 			Build.Fill(pane);
@@ -369,40 +362,40 @@ namespace Host
 		static void BuildFreeCarPane(Transform root, MenuController2 mc)
 		{
 			FreeCarPane free = Build.Object("FreeCar", root).AddComponent<FreeCarPane>();
-			free.pane = PaneObject("FreeCar.Pane", free.transform, 0f, 0f);
+			free.pane = Node("FreeCar.Pane", free.transform, 0f, 0f);
 			Transform p = free.pane.transform;
-			free.car = PaneObject("FreeCar.Car", p, 0f, 150f);
-			free.cash = PaneObject("FreeCar.Cash", p, 0f, 150f);
-			free.cashText = PaneText("FreeCar.CashText", free.cash.transform);
-			free.cashText2 = PaneText("FreeCar.CashAmount", free.cash.transform);
-			free.howToGet = PaneText("FreeCar.HowToGet", p);
-			free.rays = PaneObject("FreeCar.Rays", p, 0f, 150f).transform;
-			free.rays2 = PaneObject("FreeCar.Rays2", p, 0f, 150f).transform;
+			free.car = Node("FreeCar.Car", p, 0f, 150f);
+			free.cash = Node("FreeCar.Cash", p, 0f, 150f);
+			free.cashText = Build.Text("FreeCar.CashText", free.cash.transform);
+			free.cashText2 = Build.Text("FreeCar.CashAmount", free.cash.transform);
+			free.howToGet = Build.Text("FreeCar.HowToGet", p);
+			free.rays = Node("FreeCar.Rays", p, 0f, 150f).transform;
+			free.rays2 = Node("FreeCar.Rays2", p, 0f, 150f).transform;
 
 			// The popup is always active, so its Start runs before the pane first opens (FreeCarPane.Open refreshes
 			// it); the key controller is on the pane, so its Start (which reads CarsData) waits for the first opening.
-			PromoKeyPopup popup = PaneObject("PromoKey", free.transform, 0f, 0f).AddComponent<PromoKeyPopup>();
+			PromoKeyPopup popup = Node("PromoKey", free.transform, 0f, 0f).AddComponent<PromoKeyPopup>();
 			popup.promoKeyController = free.pane.AddComponent<PromoKeyController>();
 			popup.noKeyItems = new GameObject[] { MenuButton("FreeCar.GenerateKey", p, popup, "GeneratePlayerKey", -400f, -150f).gameObject };
-			GameObject ownKey = PaneObject("FreeCar.OwnKey", p, -400f, -150f);
-			popup.playerPublicKeyText = PaneText("FreeCar.OwnKeyText", ownKey.transform);
+			GameObject ownKey = Node("FreeCar.OwnKey", p, -400f, -150f);
+			popup.playerPublicKeyText = Build.Text("FreeCar.OwnKeyText", ownKey.transform);
 			popup.keyItems = new GameObject[] { ownKey };
 			popup.keyLock = new GameObject[3];
-			for (int i = 0; i < 3; i++) popup.keyLock[i] = PaneObject("FreeCar.KeyUsed" + (i + 1), p, 250f + 100f * i, -50f, PaneZ, false);
+			for (int i = 0; i < 3; i++) popup.keyLock[i] = Node("FreeCar.KeyUsed" + (i + 1), p, 250f + 100f * i, -50f, PaneZ, false);
 			free.enterKeyObj = new GameObject[] { MenuButton("FreeCar.EnterKey", p, free, "ShowNewKeyPopup", 400f, -150f).gameObject };
-			free.allKeysObj = new GameObject[] { PaneObject("FreeCar.AllKeysUsed", p, 400f, -150f, PaneZ, false) };
+			free.allKeysObj = new GameObject[] { Node("FreeCar.AllKeysUsed", p, 400f, -150f, PaneZ, false) };
 
-			free.newKeyPopup = PaneObject("FreeCar.NewKeyPopup", p, 0f, 0f, PanePopupZ);
+			free.newKeyPopup = Node("FreeCar.NewKeyPopup", p, 0f, 0f, PanePopupZ);
 			Transform n = free.newKeyPopup.transform;
 			Button field = MenuButton("FreeCar.KeyField", n, popup, "EnterNewKey", 0f, 50f, PanePopupZ);
-			popup.newKeyText = PaneText("FreeCar.KeyText", field.transform);
+			popup.newKeyText = Build.Text("FreeCar.KeyText", field.transform);
 			popup.newKeyText.text = "TAP TO ENTER";
 			MenuButton("FreeCar.SubmitKey", n, popup, "SubmitNewKey", 0f, -100f, PanePopupZ);
 
-			free.errorPopup = PaneObject("FreeCar.ErrorPopup", p, 0f, 0f, PaneErrorZ);
+			free.errorPopup = Node("FreeCar.ErrorPopup", p, 0f, 0f, PaneErrorZ);
 			Transform e = free.errorPopup.transform;
-			popup.errorTitle = PaneText("FreeCar.ErrorTitle", e);
-			popup.errorText = PaneText("FreeCar.ErrorText", e);
+			popup.errorTitle = Build.Text("FreeCar.ErrorTitle", e);
+			popup.errorText = Build.Text("FreeCar.ErrorText", e);
 			MenuButton("FreeCar.ErrorOk", e, mc, "Back", 0f, -250f, PaneErrorZ);
 
 			Build.Fill(popup.promoKeyController);
@@ -420,15 +413,14 @@ namespace Host
 		static void BuildOptionsPane(Transform root)
 		{
 			OptionsPane options = Build.Object("Options", root).AddComponent<OptionsPane>();
-			options.pane = PaneObject("Options.Pane", options.transform, 0f, 0f);
+			options.pane = Node("Options.Pane", options.transform, 0f, 0f);
 			Transform p = options.pane.transform;
 			MenuButton("Options.ChooseSteering", p, options, "ChooseSteering", -450f, 200f);
 			options.currentSteering = PaneSprite("Options.CurrentSteering", p, -300f, 200f);
-			options.steeringTitle = PaneText("Options.SteeringTitle", p);
-			options.steeringDescription = PaneText("Options.SteeringDescription", p);
-			options.steeringSprite = PaneBlankSprites("Options.SteeringSprite", 5);
+			options.steeringTitle = Build.Text("Options.SteeringTitle", p);
+			options.steeringDescription = Build.Text("Options.SteeringDescription", p);
 
-			options.steeringType = PaneObject("Options.SteeringChooser", p, 0f, 0f, PanePopupZ);
+			options.steeringType = Node("Options.SteeringChooser", p, 0f, 0f, PanePopupZ);
 			Transform s = options.steeringType.transform;
 			string[] modes = { "Buttons", "ButtonsAuto", "Tilt", "TiltAuto", "Pad", "PadAuto" };
 			options.selectBtn = new GameObject[6];
@@ -437,7 +429,7 @@ namespace Host
 			{
 				float x = -300f + 300f * (i % 3), y = i < 3 ? -200f : -300f;
 				options.selectBtn[i] = MenuButton("Options.Steering" + modes[i], s, options, "SetSteering" + (i + 1), x, y, PanePopupZ).gameObject;
-				options.selectedBtn[i] = PaneObject("Options.Steering" + modes[i] + "Selected", s, x, y, PanePopupZ, false);
+				options.selectedBtn[i] = Node("Options.Steering" + modes[i] + "Selected", s, x, y, PanePopupZ, false);
 			}
 			MenuButton("Options.SteeringClose", s, options, "BackButtonAction", 500f, -250f, PanePopupZ);
 			options.steeringType.SetActive(false);
@@ -446,9 +438,9 @@ namespace Host
 			OptionsSlider("Options.Music", p, SliderVert.SliderType.music, 100f);
 			OptionsSlider("Options.Sensitivity", p, SliderVert.SliderType.sensitivity, 0f);
 
-			options.inputBindingGroup = PaneObject("Options.PadBinding", p, -450f, 50f);
+			options.inputBindingGroup = Node("Options.PadBinding", p, -450f, 50f);
 			MenuButton("Options.Rebind", options.inputBindingGroup.transform, options, "RebindAction", -450f, 50f);
-			options.inputNoControllerLabel = PaneText("Options.NoController", options.inputBindingGroup.transform).gameObject;
+			options.inputNoControllerLabel = Build.Text("Options.NoController", options.inputBindingGroup.transform).gameObject;
 
 			InputBindingWindow window = Build.Inactive<InputBindingWindow>("Options.BindingWindow", p);
 			Transform w = window.transform;
@@ -457,13 +449,13 @@ namespace Host
 			for (int i = 0; i < 4; i++)
 			{
 				Button detect = MenuButton("Binding." + keys[i], w, window, "Detect" + keys[i], -450f + 300f * i, -200f, PanePopupZ);
-				window.bindingLabels[(int)System.Enum.Parse(typeof(GameKey), keys[i])] = PaneText("Binding." + keys[i] + "Keys", detect.transform);
+				window.bindingLabels[(int)System.Enum.Parse(typeof(GameKey), keys[i])] = Build.Text("Binding." + keys[i] + "Keys", detect.transform);
 			}
 			MenuButton("Binding.Close", w, options, "BackButtonAction", -500f, -300f, PanePopupZ);
 			options.inputBindingWindow = Build.Fill(window);
 
 			MenuButton("Options.Restore", p, options, "Restore", -450f, -100f);
-			Build.Fill(options);
+			Build.Fill(options, "steeringSprite", 5);
 			options.pane.SetActive(false);
 		}
 
@@ -476,9 +468,9 @@ namespace Host
 			slider.type = type;
 			slider.minX = -150f;
 			slider.maxX = 150f;
-			slider.bar = PaneObject(name + "Bar", slider.transform, 150f, y).transform;
-			GameObject handle = PaneObject(name, slider.transform, 450f, y);
-			Build.Box(handle, handle.transform.position, 60f, MenuLayer);
+			slider.bar = Node(name + "Bar", slider.transform, 150f, y).transform;
+			GameObject handle = Node(name, slider.transform, 450f, y);
+			Build.Box(handle, 60f, MenuLayer);
 			handle.AddComponent<GameSliderButton>().slider = slider;
 			slider.handle = handle.transform;
 			slider.gameObject.SetActive(true);
@@ -486,48 +478,9 @@ namespace Host
 
 		// ---- small pieces ----
 
-		/// <summary>An object at a world place (x, y, z) under parent.</summary>
-		static GameObject PaneObject(string name, Transform parent, float x, float y, float z = PaneZ, bool active = true)
-		{
-			GameObject go = Build.Object(name, parent);
-			go.transform.position = new Vector3(x, y, z);
-			go.SetActive(active);
-			return go;
-		}
-
-		/// <summary>A text at its parent's place.</summary>
-		static TextMesh PaneText(string name, Transform parent)
-		{
-			GameObject go = Build.Object(name, parent);
-			go.transform.localPosition = Vector3.zero;
-			return go.AddComponent<TextMesh>();
-		}
-
 		static SpriteRenderer PaneSprite(string name, Transform parent, float x, float y)
 		{
-			return PaneObject(name, parent, x, y).AddComponent<SpriteRenderer>();
-		}
-
-		static Sprite[] PaneBlankSprites(string name, int n)
-		{
-			Sprite[] sprites = new Sprite[n];
-			for (int i = 0; i < n; i++) sprites[i] = new Sprite { name = name + i };
-			return sprites;
-		}
-
-		/// <summary>A button of a Button subclass (e.g. AchievClaimButton) wired as the scene wires Buttons.</summary>
-		static T PaneButton<T>(string name, Transform parent, MonoBehaviour control, string method, float x, float y, float z) where T : Button
-		{
-			GameObject go = Build.Object(name, parent);
-			go.SetActive(false);
-			T button = go.AddComponent<T>();
-			button.control = control;
-			button.methodName = method;
-			button.activeObject = go;
-			Build.Box(go, new Vector3(x, y, z), 80f, MenuLayer);
-			Build.Fill(button);
-			go.SetActive(true);
-			return button;
+			return Node(name, parent, x, y).AddComponent<SpriteRenderer>();
 		}
 	}
 }

@@ -1,5 +1,5 @@
-// The prefabs the game loads by name (Resources.Load) or instantiates, registered with the engine stand-in.
-// Each area registers its own: the menu's in SceneMenu.cs (RegisterMenuPrefabs), the race's in SceneRace.cs
+// The prefabs the game loads by name (Resources.Load) or instantiates, registered with the engine stand-in: the
+// pad-navigation cursor here, the menu's in SceneMenu.cs (RegisterMenuPrefabs), the race's in SceneRace.cs
 // (RegisterRacePrefabs).
 using UnityEngine;
 using UnityEngine.Hosting;
@@ -9,10 +9,6 @@ namespace Host
 {
 	public static partial class Scenes
 	{
-		static partial void RegisterMenuPrefabs();
-
-		static partial void RegisterRacePrefabs();
-
 		static void RegisterPrefabs()
 		{
 			Engine.RegisterPrefab("NavigationVisualizer", NavigationVisualizerPrefab);
@@ -20,13 +16,12 @@ namespace Host
 			RegisterRacePrefabs();
 		}
 
-		/// <summary>The pad-navigation cursor NavigationManager.Create spawns: the indicator and the debug
-		/// priority text (off, as debugEnabled is).</summary>
+		/// <summary>The pad-navigation cursor NavigationManager.Create spawns, with its debug priority text off (as
+		/// debugEnabled is).</summary>
 		static GameObject NavigationVisualizerPrefab()
 		{
 			GameObject go = Build.Object("NavigationVisualizer");
 			NavigationVisualizer visualizer = go.AddComponent<NavigationVisualizer>();
-			visualizer.indicator = Build.Object("NavigationVisualizer.Indicator", go.transform).transform;
 			GameObject priority = Build.Object("NavigationVisualizer.Priority", go.transform);
 			priority.SetActive(false);
 			visualizer.priorityDisplay = priority.AddComponent<TextMesh>();

@@ -11,14 +11,14 @@ namespace Host
 	public static partial class Scenes
 	{
 		/// <summary>The race interface camera's layer (MultiTouchManager): every race button is on it.</summary>
-		public const int RaceLayer = 8;
+		const int RaceLayer = 8;
 
 		/// <summary>The layer of traffic, road works and the player car: the scripts' raycasts use mask 512.</summary>
-		public const int TrafficLayer = 9;
+		const int TrafficLayer = 9;
 
 		/// <summary>Where the race interface sits in the world, far from the road. Its camera is orthographic with
 		/// orthographicSize 360 (one unit a pixel of the 1280x720 screen) at GUI + (0, 0, -100).</summary>
-		public static readonly Vector3 Gui = new Vector3(-10000f, 0f, 0f);
+		static readonly Vector3 Gui = new Vector3(-10000f, 0f, 0f);
 
 		/// <summary>Lane edges on the road, from the left (high z) to the right: lane i lies between edge i and i+1.</summary>
 		static readonly float[] LaneEdges = { 8.2f, 4.1f, 0f, -4.1f, -8.2f };
@@ -32,7 +32,7 @@ namespace Host
 		const float TwoLaneWidth = 7.9f;
 
 		/// <summary>The player car prefabs by CARS name (Prefabs/PlayerCars2/NAME); Car_44 is the daily race's car.</summary>
-		public static readonly string[] PlayerCars = { "Car_01", "Car_02", "Car_03", "Car_04", "Car_05", "Car_06", "Car_07", "Car_08", "Car_09", "Car_10", "Car_44" };
+		static readonly string[] PlayerCars = { "Car_01", "Car_02", "Car_03", "Car_04", "Car_05", "Car_06", "Car_07", "Car_08", "Car_09", "Car_10", "Car_44" };
 
 		// Names for `tap`: Boosts.Start, Boosts.Magnet, Boosts.Cash, Boosts.Turbo, Boosts.Nitro, Boosts.Random,
 		// Boosts.Info, Boosts.Skip; Race.Left, Race.Right, Race.Gas, Race.Brake, Race.Nitro (hold them), Race.Pause,
@@ -47,29 +47,25 @@ namespace Host
 
 		static void BuildRace()
 		{
-			// The prefabs the scene's scripts hold (each built once, on its first load).
-			RacePrefabs prefabs = LoadRacePrefabs();
-
 			Transform road = BuildRoad();
 			Camera mainCamera = BuildRaceCamera();
-			GameController gc = BuildGameController(road, prefabs);
+			GameController gc = BuildGameController(road);
 			PoliceCar police = BuildPolice();
-			gc.policeCar = police.gameObject;
 			gc.police = police.gameObject;
-			BuildTraffic(prefabs);
+			BuildTraffic();
 
 			CamTest camTest = Build.Object("CamTest").AddComponent<CamTest>();
 			camTest.carCamera = gc.carCamera;
 
 			Transform gui = BuildRaceInterfaceCamera();
-			GameInterface hud = BuildHud(gui, gc, camTest, prefabs);
+			GameInterface hud = BuildHud(gui, gc, camTest);
 			GamePopupsController popups = BuildRacePopups(gui, hud);
 			BuildBoosts(gui, gc, popups);
 			BuildRepairPopups(gui, gc, popups);
 			BuildPause(gui, hud);
 			BuildRaceOptions(gui, hud);
 			BuildResults(gui, hud, popups);
-			BuildTutorial(gui, prefabs);
+			BuildTutorial(gui);
 			BuildPoliceCatch(gc, mainCamera);
 
 			Build.Object("OverTake").AddComponent<OverTake>();
@@ -81,40 +77,16 @@ namespace Host
 
 		// ---- the prefabs ----
 
-		/// <summary>The templates the scene's scripts instantiate.</summary>
-		class RacePrefabs
-		{
-			public GameObject star, coin2, coin3, canister, letter, gear, logo;
-			public GameObject[] wordLetters;
-			public GameObject wordGear, wordLogo;
-		}
-
+		/// <summary>The template registered under that path (built once, on its first load).</summary>
 		static GameObject Prefab(string path)
 		{
 			return (GameObject)Resources.Load(path);
 		}
 
-		static RacePrefabs LoadRacePrefabs()
-		{
-			RacePrefabs p = new RacePrefabs();
-			p.star = Prefab("Race/Star");
-			p.coin2 = Prefab("Race/Coin2");
-			p.coin3 = Prefab("Race/Coin3");
-			p.canister = Prefab("Race/Canister");
-			p.letter = Prefab("Race/Letter");
-			p.gear = Prefab("Race/Gear");
-			p.logo = Prefab("Race/Logo");
-			p.wordLetters = new GameObject[9];
-			for (int i = 0; i < 9; i++) p.wordLetters[i] = Prefab("Race/Word" + LetterNames[i]);
-			p.wordGear = Prefab("Race/WordGear");
-			p.wordLogo = Prefab("Race/WordLogo");
-			return p;
-		}
-
 		/// <summary>The letters in GameController.SetWord's numbering.</summary>
 		static readonly string[] LetterNames = { "A", "C", "E", "G", "I", "N", "R", "W", "D" };
 
-		static partial void RegisterRacePrefabs()
+		static void RegisterRacePrefabs()
 		{
 			foreach (string car in PlayerCars)
 			{
@@ -197,13 +169,11 @@ namespace Host
 			go.AddComponent<PlayerCarCollision>();
 			go.AddComponent<PlayerCarColor>();
 			go.AddComponent<EngineSoundController>();
-			car.carName = name;
 			car.carCollider = box;
 			// The pause between gears until nitro sets its own (GAME_PARAMETERS timeToChangeGear).
 			car.changeGearTime = 0.3f;
-			car.wheelObjs = new Transform[0];
 
-			GameObject all = At(name + ".All", go.transform);
+			GameObject all = Build.Child(name + ".All", go.transform);
 			all.AddComponent<Animation>();
 			car.carAll = all.transform;
 			GameObject body = Build.Object(name + ".Body", all.transform, typeof(MeshRenderer));
@@ -215,15 +185,9 @@ namespace Host
 			car.setRotationGlass = glass.AddComponent<SetRotation>();
 			car.lightsFront = Off(name + ".LightsFront", all.transform);
 			car.lightsBack = Off(name + ".LightsBack", all.transform);
-			car.singalRed = Off(name + ".SignalRed", all.transform);
-			car.signalBlue = Off(name + ".SignalBlue", all.transform);
 			car.nitroFlame = new GameObject[] { Off(name + ".NitroFlame1", all.transform), Off(name + ".NitroFlame2", all.transform) };
-			car.carShadow = At(name + ".Shadow", all.transform);
-			car.smoke = At(name + ".Smoke", all.transform);
-			car.nitroShield = Off(name + ".NitroShield", all.transform);
-			GameObject emp = At(name + ".EmpSpot", go.transform);
-			emp.transform.localPosition = new Vector3(0f, 1.6f, 0f);
-			car.EmpSpot = emp.transform;
+			car.smoke = Build.Child(name + ".Smoke", all.transform);
+			car.EmpSpot = Build.Child(name + ".EmpSpot", go.transform, new Vector3(0f, 1.6f, 0f)).transform;
 			car.explosive = Prefab("Race/Explosion");
 			Build.Fill(car);
 			// Filling would lend it a traffic car of the scene; the car being pushed aside is set by the game.
@@ -248,7 +212,6 @@ namespace Host
 			car.acceleration = 10f;
 			car.breakPower = 30f;
 			car.turnSpeed = 8f;
-			car.wheelObjs = new Transform[0];
 			MeshRenderer body = Build.Object(name + ".Body", go.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
 			car.carBodys = new Renderer[] { body };
 			car.bodyMat = body;
@@ -258,9 +221,8 @@ namespace Host
 			car.frontLight = Off(name + ".FrontLight", go.transform);
 			car.directionLightLeft = new GameObject[] { Off(name + ".LeftSignal", go.transform) };
 			car.directionLightRight = new GameObject[] { Off(name + ".RightSignal", go.transform) };
-			car.coinSpotF = new Transform[] { At(name + ".CoinSpotF", go.transform).transform };
-			car.coinSpotB = new Transform[] { At(name + ".CoinSpotB", go.transform).transform };
-			car.secondTexture = new Texture[0];
+			car.coinSpotF = new Transform[] { Build.Child(name + ".CoinSpotF", go.transform).transform };
+			car.coinSpotB = new Transform[] { Build.Child(name + ".CoinSpotB", go.transform).transform };
 			return Build.Fill(car).gameObject;
 		}
 
@@ -274,12 +236,6 @@ namespace Host
 			TrafficCar oil = go.AddComponent<TrafficCar>();
 			oil.isCar = false;
 			oil.carCollider = box;
-			oil.maxSpeed = 0f;
-			oil.wheelObjs = new Transform[0];
-			oil.carBodys = new Renderer[0];
-			oil.coinSpotF = new Transform[0];
-			oil.coinSpotB = new Transform[0];
-			oil.secondTexture = new Texture[0];
 			return Build.Fill(oil).gameObject;
 		}
 
@@ -295,13 +251,8 @@ namespace Host
 			box.center = new Vector3(0f, 1f, zOffset);
 			RoadTrap trap = go.AddComponent<RoadTrap>();
 			trap.collider = new Collider[] { box };
-			trap.collider2 = new Collider[0];
-			GameObject front = At(name + ".CoinSpotF", go.transform);
-			front.transform.localPosition = new Vector3(-length / 2f, 0f, zOffset);
-			GameObject back = At(name + ".CoinSpotB", go.transform);
-			back.transform.localPosition = new Vector3(length / 2f, 0f, zOffset);
-			trap.coinSpotF = new Transform[] { front.transform };
-			trap.coinSpotB = new Transform[] { back.transform };
+			trap.coinSpotF = new Transform[] { Build.Child(name + ".CoinSpotF", go.transform, new Vector3(-length / 2f, 0f, zOffset)).transform };
+			trap.coinSpotB = new Transform[] { Build.Child(name + ".CoinSpotB", go.transform, new Vector3(length / 2f, 0f, zOffset)).transform };
 			return Build.Fill(trap).gameObject;
 		}
 
@@ -324,16 +275,13 @@ namespace Host
 			go.tag = "RoadTrap";
 			go.layer = TrafficLayer;
 			RoadTrap trap = go.AddComponent<RoadTrap>();
-			GameObject car = At("Police_car", go.transform);
+			GameObject car = Build.Child("Police_car", go.transform);
 			car.tag = "RoadTrap";
 			car.layer = TrafficLayer;
 			BoxCollider box = car.AddComponent<BoxCollider>();
 			box.size = new Vector3(8f, 1.5f, zOffset == 0f ? LaneWidth : TwoLaneWidth);
 			box.center = new Vector3(0f, 0.75f, zOffset);
 			trap.collider = new Collider[] { box };
-			trap.collider2 = new Collider[0];
-			trap.coinSpotF = new Transform[0];
-			trap.coinSpotB = new Transform[0];
 			return Build.Fill(trap).gameObject;
 		}
 
@@ -438,7 +386,6 @@ namespace Host
 			go.transform.position = new Vector3(0f, 3f, 0f);
 			Camera camera = go.AddComponent<Camera>();
 			camera.fieldOfView = 45f;
-			camera.depth = 0f;
 			camera.cullingMask = ~(1 << RaceLayer);
 			CarCamera carCamera = go.AddComponent<CarCamera>();
 			carCamera.backgroundCam = Build.Object("RaceCamera.Background", go.transform).transform;
@@ -463,7 +410,7 @@ namespace Host
 		/// GameController with the lanes, the launch car and curve, the pickups it places, the police HUD pieces, and
 		/// the engine sound the race starts with (the car brings its own).
 		/// </summary>
-		static GameController BuildGameController(Transform road, RacePrefabs prefabs)
+		static GameController BuildGameController(Transform road)
 		{
 			GameObject go = Build.Object("GameController");
 			GameController gc = go.AddComponent<GameController>();
@@ -481,11 +428,11 @@ namespace Host
 			gc.startCar.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
 			// The launch takes 2 s: the curve brings the start car from 0 to the start speed.
 			gc.startCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 0.75f), new Keyframe(1f, 1f));
-			gc.coin = prefabs.star;
-			gc.coin4 = prefabs.letter;
-			gc.coin4Gear = prefabs.gear;
-			gc.coin4Tbulls = prefabs.logo;
-			gc.canister = prefabs.canister;
+			gc.coin = Prefab("Race/Star");
+			gc.coin4 = Prefab("Race/Letter");
+			gc.coin4Gear = Prefab("Race/Gear");
+			gc.coin4Tbulls = Prefab("Race/Logo");
+			gc.canister = Prefab("Race/Canister");
 			gc.nitroParticle = Off("NitroParticle", null);
 			return gc;
 		}
@@ -497,14 +444,13 @@ namespace Host
 			GameObject go = Build.Object("PoliceCar");
 			go.transform.position = new Vector3(-200f, 0f, 0f);
 			PoliceCar police = go.AddComponent<PoliceCar>();
-			police.wheelObjs = new Transform[0];
 			// The helicopter's pivot is on the road (the rocket rests 13 above it); its search light moves on the road
 			// under it, and the EMP hits when the crosshair is on the car.
 			GameObject heli = Build.Object("Helicopter");
 			police.helicopter = heli.transform;
-			police.helicopterLight = At("Helicopter.Light", heli.transform).transform;
+			police.helicopterLight = Build.Child("Helicopter.Light", heli.transform).transform;
 			police.viewfinder = Off("Helicopter.Crosshair", heli.transform).transform;
-			GameObject rocket = At("Rocket", heli.transform);
+			GameObject rocket = Build.Child("Rocket", heli.transform);
 			Rocket r = rocket.AddComponent<Rocket>();
 			r.particles = Off("Rocket.Particles", rocket.transform);
 			r.particles2 = Off("Rocket.Particles2", rocket.transform);
@@ -512,7 +458,7 @@ namespace Host
 		}
 
 		/// <summary>TrafficGenerator with its lists of prefabs (every list it draws from holds at least one).</summary>
-		static void BuildTraffic(RacePrefabs prefabs)
+		static void BuildTraffic()
 		{
 			TrafficGenerator traffic = Build.Object("TrafficGenerator").AddComponent<TrafficGenerator>();
 			traffic.trafficCars = new GameObject[] { Prefab("Race/Car1"), Prefab("Race/Car2"), Prefab("Race/Truck"), Prefab("Race/Oil") };
@@ -532,8 +478,8 @@ namespace Host
 			traffic.policeTrap = new GameObject[] { Prefab("Race/PoliceTrap") };
 			// Index 0 is the right-hand long trap, index 1 the left-hand one.
 			traffic.policeTrapLong = new GameObject[] { Prefab("Race/PoliceTrapLongR"), Prefab("Race/PoliceTrapLongL") };
-			traffic.coin2 = prefabs.coin2;
-			traffic.coin3 = prefabs.coin3;
+			traffic.coin2 = Prefab("Race/Coin2");
+			traffic.coin3 = Prefab("Race/Coin3");
 		}
 
 		/// <summary>The arrest cut-scene: the rigs the two cars are put on, its animations, and the cameras it turns
@@ -543,9 +489,9 @@ namespace Host
 			PoliceCatch pc = Build.Object("PoliceCatch").AddComponent<PoliceCatch>();
 			pc.anim = Off("PoliceCatch.Scene", pc.transform);
 			pc.animation = pc.anim.AddComponent<Animation>();
-			pc.playerObj = At("PoliceCatch.PlayerRig", pc.anim.transform);
-			pc.policeObj = At("PoliceCatch.PoliceRig", pc.anim.transform);
-			pc.animationCam = At("PoliceCatch.Camera", pc.anim.transform).AddComponent<Animation>();
+			pc.playerObj = Build.Child("PoliceCatch.PlayerRig", pc.anim.transform);
+			pc.policeObj = Build.Child("PoliceCatch.PoliceRig", pc.anim.transform);
+			pc.animationCam = Build.Child("PoliceCatch.Camera", pc.anim.transform).AddComponent<Animation>();
 			pc.cams = new Camera[] { mainCamera };
 			pc.mr = Build.Object("PoliceCatch.Background", pc.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
 			gc.policeCatch = pc;
@@ -574,7 +520,7 @@ namespace Host
 		/// GameInterface: the controls (turn buttons, accelerator, brake, nitro, pause, camera), the indicators,
 		/// the goals, the boss standings (BossRace's panel), the word (WordProgress) and the police HUD pieces.
 		/// </summary>
-		static GameInterface BuildHud(Transform gui, GameController gc, CamTest camTest, RacePrefabs prefabs)
+		static GameInterface BuildHud(Transform gui, GameController gc, CamTest camTest)
 		{
 			GameInterface hud = Build.Object("HUD", gui).AddComponent<GameInterface>();
 			Transform h = hud.transform;
@@ -592,12 +538,12 @@ namespace Host
 			GameBoolButton nitro = Multi<GameBoolButton>("Race.Nitro", c, 520f, -250f);
 			gc.nitroBtn = nitro;
 			hud.gasBtn = Multi<GameBoolButton>("Race.Gas", c, 520f, -60f);
-			hud.leftArrowSprite = Pic("HUD.LeftArrow", hud.leftTurnBtn.transform);
-			hud.rightArrowSprite = Pic("HUD.RightArrow", hud.rightTurnBtn.transform);
-			hud.rightArrowAutoAccSprite = Pic("HUD.RightArrowAuto", hud.rightTurnBtn.transform);
+			hud.leftArrowSprite = Build.Sprite("HUD.LeftArrow", hud.leftTurnBtn.transform);
+			hud.rightArrowSprite = Build.Sprite("HUD.RightArrow", hud.rightTurnBtn.transform);
+			hud.rightArrowAutoAccSprite = Build.Sprite("HUD.RightArrowAuto", hud.rightTurnBtn.transform);
 			RaceButton("Race.Pause", c, hud, "Pause", -580f, 310f, -30f, 80f, true);
 			hud.cameraButton = RaceButton("Race.Camera", c, camTest, "ChangeCam", -470f, 310f, -30f, 80f, true).gameObject;
-			hud.camIcon = new GameObject[] { Pic("HUD.Cam1", hud.cameraButton.transform), Pic("HUD.Cam2", hud.cameraButton.transform), Pic("HUD.Cam3", hud.cameraButton.transform) };
+			hud.camIcon = new GameObject[] { Build.Sprite("HUD.Cam1", hud.cameraButton.transform), Build.Sprite("HUD.Cam2", hud.cameraButton.transform), Build.Sprite("HUD.Cam3", hud.cameraButton.transform) };
 
 			hud.fuelBar = UI("HUD.Fuel", h, 0f, 320f, -20f).transform;
 			hud.speedText = Label("HUD.Speed", h, 0f, -300f);
@@ -620,7 +566,7 @@ namespace Host
 			for (int i = 0; i < 3; i++)
 			{
 				GameObject slot = UI("HUD.StarSlot" + (i + 1), h, 450f + 50f * i, 250f, -20f);
-				hud.star[i] = Pic("HUD.Star" + (i + 1), slot.transform);
+				hud.star[i] = Build.Sprite("HUD.Star" + (i + 1), slot.transform);
 			}
 			hud.objectiveCompleted = UI("HUD.ObjectiveCompleted", h, 0f, 100f, -20f, false);
 
@@ -636,25 +582,25 @@ namespace Host
 			standings.score2 = Label("HUD.BossScore2", s, -450f, 130f);
 			standings.placeText = new TextMesh[] { Label("HUD.BossPlace1", s, -520f, 170f), Label("HUD.BossPlace2", s, -520f, 130f) };
 			standings.stageReqShort = new TextMesh[] { Label("HUD.BossGoal", s, -450f, 210f) };
-			standings.avatar1 = Pic("HUD.BossAvatar1", s).GetComponent<SpriteRenderer>();
-			standings.avatar2 = Pic("HUD.BossAvatar2", s).GetComponent<SpriteRenderer>();
+			standings.avatar1 = Build.Sprite("HUD.BossAvatar1", s).GetComponent<SpriteRenderer>();
+			standings.avatar2 = Build.Sprite("HUD.BossAvatar2", s).GetComponent<SpriteRenderer>();
 			BossRace boss = Build.Object("BossRace").AddComponent<BossRace>();
 			boss.raceInterface = standings;
 
 			// The word: letters collected light up in the row (WordProgress).
 			WordProgress word = UI("HUD.Word", h, 0f, 220f, -20f).AddComponent<WordProgress>();
 			word.letters = UI("HUD.WordLetters", word.transform, 0f, 220f, -20f);
-			word.letterA = prefabs.wordLetters[0];
-			word.letterC = prefabs.wordLetters[1];
-			word.letterE = prefabs.wordLetters[2];
-			word.letterG = prefabs.wordLetters[3];
-			word.letterI = prefabs.wordLetters[4];
-			word.letterN = prefabs.wordLetters[5];
-			word.letterR = prefabs.wordLetters[6];
-			word.letterW = prefabs.wordLetters[7];
-			word.letterD = prefabs.wordLetters[8];
-			word.coin4Gear = prefabs.wordGear;
-			word.coin4Tbulls = prefabs.wordLogo;
+			word.letterA = Prefab("Race/WordA");
+			word.letterC = Prefab("Race/WordC");
+			word.letterE = Prefab("Race/WordE");
+			word.letterG = Prefab("Race/WordG");
+			word.letterI = Prefab("Race/WordI");
+			word.letterN = Prefab("Race/WordN");
+			word.letterR = Prefab("Race/WordR");
+			word.letterW = Prefab("Race/WordW");
+			word.letterD = Prefab("Race/WordD");
+			word.coin4Gear = Prefab("Race/WordGear");
+			word.coin4Tbulls = Prefab("Race/WordLogo");
 			word.word = new GameObject[0];
 
 			hud.combo = UI("HUD.ComboPanel", h, 400f, 300f, -20f);
@@ -723,7 +669,6 @@ namespace Host
 				noCash.amount[i] = Label("NoCash.Amount" + (i + 1), pack.transform, 0f, -20f);
 			}
 			popups.popupNoCash = Build.Fill(noCash);
-			popups.animationSkip = null;
 
 			// The shop: the gold packs (real money) and the cash packs (for gold) on a strip; the first is double cash.
 			ShopPaneController shop = UI("RaceShop", gui, 0f, 0f, -80f, false).AddComponent<ShopPaneController>();
@@ -787,7 +732,7 @@ namespace Host
 				check[i] = UI("Boosts." + names[i] + "Check", b, x, 0f, -40f, false);
 				price[i] = Label("Boosts." + names[i] + "Price", buy[i].transform, x, -100f);
 				boosts.cashIcon[i] = UI("Boosts." + names[i] + "CashIcon", buy[i].transform, x - 40f, -100f, -40f);
-				boosts.icons[i] = Pic("Boosts." + names[i] + "Icon", buy[i].transform).GetComponent<SpriteRenderer>();
+				boosts.icons[i] = Build.Sprite("Boosts." + names[i] + "Icon", buy[i].transform).GetComponent<SpriteRenderer>();
 				boosts.descriptions[i] = UI("Boosts." + names[i] + "Description", b, x, 100f, -40f, false);
 			}
 			boosts.coinMagnetBuy = new GameObject[] { buy[0] };
@@ -818,11 +763,11 @@ namespace Host
 			Transform a = anims.transform;
 			for (int i = 0; i < 4; i++)
 			{
-				anims.selectCircle[i] = Pic("Boosts.SelectCircle" + (i + 1), a);
-				anims.boost[i] = Pic("Boosts.Boost" + (i + 1), a);
-				anims.particle[i] = At("Boosts.Particle" + (i + 1), a);
+				anims.selectCircle[i] = Build.Sprite("Boosts.SelectCircle" + (i + 1), a);
+				anims.boost[i] = Build.Sprite("Boosts.Boost" + (i + 1), a);
+				anims.particle[i] = Build.Child("Boosts.Particle" + (i + 1), a);
 				anims.particle[i].AddComponent<ParticleSystem>();
-				anims.winCircle[i] = Pic("Boosts.WinCircle" + (i + 1), a);
+				anims.winCircle[i] = Build.Sprite("Boosts.WinCircle" + (i + 1), a);
 			}
 			anims.randomBtn = random;
 			boosts.animations = Build.Fill(anims);
@@ -863,8 +808,8 @@ namespace Host
 			end.playerScore = Label("BossRepair.PlayerScore", end.place1Player, -200f, 312f);
 			end.bossScore = Label("BossRepair.BossScore", end.place2Boss, 200f, 200f);
 			end.condition = new TextMesh[] { Label("BossRepair.Goal", br, 0f, 250f) };
-			end.playerAvatar = Pic("BossRepair.PlayerAvatar", end.place1Player).GetComponent<SpriteRenderer>();
-			end.bossAvatar = Pic("BossRepair.BossAvatar", end.place2Boss).GetComponent<SpriteRenderer>();
+			end.playerAvatar = Build.Sprite("BossRepair.PlayerAvatar", end.place1Player).GetComponent<SpriteRenderer>();
+			end.bossAvatar = Build.Sprite("BossRepair.BossAvatar", end.place2Boss).GetComponent<SpriteRenderer>();
 			end.colliderLock = UI("BossRepair.Lock", br, 0f, 0f, -50f, false);
 			Build.Fill(end);
 			gc.bossRepairPopup = bossRepair;
@@ -882,7 +827,7 @@ namespace Host
 		{
 			PauseWindow pause = UI("PauseWindow", gui, 0f, 0f, -50f, false).AddComponent<PauseWindow>();
 			Transform p = pause.transform;
-			pause.stageSprite = Pic("Pause.Stage", p).GetComponent<SpriteRenderer>();
+			pause.stageSprite = Build.Sprite("Pause.Stage", p).GetComponent<SpriteRenderer>();
 			pause.stageNr = Label("Pause.StageNr", p, 0f, 300f);
 			pause.condition = new TextMesh[3];
 			pause.currentValue = new TextMesh[3];
@@ -904,14 +849,12 @@ namespace Host
 			pause.exitBtnDisabled = UI("Pause.ExitDisabled", p, 200f, -120f, -50f, false);
 
 			pause.controllerConnectedPopup = UI("Pause.PadConnected", p, 0f, 0f, -55f, false);
-			Label("Pause.PadConnectedText", pause.controllerConnectedPopup.transform, 0f, -200f).text = "Controller connected. Steer with it?";
 			RaceButton("Pause.UsePad", pause.controllerConnectedPopup.transform, pause, "SetControllerAction", -150f, -270f, -55f, 80f);
 			RaceButton("Pause.IgnorePad", pause.controllerConnectedPopup.transform, pause, "IgnoreControllerAction", 150f, -270f, -55f, 80f);
 			pause.controllerDisconnectedPopup = UI("Pause.PadDisconnected", p, 0f, 0f, -55f, false);
 			ControllerDisconnectedPopup lost = pause.controllerDisconnectedPopup.AddComponent<ControllerDisconnectedPopup>();
 			lost.connectedGroup = UI("Pause.PadBack", lost.transform, 0f, -200f, -55f, false);
 			lost.disconnectedGroup = UI("Pause.PadLost", lost.transform, 0f, -200f, -55f);
-			Label("Pause.PadLostText", lost.disconnectedGroup.transform, 0f, -200f).text = "Controller disconnected!";
 			RaceButton("Pause.PadSettings", lost.transform, pause, "GoToSteeringSettingsAction", 0f, -270f, -55f, 80f);
 
 			Build.Fill(pause, "tierSprite", 8);
@@ -928,7 +871,7 @@ namespace Host
 			Transform p = options.pane.transform;
 			RaceButton("Options.Close", p, options, "Close", 580f, 310f, -70f, 80f);
 			RaceButton("Options.Steering", p, options, "ChooseSteering", 0f, 200f, -70f, 100f);
-			options.currentSteering = Pic("Options.SteeringIcon", p).GetComponent<SpriteRenderer>();
+			options.currentSteering = Build.Sprite("Options.SteeringIcon", p).GetComponent<SpriteRenderer>();
 			options.steeringTitle = Label("Options.SteeringTitle", p, 0f, 260f);
 			options.steeringDescription = Label("Options.SteeringText", p, 0f, 140f);
 			string[] sliders = { "Sound", "Music", "Sensitivity" };
@@ -999,8 +942,8 @@ namespace Host
 			result.condition = new TextMesh[3];
 			for (int i = 0; i < 3; i++)
 			{
-				result.starSprite[i] = Pic("Result.Star" + (i + 1), r).GetComponent<SpriteRenderer>();
-				result.check[i] = Pic("Result.Check" + (i + 1), r);
+				result.starSprite[i] = Build.Sprite("Result.Star" + (i + 1), r).GetComponent<SpriteRenderer>();
+				result.check[i] = Build.Sprite("Result.Check" + (i + 1), r);
 				result.condition[i] = Label("Result.Goal" + (i + 1), r, -400f, 250f - 40f * i);
 			}
 			result.stageElements = new GameObject[] { UI("Result.StageElements1", r, 0f, 0f, -45f), UI("Result.StageElements2", r, 0f, 0f, -45f) };
@@ -1013,8 +956,8 @@ namespace Host
 			standings.score2 = Label("Result.BossScore2", standings.transform, -400f, 80f);
 			standings.placeText = new TextMesh[] { Label("Result.BossPlace1", standings.transform, -470f, 120f), Label("Result.BossPlace2", standings.transform, -470f, 80f) };
 			standings.stageReqShort = new TextMesh[] { Label("Result.BossGoal", standings.transform, -400f, 160f) };
-			standings.avatar1 = Pic("Result.BossAvatar1", standings.transform).GetComponent<SpriteRenderer>();
-			standings.avatar2 = Pic("Result.BossAvatar2", standings.transform).GetComponent<SpriteRenderer>();
+			standings.avatar1 = Build.Sprite("Result.BossAvatar1", standings.transform).GetComponent<SpriteRenderer>();
+			standings.avatar2 = Build.Sprite("Result.BossAvatar2", standings.transform).GetComponent<SpriteRenderer>();
 
 			// Double cash: by buying it (the shop's first pack) or by a video; the two windows wait off the screen's
 			// sides and slide in by 310 once the stars have played (online, double cash not owned yet).
@@ -1025,7 +968,7 @@ namespace Host
 			RaceButton("Result.Video", result.videoWindow.transform, result, "TryShowVideo", 760f, 0f, -45f, 120f);
 			result.doubledText = UI("Result.Doubled", r, 100f, -50f, -45f, false);
 			result.iconPremium = UI("Result.GoldIcon", r, 300f, -50f, -45f);
-			result.pointsIcon = Pic("Result.PointsIcon", r).GetComponent<SpriteRenderer>();
+			result.pointsIcon = Build.Sprite("Result.PointsIcon", r).GetComponent<SpriteRenderer>();
 
 			RaceButton("Result.Garage", r, result, "GoToGarage", -400f, -290f, -45f, 120f);
 			RaceButton("Result.Map", r, result, "GoToModeSelect", 0f, -290f, -45f, 120f);
@@ -1036,22 +979,20 @@ namespace Host
 			SummaryStar stars = UI("Result.SummaryStar", r, 0f, 150f, -45f).AddComponent<SummaryStar>();
 			Transform st = stars.transform;
 			stars.scaleClass = stars.gameObject.AddComponent<ScaleClass>();
-			GameObject[] huge = new GameObject[3], bg = new GameObject[3], particles = new GameObject[3], star = new GameObject[3];
+			GameObject[] huge = new GameObject[3], bg = new GameObject[3], particles = new GameObject[3];
 			for (int i = 0; i < 3; i++)
 			{
-				star[i] = Pic("Result.SummaryStar" + (i + 1), st);
-				huge[i] = Pic("Result.BigStar" + (i + 1), st);
+				huge[i] = Build.Sprite("Result.BigStar" + (i + 1), st);
 				huge[i].AddComponent<SymmaryStarClass>();
-				bg[i] = Pic("Result.BigStarBack" + (i + 1), st);
-				particles[i] = At("Result.StarParticle" + (i + 1), st);
+				bg[i] = Build.Sprite("Result.BigStarBack" + (i + 1), st);
+				particles[i] = Build.Child("Result.StarParticle" + (i + 1), st);
 				particles[i].AddComponent<ParticleSystem>();
 			}
-			stars.star1 = star[0]; stars.star2 = star[1]; stars.star3 = star[2];
 			stars.gameStarHuge1 = huge[0]; stars.gameStarHuge2 = huge[1]; stars.gameStarHuge3 = huge[2];
 			stars.gameStarHugeBg1 = bg[0]; stars.gameStarHugeBg2 = bg[1]; stars.gameStarHugeBg3 = bg[2];
 			stars.starParticle1 = particles[0]; stars.starParticle2 = particles[1]; stars.starParticle3 = particles[2];
-			stars.gameCheck = new GameObject[] { Pic("Result.StarCheck1", st), Pic("Result.StarCheck2", st), Pic("Result.StarCheck3", st) };
-			stars.raysWheel = At("Result.Rays", st);
+			stars.gameCheck = new GameObject[] { Build.Sprite("Result.StarCheck1", st), Build.Sprite("Result.StarCheck2", st), Build.Sprite("Result.StarCheck3", st) };
+			stars.raysWheel = Build.Child("Result.Rays", st);
 			result.summaryStar = Build.Fill(stars);
 
 			ConditionInterface goals = UI("Result.Goals", r, -400f, 200f, -45f).AddComponent<ConditionInterface>();
@@ -1082,7 +1023,7 @@ namespace Host
 		/// The gameplay tutorial (TutorialController): the steering choice popup (buttons or tilt, then GO), the hint,
 		/// the arrows, the lessons' obstacles and the marks of the brake lesson.
 		/// </summary>
-		static void BuildTutorial(Transform gui, RacePrefabs prefabs)
+		static void BuildTutorial(Transform gui)
 		{
 			TutorialController tutorial = UI("Tutorial", gui, 0f, 0f, -60f).AddComponent<TutorialController>();
 			Transform t = tutorial.transform;
@@ -1122,32 +1063,16 @@ namespace Host
 		/// <summary>A text of the interface at (x, y), at its parent's depth.</summary>
 		static TextMesh Label(string name, Transform parent, float x, float y)
 		{
-			GameObject go = UI(name, parent, x, y, parent != null ? parent.position.z - Gui.z : -20f);
+			GameObject go = UI(name, parent, x, y, parent.position.z - Gui.z);
 			go.AddComponent<MeshRenderer>();
 			return go.AddComponent<TextMesh>();
-		}
-
-		/// <summary>An active child at its parent's place.</summary>
-		static GameObject At(string name, Transform parent)
-		{
-			GameObject go = Build.Object(name, parent);
-			if (parent != null) go.layer = parent.gameObject.layer;
-			go.transform.localPosition = Vector3.zero;
-			return go;
 		}
 
 		/// <summary>An inactive child at its parent's place (lights, effects, popups kept hidden).</summary>
 		static GameObject Off(string name, Transform parent)
 		{
-			GameObject go = At(name, parent);
+			GameObject go = Build.Child(name, parent);
 			go.SetActive(false);
-			return go;
-		}
-
-		static GameObject Pic(string name, Transform parent)
-		{
-			GameObject go = At(name, parent);
-			go.AddComponent<SpriteRenderer>();
 			return go;
 		}
 
@@ -1163,8 +1088,7 @@ namespace Host
 		/// </summary>
 		static GameButton RaceButton(string name, Transform parent, MonoBehaviour control, string method, float x, float y, float z, float size = 100f, bool touchOnly = false)
 		{
-			GameObject go = UI(name, parent, x, y, z);
-			go.AddComponent<BoxCollider>().size = new Vector3(size, size, 1f);
+			GameObject go = Build.Box(UI(name, parent, x, y, z), size, RaceLayer);
 			GameButton button = go.AddComponent<GameButton>();
 			button.control = control;
 			button.methodName = method;
@@ -1177,8 +1101,7 @@ namespace Host
 		/// <summary>A held race control (turn, brake, nitro, gas, slider handle) with its touch box.</summary>
 		static T Multi<T>(string name, Transform parent, float x, float y, float z = -30f, float size = 120f) where T : Multitouchable
 		{
-			GameObject go = UI(name, parent, x, y, z);
-			go.AddComponent<BoxCollider>().size = new Vector3(size, size, 1f);
+			GameObject go = Build.Box(UI(name, parent, x, y, z), size, RaceLayer);
 			go.AddComponent<SpriteRenderer>();
 			return go.AddComponent<T>();
 		}

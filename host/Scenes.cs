@@ -10,7 +10,7 @@ namespace Host
 		public const string First = "Loader";
 
 		/// <summary>The race scenes the game loads by map; they share one builder.</summary>
-		public static readonly string[] Races = { "Hawaii_Final", "desert1_A", "Snow_bis", "beach", "Postapo_day_export", "Postapo_night_export_A", "tokyo_lights_04", "las_vegas_modules" };
+		static readonly string[] Races = { "Hawaii_Final", "desert1_A", "Snow_bis", "beach", "Postapo_day_export", "Postapo_night_export_A", "tokyo_lights_04", "las_vegas_modules" };
 
 		public static void Register()
 		{

@@ -41,9 +41,6 @@ public class AchievementsManager : MonoBehaviour {
 	public int[] achievementMax;
 	public int[] achievementValue;
 
-	// Leaderboards whose best score has not been sent to Play Games yet
-	private bool[] scorePending;
-
 	void Awake() {
 		if (instance != null) {
 			Destroy(gameObject);
@@ -75,31 +72,23 @@ public class AchievementsManager : MonoBehaviour {
 
 	private bool TableLoaded() {
 		AchievementsData data = AchievementsData.instance;
-		return data != null && data.maxValue != null && data.maxValue.Length > 0 &&
-			data.achievName != null && data.achievName.Length == data.maxValue.Length && data.achievName[0] != null;
+		return data != null && data.maxValue != null && data.maxValue.Length > 0;
 	}
 
 	/// <summary>
-	/// Builds the arrays from the table and the saved progress.
+	/// Uses the table's targets and the saved values as they are (so progress goes into the prefs
+	/// as it is made) and reads the claims from the saved flags.
 	/// </summary>
-	public void LoadAchievements() {
+	private void LoadAchievements() {
 		PrefsContainer prefs = PrefsManager.prefsContainer;
-		int count = AchievementsData.instance.maxValue.Length;
 
-		achievementMax = new int[count];
-		achievementValue = new int[count];
-		achievementClaimed = new bool[count];
-		scorePending = new bool[prefs.leaderboard.Length];
+		achievementMax = AchievementsData.instance.maxValue;
+		achievementValue = prefs.achievementValue;
+		achievementClaimed = new bool[achievementMax.Length];
 
 		newAchiev = false;
-		for (int i = 0; i < count; i++) {
-			achievementMax[i] = AchievementsData.instance.maxValue[i];
-			if (i < prefs.achievementValue.Length) {
-				achievementValue[i] = prefs.achievementValue[i];
-			}
-			if (i < prefs.achievementClaimed.Length) {
-				achievementClaimed[i] = prefs.achievementClaimed[i] != 0;
-			}
+		for (int i = 0; i < achievementMax.Length; i++) {
+			achievementClaimed[i] = prefs.achievementClaimed[i] != 0;
 			if (Reached(i) && !achievementClaimed[i]) {
 				newAchiev = true;
 			}
@@ -121,7 +110,7 @@ public class AchievementsManager : MonoBehaviour {
 			return false;
 		}
 		bool changed = false;
-		for (int id = first; id < first + count && id < achievementValue.Length; id++) {
+		for (int id = first; id < first + count; id++) {
 			if (Reached(id)) {
 				continue;
 			}
@@ -133,9 +122,6 @@ public class AchievementsManager : MonoBehaviour {
 				continue;
 			}
 			achievementValue[id] = (int)next;
-			if (id < PrefsManager.prefsContainer.achievementValue.Length) {
-				PrefsManager.prefsContainer.achievementValue[id] = (int)next;
-			}
 			changed = true;
 			if (Reached(id) && !achievementClaimed[id]) {
 				newAchiev = true;
@@ -202,12 +188,9 @@ public class AchievementsManager : MonoBehaviour {
 	}
 
 	private void ResetRun(int first, int count) {
-		for (int id = first; id < first + count && id < achievementValue.Length; id++) {
+		for (int id = first; id < first + count; id++) {
 			if (!Reached(id)) {
 				achievementValue[id] = 0;
-				if (id < PrefsManager.prefsContainer.achievementValue.Length) {
-					PrefsManager.prefsContainer.achievementValue[id] = 0;
-				}
 			}
 		}
 	}
@@ -222,9 +205,6 @@ public class AchievementsManager : MonoBehaviour {
 	/// tier is 1-based.
 	/// </summary>
 	public void SetTierStars(int tier, int stars) {
-		if (tier < 1 || tier > 7) {
-			return;
-		}
 		Save(Progress(TIER_STARS + tier - 1, 1, stars, false));
 	}
 
@@ -232,9 +212,6 @@ public class AchievementsManager : MonoBehaviour {
 	/// tier is 1-based, 2..7; tier 1 is open from the start.
 	/// </summary>
 	public void UnlockTier(int tier) {
-		if (tier < 2 || tier > 7) {
-			return;
-		}
 		Save(Progress(UNLOCK_TIER + tier - 2, 1, 1, false));
 	}
 
@@ -243,38 +220,20 @@ public class AchievementsManager : MonoBehaviour {
 	/// <summary>
 	/// Leaderboards 0 score, 1 total score, 2 best combo, 3 near misses, 4 total near misses,
 	/// 5 distance, 6 total distance. The best score of each board is kept in
-	/// PrefsContainer.leaderboard and waits there until it can be sent.
+	/// PrefsContainer.leaderboard; the Play Games plugin here offers sign-in and the leaderboard
+	/// screen only, so there is no score to send.
 	/// </summary>
 	public void ReportScore(int board, int score) {
 		PrefsContainer prefs = PrefsManager.prefsContainer;
-		if (board < 0 || board >= prefs.leaderboard.Length) {
-			return;
-		}
 		if (score > prefs.leaderboard[board]) {
 			prefs.leaderboard[board] = score;
-			if (scorePending != null) {
-				scorePending[board] = true;
-			}
 		}
 	}
 
 	/// <summary>
-	/// Called on the result screen: saves the race's achievement progress and, when signed in to
-	/// Play Games, sends the best scores still waiting.
+	/// Called on the result screen: saves the race's achievement progress.
 	/// </summary>
 	public void ReportLateAchievs() {
 		PrefsManager.instance.SavePrefs();
-
-		if (scorePending == null || !PlayGameServices.isSignedIn()) {
-			return;
-		}
-		for (int i = 0; i < scorePending.Length; i++) {
-			if (scorePending[i]) {
-				// The Play Games plugin here offers sign-in and the leaderboard screen only, so the
-				// score goes to the log.
-				Debug.Log("Play Games leaderboard " + i + ": " + PrefsManager.prefsContainer.leaderboard[i]);
-				scorePending[i] = false;
-			}
-		}
 	}
 }

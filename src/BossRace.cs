@@ -76,13 +76,10 @@ public class BossRace : MonoBehaviour {
 	}
 
 	void Update () {
-		if (!racing || GameController.instance == null) {
+		if (!racing) {
 			return;
 		}
-		float progress = 1f;
-		if (runTime > 0f) {
-			progress = Mathf.Clamp01(GameController.instance.totalTime / runTime);
-		}
+		float progress = Mathf.Clamp01(GameController.instance.totalTime / runTime);
 		currentBossValue = startValue + (bossEndValue - startValue) * progress;
 		UpdatePositions();
 	}
@@ -92,9 +89,6 @@ public class BossRace : MonoBehaviour {
 	/// them.
 	/// </summary>
 	private void UpdatePositions () {
-		if (ConditionsChecker.instance == null) {
-			return;
-		}
 		int bossValue = Convert.ToInt32(currentBossValue);
 		int playerValue = ConditionsChecker.instance.currentValue[0];
 		positionsDraw = playerValue == bossValue;

@@ -125,17 +125,15 @@ public class GameInterface : MonoBehaviour {
 	}
 
 	void Update () {
-		if (OverTake.instance != null) {
-			// ResultWindow2 reads the best combo back from this text.
-			bestComboText.text = ((int)OverTake.instance.maxCombo).ToString();
-		}
+		// ResultWindow2 reads the best combo back from this text.
+		bestComboText.text = ((int)OverTake.instance.maxCombo).ToString();
 
 		if (GameInput.IsKeyDown(GameKey.Back) && ButtonController.instance.btnEnabled) {
 			Back();
 		}
 
 		GameController gc = GameController.instance;
-		if (gc == null || gc.playerObj == null) {
+		if (gc.playerObj == null) {
 			return;
 		}
 		PlayerCarControl car = gc.playerObj;
@@ -149,9 +147,7 @@ public class GameInterface : MonoBehaviour {
 		car.isBrakesOn = brakeBtn.IsPressed;
 		car.isThrottleOn = PrefsManager.prefsContainer.acceleration == 0 || gasBtn.IsPressed;
 
-		if (startTime > 0f) {
-			fuelBar.localScale = new Vector3(Mathf.Clamp01(gc.gameTime / startTime), fuelBar.localScale.y, fuelBar.localScale.z);
-		}
+		fuelBar.localScale = new Vector3(Mathf.Clamp01(gc.gameTime / startTime), fuelBar.localScale.y, fuelBar.localScale.z);
 		speedText.text = ((int)car.currentSpeed).ToString();
 		highSpeed.SetActive(car.currentSpeed > 100f && !gc.policeMode && !gc.gameOver);
 		oppositeDirection.SetActive(gc.oppositeDirection && !gc.policeMode && !gc.gameOver);
@@ -244,9 +240,9 @@ public class GameInterface : MonoBehaviour {
 			if (optionsPane.Back()) {
 				optionsPane.Close();
 			}
-		} else if (TutorialController.instance != null && TutorialController.instance.Back()) {
+		} else if (TutorialController.instance.Back()) {
 			return;
-		} else if (GameController.instance != null && IsRacing(GameController.instance)) {
+		} else if (IsRacing(GameController.instance)) {
 			Pause();
 		}
 	}
@@ -432,7 +428,6 @@ public class GameInterface : MonoBehaviour {
 	/// </summary>
 	public void OpenGarage () {
 		Global.garageFirst = true;
-		Global.modeFirst = false;
 		BackToMenu();
 	}
 
@@ -441,7 +436,6 @@ public class GameInterface : MonoBehaviour {
 	/// </summary>
 	public void OpenModeSelect () {
 		Global.garageFirst = false;
-		Global.modeFirst = true;
 		BackToMenu();
 	}
 

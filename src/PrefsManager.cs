@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using System.IO;
 using System.Xml.Serialization;
 
@@ -16,7 +15,7 @@ public class PrefsManager : MonoBehaviour {
 	public static PrefsContainer prefsContainer;
 
 	// Building a serializer is slow, so one is shared.
-	private static XmlSerializer serializer;
+	private static XmlSerializer serializer = new XmlSerializer(typeof(PrefsContainer));
 
 	void Awake() {
 		if (instance != null) {
@@ -36,25 +35,16 @@ public class PrefsManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Reads the saved container, or starts a new one when nothing is saved or the saved text
-	/// cannot be read. Fields missing from the saved text keep PrefsContainer's defaults.
+	/// Reads the saved container, or starts a new one when nothing is saved. Fields missing from
+	/// the saved text keep PrefsContainer's defaults.
 	/// </summary>
-	public void LoadPrefs() {
-		prefsContainer = null;
+	private void LoadPrefs() {
 		string xml = DistributedPrefs.GetString(PREFS_KEY, "");
 		if (xml != "") {
-			try {
-				using (StringReader reader = new StringReader(xml)) {
-					prefsContainer = GetSerializer().Deserialize(reader) as PrefsContainer;
-				}
+			using (StringReader reader = new StringReader(xml)) {
+				prefsContainer = serializer.Deserialize(reader) as PrefsContainer;
 			}
-			catch (Exception e) {
-				Debug.LogError("PrefsManager: saved prefs could not be read, starting new ones: " + e.Message);
-				prefsContainer = null;
-			}
-		}
-
-		if (prefsContainer == null) {
+		} else {
 			prefsContainer = NewContainer();
 		}
 
@@ -68,9 +58,6 @@ public class PrefsManager : MonoBehaviour {
 	/// Writes the container back and flushes the store to disk.
 	/// </summary>
 	public void SavePrefs() {
-		if (prefsContainer == null) {
-			return;
-		}
 		DistributedPrefs.SetString(PREFS_KEY, ToXml(prefsContainer));
 		DistributedPrefs.Save();
 	}
@@ -91,15 +78,8 @@ public class PrefsManager : MonoBehaviour {
 
 	private static string ToXml(PrefsContainer container) {
 		using (StringWriter writer = new StringWriter()) {
-			GetSerializer().Serialize(writer, container);
+			serializer.Serialize(writer, container);
 			return writer.ToString();
 		}
-	}
-
-	private static XmlSerializer GetSerializer() {
-		if (serializer == null) {
-			serializer = new XmlSerializer(typeof(PrefsContainer));
-		}
-		return serializer;
 	}
 }

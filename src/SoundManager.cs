@@ -57,11 +57,11 @@ public class SoundManager : MonoBehaviour {
 	public AudioSource radioFire;
 
 	// Rising pitch for a run of combos and stars
-	public float pitchStep = 0.05f;
-	public float maxPitch = 2f;
+	private const float pitchStep = 0.05f;
+	private const float maxPitch = 2f;
 
 	// Seconds for a fade in or out
-	public float fadeTime = 0.5f;
+	private const float fadeTime = 0.5f;
 
 	// Sources fading now: true = fading out to stop, false = fading in
 	private Dictionary<AudioSource, bool> fading = new Dictionary<AudioSource, bool>();
@@ -112,57 +112,43 @@ public class SoundManager : MonoBehaviour {
 	}
 
 	private float SoundVolume() {
-		return PrefsManager.prefsContainer != null ? PrefsManager.prefsContainer.soundValue : 1f;
+		return PrefsManager.prefsContainer.soundValue;
 	}
 
 	private float MusicVolume() {
-		return PrefsManager.prefsContainer != null ? PrefsManager.prefsContainer.musicValue : 1f;
+		return PrefsManager.prefsContainer.musicValue;
 	}
 
 	private void KeepVolume(AudioSource source, float volume) {
-		if (source != null && source.isPlaying && !fading.ContainsKey(source)) {
+		if (source.isPlaying && !fading.ContainsKey(source)) {
 			source.volume = volume;
 		}
 	}
 
 	// One sound effect from its start.
 	private void Play(AudioSource source) {
-		if (source == null) {
-			return;
-		}
 		fading.Remove(source);
 		source.volume = SoundVolume();
 		source.Play();
 	}
 
 	private void Stop(AudioSource source) {
-		if (source == null) {
-			return;
-		}
 		fading.Remove(source);
 		source.Stop();
 	}
 
 	// A sound effect whose pitch rises by pitchStep each time, up to maxPitch.
 	private void PlayRising(AudioSource source) {
-		if (source == null) {
-			return;
-		}
 		Play(source);
 		source.pitch = Mathf.Min(source.pitch + pitchStep, maxPitch);
 	}
 
 	private void ResetPitch(AudioSource source) {
-		if (source != null) {
-			source.pitch = 1f;
-		}
+		source.pitch = 1f;
 	}
 
 	// A looping sound; with fade it rises from silence.
 	private void PlayLoop(AudioSource source, bool fade) {
-		if (source == null) {
-			return;
-		}
 		source.loop = true;
 		if (fade) {
 			if (!source.isPlaying) {
@@ -178,7 +164,7 @@ public class SoundManager : MonoBehaviour {
 
 	// Stops a sound; with fade it falls to silence first.
 	private void StopLoop(AudioSource source, bool fade) {
-		if (source == null || !source.isPlaying) {
+		if (!source.isPlaying) {
 			return;
 		}
 		if (fade) {
@@ -191,7 +177,7 @@ public class SoundManager : MonoBehaviour {
 
 	private void PlayMusic(AudioSource music, AudioSource other) {
 		Stop(other);
-		if (music == null || music.isPlaying) {
+		if (music.isPlaying) {
 			return;
 		}
 		music.loop = true;
@@ -339,9 +325,6 @@ public class SoundManager : MonoBehaviour {
 
 	// The burst at the end of nitro; with fade it rises in.
 	public void PlayNitroEnd(bool fade) {
-		if (nitroEndSound == null) {
-			return;
-		}
 		if (fade) {
 			fading.Remove(nitroEndSound);
 			nitroEndSound.volume = 0f;

@@ -17,10 +17,6 @@ public class StageInfo : MonoBehaviour
 	public TextMesh[] rewardText;
 	public SpriteRenderer[] trackScreen;
 
-	// Shown for a normal stage / for a daily race
-	public GameObject[] stageElements;
-	public GameObject[] bonusElements;
-
 	private bool isDaily;
 	private int stageNr;
 	private bool racing;
@@ -43,11 +39,6 @@ public class StageInfo : MonoBehaviour
 			stageNr = MainMap.instance.activePin;
 			SetStageInfo();
 		}
-
-		for (int i = 0; i < stageElements.Length; i++)
-			stageElements[i].SetActive(!isDaily);
-		for (int i = 0; i < bonusElements.Length; i++)
-			bonusElements[i].SetActive(isDaily);
 	}
 
 	void OnDisable ()
@@ -69,13 +60,13 @@ public class StageInfo : MonoBehaviour
 		SetText(stageText, "RACE " + (stageNr + 1));
 		SetText(modeText, stage.mode == Global.PlayModeType.twoWay ? "TWO WAY" : "ONE WAY");
 
-		for (int i = 0; i < goalText.Length && i < 3; i++)
+		for (int i = 0; i < goalText.Length; i++)
 		{
 			goalText[i].text = GoalText(stage.scoreToBeatReq[i], stage.scoreToBeat[i]);
 		}
 		// A star is won when it was saved, or when the best result for that goal meets a positive
 		// target, as the map pins count it.
-		for (int i = 0; i < goalStar.Length && i < 3; i++)
+		for (int i = 0; i < goalStar.Length; i++)
 		{
 			int best = PrefsManager.prefsContainer.bestScore[stageNr * 3 + i];
 			bool won = PrefsManager.prefsContainer.star[stageNr * 3 + i] != 0 || (stage.scoreToBeat[i] > 0 && best >= stage.scoreToBeat[i]);
@@ -149,11 +140,9 @@ public class StageInfo : MonoBehaviour
 		}
 	}
 
-	// mapNr is 1-based; an unknown map keeps the picture as it is.
+	// mapNr is 1-based.
 	private void SetTrackScreen (int mapNr)
 	{
-		if (mapNr < 1 || mapNr > MainMap.instance.trackSprite.Length)
-			return;
 		for (int i = 0; i < trackScreen.Length; i++)
 			trackScreen[i].sprite = MainMap.instance.trackSprite[mapNr - 1];
 	}

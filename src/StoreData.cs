@@ -49,7 +49,7 @@ public class StoreData : MonoBehaviour {
 		LoadData();
 	}
 
-	public void LoadData() {
+	void LoadData() {
 		if (initialized) {
 			return;
 		}

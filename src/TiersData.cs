@@ -40,7 +40,7 @@ public class TiersData : MonoBehaviour {
 		LoadData();
 	}
 
-	public void LoadData() {
+	void LoadData() {
 		if (initialized) {
 			return;
 		}

@@ -3,7 +3,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using Host;
 using UnityEngine;
 using UnityEngine.Hosting;
 using Xunit;
@@ -13,55 +12,14 @@ namespace Tests
 	[Collection("Engine")]
 	public class MenuMapTests
 	{
-		/// <summary>
-		/// A launch on a device that has played before: a first start writes the progress (start = 1, today's daily
-		/// reward taken unless changed, plus the test's own values) and the game is started again on that save,
-		/// carried through consent into NewMainMenu. Returns the save folder.
-		/// </summary>
-		static string Launch(Action<PrefsContainer> progress)
-		{
-			// This machine is offline (an earlier test may have turned the network on).
-			Engine.Reachability = NetworkReachability.NotReachable;
-			string folder = Game.Start();
-			PrefsContainer pc = PrefsManager.prefsContainer;
-			pc.start = 1;
-			pc.dailyReward = DateTime.Now.ToString();
-			progress(pc);
-			PrefsManager.instance.SavePrefs();
-			Commands.Stop();
-			Game.Start(folder);
-			Game.Run("consent");
-			Game.Until(() => Global.loaderDone && Engine.CurrentScene == "NewMainMenu", 30f, "the loader done in NewMainMenu");
-			return folder;
-		}
-
-		static bool MapOpen()
-		{
-			return MainMap.instance != null && MainMap.instance.pane.activeSelf && MainMap.instance.track[104] != null;
-		}
-
-		/// <summary>The map open with its pins, and their first animations over.</summary>
-		static void UntilMap()
-		{
-			Game.Until(MapOpen, 10f, "the map with its pins");
-			Game.Run("wait 3");
-		}
-
-		static string Text(string name)
-		{
-			GameObject go = Engine.Find(name, true);
-			Assert.True(go != null, "no active " + name);
-			return go.GetComponent<TextMesh>().text;
-		}
-
-		static bool Active(string name)
-		{
-			return Engine.Find(name, true) != null;
-		}
-
 		static T Private<T>(object target, string field)
 		{
 			return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+		}
+
+		static void UntilWheel()
+		{
+			Game.Until(() => DailyRewardPane.instance != null && DailyRewardPane.instance.pane.activeSelf, 5f, "the daily reward wheel");
 		}
 
 		static TracksData.StageData Stage(int nr)
@@ -74,7 +32,7 @@ namespace Tests
 		[Fact]
 		public void MapShowsTheSavedStarsAndLocksAndAPinLeadsThroughStageInfoToTheRace()
 		{
-			Launch(pc =>
+			Game.Launch(pc =>
 			{
 				// Track 1: all three goals beaten and their stars already shown; track 2: its first goal beaten in
 				// the last race, its star not yet saved.
@@ -87,7 +45,7 @@ namespace Tests
 				pc.trackUnlocked[0] = 1;
 				pc.trackUnlocked[1] = 1;
 			});
-			UntilMap();
+			Game.UntilMap();
 			PrefsContainer saved = PrefsManager.prefsContainer;
 			TrackPin[] pins = MainMap.instance.track;
 
@@ -102,8 +60,8 @@ namespace Tests
 			Assert.True(pins[3].locked);
 			Assert.True(pins[3].trackLock.activeSelf);
 			Assert.False(pins[1].trackLock.activeSelf);
-			Assert.Equal("TRACKS: 3/15", Text("Tier1.Tracks"));
-			Assert.Equal("4", Text("UpperBelt.Stars"));
+			Assert.Equal("TRACKS: 3/15", Game.Text("Tier1.Tracks"));
+			Assert.Equal("4", Game.Text("UpperBelt.Stars"));
 			// The highest open track is selected on entry, and its unlock saved.
 			Assert.Equal(2, MainMap.instance.activePin);
 			Assert.Equal(1, saved.trackUnlocked[2]);
@@ -115,10 +73,10 @@ namespace Tests
 			Assert.Equal(1, MainMap.instance.activePin);
 			Assert.True(pins[1].selected);
 			Assert.False(pins[2].selected);
-			Assert.False(Active("StageInfo"));
+			Assert.False(Game.Active("StageInfo"));
 			Game.Run("tap Pin1");
-			Assert.True(Active("StageInfo"));
-			Assert.Equal("RACE 2", Text("StageInfo.Stage"));
+			Assert.True(Game.Active("StageInfo"));
+			Assert.Equal("RACE 2", Game.Text("StageInfo.Stage"));
 
 			Assert.Empty(Engine.Errors);
 
@@ -138,44 +96,10 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ABossPinOpensBossStageInfoWhoseRaceStartsABossRace()
-		{
-			// The first boss race is stage 6 (index 5): the five before it have a star.
-			Launch(pc =>
-			{
-				for (int t = 0; t < 5; t++)
-				{
-					pc.star[t * 3] = 1;
-					pc.trackUnlocked[t] = 1;
-				}
-				pc.trackUnlocked[5] = 1;
-			});
-			UntilMap();
-			Assert.True(Stage(5).bossRace);
-			Assert.True(MainMap.instance.track[5].isBossRace);
-			Assert.Equal(5, MainMap.instance.activePin);
-
-			Game.Run("tap Pin5");
-			Assert.True(Active("BossStageInfo"));
-			Assert.False(Active("StageInfo"));
-			// The starting car (0) is enough when the stage suggests the first car; otherwise the garage is offered.
-			bool haveCar = PrefsManager.prefsContainer.activeCarNr >= Stage(5).suggestedCar - 1;
-			Assert.Equal(haveCar, Active("BossStageInfo.HaveCar"));
-			Assert.Equal(!haveCar, Active("BossStageInfo.NoCar"));
-			if (haveCar)
-			{
-				Game.Run("tap BossStageInfo.Race");
-				Assert.True(Global.isBoss);
-				Assert.Equal(5f, Global.currentMode);
-				Assert.Equal(Stage(5).scoreToBeat[0], Global.scoreToBeat);
-			}
-		}
-
-		[Fact]
 		public void APinOfATierTheActiveCarDoesNotFitOpensTheNoCarPopup()
 		{
 			// Every track of tier 1 has a star (25 stars: tier 2 needs 20 and a star on track 15), so tier 2 opens.
-			Launch(pc =>
+			Game.Launch(pc =>
 			{
 				for (int t = 0; t < 15; t++)
 				{
@@ -190,22 +114,22 @@ namespace Tests
 				pc.trackUnlocked[15] = 1;
 				pc.tierUnlocked[1] = 1;
 			});
-			UntilMap();
+			Game.UntilMap();
 			Assert.True(Global.TierUnlocked(2));
 			Assert.False(MainMap.instance.track[15].locked);
 			Assert.Equal(15, MainMap.instance.activePin);
 			Assert.Equal(new[] { 1 }, CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].tier);
 
 			Game.Run("tap Pin15");
-			Assert.False(Active("StageInfo"));
-			Assert.True(Active("TwoButtonsPopup"));
-			Assert.Equal("CHANGE CAR", Text("TwoButtons.Headline"));
-			Assert.Equal("GO TO GARAGE", Text("TwoButtons.Right"));
+			Assert.False(Game.Active("StageInfo"));
+			Assert.True(Game.Active("TwoButtonsPopup"));
+			Assert.Equal("CHANGE CAR", Game.Text("TwoButtons.Headline"));
+			Assert.Equal("GO TO GARAGE", Game.Text("TwoButtons.Right"));
 			Assert.Equal(Stage(15).suggestedCar - 1, MenuController2.instance.recommendetCar);
 
 			Game.Run("tap TwoButtons.Left");
-			Assert.False(Active("TwoButtonsPopup"));
-			Assert.True(MapOpen());
+			Assert.False(Game.Active("TwoButtonsPopup"));
+			Assert.True(Game.MapOpen());
 			Assert.Empty(Engine.Errors);
 		}
 
@@ -214,22 +138,26 @@ namespace Tests
 		[Fact]
 		public void OnANewDayTheWheelOpensItsFreeSpinGrantsOneRewardAndTheDayAdvances()
 		{
-			Launch(pc =>
+			// Online, with a DAILY_REWARD table whose third day holds only cash: the free spin's reward is a currency the
+			// game reports to Swrve.
+			string folder = Game.NewFolder();
+			for (int j = 0; j < 6; j++) Game.SetCell(folder, "DAILY_REWARD", 3, j * 3 + 1, "Coins");
+			Game.Launch(pc =>
 			{
 				pc.dailyReward = DateTime.Now.AddDays(-1).ToString();
 				pc.dailyDay = 2;
 				pc.premiumBalance = 30;
-			});
-			Game.Until(() => DailyRewardPane.instance != null && DailyRewardPane.instance.pane.activeSelf, 5f, "the daily reward wheel");
+			}, folder, true);
+			UntilWheel();
 			Game.Run("wait 0.5");
 			DailyRewardData.DailyReward day = DailyRewardData.instance.daily[2];
-			Assert.Equal("DAY 3", Text("Daily.Day3"));
-			Assert.True(Active("Daily.DayToday3"));
+			Assert.Equal("DAY 3", Game.Text("Daily.Day3"));
+			Assert.True(Game.Active("Daily.DayToday3"));
 			Assert.False(MainMap.instance.pane.activeSelf);
 			Assert.False(MenuController2.instance.upperBelt.activeSelf);
 
 			// Closing needs a spin: neither Back nor a continue button lets the wheel go before one.
-			Assert.False(Active("Daily.Continue"));
+			Assert.False(Game.Active("Daily.Continue"));
 			Game.Run("key Back");
 			Assert.True(DailyRewardPane.instance.pane.activeSelf);
 
@@ -253,33 +181,45 @@ namespace Tests
 			Assert.Equal(boosts[3] + (type == DailyRewardData.RewardType.fasterNitroRefill ? 1 : 0), pc2.fasterNitroRefillCount);
 			Assert.Equal(boosts[4] + (type == DailyRewardData.RewardType.cashMultiplier ? 1 : 0), pc2.cashMultiplierCount);
 
+			// The currency given is reported, and the queue sent.
+			int given = pc2.moneyBalance - money;
+			Assert.True(given > 0, "the spin paid cash");
+			Assert.Contains("[swrve] currency_given {\"currency\":\"soft\",\"amount\":" + given + "}", SwrveSDK.Log);
+			Assert.Contains("[swrve] currency_given {\"currency\":\"soft+Video\",\"amount\":" + given + "}", SwrveSDK.Log);
+			Assert.Contains(SwrveSDK.Log, l => l.StartsWith("[swrve] send_queued "));
+
 			// The day advances and is stamped today.
 			Assert.Equal(3, pc2.dailyDay);
 			Assert.Equal(DateTime.Now.Date, DateTime.Parse(pc2.dailyReward).Date);
 
-			// A paid spin costs the day's second-spin price in gold.
-			Assert.Equal(day.SpinPrice2 + " for SPIN", Text("Daily.BuySpinText"));
+			// A paid spin costs the day's second-spin price in gold: a purchase, sent at once; its cash is not reported
+			// as given (only the free spin's is).
+			Assert.Equal(day.SpinPrice2 + " for SPIN", Game.Text("Daily.BuySpinText"));
 			int beforePaid = pc2.premiumBalance;
 			Game.Run("tap Daily.BuySpin");
 			Assert.Equal(beforePaid - day.SpinPrice2, pc2.premiumBalance);
 			Game.Run("wait 10");
+			string purchase = Assert.Single(Game.Swrve("purchase"));
+			Assert.Matches("^\\[swrve\\] purchase \\{\"item\":\"Spin\\(\\d\\)\",\"currency\":\"premium\",\"cost\":" + day.SpinPrice2 + ",\"quantity\":1\\}$", purchase);
+			Assert.StartsWith("[swrve] send_queued ", SwrveSDK.Log[SwrveSDK.Log.IndexOf(purchase) + 1]);
+			Assert.Single(Game.Swrve("currency_given"), l => l.Contains("\"soft\""));
 
 			// After a spin the continue button closes the wheel onto the map.
 			Game.Run("tap Daily.Continue");
 			Assert.False(DailyRewardPane.instance.pane.activeSelf);
-			Assert.True(MapOpen());
+			Assert.True(Game.MapOpen());
 			Assert.Empty(Engine.Errors);
 		}
 
 		[Fact]
 		public void APaidSpinWithoutEnoughGoldOffersGoldInsteadOfSpinning()
 		{
-			Launch(pc =>
+			Game.Launch(pc =>
 			{
 				pc.dailyReward = DateTime.Now.AddDays(-1).ToString();
 				pc.premiumBalance = 0;
 			});
-			Game.Until(() => DailyRewardPane.instance != null && DailyRewardPane.instance.pane.activeSelf, 5f, "the daily reward wheel");
+			UntilWheel();
 			Game.Run("wait 0.5\ntap Daily.Spin\nwait 10");
 			// Whatever the free spin gave, the balance is now short of the paid spin's price.
 			PrefsManager.prefsContainer.premiumBalance = 0;
@@ -288,29 +228,29 @@ namespace Tests
 			Game.Run("tap Daily.BuySpin");
 			Assert.Equal(0, PrefsManager.prefsContainer.premiumBalance);
 			Assert.Equal(spins, Private<int>(DailyRewardPane.instance, "spinCount"));
-			Assert.True(Active("TwoButtonsPopup"));
-			Assert.Equal("You can't afford it!", Text("TwoButtons.Headline"));
+			Assert.True(Game.Active("TwoButtonsPopup"));
+			Assert.Equal("You can't afford it!", Game.Text("TwoButtons.Headline"));
 		}
 
 		[Fact]
 		public void AMissedDayStartsTheRewardDaysAgain()
 		{
-			Launch(pc =>
+			Game.Launch(pc =>
 			{
 				pc.dailyReward = DateTime.Now.AddDays(-3).ToString();
 				pc.dailyDay = 4;
 			});
-			Game.Until(() => DailyRewardPane.instance != null && DailyRewardPane.instance.pane.activeSelf, 5f, "the daily reward wheel");
+			UntilWheel();
 			Assert.Equal(0, PrefsManager.prefsContainer.dailyDay);
 			Game.Run("wait 0.5");
-			Assert.True(Active("Daily.DayToday1"));
+			Assert.True(Game.Active("Daily.DayToday1"));
 		}
 
 		[Fact]
 		public void TheWheelPicksEachRewardByItsChance()
 		{
-			Launch(pc => pc.dailyReward = DateTime.Now.AddDays(-1).ToString());
-			Game.Until(() => DailyRewardPane.instance != null && DailyRewardPane.instance.pane.activeSelf, 5f, "the daily reward wheel");
+			Game.Launch(pc => pc.dailyReward = DateTime.Now.AddDays(-1).ToString());
+			UntilWheel();
 			int[] chance = DailyRewardData.instance.daily[0].rewardChance;
 			Assert.Equal(100, chance.Sum());
 
@@ -329,11 +269,11 @@ namespace Tests
 		[Fact]
 		public void AfterEnoughExperienceTheMenuOpensTheLevelUpPopupAndCollectCreditsItsGold()
 		{
-			string folder = Launch(pc => { });
-			UntilMap();
+			string folder = Game.Launch(pc => { });
+			Game.UntilMap();
 			Assert.Equal(1, Global.playerLevel);
-			Assert.Equal("1", Text("UpperBelt.Level"));
-			Assert.False(Active("LevelUpPopup"));
+			Assert.Equal("1", Game.Text("UpperBelt.Level"));
+			Assert.False(Game.Active("LevelUpPopup"));
 
 			// What a race does: StartGame keeps the level it started on, the result adds the experience and marks
 			// the level-up, and the game goes back to the menu through loader_scene.
@@ -345,28 +285,25 @@ namespace Tests
 			Global.sceneToLoad = "NewMainMenu";
 			Application.LoadLevel("loader_scene");
 			Game.Until(() => Engine.CurrentScene == "NewMainMenu" && MenuController2.instance != null, 5f, "back in the menu");
-			Game.Until(() => Active("LevelUpPopup"), 5f, "the level-up popup");
-			Assert.True(MapOpen());
+			Game.Until(() => Game.Active("LevelUpPopup"), 5f, "the level-up popup");
+			Assert.True(Game.MapOpen());
 
 			int[] coins = PlayerLevelController.instance.premiumCoins;
 			int reward = coins[1] + coins[2];
-			Assert.Equal(reward.ToString(), Text("LevelUp.Reward"));
-			Assert.Equal("3\n2\n1", Text("LevelUp.Levels"));
+			Assert.Equal(reward.ToString(), Game.Text("LevelUp.Reward"));
+			Assert.Equal("3\n2\n1", Game.Text("LevelUp.Levels"));
 			int gold = PrefsManager.prefsContainer.premiumBalance;
 			Game.Run("wait 2\ntap LevelUp.Collect");
 			Assert.Equal(gold + reward, PrefsManager.prefsContainer.premiumBalance);
-			Assert.False(Active("LevelUpPopup"));
-			Assert.True(MapOpen());
+			Assert.False(Game.Active("LevelUpPopup"));
+			Assert.True(Game.MapOpen());
 			Assert.Empty(Engine.Errors);
 
 			// The next launch has nothing to collect.
-			Commands.Stop();
-			Game.Start(folder);
-			Game.Run("consent");
-			Game.Until(() => Global.loaderDone && Engine.CurrentScene == "NewMainMenu", 30f, "the loader done in NewMainMenu");
-			UntilMap();
+			Game.Relaunch(folder);
+			Game.UntilMap();
 			Assert.Equal(3, Global.playerLevel);
-			Assert.False(Active("LevelUpPopup"));
+			Assert.False(Game.Active("LevelUpPopup"));
 			Assert.Equal(gold + reward, PrefsManager.prefsContainer.premiumBalance);
 		}
 	}

@@ -24,7 +24,7 @@ namespace Tests
 		public void GarageBuysAnUnlockedCarItsBalanceCovers(string buy, string confirm, bool gold)
 		{
 			// Six stars in tier 1 unlock car 2 (4000 cash or 40 gold); the first launch adds 1000 cash and 10 gold.
-			ToMap(null, pc => { StarsInTier1(pc, 6); pc.moneyBalance = 3000; pc.premiumBalance = 30; });
+			Game.ToMap(setup: pc => { StarsInTier1(pc, 6); pc.moneyBalance = 3000; pc.premiumBalance = 30; });
 			Game.Run("tap Map.Garage\ntap Garage.Next");
 			Assert.Equal(1, GaragePane.instance.activeCarNr);
 
@@ -35,21 +35,21 @@ namespace Tests
 			Assert.Equal(gold ? 0 : 40, saved.premiumBalance);
 			Assert.Equal("1", saved.carsInfo[1].Split('.')[7]);
 			Assert.Equal(1, saved.activeCarNr);
-			Assert.True(Active("Garage.Selected"));
-			Assert.False(Active("Garage.Buy") || Active("Garage.BuyGold"));
+			Assert.True(Game.Active("Garage.Selected"));
+			Assert.False(Game.Active("Garage.Buy") || Game.Active("Garage.BuyGold"));
 		}
 
 		[Fact]
 		public void GarageShortOfCashOrGoldOpensTheNoMoneyOrNoGoldPopup()
 		{
-			ToMap(null, pc => { StarsInTier1(pc, 6); pc.moneyBalance = 2000; });
+			Game.ToMap(setup: pc => { StarsInTier1(pc, 6); pc.moneyBalance = 2000; });
 			Game.Run("tap Map.Garage\ntap Garage.Next\ntap Garage.Buy");
 			Assert.True(MenuController2.instance.popupTwoButtons.gameObject.activeSelf);
 			Assert.Equal("You need more Cash. Do you want to buy 1000 for 10 Gold?", MenuController2.instance.popupTwoButtons.text.text);
 
 			Game.Run("tap TwoButtons.Left\ntap Garage.BuyGold");
 			Assert.True(MenuController2.instance.popupNoCash.gameObject.activeSelf);
-			Assert.True(Active("NoCash.Buy2"));
+			Assert.True(Game.Active("NoCash.Buy2"));
 
 			PrefsContainer pc = PrefsManager.prefsContainer;
 			Assert.Equal(3000, pc.moneyBalance);
@@ -60,11 +60,11 @@ namespace Tests
 		[Fact]
 		public void GarageKeepsALockedCarFromSale()
 		{
-			ToMap(null, pc => { StarsInTier1(pc, 5); pc.moneyBalance = 9000; });
+			Game.ToMap(setup: pc => { StarsInTier1(pc, 5); pc.moneyBalance = 9000; });
 			Game.Run("tap Map.Garage\ntap Garage.Next");
-			Assert.False(Active("Garage.Buy"));
-			Assert.False(Active("Garage.BuyGold"));
-			Assert.Equal("COLLECT 6 STARS\nIN TIER 1 TO UNLOCK", Text("Garage.LockText"));
+			Assert.False(Game.Active("Garage.Buy"));
+			Assert.False(Game.Active("Garage.BuyGold"));
+			Assert.Equal("COLLECT 6 STARS\nIN TIER 1 TO UNLOCK", Game.Text("Garage.LockText"));
 		}
 
 		// ---- 3. upgrades ----
@@ -72,7 +72,7 @@ namespace Tests
 		[Fact]
 		public void UpgradesDebitTheirPriceUpToTheCarsCountAndUseAFreeUpgradeFirst()
 		{
-			ToMap(null, pc => pc.moneyBalance = 9000);
+			Game.ToMap(setup: pc => pc.moneyBalance = 9000);
 			DailyRewardData.instance.IncreaseFreeUpgrade();
 			Game.Run("tap Map.Garage\ntap Garage.Upgrade");
 
@@ -90,7 +90,7 @@ namespace Tests
 			string[] car = Saved().carsInfo[0].Split('.');
 			Assert.Equal(new[] { "3", "1", "1" }, new[] { car[4], car[5], car[6] });
 			Assert.Equal(10000 - 500 - 1200 - 2500 - 500, Saved().moneyBalance);
-			Assert.False(Active("Upgrades.Speed"));
+			Assert.False(Game.Active("Upgrades.Speed"));
 		}
 
 		// ---- 4. customize (and the decal bonus text of a decal without one) ----
@@ -98,11 +98,10 @@ namespace Tests
 		[Fact]
 		public void CustomizeEquipsColoursAndBuysDecalsWithTheirCurrency()
 		{
-			string folder = NewFolder();
+			string folder = Game.NewFolder();
 			// Decal 1 without a bonus (no extra time, cash x1): its bonus text must not read "+0% cash".
-			string decals = File.ReadAllText(Path.Combine(Engine.ResourcesFolder, "text", "DECAL_SKILLS.txt"));
-			File.WriteAllText(Path.Combine(folder, "DECAL_SKILLS.txt"), decals.Replace("decal1\t201\t2\t1\t0", "decal1\t201\t0\t1\t0"));
-			ToMap(folder);
+			Game.SetCell(folder, "DECAL_SKILLS", 1, 2, "0");
+			Game.ToMap(folder);
 
 			Game.Run("tap Map.Customize\ntap Customize.NextColor\ntap Customize.NextColor\ntap Customize.EquipColor");
 			int color = CarsData.instance.cars[0].startColor - 1 + 2;
@@ -110,7 +109,7 @@ namespace Tests
 
 			// Decal 1 costs car 1 500 cash; decal 9 (gold) 5 gold.
 			Game.Run("tap Customize.NextDecal\ntap Customize.BuyDecal\ntap Buy.Confirm");
-			Assert.Equal("BUY DECAL FOR CAR\nTO UNLOCK BONUS", Text("Customize.DecalSkillText"));
+			Assert.Equal("BUY DECAL FOR CAR\nTO UNLOCK BONUS", Game.Text("Customize.DecalSkillText"));
 			for (int i = 0; i < 8; i++) Game.Run("tap Customize.NextDecal");
 			Game.Run("tap Customize.BuyDecalGold\ntap Buy2.Confirm");
 
@@ -120,14 +119,14 @@ namespace Tests
 			Assert.Equal("1", car[8 + 8 + 13 + 8]);
 			Assert.Equal(500, Saved().moneyBalance);
 			Assert.Equal(5, Saved().premiumBalance);
-			Assert.True(Active("Customize.DecalEquipped"));
+			Assert.True(Game.Active("Customize.DecalEquipped"));
 
 			// Back in the garage with decal 1 on: no bonus to show.
 			Game.Run("tap Customize.PrevDecal\ntap Customize.PrevDecal\ntap Customize.PrevDecal\ntap Customize.PrevDecal");
 			Game.Run("tap Customize.PrevDecal\ntap Customize.PrevDecal\ntap Customize.PrevDecal\ntap Customize.PrevDecal\ntap Customize.EquipDecal");
 			Assert.Equal("0", Saved().carsInfo[0].Split('.')[2]);
 			Game.Run("key Back\ntap Map.Garage");
-			Assert.Equal("BUY DECAL FOR CAR\nTO UNLOCK BONUS", Text("Garage.DecalSkillText"));
+			Assert.Equal("BUY DECAL FOR CAR\nTO UNLOCK BONUS", Game.Text("Garage.DecalSkillText"));
 		}
 
 		// ---- 5. shop ----
@@ -135,7 +134,7 @@ namespace Tests
 		[Fact]
 		public void ShopPurchasesFailUnpaidAndGoldBuysCashAtTheStoresRate()
 		{
-			ToMap();
+			Game.ToMap();
 			Game.Run("net on\ntap UpperBelt.Shop\ntap Shop.Gold1\ntap Shop.DoubleCash");
 			Assert.Contains(SwrveSDK.Log, l => l.Contains("] event navigation.shop.premium.buy101 "));
 			Assert.Contains(SwrveSDK.Log, l => l.Contains("] event navigation.shop.premium.buy100 "));
@@ -158,7 +157,7 @@ namespace Tests
 		[Fact]
 		public void ShopNeedsTheNetworkForRealMoney()
 		{
-			ToMap();
+			Game.ToMap();
 			Game.Run("tap UpperBelt.Shop\ntap Shop.Gold1");
 			Assert.True(MenuController2.instance.popupOneButton.gameObject.activeSelf);
 			Assert.Equal("No internet connection", MenuController2.instance.popupOneButton.headline.text);
@@ -168,7 +167,7 @@ namespace Tests
 		[Fact]
 		public void NoMoneyPopupConvertsTheShortfallIntoWholeGold()
 		{
-			ToMap();
+			Game.ToMap();
 			ShopManager.instance.DebitBalance(700);
 			// Speed costs 500 with 300 in hand: 200 short, 2 gold at 100 cash a gold.
 			Game.Run("tap Map.Garage\ntap Garage.Upgrade\ntap Upgrades.Speed\ntap TwoButtons.Right");
@@ -179,7 +178,7 @@ namespace Tests
 		[Fact]
 		public void GoldToCashPackShortOfGoldOpensTheNoGoldPopup()
 		{
-			ToMap();
+			Game.ToMap();
 			Game.Run("tap UpperBelt.Shop\ntap Shop.CashTab\ntap Shop.Cash2");
 			Assert.True(MenuController2.instance.popupNoCash.gameObject.activeSelf);
 			Assert.Equal(1000, PrefsManager.prefsContainer.moneyBalance);
@@ -191,21 +190,21 @@ namespace Tests
 		[Fact]
 		public void AchievementsListTheTableWithProgressAndPayACompletedOneOnce()
 		{
-			ToMap(null, pc => AchievementsManager.instance.AddCash(1500));
-			Assert.True(Active("Map.AchievementsIndicator"));
+			Game.ToMap(setup: pc => AchievementsManager.instance.AddCash(1500));
+			Assert.True(Game.Active("Map.AchievementsIndicator"));
 			Game.Run("tap Map.Achievements");
 
 			Assert.Equal(AchievementsData.instance.achievName.Length, AchievementsPane.instance.achievementBox.Length);
-			Assert.Equal("Cash Earner I", Text("Achievements.Name0"));
-			Assert.Equal("1 000 / 1 000", Text("Achievements.Progress0"));
-			Assert.Equal("1 500 / 10 000", Text("Achievements.Progress1"));
-			Assert.False(Active("Achievements.Claim1"));
+			Assert.Equal("Cash Earner I", Game.Text("Achievements.Name0"));
+			Assert.Equal("1 000 / 1 000", Game.Text("Achievements.Progress0"));
+			Assert.Equal("1 500 / 10 000", Game.Text("Achievements.Progress1"));
+			Assert.False(Game.Active("Achievements.Claim1"));
 
 			Game.Run("tap Achievements.Claim0");
 			Assert.Equal(11, Saved().premiumBalance);
 			Assert.Equal(1, Saved().achievementClaimed[0]);
-			Assert.False(Active("Achievements.Claim0"));
-			Assert.True(Active("Achievements.Claimed0"));
+			Assert.False(Game.Active("Achievements.Claim0"));
+			Assert.True(Game.Active("Achievements.Claimed0"));
 			Assert.False(AchievementsManager.instance.newAchiev);
 
 			// The claimed box went to the bottom; nothing is left to claim.
@@ -217,19 +216,8 @@ namespace Tests
 		[Fact]
 		public void LeaderboardsAskASignedOutPlayerToSignIn()
 		{
-			ToMap();
-			StringWriter console = new StringWriter();
-			TextWriter was = Console.Out;
-			Console.SetOut(console);
-			try
-			{
-				Game.Run("net on\ntap Map.Leaderboards");
-			}
-			finally
-			{
-				Console.SetOut(was);
-			}
-			Assert.Contains("[playgames] authenticate", console.ToString());
+			Game.ToMap();
+			Assert.Contains("[playgames] authenticate", Game.Printed("net on\ntap Map.Leaderboards"));
 			Assert.DoesNotContain(SwrveSDK.Log, l => l.Contains("] event navigation.leaderboards.enter"));
 		}
 
@@ -241,11 +229,11 @@ namespace Tests
 		[Fact]
 		public void PromoKeysGiveTheFreeCarOnTheThird()
 		{
-			ToMap();
+			Game.ToMap();
 			Game.Run("tap Map.FreeCar\ntap FreeCar.GenerateKey");
 			string own = PlayerPrefs.GetString("playerPublicKey");
 			Assert.Equal(5, own.Length);
-			Assert.Equal(own, Text("FreeCar.OwnKeyText"));
+			Assert.Equal(own, Game.Text("FreeCar.OwnKeyText"));
 			Assert.Equal(0, long.Parse(PlayerPrefs.GetString("playerCodeLong")) % 1031);
 
 			Assert.Equal("Wrong key. Please check the key or use another one.", EnterKey("abcde"));
@@ -265,15 +253,15 @@ namespace Tests
 			// Coming back, the pane shows the car it gave (not the cash for an owned car) and the keys used.
 			Game.Run("key Back\ntap Map.FreeCar");
 			Assert.False(FreeCarPane.instance.carOwned);
-			Assert.False(Active("FreeCar.Cash"));
-			Assert.True(Active("FreeCar.AllKeysUsed"));
-			Assert.False(Active("FreeCar.EnterKey"));
+			Assert.False(Game.Active("FreeCar.Cash"));
+			Assert.True(Game.Active("FreeCar.AllKeysUsed"));
+			Assert.False(Game.Active("FreeCar.EnterKey"));
 		}
 
 		[Fact]
 		public void PromoKeysGiveTheCashPrizeWhenTheFreeCarIsOwned()
 		{
-			ToMap(null, pc => pc.carsInfo[GameParameters.instance.freeCarID - 1] = "0.0.-1.0.0.0.0.1");
+			Game.ToMap(setup: pc => pc.carsInfo[GameParameters.instance.freeCarID - 1] = "0.0.-1.0.0.0.0.1");
 			Game.Run("tap Map.FreeCar");
 			Assert.True(FreeCarPane.instance.carOwned);
 			EnterKey(Key1);
@@ -288,12 +276,12 @@ namespace Tests
 		[Fact]
 		public void OptionsSaveSteeringAccelerationSlidersAndPadBindings()
 		{
-			ToMap();
+			Game.ToMap();
 			Game.Run("net on\ntap UpperBelt.Options\ntap Options.ChooseSteering\ntap Options.SteeringTilt");
 			Assert.Equal(new[] { 0, 1 }, new[] { Saved().steering, Saved().acceleration });
 			Game.Run("tap Options.SteeringButtonsAuto");
 			Assert.Equal(new[] { 1, 0 }, new[] { Saved().steering, Saved().acceleration });
-			Assert.False(Active("Options.Rebind"));
+			Assert.False(Game.Active("Options.Rebind"));
 			Game.Run("tap Options.SteeringPad\ntap Options.SteeringClose");
 			Assert.Equal(new[] { 2, 1 }, new[] { Saved().steering, Saved().acceleration });
 
@@ -307,7 +295,7 @@ namespace Tests
 
 			// Pad steering shows the binding window; Accept is bound to the next key pressed.
 			Game.Run("tap Options.Rebind");
-			Assert.True(Active("Options.BindingWindow"));
+			Assert.True(Game.Active("Options.BindingWindow"));
 			Game.Run("tap Binding.Accept\nkey J");
 			Assert.Equal("{ JoystickButton0, J }", GameInput.GetBindingString(GameKey.Accept));
 			Assert.Contains("J", PlayerPrefs.GetString("GameInputBindings"));
@@ -322,14 +310,14 @@ namespace Tests
 		[Fact]
 		public void GarageAndCustomizeTutorialsRunOnTheFirstVisitWhenTurnedOn()
 		{
-			string folder = NewFolder();
+			string folder = Game.NewFolder();
 			Game.SetParameter(folder, 71, "True");
 			Game.SetParameter(folder, 72, "True");
-			ToMap(folder);
+			Game.ToMap(folder);
 
 			Game.Run("tap Map.Garage");
 			Assert.True(GarageTutorial.instance.isGarageTutorial);
-			Assert.True(Active("Garage.TutorialHint"));
+			Assert.True(Game.Active("Garage.TutorialHint"));
 			Game.Run("tap UpperBelt.Shop");
 			Assert.False(MenuController2.instance.shop.activeSelf);
 			Game.Run("tap Garage.Skill1");
@@ -345,7 +333,7 @@ namespace Tests
 			Assert.Equal(8, GarageTutorial.instance.step);
 			Game.Run("tap Garage.TutorialContinue\ntap Customize.NextColor\ntap Garage.TutorialContinue\ntap Customize.NextDecal\ntap Customize.NextDecalColor");
 			Assert.Equal(13, GarageTutorial.instance.step);
-			Assert.Equal("FREE", Text("Customize.DecalPrice"));
+			Assert.Equal("FREE", Game.Text("Customize.DecalPrice"));
 			Game.Run("tap Garage.TutorialContinue\ntap Customize.BuyDecal\ntap Garage.TutorialContinue");
 			Assert.False(GarageTutorial.instance.isCustomizeTutorial);
 			PrefsContainer saved = Saved();
@@ -357,10 +345,10 @@ namespace Tests
 		[Fact]
 		public void TutorialsTurnedOffAreMarkedDoneOnTheFirstVisit()
 		{
-			ToMap();
+			Game.ToMap();
 			Game.Run("tap Map.Garage");
 			Assert.False(GarageTutorial.instance.isGarageTutorial);
-			Assert.False(Active("Garage.TutorialHint"));
+			Assert.False(Game.Active("Garage.TutorialHint"));
 			Assert.Equal(1, Saved().garageTutorial);
 			Assert.Equal(1, Saved().customizeTutorial);
 		}
@@ -409,7 +397,7 @@ namespace Tests
 		[Fact]
 		public void VideoSliderStaysHiddenWithoutAnAdAndCreditsAWatchedOne()
 		{
-			ToMap();
+			Game.ToMap();
 			Assert.True(InstantVideo.instance.canShow);
 			Assert.False(InstantVideo.instance.hasAd);
 			Assert.False(InstantVideo.instance.shown);
@@ -431,37 +419,11 @@ namespace Tests
 
 		// ---- helpers ----
 
-		static string NewFolder()
-		{
-			string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(folder);
-			return folder;
-		}
-
-		/// <summary>A first launch on the folder (a new one if null) carried to the map: consent, the first screen's
-		/// avatar and select. setup runs on the loaded prefs before consent (what earlier play would have saved).</summary>
-		static string ToMap(string folder = null, Action<PrefsContainer> setup = null)
-		{
-			if (folder == null) folder = NewFolder();
-			Game.Start(folder);
-			if (setup != null)
-			{
-				Game.Until(() => Global.prefsLoaded && AchievementsManager.instance != null && AchievementsManager.instance.achievLoaded, 20f, "prefs and achievements loaded");
-				setup(PrefsManager.prefsContainer);
-				PrefsManager.instance.SavePrefs();
-			}
-			Game.Run("consent");
-			Game.Until(() => Global.loaderDone && Engine.CurrentScene == "NewMainMenu", 30f, "loader done in NewMainMenu");
-			Game.Run("wait 4\ntap FirstScreen.Avatar1\ntap FirstScreen.Select\nwait 1");
-			Assert.True(MainMap.instance.pane.activeSelf, "the map is open");
-			return folder;
-		}
-
 		/// <summary>The rater's own config (as its download would bring it): the menu garage's trigger, a session and
 		/// a game played.</summary>
 		static void StartWithRaterConfig()
 		{
-			string folder = NewFolder();
+			string folder = Game.NewFolder();
 			string config = Path.Combine(folder, "apprater-config.json");
 			File.WriteAllText(config, "{\"apprater_config_id\":\"test\",\"apprater_enabled\":\"true\",\"apprater_trigger\":\"show_apprater_2\"," +
 				"\"apprater_config_url\":\"file\",\"apprater_link\":\"market://details?id=test\",\"apprater_cond_gamesession\":\"1\"," +
@@ -469,7 +431,7 @@ namespace Tests
 			Game.Start(folder);
 			AppRaterController.SetConfigUrlOverride(config);
 			Game.Run("consent");
-			Game.Until(() => Global.loaderDone && Engine.CurrentScene == "NewMainMenu", 30f, "loader done in NewMainMenu");
+			Game.Until(Game.InMenu, 30f, "loader done in NewMainMenu");
 			Game.Run("wait 4\ntap FirstScreen.Avatar1\ntap FirstScreen.Select\nwait 1");
 			Assert.True(AppRaterController.ConfigReceived == true, "the rater config was read");
 		}
@@ -488,23 +450,13 @@ namespace Tests
 			}
 		}
 
-		static bool Active(string name)
-		{
-			return Engine.Find(name, true) != null;
-		}
-
-		static string Text(string name)
-		{
-			return Engine.Find(name, true).GetComponent<TextMesh>().text;
-		}
-
 		/// <summary>Types a friend's key into the free car pane's key popup; returns the message it answers with and
 		/// closes it.</summary>
 		static string EnterKey(string key)
 		{
 			if (!FreeCarPane.instance.newKeyPopup.activeSelf) Game.Run("tap FreeCar.EnterKey");
 			Game.Run("tap FreeCar.KeyField\ntype " + key);
-			string message = Text("FreeCar.ErrorText");
+			string message = Game.Text("FreeCar.ErrorText");
 			Game.Run("tap FreeCar.ErrorOk");
 			return message;
 		}

@@ -21,62 +21,18 @@ namespace Tests
 		static GameController Gc { get { return GameController.instance; } }
 		static PlayerCarControl Car { get { return GameController.instance.playerObj; } }
 
-		/// <summary>A first launch carried to the map (an avatar chosen); prepare may first write the save folder's
-		/// own copy of a table, which the game prefers to the bundled one.</summary>
-		static string ToMap(Action<string> prepare = null)
+		/// <summary>Races 1 to 10 won with a star each and race 11 (a boss race on near misses) open; the player drives
+		/// the stage's suggested car 2 with the buttons.</summary>
+		static void TenRacesWon(PrefsContainer pc)
 		{
-			Engine.Reachability = NetworkReachability.NotReachable;
-			string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(folder);
-			if (prepare != null) prepare(folder);
-			Game.Start(folder);
-			Game.Run("consent");
-			Game.Until(() => Global.loaderDone && Engine.CurrentScene == "NewMainMenu", 30f, "the menu");
-			Game.Run("wait 4\ntap FirstScreen.Avatar3\ntap FirstScreen.Select\nwait 1");
-			return folder;
-		}
-
-		/// <summary>Writes the folder's own copy of a bundled table with one cell changed (row 0 is the header).</summary>
-		static void SetCell(string folder, string table, int row, int column, string value)
-		{
-			string own = Path.Combine(folder, table + ".txt");
-			string[] lines = File.ReadAllText(File.Exists(own) ? own : Path.Combine(Engine.ResourcesFolder, "text", table + ".txt")).Split('\n');
-			string[] cells = lines[row].Split('\t');
-			cells[column] = value;
-			lines[row] = string.Join("\t", cells);
-			File.WriteAllText(own, string.Join("\n", lines));
-		}
-
-		static TextMesh Shown(string name)
-		{
-			return Engine.Find(name, true).GetComponent<TextMesh>();
-		}
-
-		static bool Active(string name)
-		{
-			return Engine.Find(name, true) != null;
-		}
-
-		/// <summary>
-		/// A launch on a device that has played before (start done, today's daily reward taken, and the given
-		/// progress), carried to the map.
-		/// </summary>
-		static string Launch(Action<PrefsContainer> progress)
-		{
-			Engine.Reachability = NetworkReachability.NotReachable;
-			string folder = Game.Start();
-			PrefsContainer pc = PrefsManager.prefsContainer;
-			pc.start = 1;
-			pc.dailyReward = DateTime.Now.ToString();
-			progress(pc);
-			PrefsManager.instance.SavePrefs();
-			Commands.Stop();
-			Game.Start(folder);
-			Game.Run("consent");
-			Game.Until(() => Global.loaderDone && Engine.CurrentScene == "NewMainMenu", 30f, "the menu");
-			Game.Until(() => MainMap.instance != null && MainMap.instance.pane.activeSelf, 10f, "the map");
-			Game.Run("wait 3");
-			return folder;
+			for (int t = 0; t < 10; t++)
+			{
+				pc.star[t * 3] = 1;
+				pc.trackUnlocked[t] = 1;
+			}
+			pc.trackUnlocked[10] = 1;
+			pc.activeCarNr = 1;
+			pc.steering = 1;
 		}
 
 		/// <summary>Taps the pin twice and the pre-race popup's RACE; stage changes (a stage with other settings)
@@ -143,7 +99,7 @@ namespace Tests
 		[Fact]
 		public void ARaceLaunchesShiftsSteersUsesNitroBurnsFuelScoresMeetsThePoliceAndCrashes()
 		{
-			ToMap();
+			Game.ToMap();
 			PrefsManager.prefsContainer.steering = 1;
 			// Race 1 with no traffic of its own and a speed radar as soon as the road allows one: the test puts the
 			// traffic, the pickups and the road work on the road itself.
@@ -201,15 +157,17 @@ namespace Tests
 		public void BoostsUseTheDailyRewardChargesFirstThenTheirCurrencyAndTheRandomOneIsDrawnByTheBoostsChances()
 		{
 			// A BOOSTS table whose first random draw never gives the turbo (its first-draw chance is 0).
-			ToMap(folder => SetCell(folder, "BOOSTS", 2, 9, "0"));
+			string folder = Game.NewFolder();
+			Game.SetCell(folder, "BOOSTS", 2, 9, "0");
+			Game.ToMap(folder);
 			PrefsContainer pc = PrefsManager.prefsContainer;
 			// The wheel of the daily reward gave a coin magnet; 3 gold and 1000 cash are left.
 			DailyRewardData.instance.IncreaseCoinMagnet();
 			ShopManager.instance.DebitPremiumBalance(pc.premiumBalance - 3);
 			ToRace(0);
 			TracksData.StageData stage = TracksData.instance.stage[0];
-			Assert.Equal("Free !", Shown("Boosts.MagnetPrice").text);
-			Assert.Equal(stage.cashMultiplierPrice.ToString(), Shown("Boosts.CashPrice").text);
+			Assert.Equal("Free !", Game.Text("Boosts.MagnetPrice"));
+			Assert.Equal(stage.cashMultiplierPrice.ToString(), Game.Text("Boosts.CashPrice"));
 
 			Game.Run("tap Boosts.Magnet");
 			Assert.True(Gc.coinMagnetBoost);
@@ -223,10 +181,10 @@ namespace Tests
 			// Too little gold for the turbo: the no-gold popup offers a gold pack instead.
 			Game.Run("tap Boosts.Turbo");
 			Assert.False(Gc.turbo);
-			Assert.True(Active("NoCashPopup"));
+			Assert.True(Game.Active("NoCashPopup"));
 			Assert.Equal("buyBoostMissing", Global.shopTrigger);
 			Game.Run("tap NoCash.Cancel");
-			Assert.False(Active("NoCashPopup"));
+			Assert.False(Game.Active("NoCashPopup"));
 
 			// The random boost costs gold; of the two left, the chances can only draw the faster nitro refill.
 			ShopManager.instance.CreditPremiumBalance(stage.randomBoostPrice);
@@ -235,7 +193,7 @@ namespace Tests
 			Assert.True(Gc.fasterNitroRefill);
 			Assert.False(Gc.turbo);
 			Assert.Equal(1, pc.firstRandomBoost);
-			Assert.True(Active("Boosts.NitroCheck"));
+			Assert.True(Game.Active("Boosts.NitroCheck"));
 
 			Game.Run("tap Boosts.Start");
 			Assert.Equal(3, GameInterface.instance.boostsUsed);
@@ -247,7 +205,7 @@ namespace Tests
 		[Fact]
 		public void ACrashAnEmptyTankOrTheArrestOffersAContinueForVideoOrGoldAndTheRaceEndsWhenTheTimeIsUp()
 		{
-			ToMap();
+			Game.ToMap();
 			PrefsContainer pc = PrefsManager.prefsContainer;
 			pc.steering = 1;
 			AdManager.FillAdsForTest();
@@ -266,8 +224,8 @@ namespace Tests
 			Game.Run("wait 1.2");
 			Assert.False(Gc.carResetting);
 			Assert.Equal(Gc.tracks[1].GetCenter(), Car.transform.position.z, 3);
-			Assert.True(Active("RepairPopup") && Active("Repair.Crash"));
-			Assert.Equal(stage.continuePrice.ToString(), Shown("Repair.Price").text);
+			Assert.True(Game.Active("RepairPopup") && Game.Active("Repair.Crash"));
+			Assert.Equal(stage.continuePrice.ToString(), Game.Text("Repair.Price"));
 
 			// The first continue may be a video (an ad is ready).
 			float fuel = Gc.gameTime;
@@ -288,21 +246,21 @@ namespace Tests
 			Game.Run("hold Race.Brake 8");
 			Game.Until(() => Gc.gameOver, 5f, "the arrest");
 			Assert.True(Gc.bustedResult);
-			Game.Until(() => Active("RepairPopup"), 3f, "the continue popup");
-			Assert.True(Active("Repair.Busted"));
-			Assert.False(Active("Repair.Video"));
-			Assert.Equal((stage.continuePrice + stage.continuePriceAdd).ToString(), Shown("Repair.Price").text);
+			Game.Until(() => Game.Active("RepairPopup"), 3f, "the continue popup");
+			Assert.True(Game.Active("Repair.Busted"));
+			Assert.False(Game.Active("Repair.Video"));
+			Assert.Equal((stage.continuePrice + stage.continuePriceAdd).ToString(), Game.Text("Repair.Price"));
 			Game.Run("tap Repair.Gold");
 			Assert.Equal(gold - stage.continuePrice - stage.continuePriceAdd, pc.premiumBalance);
 			Assert.False(Gc.policeMode);
 			Assert.Equal(2, Gc.continueCounter);
 
 			// The empty tank: the price is now beyond the gold left, and when the time is up the race ends.
-			Game.Until(() => Active("RepairPopup"), Gc.gameTime + 15f, "the tank to run dry");
+			Game.Until(() => Game.Active("RepairPopup"), Gc.gameTime + 15f, "the tank to run dry");
 			Assert.True(Gc.gasFinished);
-			Assert.True(Active("Repair.EmptyTank"));
+			Assert.True(Game.Active("Repair.EmptyTank"));
 			Game.Run("tap Repair.Gold");
-			Assert.True(Active("NoCashPopup"));
+			Assert.True(Game.Active("NoCashPopup"));
 			Game.Run("tap NoCash.Cancel");
 			Game.Until(() => GameInterface.instance.resultWindow.activeSelf, 10f, "the result window");
 			Assert.False(Gc.repairPopup.activeSelf);
@@ -312,7 +270,7 @@ namespace Tests
 		[Fact]
 		public void TheResultsPayTheRaceAtTheParametersRatesSaveScoreBestStarsAndExperienceAndTheGarageButtonOpensTheGarage()
 		{
-			ToMap();
+			Game.ToMap();
 			PrefsContainer pc = PrefsManager.prefsContainer;
 			pc.steering = 1;
 			ToRace(0, NoTraffic);
@@ -341,8 +299,8 @@ namespace Tests
 			Assert.Equal(1, OverTake.instance.overTaked);
 			Assert.True(money > 0 && score > 0);
 			Assert.Equal(cash + money, pc.moneyBalance);
-			Assert.Equal(Global.NumbersDivider(money), Shown("Result.Reward").text);
-			Assert.Equal(Global.NumbersDivider(score), Shown("Result.Score").text);
+			Assert.Equal(Global.NumbersDivider(money), Game.Text("Result.Reward"));
+			Assert.Equal(Global.NumbersDivider(score), Game.Text("Result.Score"));
 			Assert.Equal(score, pc.best[0]);
 			Assert.Equal(score, pc.leaderboard[0]);
 			Assert.Equal(Convert.ToInt32(score / rates.pointsToExp), pc.playerExp);
@@ -356,33 +314,35 @@ namespace Tests
 			Game.Run("tap Result.Garage");
 			Game.Until(() => Engine.CurrentScene == "NewMainMenu", 3f, "the menu");
 			Game.Run("wait 4");
-			Assert.True(Active("Garage.Pane"));
-			Assert.False(Active("Map"));
+			Assert.True(Game.Active("Garage.Pane"));
+			Assert.False(Game.Active("Map"));
 			Assert.False(Global.garageFirst);
 		}
 
 		[Fact]
 		public void TheBossPopupStartsTheBossWhoRunsAFullTankToItsEndValueAndBeatingItWinsTheStar()
 		{
-			// Race 11 is a boss race on near misses (11); the ten before it have their stars, and the player drives
-			// the stage's suggested car 2.
-			Launch(pc =>
-			{
-				for (int t = 0; t < 10; t++)
-				{
-					pc.star[t * 3] = 1;
-					pc.trackUnlocked[t] = 1;
-				}
-				pc.trackUnlocked[10] = 1;
-				pc.activeCarNr = 1;
-				pc.steering = 1;
-			});
+			Game.Launch(TenRacesWon);
+			Game.UntilMap();
 			AdManager.FillAdsForTest();
-			ToRace(10, NoTraffic, "BossStageInfo.Race");
+			TracksData.StageData stage = TracksData.instance.stage[10];
+			Assert.True(stage.bossRace);
+			Assert.True(MainMap.instance.track[10].isBossRace);
+			Assert.Equal(10, MainMap.instance.activePin);
+
+			// The boss pin opens BossStageInfo, not StageInfo; the stage's suggested car is driven, so it offers the race.
+			Game.Run("tap Pin10");
+			Assert.True(Game.Active("BossStageInfo"));
+			Assert.False(Game.Active("StageInfo"));
+			Assert.True(Game.Active("BossStageInfo.HaveCar"));
+			Assert.False(Game.Active("BossStageInfo.NoCar"));
+			Race(NoTraffic, "BossStageInfo.Race");
 			Assert.True(Global.isBoss);
+			Assert.Equal(10f, Global.currentMode);
+			Assert.Equal(stage.scoreToBeat[0], Global.scoreToBeat);
 			BossRace boss = BossRace.instance;
-			Assert.Equal(TracksData.instance.stage[10].scoreToBeat[0], boss.bossEndValue);
-			Assert.True(Active("HUD.BossStandings"));
+			Assert.Equal(stage.scoreToBeat[0], boss.bossEndValue);
+			Assert.True(Game.Active("HUD.BossStandings"));
 			Game.Run("tap Boosts.Start");
 			Game.Until(() => !Gc.starting, 3f, "the launch");
 			SteerTo(1);
@@ -394,8 +354,8 @@ namespace Tests
 			// The boss gains evenly over one full tank of the player's car, on the race's clock.
 			Assert.Equal(boss.bossEndValue * Gc.totalTime / Gc.startMaxTime, boss.currentBossValue, 1);
 			Assert.True(boss.playerFirst);
-			Assert.Equal("1.", Shown("HUD.BossPlace1").text);
-			Assert.Equal("6", Shown("HUD.BossScore1").text);
+			Assert.Equal("1.", Game.Text("HUD.BossPlace1"));
+			Assert.Equal("6", Game.Text("HUD.BossScore1"));
 
 			// A crash: the boss's continue popup; a watched video continues the boss race.
 			Place("Race/OneLaneBlockShort", 60f, 1);
@@ -419,24 +379,15 @@ namespace Tests
 			Assert.Equal(12, saved.bestScore[30]);
 			Assert.Equal(boss.bossEndValue, saved.scoreReq[30]);
 			Assert.True(Global.newStar);
-			Assert.True(Active("Result.Boss"));
+			Assert.True(Game.Active("Result.Boss"));
 			Assert.Empty(Engine.Errors);
 		}
 
 		[Fact]
 		public void DoubleCashBoughtFromABossRacesContinuePopupIsAnnouncedAndKept()
 		{
-			Launch(pc =>
-			{
-				for (int t = 0; t < 10; t++)
-				{
-					pc.star[t * 3] = 1;
-					pc.trackUnlocked[t] = 1;
-				}
-				pc.trackUnlocked[10] = 1;
-				pc.activeCarNr = 1;
-				pc.steering = 1;
-			});
+			Game.Launch(TenRacesWon);
+			Game.UntilMap();
 			ToRace(10, NoTraffic, "BossStageInfo.Race");
 			Engine.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			Game.Run("tap Boosts.Start");
@@ -447,14 +398,14 @@ namespace Tests
 
 			// No gold for the continue: the no-gold popup leads to the shop, where double cash is bought.
 			Game.Run("tap BossRepair.Gold\ntap NoCash.Shop");
-			Assert.True(Active("RaceShop"));
+			Assert.True(Game.Active("RaceShop"));
 			Game.Run("tap Shop.Buy1");
 			Unibiller.CompletePurchaseForTest("com.syrivex.and.fast_car_racing.iap.cashx2");
 			Game.Run("wait 0.5");
 			PrefsContainer saved = PrefsManager.prefsContainer;
 			Assert.Equal(1, saved.doubleMoney);
 			Assert.Equal(1, saved.MoPubAdsEnabled);
-			Assert.Equal("Double cash activated!", Shown("OneButton.Headline").text);
+			Assert.Equal("Double cash activated!", Game.Text("OneButton.Headline"));
 			Assert.Empty(Engine.Errors);
 		}
 
@@ -470,13 +421,15 @@ namespace Tests
 		public void TheDailyRaceRunsCar10WithThePoliceFromTheStartPaysGoldWhenWonAndIsLockedUntilTheNextDay()
 		{
 			// A DAILY_RACE whose every race is the first one: 2000 m for 5 gold.
-			string folder = ToMap(f => File.WriteAllText(Path.Combine(f, "DAILY_RACE.txt"), DailyRaces(105)));
+			string folder = Game.NewFolder();
+			File.WriteAllText(Path.Combine(folder, "DAILY_RACE.txt"), DailyRaces(105));
+			Game.ToMap(folder);
 			PrefsContainer pc = PrefsManager.prefsContainer;
 			pc.steering = 1;
 			int gold = pc.premiumBalance;
-			Assert.Equal("GO NOW", Shown("DailyRace.Text").text);
+			Assert.Equal("GO NOW", Game.Text("DailyRace.Text"));
 			Game.Run("tap DailyRace.Go");
-			Assert.Equal("DAILY RACE", Shown("StageInfo.Stage").text);
+			Assert.Equal("DAILY RACE", Game.Text("StageInfo.Stage"));
 			Race(NoTraffic);
 			Assert.Equal(Global.PlayModeType.bonus, Global.playModeType);
 			Game.Run("tap Boosts.Start");
@@ -491,24 +444,24 @@ namespace Tests
 			SteerTo(1);
 			Place("Race/OneLaneBlockShort", 60f, 1);
 			Game.Until(() => Gc.repairPopup.activeSelf, 5f, "the continue popup");
-			Assert.Equal(DailyRaceData.instance.stage[0].continuePrice.ToString(), Shown("Repair.Price").text);
+			Assert.Equal(DailyRaceData.instance.stage[0].continuePrice.ToString(), Game.Text("Repair.Price"));
 			Game.Run("tap Repair.GiveUp\nwait 1");
 			Assert.Equal(1, pc.dailyCompleted);
 			Assert.Equal(1, pc.dailyPlayed);
 			Assert.Equal(gold + DailyRaceData.instance.stage[0].reward, pc.premiumBalance);
-			Assert.Equal(DailyRaceData.instance.stage[0].reward.ToString(), Shown("Result.Score").text);
+			Assert.Equal(DailyRaceData.instance.stage[0].reward.ToString(), Game.Text("Result.Score"));
 			Assert.Empty(Engine.Errors);
 
 			// Done for today: the map's button says so and starts nothing; a new day opens it again.
 			Game.Run("tap Result.Map");
 			Game.Until(() => MainMap.instance != null && MainMap.instance.pane.activeSelf, 8f, "the map");
 			Game.Run("wait 1");
-			Assert.Equal("COMPLETED", Shown("DailyRace.Text").text);
+			Assert.Equal("COMPLETED", Game.Text("DailyRace.Text"));
 			Game.Run("tap DailyRace.Go");
-			Assert.False(Active("StageInfo"));
+			Assert.False(Game.Active("StageInfo"));
 			pc.lastDaily = DateTime.Now.AddDays(-1).ToString();
 			Game.Run("wait 0.1");
-			Assert.Equal("GO NOW", Shown("DailyRace.Text").text);
+			Assert.Equal("GO NOW", Game.Text("DailyRace.Text"));
 		}
 
 		/// <summary>A DAILY_RACE table of n copies of its first race.</summary>
@@ -521,15 +474,16 @@ namespace Tests
 		[Fact]
 		public void AFirstRunStartsWithTheTutorialRaceWhoseStepsForgiveACrashThenTheRaceGoesOnAsRaceOne()
 		{
-			// GAME_PARAMETERS' tutorialGameplay on: a first run goes straight to the tutorial race.
-			string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(folder);
+			// GAME_PARAMETERS' tutorialGameplay on: a first run goes from the Loader straight to the tutorial race.
+			string folder = Game.NewFolder();
 			Game.SetParameter(folder, 70, "True");
 			Game.Start(folder);
 			Game.Run("consent");
-			Game.Until(() => Active("Tutorial.SteeringPopup"), 20f, "the steering choice");
+			Game.Until(() => Game.Active("Tutorial.SteeringPopup"), 20f, "the steering choice");
 			TutorialController tutorial = TutorialController.instance;
+			Assert.Equal("Postapo_day_export", Engine.CurrentScene);
 			Assert.True(Global.tutorial);
+			Assert.True(Global.firstSession);
 			Assert.Equal(0f, Time.timeScale);
 			Game.Run("tap Tutorial.Tilt\ntap Tutorial.Go");
 			Assert.Equal(0, PrefsManager.prefsContainer.steering);
@@ -561,23 +515,23 @@ namespace Tests
 		[Fact]
 		public void PauseStopsTheRaceAndShowsItsGoalsResumeGoesOnOptionsOpenFromItAndAPadIsOfferedAndMissed()
 		{
-			ToMap();
+			Game.ToMap();
 			ToRace(0, NoTraffic);
 			Game.Run("tap Boosts.Start");
 			Game.Until(() => !Gc.starting, 3f, "the launch");
 			Game.Run("wait 1\ntap Race.Pause");
 			Assert.True(Gc.isPaused);
 			Assert.Equal(0f, Time.timeScale);
-			Assert.Equal("Score 2 000 points or more!", Shown("Pause.Goal1").text);
-			Assert.EndsWith(" / 2 000", Shown("Pause.Progress1").text);
+			Assert.Equal("Score 2 000 points or more!", Game.Text("Pause.Goal1"));
+			Assert.EndsWith(" / 2 000", Game.Text("Pause.Progress1"));
 			float x = Car.transform.position.x;
 			Game.Run("wait 1");
 			Assert.Equal(x, Car.transform.position.x);
 
 			Game.Run("tap Pause.Options");
-			Assert.True(Active("Options.Pane") && Active("PauseWindow"));
+			Assert.True(Game.Active("Options.Pane") && Game.Active("PauseWindow"));
 			Game.Run("tap Options.Close");
-			Assert.False(Active("Options.Pane"));
+			Assert.False(Game.Active("Options.Pane"));
 			Game.Run("tap Pause.Resume");
 			Assert.False(Gc.isPaused);
 			Assert.Equal(1f, Time.timeScale);
@@ -587,7 +541,7 @@ namespace Tests
 			// A pad plugged in: the race stops and asks; steering with it, the stick steers.
 			HostInput.SetJoystickNames(new[] { "Pad" });
 			Game.Run("wait 0.1");
-			Assert.True(Gc.isPaused && Active("Pause.PadConnected"));
+			Assert.True(Gc.isPaused && Game.Active("Pause.PadConnected"));
 			Game.Run("tap Pause.UsePad");
 			Assert.Equal(2, PrefsManager.prefsContainer.steering);
 			Game.Run("tap Pause.Resume");
@@ -600,10 +554,10 @@ namespace Tests
 			// The pad gone: the race stops and says so; its button opens the steering options.
 			HostInput.SetJoystickNames(new string[0]);
 			Game.Run("wait 0.1");
-			Assert.True(Gc.isPaused && Active("Pause.PadDisconnected") && Active("Pause.PadLost"));
+			Assert.True(Gc.isPaused && Game.Active("Pause.PadDisconnected") && Game.Active("Pause.PadLost"));
 			Game.Run("tap Pause.PadSettings");
-			Assert.True(Active("Options.Pane"));
-			Assert.False(Active("Pause.PadDisconnected"));
+			Assert.True(Game.Active("Options.Pane"));
+			Assert.False(Game.Active("Pause.PadDisconnected"));
 			Assert.Empty(Engine.Errors);
 		}
 
@@ -612,7 +566,7 @@ namespace Tests
 		[Fact]
 		public void HittingACarBelow60IsABumpThatTakesItAwayAndAbove80ACrash()
 		{
-			ToMap();
+			Game.ToMap();
 			PrefsManager.prefsContainer.steering = 1;
 			ToRace(0, NoTraffic);
 			Game.Run("tap Boosts.Start");
@@ -639,7 +593,7 @@ namespace Tests
 		[Fact]
 		public void ACanisterRefuelsUpToTheFullTankAndLettersFillTheWord()
 		{
-			ToMap();
+			Game.ToMap();
 			PrefsManager.prefsContainer.steering = 1;
 			// A stage whose goal is a 3-letter word; its own letters come too far apart to reach in this test.
 			ToRace(0, () => { NoTraffic(); Global.wordSize = 3; Global.coin4Type = 0; Global.coin4Distance = 100000; });
@@ -666,7 +620,7 @@ namespace Tests
 		[Fact]
 		public void OnlineTheResultsOfferDoubleCashAndAWatchedVideoPaysTheRaceAgain()
 		{
-			ToMap();
+			Game.ToMap();
 			PrefsContainer pc = PrefsManager.prefsContainer;
 			pc.steering = 1;
 			ToRace(0, NoTraffic);
@@ -682,14 +636,14 @@ namespace Tests
 			Game.Run("tap Repair.GiveUp\nwait 2");
 			int money = pc.moneyBalance - cash;
 			Assert.True(money > 0);
-			Assert.True(Active("Result.PurchaseWindow") && Active("Result.VideoWindow"));
-			Assert.Equal(ShopManager.instance.GetPrice(ShopManager.PurchaseType.doubleMoney), Shown("Result.DoublePrice").text);
+			Assert.True(Game.Active("Result.PurchaseWindow") && Game.Active("Result.VideoWindow"));
+			Assert.Equal(ShopManager.instance.GetPrice(ShopManager.PurchaseType.doubleMoney), Game.Text("Result.DoublePrice"));
 
 			Game.Run("tap Result.Video\nwait 0.5");
 			Assert.Equal(cash + 2 * money, pc.moneyBalance);
-			Assert.True(Active("Result.Doubled"));
-			Assert.Equal(Global.NumbersDivider(2 * money), Shown("Result.Reward").text);
-			Assert.False(Active("Result.VideoWindow"));
+			Assert.True(Game.Active("Result.Doubled"));
+			Assert.Equal(Global.NumbersDivider(2 * money), Game.Text("Result.Reward"));
+			Assert.False(Game.Active("Result.VideoWindow"));
 			Assert.Empty(Engine.Errors);
 		}
 
@@ -697,11 +651,12 @@ namespace Tests
 		public void ACarsBonusLifeForgivesTheFirstCrashAndRestartRunsTheSameRaceAgain()
 		{
 			// Car 10, whose skill is an extra life.
-			Launch(pc =>
+			Game.Launch(pc =>
 			{
 				pc.activeCarNr = 9;
 				pc.steering = 1;
 			});
+			Game.UntilMap();
 			Assert.Equal(1, CarsData.instance.cars[9].bonusLife);
 			Game.Run("tap Pin0");
 			MenuController2.instance.ShowStageInfo();
@@ -729,7 +684,7 @@ namespace Tests
 		[Fact]
 		public void TrafficComesOnTheLanesFarAheadOfTheCar()
 		{
-			ToMap();
+			Game.ToMap();
 			ToRace(0);
 			Game.Run("tap Boosts.Start");
 			Game.Until(() => !Gc.starting, 3f, "the launch");

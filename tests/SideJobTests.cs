@@ -43,11 +43,10 @@ namespace Tests
 			Console.SetOut(printed);
 		}
 
-		// The host settings are process-wide: a test leaves the device offline with no Swrve resources.
+		// The Swrve resources file is a process-wide host setting (a start does not clear it): a test leaves none.
 		public void Dispose()
 		{
 			Console.SetOut(console);
-			Engine.Reachability = NetworkReachability.NotReachable;
 			SwrveSDK.ResourcesFile = null;
 			output.WriteLine(string.Join("\n", printed.ToString().Split('\n').Where(l => !l.StartsWith("[android]"))));
 			foreach (string error in Engine.Errors) output.WriteLine("ERROR " + error);
@@ -57,46 +56,11 @@ namespace Tests
 
 		static PrefsContainer Prefs { get { return PrefsManager.prefsContainer; } }
 
-		static bool InMenu()
-		{
-			return Global.loaderDone && Engine.CurrentScene == "NewMainMenu";
-		}
-
-		/// <summary>A launch on the save folder; online, the device has a network from the first frame.</summary>
-		static void Launch(string folder, bool online)
-		{
-			Game.Start(folder);
-			if (online) Game.Run("net on");
-		}
-
-		/// <summary>A launch carried into NewMainMenu (consent given once, it stays given).</summary>
-		static void ToMenu(string folder, bool online)
-		{
-			Launch(folder, online);
-			Game.Run("consent");
-			Game.Until(InMenu, 30f, "the loader done in NewMainMenu");
-			Game.Run("wait 4");
-		}
-
-		/// <summary>The next launch on the same device: the engine saves PlayerPrefs as the program ends.</summary>
-		static void Relaunch(string folder, bool online)
-		{
-			Commands.Stop();
-			ToMenu(folder, online);
-		}
-
-		static string NewFolder(string name)
-		{
-			string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"), name);
-			Directory.CreateDirectory(folder);
-			return folder;
-		}
-
 		/// <summary>A folder of the 14 tables on this machine (the bundled ones with the given GAME_PARAMETERS rows
 		/// changed) and its file:// URL, as a content server would hold them.</summary>
 		static string ContentFolder(out string url, params int[] rowsAndValues)
 		{
-			string folder = NewFolder("content");
+			string folder = Game.NewFolder();
 			foreach (string table in Tables) File.Copy(Bundled(table), Path.Combine(folder, table + ".txt"));
 			for (int i = 0; i + 1 < rowsAndValues.Length; i += 2) Game.SetParameter(folder, rowsAndValues[i], rowsAndValues[i + 1].ToString(CultureInfo.InvariantCulture));
 			url = new Uri(folder + "/").AbsoluteUri;
@@ -111,7 +75,7 @@ namespace Tests
 		/// <summary>The Swrve campaign's remote resources: ALL.ContentURL names where the tables are.</summary>
 		static void ContentUrl(string url)
 		{
-			string file = Path.Combine(NewFolder("swrve"), "resources.json");
+			string file = Path.Combine(Game.NewFolder(), "resources.json");
 			File.WriteAllText(file, "{\"ALL\":{\"ContentURL\":\"" + url + "\"}}");
 			Game.Run("swrve-resources " + file);
 		}
@@ -130,24 +94,9 @@ namespace Tests
 			return Directory.GetFiles(Path.Combine(folder, "temp"));
 		}
 
-		/// <summary>The Swrve stand-in's lines of one kind ("event NAME", "user", "purchase", ...).</summary>
-		static List<string> Swrve(string start)
-		{
-			return SwrveSDK.Log.Where(l => l.StartsWith("[swrve] " + start + " ")).ToList();
-		}
-
 		string Printed()
 		{
 			return printed.ToString();
-		}
-
-		/// <summary>The first launch to the map: avatar chosen and accepted.</summary>
-		static string ToMap(bool online)
-		{
-			string folder = Game.NewFolder();
-			ToMenu(folder, online);
-			Game.Run("tap FirstScreen.Avatar2\ntap FirstScreen.Select\nwait 1");
-			return folder;
 		}
 
 		// ---- (1) content update (J2) ----
@@ -160,9 +109,8 @@ namespace Tests
 			// from -1, so a checkNewContent of 0 means the first visit).
 			string url1;
 			string content1 = ContentFolder(out url1, CheckNewContentRow, 0, SoftStartAmountRow, 1234);
-			string folder = Game.NewFolder();
 			ContentUrl(url1);
-			ToMenu(folder, true);
+			string folder = Game.ToMenu(online: true);
 
 			// The 14 tables came through persistentDataPath/temp into place, the URL is remembered, and the
 			// loaders read the new copies.
@@ -177,11 +125,12 @@ namespace Tests
 			string url2;
 			string content2 = ContentFolder(out url2, CheckNewContentRow, 0, SoftStartAmountRow, 1234, DailyVideoLimitRow, 9);
 			Commands.Stop();
-			Launch(folder, true);
+			Game.Start(folder);
+			Game.Run("net on");
 			Game.Until(SwrveController.IsReady, 2f, "the content check at start");
 			Assert.Empty(Temp(folder));
 			ContentUrl(url2);
-			Game.Until(InMenu, 30f, "the loader done in NewMainMenu");
+			Game.Until(Game.InMenu, 30f, "the loader done in NewMainMenu");
 			Game.Run("wait 4");
 			Assert.Equal(14, Temp(folder).Length);
 			Assert.Equal(1, PlayerPrefs.GetInt("replaceContent"));
@@ -190,7 +139,7 @@ namespace Tests
 			Assert.Equal(5, GameParameters.instance.dailyVideoLimit);
 
 			// The launch after: replaceContent moves them into place first, and the loaders read them.
-			Relaunch(folder, true);
+			Game.Relaunch(folder, true);
 			AssertSameTables(content2, folder);
 			Assert.Empty(Temp(folder));
 			Assert.Equal(0, PlayerPrefs.GetInt("replaceContent"));
@@ -202,9 +151,8 @@ namespace Tests
 		{
 			string url1;
 			string content1 = ContentFolder(out url1, SoftStartAmountRow, 1234);
-			string folder = Game.NewFolder();
 			ContentUrl(url1);
-			ToMenu(folder, true);
+			string folder = Game.ToMenu(online: true);
 			AssertSameTables(content1, folder);
 
 			// The campaign names a folder where the tenth table is missing: its download fails.
@@ -212,7 +160,7 @@ namespace Tests
 			string content2 = ContentFolder(out url2, SoftStartAmountRow, 4321);
 			File.Delete(Path.Combine(content2, "MISSION_WORDS.txt"));
 			ContentUrl(url2);
-			Relaunch(folder, true);
+			Game.Relaunch(folder, true);
 
 			// The Loader still opened the menu; the tables and the remembered URL are the old ones.
 			Assert.True(Global.loaderDone);
@@ -227,7 +175,8 @@ namespace Tests
 		[Fact]
 		public void AnalyticsReportEventsUserPropertiesAndPurchasesToSwrveAndTheScreenToGoogleAnalytics()
 		{
-			ToMap(true);
+			Game.ToMenu(online: true);
+			Game.Run("tap FirstScreen.Avatar2\ntap FirstScreen.Select\nwait 1");
 
 			// Google Analytics logs the Loader screen.
 			Assert.Contains("Loader", GoogleAnalyticsV3.Screens);
@@ -252,52 +201,17 @@ namespace Tests
 			Game.Run("wait 1");
 			int amount = StoreData.instance.storePurchase[1].currency_amount;
 			Assert.Equal(premium + amount, Prefs.premiumBalance);
-			string iap = Assert.Single(Swrve("iap_google_play"));
+			string iap = Assert.Single(Game.Swrve("iap_google_play"));
 			Assert.Contains("\"product_id\":\"H_PACK(" + StoreData.instance.storePurchase[1].swrve_id + ")\"", iap);
 			Assert.Contains("\"price\":0.99", iap);
-			Assert.Single(Swrve("event navigation.shop.premium.bought" + StoreData.instance.storePurchase[1].swrve_id),
+			Assert.Single(Game.Swrve("event navigation.shop.premium.bought" + StoreData.instance.storePurchase[1].swrve_id),
 				l => l.Contains("\"premiumBalance\":\"" + premium + "\""));
-		}
-
-		[Fact]
-		public void TheDailyWheelReportsTheCurrencyGivenAndAPaidSpinAsAPurchase()
-		{
-			string folder = ToMap(true);
-
-			// A DAILY_REWARD table whose first day holds only cash, so the free spin's reward is a currency.
-			string[] rows = File.ReadAllText(Bundled("DAILY_REWARD")).Split('\n');
-			string[] cells = rows[1].Split('\t');
-			for (int j = 0; j < 6; j++) cells[j * 3 + 1] = "Coins";
-			rows[1] = string.Join("\t", cells);
-			File.WriteAllText(Path.Combine(folder, "DAILY_REWARD.txt"), string.Join("\n", rows));
-
-			// The next launch opens the daily reward; the free spin.
-			Relaunch(folder, true);
-			Assert.True(DailyRewardPane.instance.pane.activeSelf, "daily reward open");
-			int money = Prefs.moneyBalance;
-			Game.Run("tap Daily.Spin\nwait 12");
-			int given = Prefs.moneyBalance - money;
-			Assert.True(given > 0, "the spin paid cash");
-			Assert.Contains("[swrve] currency_given {\"currency\":\"soft\",\"amount\":" + given + "}", SwrveSDK.Log);
-			Assert.Contains("[swrve] currency_given {\"currency\":\"soft+Video\",\"amount\":" + given + "}", SwrveSDK.Log);
-			Assert.Contains(SwrveSDK.Log, l => l.StartsWith("[swrve] send_queued "));
-
-			// A paid spin: a purchase in gold, sent at once; its cash is not reported as given (only the free
-			// spin's is).
-			int premium = Prefs.premiumBalance;
-			Game.Run("tap Daily.BuySpin\nwait 12");
-			int paid = premium - Prefs.premiumBalance;
-			Assert.True(paid > 0, "the spin cost gold");
-			string purchase = Assert.Single(Swrve("purchase"));
-			Assert.Matches("^\\[swrve\\] purchase \\{\"item\":\"Spin\\(\\d\\)\",\"currency\":\"premium\",\"cost\":" + paid + ",\"quantity\":1\\}$", purchase);
-			Assert.StartsWith("[swrve] send_queued ", SwrveSDK.Log[SwrveSDK.Log.IndexOf(purchase) + 1]);
-			Assert.Single(Swrve("currency_given"), l => l.Contains("\"soft\""));
 		}
 
 		[Fact]
 		public void OfflineNothingIsReported()
 		{
-			ToMap(false);
+			Game.ToMap();
 			Assert.Empty(SwrveSDK.Log);
 			Assert.Contains("Loader", GoogleAnalyticsV3.Screens);
 		}
@@ -305,7 +219,7 @@ namespace Tests
 		[Fact]
 		public void EventsWithoutPayloadWaitForTheSdkAndGoOutInOrder()
 		{
-			ToMap(true);
+			Game.ToMap(online: true);
 			SwrveSDK sdk = SwrveComponent.Instance.SDK;
 			int before = SwrveSDK.Log.Count;
 
@@ -364,7 +278,7 @@ namespace Tests
 		[Fact]
 		public void ABoughtPackTurnsAdsOff()
 		{
-			string folder = ToMap(false);
+			string folder = Game.ToMap();
 			Assert.True(AdManager.Instance.AdsEnabled);
 			Unibiller.CompletePurchaseForTest(Premium2);
 			Game.Run("wait 1");
@@ -408,7 +322,7 @@ namespace Tests
 		[Fact]
 		public void DeepLinksGrantSendAndBuyWhileTheMessageLocksTheButtons()
 		{
-			ToMap(true);
+			Game.ToMap(online: true);
 			SwrveSDK sdk = SwrveComponent.Instance.SDK;
 			ActionWatch watch = new ActionWatch(sdk.GlobalCustomButtonListener);
 			sdk.GlobalCustomButtonListener = watch;
@@ -453,7 +367,7 @@ namespace Tests
 		{
 			// Issue 11.4: "upgrade" made the car available and the upgrade switch sat under "decal", and the
 			// upgrades were saved into the garage's active car.
-			ToMap(true);
+			Game.ToMap(online: true);
 			string activeCar = Prefs.carsInfo[Prefs.activeCarNr];
 			int money = Prefs.moneyBalance;
 			Game.Run("swrve-action swrve://deeplink?purchase_item=upgrade&item_parameters=3;N&item_amount=1&currency_soft=100&currency_hard=0&no_currency_event=x");
@@ -471,7 +385,7 @@ namespace Tests
 		[Fact]
 		public void DeepLinkGotoOpensTheScreen()
 		{
-			ToMap(true);
+			Game.ToMap(online: true);
 			MenuController2 menu = MenuController2.instance;
 
 			Game.Run("swrve-action swrve://deeplink?goto=garage");
@@ -515,7 +429,7 @@ namespace Tests
 		public void TheStartSchedulesTheWeeklyNotificationsAndAnOpenedPushSendsItsEvent()
 		{
 			DateTime now = DateTime.Now;
-			ToMap(true);
+			Game.ToMap(online: true);
 
 			// The Android plugin: cleared, then Friday, Saturday, Sunday and Wednesday at 17:00, weekly, each at
 			// least four hours ahead.

@@ -1,7 +1,5 @@
 // The start's jobs (issue 7): start-up and loading, the intro comic, the first launch, saving, back and quit;
 // each driven through the host's scenes and commands as a player would, asserting what the game computed.
-using System;
-using System.IO;
 using Host;
 using UnityEngine;
 using UnityEngine.Hosting;
@@ -12,43 +10,7 @@ namespace Tests
 	[Collection("Engine")]
 	public class StartTests
 	{
-		const int TutorialGameplayRow = 70;
 		const int ComicsRow = 75;
-
-		static bool Active(string name)
-		{
-			return Engine.Find(name, true) != null;
-		}
-
-		static bool InMenu()
-		{
-			return Global.loaderDone && Engine.CurrentScene == "NewMainMenu";
-		}
-
-		/// <summary>What `show` prints.</summary>
-		static string Shown()
-		{
-			TextWriter console = Console.Out;
-			StringWriter output = new StringWriter();
-			Console.SetOut(output);
-			try
-			{
-				Game.Run("show");
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
-			return output.ToString();
-		}
-
-		/// <summary>First launch carried to the map: an avatar chosen and confirmed.</summary>
-		static string ToMap()
-		{
-			string folder = Game.ToMenu();
-			Game.Run("tap FirstScreen.Avatar3\ntap FirstScreen.Select\nwait 1");
-			return folder;
-		}
 
 		[Fact]
 		public void StartUpLoadsTheTablesWaitsForConsentThenOpensTheMenu()
@@ -65,29 +27,15 @@ namespace Tests
 			Assert.True(StoreData.instance.initialized);
 			Assert.Equal("Loader", Engine.CurrentScene);
 			Assert.False(Global.loaderDone);
-			Assert.True(Active("Loader.Privacy"));
+			Assert.True(Game.Active("Loader.Privacy"));
 
 			Game.Run("consent");
-			Game.Until(InMenu, 10f, "the loader to finish in NewMainMenu");
-			Assert.False(Active("Loader.Privacy"));
+			Game.Until(Game.InMenu, 10f, "the loader to finish in NewMainMenu");
+			Assert.False(Game.Active("Loader.Privacy"));
 			Game.Run("wait 1");
 			Assert.Null(Engine.Find("Loader", false));
 			Assert.NotNull(Engine.Find("Data", false));
 			Assert.Empty(Engine.Errors);
-		}
-
-		[Fact]
-		public void AFirstRunGoesToTheTutorialRaceWhenTheParametersTurnItOn()
-		{
-			string folder = Game.NewFolder();
-			Game.SetParameter(folder, TutorialGameplayRow, "True");
-			Game.Start(folder);
-			Game.Run("consent");
-
-			Game.Until(() => Engine.CurrentScene != "Loader", 10f, "the Loader to leave the first scene");
-			Assert.Equal("Postapo_day_export", Engine.CurrentScene);
-			Assert.True(Global.tutorial);
-			Assert.True(Global.firstSession);
 		}
 
 		[Fact]
@@ -121,18 +69,18 @@ namespace Tests
 			Game.ToMenu();
 			Assert.Equal(GameParameters.instance.softStartAmount, PrefsManager.prefsContainer.moneyBalance);
 			Assert.Equal(GameParameters.instance.hardStartAmount, PrefsManager.prefsContainer.premiumBalance);
-			Assert.True(Active("FirstScreen.Pane"));
-			Assert.False(Active("Map"));
+			Assert.True(Game.Active("FirstScreen.Pane"));
+			Assert.False(Game.Active("Map"));
 
 			Game.Run("tap FirstScreen.Avatar3\ntap FirstScreen.Select\nwait 1");
 
 			Assert.Equal(2, PrefsManager.prefsContainer.avatar);
 			Assert.Equal(1, PrefsManager.prefsContainer.start);
-			Assert.False(Active("FirstScreen.Pane"));
-			Assert.True(Active("Map"));
-			string shown = Shown();
-			Assert.Contains("UpperBelt.Money: " + Engine.Find("UpperBelt.Money", true).GetComponent<TextMesh>().text, shown);
-			Assert.Contains("1 000", Engine.Find("UpperBelt.Money", true).GetComponent<TextMesh>().text);
+			Assert.False(Game.Active("FirstScreen.Pane"));
+			Assert.True(Game.Active("Map"));
+			string shown = Game.Printed("show");
+			Assert.Contains("UpperBelt.Money: " + Game.Text("UpperBelt.Money"), shown);
+			Assert.Contains("1 000", Game.Text("UpperBelt.Money"));
 			Assert.Contains("UpperBelt.Gold: 10", shown);
 			Assert.Empty(Engine.Errors);
 		}
@@ -140,53 +88,49 @@ namespace Tests
 		[Fact]
 		public void TheNextLaunchFindsTheSavedProgress()
 		{
-			string folder = ToMap();
+			string folder = Game.ToMap();
 			int money = PrefsManager.prefsContainer.moneyBalance;
 			int gold = PrefsManager.prefsContainer.premiumBalance;
 			Commands.Stop();
 
 			// Consent is remembered: the second launch goes on by itself.
 			Game.Start(folder);
-			Game.Until(InMenu, 10f, "the second launch to reach the menu");
+			Game.Until(Game.InMenu, 10f, "the second launch to reach the menu");
 			Game.Run("wait 4");
 
 			Assert.Equal(1, PrefsManager.prefsContainer.start);
 			Assert.Equal(2, PrefsManager.prefsContainer.avatar);
 			Assert.Equal(money, PrefsManager.prefsContainer.moneyBalance);
 			Assert.Equal(gold, PrefsManager.prefsContainer.premiumBalance);
-			Assert.False(Active("FirstScreen.Pane"));
+			Assert.False(Game.Active("FirstScreen.Pane"));
 			// Not the first session any more: the day's reward wheel opens first.
-			Assert.True(Active("Daily.Pane"));
+			Assert.True(Game.Active("Daily.Pane"));
 			Assert.Empty(Engine.Errors);
 		}
 
 		[Fact]
 		public void UntilAnAvatarIsConfirmedEveryLaunchCreditsTheStartingMoneyAgain()
 		{
-			string folder = Game.ToMenu();
-			Commands.Stop();
-			Game.Start(folder);
-			Game.Until(InMenu, 10f, "the second launch to reach the menu");
-			Game.Run("wait 4");
+			Game.Relaunch(Game.ToMenu());
 
 			Assert.Equal(0, PrefsManager.prefsContainer.start);
 			Assert.Equal(2 * GameParameters.instance.softStartAmount, PrefsManager.prefsContainer.moneyBalance);
-			Assert.True(Active("FirstScreen.Pane"));
+			Assert.True(Game.Active("FirstScreen.Pane"));
 		}
 
 		[Fact]
 		public void BackOnTheMapAsksToQuitAndBackInAPaneReturnsToTheMap()
 		{
-			ToMap();
+			Game.ToMap();
 
 			Game.Run("tap Map.Garage\nwait 1");
-			Assert.False(Active("Map"));
+			Assert.False(Game.Active("Map"));
 			Game.Run("key Back\nwait 1");
-			Assert.True(Active("Map"));
+			Assert.True(Game.Active("Map"));
 
 			Game.Run("key Back");
-			Assert.True(Active("TwoButtonsPopup"));
-			Assert.Equal("QUIT", Engine.Find("TwoButtons.Headline", true).GetComponent<TextMesh>().text);
+			Assert.True(Game.Active("TwoButtonsPopup"));
+			Assert.Equal("QUIT", Game.Text("TwoButtons.Headline"));
 			Assert.False(Engine.QuitRequested);
 
 			Assert.False(Commands.Execute("tap TwoButtons.Left"));

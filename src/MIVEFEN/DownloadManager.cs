@@ -33,17 +33,11 @@ namespace MIVEFEN
 
 			if( string.IsNullOrEmpty( www.error ) )
 			{
-				if( onSuccess != null )
-				{
-					onSuccess( www.text );
-				}
+				onSuccess( www.text );
 			}
 			else
 			{
-				if( onFailure != null )
-				{
-					onFailure( www.error );
-				}
+				onFailure( www.error );
 			}
 
 			www.Dispose();

@@ -15,7 +15,7 @@ public static class iCloudBinding
 
 	static string FilePath
 	{
-		get { return Path.Combine(Application.persistentDataPath ?? "", "icloud.txt"); }
+		get { return Path.Combine(Application.persistentDataPath, "icloud.txt"); }
 	}
 
 	// The store of the current data folder (read again when the folder changes).

@@ -124,14 +124,10 @@ public class SwrveSDK
 	}
 }
 
+// The rewards of an in-app purchase; the game builds one and hands it nowhere.
 public class IapRewards
 {
-	public string CurrencyName;
-	public long Amount;
-
 	public IapRewards(string currencyName, long amount)
 	{
-		CurrencyName = currencyName;
-		Amount = amount;
 	}
 }

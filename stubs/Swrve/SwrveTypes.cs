@@ -10,7 +10,6 @@ namespace Swrve
 {
 	public interface ISwrvePushNotificationListener
 	{
-		void OnNotificationReceived(Dictionary<string, object> notificationJson);
 		void OnOpenedFromPushNotification(Dictionary<string, object> notificationJson);
 	}
 }
@@ -20,7 +19,6 @@ namespace Swrve.Messaging
 	public interface ISwrveMessageListener
 	{
 		void OnShow(SwrveMessageFormat format);
-		void OnShowing(SwrveMessageFormat format);
 		void OnDismiss(SwrveMessageFormat format);
 	}
 
@@ -52,22 +50,12 @@ namespace Swrve.ResourceManager
 			{
 				JsonElement resource;
 				JsonElement attribute;
-				if (doc.RootElement.ValueKind != JsonValueKind.Object
-					|| !doc.RootElement.TryGetProperty(resourceId, out resource)
-					|| resource.ValueKind != JsonValueKind.Object
-					|| !resource.TryGetProperty(attributeName, out attribute))
+				if (!doc.RootElement.TryGetProperty(resourceId, out resource) || !resource.TryGetProperty(attributeName, out attribute))
 				{
 					return defaultValue;
 				}
 				string text = attribute.ValueKind == JsonValueKind.String ? attribute.GetString() : attribute.GetRawText();
-				try
-				{
-					return (T)Convert.ChangeType(text, typeof(T), CultureInfo.InvariantCulture);
-				}
-				catch (FormatException)
-				{
-					return defaultValue;
-				}
+				return (T)Convert.ChangeType(text, typeof(T), CultureInfo.InvariantCulture);
 			}
 		}
 	}

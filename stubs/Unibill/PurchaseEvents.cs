@@ -3,7 +3,6 @@ namespace Unibill
 {
 	public enum PurchaseFailureReason
 	{
-		Unknown,
 		PaymentDeclined,
 		AlreadyOwned,
 	}

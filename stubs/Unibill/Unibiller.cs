@@ -7,7 +7,6 @@ using Unibill;
 public enum UnibillState
 {
 	Success,
-	CriticalError,
 }
 
 public class PurchasableItem
@@ -41,18 +40,9 @@ public static class Unibiller
 		get { return items.ToArray(); }
 	}
 
-	// runtimeProducts: product ids (strings) to add to the list; the game passes null.
-	// The biller is ready at once.
+	// The game passes no runtime products. The biller is ready at once.
 	public static void Initialise(object runtimeProducts)
 	{
-		System.Collections.IEnumerable ids = runtimeProducts as System.Collections.IEnumerable;
-		if (ids != null && !(runtimeProducts is string))
-		{
-			foreach (object id in ids)
-			{
-				GetPurchasableItemById(id.ToString());
-			}
-		}
 		Write("initialised, no store: purchases fail");
 		if (onBillerReady != null)
 		{
@@ -78,11 +68,6 @@ public static class Unibiller
 	// Unpaid: ends in onPurchaseFailed at once.
 	public static void initiatePurchase(PurchasableItem purchasable, string developerPayload)
 	{
-		if (purchasable == null)
-		{
-			Write("purchase of no item ignored");
-			return;
-		}
 		Write("purchase " + purchasable.Id + " failed: not paid");
 		if (onPurchaseFailed != null)
 		{

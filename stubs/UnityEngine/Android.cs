@@ -5,18 +5,13 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
 		protected string className;
 
 		public AndroidJavaObject(string className, params object[] args)
 		{
 			this.className = className;
-		}
-
-		public void Call(string methodName, params object[] args)
-		{
-			Log(methodName, args);
 		}
 
 		public T Call<T>(string methodName, params object[] args)
@@ -42,22 +37,11 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public T GetStatic<T>(string fieldName)
-		{
-			Log(fieldName, null);
-			return default(T);
-		}
-
-		public void Dispose()
-		{
-		}
-
 		void Log(string methodName, object[] args)
 		{
 			string list = "";
-			if (args != null)
-				for (int i = 0; i < args.Length; i++)
-					list += (i > 0 ? ", " : "") + Convert.ToString(args[i], CultureInfo.InvariantCulture);
+			for (int i = 0; i < args.Length; i++)
+				list += (i > 0 ? ", " : "") + Convert.ToString(args[i], CultureInfo.InvariantCulture);
 			Console.WriteLine("[android] " + className + "." + methodName + "(" + list + ")");
 		}
 	}

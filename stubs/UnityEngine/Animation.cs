@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Animation, AnimationState, Animator, AudioSource, AudioClip (they keep their state and play nothing).
+// Stand-in for the Unity engine: Animation, AnimationState, Animator, AudioSource (they keep their state and play nothing).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -13,44 +13,25 @@ namespace UnityEngine
 			get
 			{
 				AnimationState state;
-				if (!states.TryGetValue(name, out state) || !object.ReferenceEquals(state.owner, this))
+				if (!states.TryGetValue(name, out state))
 				{
-					// new, or shared with the object this one was copied from: this one gets its own
-					AnimationState own = new AnimationState(name);
-					if (state != null) { own.enabled = state.enabled; own.length = state.length; own.time = state.time; own.speed = state.speed; own.wrapMode = state.wrapMode; }
-					own.owner = this;
-					states[name] = own;
-					state = own;
+					state = new AnimationState();
+					states[name] = state;
 				}
 				return state;
 			}
 		}
 
-		public bool isPlaying { get; private set; }
-
-		public bool Play()
+		public void Play()
 		{
-			isPlaying = true;
-			return true;
 		}
 
-		public bool Play(string animation)
+		public void Play(string animation)
 		{
-			foreach (string n in new List<string>(states.Keys)) this[n].enabled = false;
-			this[animation].enabled = true;
-			isPlaying = true;
-			return true;
-		}
-
-		public bool IsPlaying(string name)
-		{
-			return isPlaying && states.ContainsKey(name) && this[name].enabled;
 		}
 
 		public void Stop()
 		{
-			isPlaying = false;
-			foreach (string n in new List<string>(states.Keys)) { this[n].enabled = false; this[n].time = 0f; }
 		}
 
 		public void Sample()
@@ -60,16 +41,6 @@ namespace UnityEngine
 
 	public sealed class AnimationState
 	{
-		internal Animation owner;
-
-		public AnimationState(string name)
-		{
-			this.name = name;
-			speed = 1f;
-		}
-
-		public string name { get; set; }
-		public bool enabled { get; set; }
 		public float length { get; set; }
 		public float time { get; set; }
 		public float speed { get; set; }
@@ -98,24 +69,14 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class AudioClip : Object
-	{
-	}
-
 	public sealed class AudioSource : Behaviour
 	{
-		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool isPlaying { get; private set; }
-		// how many times Play/PlayOneShot was called
-		public int playCount { get; private set; }
 
-		public void Play() { isPlaying = true; playCount++; }
+		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
-		public void PlayOneShot(AudioClip clip) { playCount++; }
 	}
 }

@@ -17,14 +17,6 @@ namespace UnityEngine
 			inTangent = 0f;
 			outTangent = 0f;
 		}
-
-		public Keyframe(float time, float value, float inTangent, float outTangent)
-		{
-			this.time = time;
-			this.value = value;
-			this.inTangent = inTangent;
-			this.outTangent = outTangent;
-		}
 	}
 
 	public class AnimationCurve
@@ -33,22 +25,11 @@ namespace UnityEngine
 
 		public AnimationCurve(params Keyframe[] keys)
 		{
-			if (keys != null)
-				for (int i = 0; i < keys.Length; i++)
-					AddKey(keys[i]);
+			for (int i = 0; i < keys.Length; i++)
+				AddKey(keys[i]);
 		}
 
 		public AnimationCurve() { }
-
-		public Keyframe[] keys
-		{
-			get { return m_Keys.ToArray(); }
-			set { m_Keys.Clear(); if (value != null) for (int i = 0; i < value.Length; i++) AddKey(value[i]); }
-		}
-
-		public int length { get { return m_Keys.Count; } }
-
-		public Keyframe this[int index] { get { return m_Keys[index]; } }
 
 		// Adds a key with a smooth tangent (the slope through its neighbours); -1 if a key already sits at that time.
 		public int AddKey(float time, float value)
@@ -70,7 +51,7 @@ namespace UnityEngine
 			return index;
 		}
 
-		public int AddKey(Keyframe key)
+		int AddKey(Keyframe key)
 		{
 			int i = 0;
 			while (i < m_Keys.Count && m_Keys[i].time < key.time) i++;

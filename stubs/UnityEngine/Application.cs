@@ -8,33 +8,16 @@ namespace UnityEngine
 	public enum NetworkReachability
 	{
 		NotReachable = 0,
-		ReachableViaCarrierDataNetwork = 1,
 		ReachableViaLocalAreaNetwork = 2
-	}
-
-	public enum RuntimePlatform
-	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
 	}
 
 	public static class Application
 	{
 		public static string persistentDataPath { get { return Engine.s_persistentDataPath; } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static string temporaryCachePath { get { return System.IO.Path.GetTempPath(); } }
-		public static string streamingAssetsPath { get { return System.IO.Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 
 		public static NetworkReachability internetReachability { get { return Engine.Reachability; } }
 
-		public static int targetFrameRate { get; set; } = -1;
-		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return true; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool runInBackground { get; set; }
-
-		public static string loadedLevelName { get { return Engine.CurrentScene; } }
-		public static bool isLoadingLevel { get { return Engine.s_pendingLoad != null; } }
+		public static int targetFrameRate { get; set; }
 
 		// Takes effect at the start of the next frame.
 		public static void LoadLevel(string name)
@@ -75,14 +58,6 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_owner;
@@ -102,7 +77,5 @@ namespace UnityEngine
 
 		public bool isDone { get { return m_done; } }
 		public float progress { get { return m_done ? 1f : 0f; } }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 }

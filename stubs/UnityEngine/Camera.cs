@@ -7,39 +7,17 @@ namespace UnityEngine
 {
 	public sealed class Camera : Behaviour
 	{
-		bool m_orthographic;
-		float m_orthographicSize = 5f;
-		float m_fieldOfView = 60f;
-		float m_near = 0.3f;
-		float m_far = 1000f;
-		float m_aspect = -1f;
-		int m_cullingMask = -1;
-		float m_depth;
-		Color m_backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
+		const float near = 0.3f;
 
-		public bool orthographic { get { return m_orthographic; } set { m_orthographic = value; } }
-		public bool isOrthoGraphic { get { return m_orthographic; } set { m_orthographic = value; } }
-		public float orthographicSize { get { return m_orthographicSize; } set { m_orthographicSize = value; } }
-		public float fieldOfView { get { return m_fieldOfView; } set { m_fieldOfView = value; } }
-		public float nearClipPlane { get { return m_near; } set { m_near = value; } }
-		public float farClipPlane { get { return m_far; } set { m_far = value; } }
-		public int cullingMask { get { return m_cullingMask; } set { m_cullingMask = value; } }
-		public float depth { get { return m_depth; } set { m_depth = value; } }
-		public Color backgroundColor { get { return m_backgroundColor; } set { m_backgroundColor = value; } }
-		public float pixelWidth { get { return Screen.width; } }
-		public float pixelHeight { get { return Screen.height; } }
+		public bool orthographic { get; set; }
+		public float orthographicSize { get; set; } = 5f;
+		public float fieldOfView { get; set; } = 60f;
+		public float farClipPlane { get; set; } = 1000f;
+		public int cullingMask { get; set; } = -1;
+		public float depth { get; set; }
 
-		// width / height of the screen unless set
-		public float aspect
-		{
-			get { return m_aspect > 0f ? m_aspect : (float)Screen.width / Screen.height; }
-			set { m_aspect = value; }
-		}
-
-		public void ResetAspect()
-		{
-			m_aspect = -1f;
-		}
+		// width / height of the screen
+		float aspect { get { return (float)Screen.width / Screen.height; } }
 
 		// The enabled, active camera tagged "MainCamera" (else the first enabled, active camera).
 		public static Camera main
@@ -81,17 +59,17 @@ namespace UnityEngine
 		{
 			float nx = p.x / Screen.width - 0.5f;
 			float ny = p.y / Screen.height - 0.5f;
-			if (m_orthographic)
-				return new Vector3(nx * 2f * m_orthographicSize * aspect, ny * 2f * m_orthographicSize, p.z);
-			float tanHalf = (float)Math.Tan(m_fieldOfView * Math.PI / 360.0);
+			if (orthographic)
+				return new Vector3(nx * 2f * orthographicSize * aspect, ny * 2f * orthographicSize, p.z);
+			float tanHalf = (float)Math.Tan(fieldOfView * Math.PI / 360.0);
 			return new Vector3(nx * 2f * tanHalf * aspect * p.z, ny * 2f * tanHalf * p.z, p.z);
 		}
 
 		Vector3 LocalToScreen(Vector3 l)
 		{
-			if (m_orthographic)
-				return new Vector3((l.x / (2f * m_orthographicSize * aspect) + 0.5f) * Screen.width, (l.y / (2f * m_orthographicSize) + 0.5f) * Screen.height, l.z);
-			float tanHalf = (float)Math.Tan(m_fieldOfView * Math.PI / 360.0);
+			if (orthographic)
+				return new Vector3((l.x / (2f * orthographicSize * aspect) + 0.5f) * Screen.width, (l.y / (2f * orthographicSize) + 0.5f) * Screen.height, l.z);
+			float tanHalf = (float)Math.Tan(fieldOfView * Math.PI / 360.0);
 			float z = l.z == 0f ? 1e-6f : l.z;
 			return new Vector3((l.x / z / (2f * tanHalf * aspect) + 0.5f) * Screen.width, (l.y / z / (2f * tanHalf) + 0.5f) * Screen.height, l.z);
 		}
@@ -108,44 +86,18 @@ namespace UnityEngine
 			return LocalToScreen(Quaternion.Inverse(t.rotation) * (position - t.position));
 		}
 
-		public Vector3 ViewportToWorldPoint(Vector3 position)
-		{
-			return ScreenToWorldPoint(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z));
-		}
-
-		public Vector3 WorldToViewportPoint(Vector3 position)
-		{
-			Vector3 s = WorldToScreenPoint(position);
-			return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-		}
-
-		public Vector3 ScreenToViewportPoint(Vector3 position)
-		{
-			return new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
-		}
-
-		public Vector3 ViewportToScreenPoint(Vector3 position)
-		{
-			return new Vector3(position.x * Screen.width, position.y * Screen.height, position.z);
-		}
-
 		// A ray from the near plane through the screen point.
 		public Ray ScreenPointToRay(Vector3 position)
 		{
 			Transform t = transform;
 			Quaternion r = t.rotation;
-			if (m_orthographic)
+			if (orthographic)
 			{
-				Vector3 l = ScreenToLocal(new Vector3(position.x, position.y, m_near));
+				Vector3 l = ScreenToLocal(new Vector3(position.x, position.y, near));
 				return new Ray(t.position + r * l, r * Vector3.forward);
 			}
 			Vector3 dir = ScreenToLocal(new Vector3(position.x, position.y, 1f));
-			return new Ray(t.position + r * (dir * m_near), r * dir);
-		}
-
-		public Ray ViewportPointToRay(Vector3 position)
-		{
-			return ScreenPointToRay(ViewportToScreenPoint(position));
+			return new Ray(t.position + r * (dir * near), r * dir);
 		}
 	}
 }

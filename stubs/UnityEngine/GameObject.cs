@@ -5,7 +5,7 @@ using UnityEngine.Hosting;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+	public enum SendMessageOptions { DontRequireReceiver = 1 }
 
 	public sealed class GameObject : Object
 	{
@@ -16,18 +16,12 @@ namespace UnityEngine
 		internal Transform m_transform;
 		internal bool m_live;                 // part of the running game (prefab templates are not)
 		internal bool m_dontDestroyOnLoad;
-		internal int m_serial;                // creation order
 
 		public GameObject() : this("New Game Object") { }
 
 		public GameObject(string name) : this(name, true)
 		{
 			Engine.RegisterNew(this);
-		}
-
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components) AddComponent(t);
 		}
 
 		// A bare object with its Transform, not yet known to the engine (Instantiate registers it).
@@ -53,9 +47,6 @@ namespace UnityEngine
 				return (object)p == null || p.m_gameObject.activeInHierarchy;
 			}
 		}
-
-		// Unity 4's older name for activeInHierarchy
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		public void SetActive(bool value)
 		{
@@ -83,7 +74,6 @@ namespace UnityEngine
 
 		public string tag { get { return m_tag; } set { m_tag = value ?? "Untagged"; } }
 		public int layer { get { return m_layer; } set { m_layer = value; } }
-		public bool CompareTag(string tag) { return m_tag == tag; }
 
 		// ---- components ----
 
@@ -97,12 +87,9 @@ namespace UnityEngine
 			if (typeof(Transform).IsAssignableFrom(componentType)) return m_transform;
 			foreach (System.Reflection.CustomAttributeData a in System.Reflection.CustomAttributeData.GetCustomAttributes(componentType))
 			{
-				if (a.AttributeType.Name != "RequireComponentAttribute" && a.AttributeType.Name != "RequireComponent") continue;
-				foreach (System.Reflection.CustomAttributeTypedArgument arg in a.ConstructorArguments)
-				{
-					Type req = arg.Value as Type;
-					if (req != null && GetComponent(req) == null) AddComponent(req);
-				}
+				if (a.AttributeType != typeof(RequireComponentAttribute)) continue;
+				Type req = (Type)a.ConstructorArguments[0].Value;
+				if (GetComponent(req) == null) AddComponent(req);
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.m_gameObject = this;
@@ -121,14 +108,6 @@ namespace UnityEngine
 		public T GetComponent<T>() where T : Component
 		{
 			return (T)GetComponent(typeof(T));
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> list = new List<Component>();
-			foreach (Component c in m_components)
-				if (!c.m_destroyed && type.IsInstanceOfType(c)) list.Add(c);
-			return list.ToArray();
 		}
 
 		public T[] GetComponents<T>() where T : Component
@@ -151,11 +130,6 @@ namespace UnityEngine
 			return (T)GetComponentInChildren(typeof(T));
 		}
 
-		public T[] GetComponentsInChildren<T>() where T : Component
-		{
-			return GetComponentsInChildren<T>(false);
-		}
-
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
 		{
 			List<Component> list = new List<Component>();
@@ -163,17 +137,6 @@ namespace UnityEngine
 			T[] result = new T[list.Count];
 			for (int i = 0; i < list.Count; i++) result[i] = (T)list[i];
 			return result;
-		}
-
-		public T GetComponentInParent<T>() where T : Component
-		{
-			for (Transform t = m_transform; (object)t != null; t = t.m_parent)
-			{
-				if (!t.m_gameObject.activeInHierarchy) continue;
-				Component c = t.m_gameObject.GetComponent(typeof(T));
-				if (c != null) return (T)c;
-			}
-			return null;
 		}
 
 		internal void Collect(Type type, bool includeInactive, List<Component> list, bool firstOnly)
@@ -203,59 +166,21 @@ namespace UnityEngine
 
 		// ---- messages ----
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
+		// Every caller passes DontRequireReceiver: a message no script takes is no error.
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
-			bool received = false;
-			if (activeInHierarchy)
+			if (!activeInHierarchy) return;
+			foreach (Component c in m_components.ToArray())
 			{
-				foreach (Component c in m_components.ToArray())
-				{
-					MonoBehaviour mb = c as MonoBehaviour;
-					if ((object)mb == null || mb.m_destroyed) continue;
-					if (Messages.Call(mb, methodName, value, true)) received = true;
-				}
+				MonoBehaviour mb = c as MonoBehaviour;
+				if ((object)mb == null || mb.m_destroyed) continue;
+				Messages.Call(mb, methodName, value, true);
 			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			List<GameObject> subtree = new List<GameObject>();
-			Engine.CollectSubtree(this, subtree);
-			bool received = false;
-			foreach (GameObject go in subtree)
-			{
-				if (!go.activeInHierarchy) continue;
-				foreach (Component c in go.m_components.ToArray())
-				{
-					MonoBehaviour mb = c as MonoBehaviour;
-					if ((object)mb == null || mb.m_destroyed) continue;
-					if (Messages.Call(mb, methodName, parameter, true)) received = true;
-				}
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 
 		// ---- finding ----
-
-		public static GameObject Find(string name)
-		{
-			return Engine.Find(name, true);
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
 
 		public static GameObject FindGameObjectWithTag(string tag)
 		{

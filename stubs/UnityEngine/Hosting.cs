@@ -16,13 +16,11 @@ namespace UnityEngine.Hosting
 
 		internal static List<GameObject> s_objects = new List<GameObject>();
 		internal static List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
-		static int s_serial;
 		internal static int s_deferDepth;     // > 0 while a scene builder runs: Awake/OnEnable wait until it is done
 		internal static int s_prefabDepth;    // > 0 while a prefab template is built: its objects are not live
 		static List<Object> destroyQueue = new List<Object>();
 		static List<KeyValuePair<Object, double>> delayedDestroy = new List<KeyValuePair<Object, double>>();
 		static GameObject mouseTarget;
-		static bool inStep;
 
 		internal class PendingLoad
 		{
@@ -56,7 +54,6 @@ namespace UnityEngine.Hosting
 			destroyQueue.Clear();
 			delayedDestroy.Clear();
 			prefabs.Clear();
-			Resources.Clear();
 			mouseTarget = null;
 			s_pendingLoad = null;
 			s_deferDepth = 0;
@@ -103,7 +100,6 @@ namespace UnityEngine.Hosting
 			{
 				s_prefabDepth--;
 			}
-			if ((object)go == null) return null;
 			prefabs[path] = go;
 			return go;
 		}
@@ -113,7 +109,7 @@ namespace UnityEngine.Hosting
 		public static void LoadScene(string name)
 		{
 			Action build;
-			if (name == null || !scenes.TryGetValue(name, out build))
+			if (!scenes.TryGetValue(name, out build))
 			{
 				Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
 				throw new InvalidOperationException("scene not registered: " + name);
@@ -139,58 +135,42 @@ namespace UnityEngine.Hosting
 			if (s_deferDepth == 0) AwakeNew();
 		}
 
-		internal static AsyncOperation RequestLoad(string name, AsyncOperation op)
+		internal static void RequestLoad(string name, AsyncOperation op)
 		{
-			if (name == null || !scenes.ContainsKey(name))
+			if (!scenes.ContainsKey(name))
 			{
 				Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
-				return null;
+				return;
 			}
 			if (s_pendingLoad == null) s_pendingLoad = new PendingLoad();
 			s_pendingLoad.name = name;
 			if (op != null) s_pendingLoad.ops.Add(op);
-			return op;
 		}
 
 		// ---- the frame loop ----
 
 		public static void Step()
 		{
-			if (inStep) throw new InvalidOperationException("Engine.Step called from inside a frame");
-			inStep = true;
-			try
+			Time.BeginFrame();
+			if (s_pendingLoad != null)
 			{
-				Time.BeginFrame();
-				if (s_pendingLoad != null)
-				{
-					PendingLoad p = s_pendingLoad;
-					s_pendingLoad = null;
-					try
-					{
-						LoadScene(p.name);
-					}
-					catch (InvalidOperationException)
-					{
-					}
-					foreach (AsyncOperation op in p.ops) op.m_done = true;
-				}
-				StartPass();
-				MouseEvents();
-				if (Time.s_timeScale > 0f) RunMessage("FixedUpdate");
-				RunMessage("Update");
-				Scheduler.RunInvokes();
-				Scheduler.RunCoroutines();
-				RunMessage("LateUpdate");
-				Physics.StepContacts();
-				ProcessDestroys();
-				Time.EndFrame();
-				Input.EndFrame();
-				Compact();
+				PendingLoad p = s_pendingLoad;
+				s_pendingLoad = null;
+				LoadScene(p.name);
+				foreach (AsyncOperation op in p.ops) op.m_done = true;
 			}
-			finally
-			{
-				inStep = false;
-			}
+			StartPass();
+			MouseEvents();
+			if (Time.s_timeScale > 0f) RunMessage("FixedUpdate");
+			RunMessage("Update");
+			Scheduler.RunInvokes();
+			Scheduler.RunCoroutines();
+			RunMessage("LateUpdate");
+			Physics.StepContacts();
+			ProcessDestroys();
+			Time.EndFrame();
+			Input.EndFrame();
+			Compact();
 		}
 
 		public static void Run(float seconds)
@@ -253,12 +233,12 @@ namespace UnityEngine.Hosting
 		// OnMouseDown / OnMouseUp for the collider under the first finger (or mouse), as the engine does.
 		static void MouseEvents()
 		{
-			if (Input.s_mouseDownFrame[0] == Time.s_frameCount)
+			if (Input.s_mouseDownFrame == Time.s_frameCount)
 			{
 				mouseTarget = PickUnderMouse();
 				if ((object)mouseTarget != null) SendToScripts(mouseTarget, "OnMouseDown");
 			}
-			if (Input.s_mouseUpFrame[0] == Time.s_frameCount && (object)mouseTarget != null)
+			if (Input.s_mouseUpFrame == Time.s_frameCount && (object)mouseTarget != null)
 			{
 				GameObject target = mouseTarget;
 				mouseTarget = null;
@@ -337,18 +317,6 @@ namespace UnityEngine.Hosting
 
 		public static GameObject Find(string name, bool activeOnly)
 		{
-			if (name == null) return null;
-			if (name.Contains("/"))
-			{
-				string[] parts = name.TrimStart('/').Split(new char[] { '/' }, 2);
-				foreach (GameObject go in LiveObjects)
-				{
-					if (go.name != parts[0] || (object)go.m_transform.m_parent != null) continue;
-					Transform t = go.m_transform.Find(parts[1]);
-					if ((object)t != null && (!activeOnly || t.m_gameObject.activeInHierarchy)) return t.m_gameObject;
-				}
-				return null;
-			}
 			foreach (GameObject go in LiveObjects)
 				if (go.name == name && (!activeOnly || go.activeInHierarchy)) return go;
 			return null;
@@ -381,7 +349,6 @@ namespace UnityEngine.Hosting
 			{
 				if (g.m_live) continue;
 				g.m_live = true;
-				g.m_serial = ++s_serial;
 				s_objects.Add(g);
 				foreach (Component c in g.m_components)
 					if (c is MonoBehaviour) s_behaviours.Add((MonoBehaviour)c);
@@ -604,8 +571,7 @@ namespace UnityEngine.Hosting
 			if (fingerId == 0)
 			{
 				Input.s_mousePosition = new Vector3(pos.x, pos.y, 0f);
-				Input.s_mouseHeld[0] = true;
-				Input.s_mouseDownFrame[0] = Time.s_frameCount;
+				Input.s_mouseDownFrame = Time.s_frameCount;
 			}
 		}
 
@@ -619,11 +585,7 @@ namespace UnityEngine.Hosting
 		public static void RemoveTouch(int fingerId)
 		{
 			int removed = Input.s_touches.RemoveAll(t => t.fingerId == fingerId);
-			if (fingerId == 0 && (removed > 0 || Input.s_mouseHeld[0]))
-			{
-				Input.s_mouseHeld[0] = false;
-				Input.s_mouseUpFrame[0] = Time.s_frameCount;
-			}
+			if (fingerId == 0 && removed > 0) Input.s_mouseUpFrame = Time.s_frameCount;
 		}
 
 		public static void KeyDown(KeyCode key)
@@ -633,7 +595,7 @@ namespace UnityEngine.Hosting
 
 		public static void KeyUp(KeyCode key)
 		{
-			if (Input.s_keysHeld.Remove(key)) Input.s_keyUpFrame[key] = Time.s_frameCount;
+			Input.s_keysHeld.Remove(key);
 		}
 
 		public static void SetAxis(string name, float value)
@@ -648,7 +610,7 @@ namespace UnityEngine.Hosting
 
 		public static void SetJoystickNames(string[] names)
 		{
-			Input.s_joystickNames = names == null ? new string[0] : (string[])names.Clone();
+			Input.s_joystickNames = names;
 		}
 	}
 }

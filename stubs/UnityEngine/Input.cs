@@ -1,7 +1,5 @@
 // Stand-in for the Unity engine: UnityEngine.Input (touches, mouse, keys, axes, acceleration fed by the host through UnityEngine.Hosting.HostInput).
-using System;
 using System.Collections.Generic;
-using UnityEngine.Hosting;
 
 namespace UnityEngine
 {
@@ -11,15 +9,10 @@ namespace UnityEngine
 	{
 		internal int m_fingerId;
 		internal Vector2 m_position;
-		internal Vector2 m_delta;
 		internal TouchPhase m_phase;
 
 		public int fingerId { get { return m_fingerId; } }
 		public Vector2 position { get { return m_position; } }
-		public Vector2 rawPosition { get { return m_position; } }
-		public Vector2 deltaPosition { get { return m_delta; } }
-		public float deltaTime { get { return Time.unscaledDeltaTime; } }
-		public int tapCount { get { return 1; } }
 		public TouchPhase phase { get { return m_phase; } }
 	}
 
@@ -28,12 +21,8 @@ namespace UnityEngine
 		internal Gyroscope() { }
 
 		public bool enabled { get; set; }
-		public float updateInterval { get; set; } = 0.0167f;
+		public float updateInterval { get; set; }
 		public Vector3 gravity { get { return Input.s_acceleration; } }
-		public Vector3 userAcceleration { get { return Vector3.zero; } }
-		public Vector3 rotationRate { get { return Vector3.zero; } }
-		public Vector3 rotationRateUnbiased { get { return Vector3.zero; } }
-		public Quaternion attitude { get { return Quaternion.identity; } }
 	}
 
 	public static class Input
@@ -48,12 +37,10 @@ namespace UnityEngine
 
 		internal static List<TouchState> s_touches = new List<TouchState>();
 		internal static Vector3 s_mousePosition;
-		internal static bool[] s_mouseHeld = new bool[3];
-		internal static int[] s_mouseDownFrame = { -1, -1, -1 };
-		internal static int[] s_mouseUpFrame = { -1, -1, -1 };
+		internal static int s_mouseDownFrame = -1;
+		internal static int s_mouseUpFrame = -1;
 		internal static HashSet<KeyCode> s_keysHeld = new HashSet<KeyCode>();
 		internal static Dictionary<KeyCode, int> s_keyDownFrame = new Dictionary<KeyCode, int>();
-		internal static Dictionary<KeyCode, int> s_keyUpFrame = new Dictionary<KeyCode, int>();
 		internal static Dictionary<string, float> s_axes = new Dictionary<string, float>();
 		internal static Vector3 s_acceleration = new Vector3(0f, 0f, -1f);
 		internal static string[] s_joystickNames = new string[0];
@@ -63,17 +50,14 @@ namespace UnityEngine
 		{
 			s_touches.Clear();
 			s_mousePosition = Vector3.zero;
-			s_mouseHeld = new bool[3];
-			s_mouseDownFrame = new int[] { -1, -1, -1 };
-			s_mouseUpFrame = new int[] { -1, -1, -1 };
+			s_mouseDownFrame = -1;
+			s_mouseUpFrame = -1;
 			s_keysHeld.Clear();
 			s_keyDownFrame.Clear();
-			s_keyUpFrame.Clear();
 			s_axes.Clear();
 			s_acceleration = new Vector3(0f, 0f, -1f);
 			s_joystickNames = new string[0];
 			s_gyro = new Gyroscope();
-			multiTouchEnabled = true;
 		}
 
 		// end of a frame: touches that moved are at rest from here
@@ -96,52 +80,25 @@ namespace UnityEngine
 			}
 		}
 
-		public static Touch GetTouch(int index)
-		{
-			if (index < 0 || index >= s_touches.Count) throw new ArgumentOutOfRangeException("index", "Index out of bounds.");
-			return Make(s_touches[index]);
-		}
-
 		static Touch Make(TouchState s)
 		{
 			Touch t = new Touch();
 			t.m_fingerId = s.fingerId;
 			t.m_position = s.position;
-			if (s.beganFrame == Time.s_frameCount)
-			{
-				t.m_phase = TouchPhase.Began;
-				t.m_delta = Vector2.zero;
-			}
-			else
-			{
-				t.m_delta = new Vector2(s.position.x - s.framePosition.x, s.position.y - s.framePosition.y);
-				t.m_phase = (t.m_delta.x != 0f || t.m_delta.y != 0f) ? TouchPhase.Moved : TouchPhase.Stationary;
-			}
+			if (s.beganFrame == Time.s_frameCount) t.m_phase = TouchPhase.Began;
+			else if (s.position.x != s.framePosition.x || s.position.y != s.framePosition.y) t.m_phase = TouchPhase.Moved;
+			else t.m_phase = TouchPhase.Stationary;
 			return t;
 		}
-
-		public static bool multiTouchEnabled { get; set; } = true;
-		public static bool touchSupported { get { return true; } }
-		public static bool simulateMouseWithTouches { get; set; } = true;
 
 		// ---- mouse ----
 
 		public static Vector3 mousePosition { get { return s_mousePosition; } }
-		public static bool mousePresent { get { return false; } }
 
-		public static bool GetMouseButton(int button)
-		{
-			return button >= 0 && button < 3 && s_mouseHeld[button];
-		}
-
+		// The first finger is the left button; the scripts ask for no other.
 		public static bool GetMouseButtonDown(int button)
 		{
-			return button >= 0 && button < 3 && s_mouseDownFrame[button] == Time.s_frameCount;
-		}
-
-		public static bool GetMouseButtonUp(int button)
-		{
-			return button >= 0 && button < 3 && s_mouseUpFrame[button] == Time.s_frameCount;
+			return s_mouseDownFrame == Time.s_frameCount;
 		}
 
 		// ---- keys and axes ----
@@ -157,24 +114,6 @@ namespace UnityEngine
 			return s_keyDownFrame.TryGetValue(key, out f) && f == Time.s_frameCount;
 		}
 
-		public static bool GetKeyUp(KeyCode key)
-		{
-			int f;
-			return s_keyUpFrame.TryGetValue(key, out f) && f == Time.s_frameCount;
-		}
-
-		public static bool anyKey { get { return s_keysHeld.Count > 0 || s_mouseHeld[0] || s_mouseHeld[1] || s_mouseHeld[2]; } }
-
-		public static bool anyKeyDown
-		{
-			get
-			{
-				foreach (int f in s_keyDownFrame.Values)
-					if (f == Time.s_frameCount) return true;
-				return GetMouseButtonDown(0) || GetMouseButtonDown(1) || GetMouseButtonDown(2);
-			}
-		}
-
 		public static float GetAxis(string axisName)
 		{
 			float v;
@@ -188,14 +127,13 @@ namespace UnityEngine
 
 		public static string[] GetJoystickNames()
 		{
-			return (string[])s_joystickNames.Clone();
+			return s_joystickNames;
 		}
 
 		// ---- sensors ----
 
 		public static Vector3 acceleration { get { return s_acceleration; } }
 		public static Gyroscope gyro { get { return s_gyro; } }
-		public static bool compensateSensors { get; set; } = true;
 	}
 
 	public enum KeyCode

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using UnityEngine.Hosting;
 
 namespace UnityEngine
 {
@@ -13,11 +12,6 @@ namespace UnityEngine
 		internal bool m_started;
 
 		public MonoBehaviour() { }
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
 
 		// ---- Invoke ----
 
@@ -31,47 +25,23 @@ namespace UnityEngine
 			Scheduler.AddInvoke(this, methodName, time, repeatRate);
 		}
 
-		public void CancelInvoke()
-		{
-			Scheduler.CancelInvokes(this, null);
-		}
-
 		public void CancelInvoke(string methodName)
 		{
 			Scheduler.CancelInvokes(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return Scheduler.IsInvoking(this, null);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Scheduler.IsInvoking(this, methodName);
 		}
 
 		// ---- coroutines ----
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			if (routine == null)
-			{
-				Debug.LogError("Coroutine couldn't be started: the routine is null.");
-				return null;
-			}
 			return Scheduler.Start(this, routine, null);
 		}
 
+		// The scripts start by name only coroutines without a parameter.
 		public Coroutine StartCoroutine(string methodName)
 		{
-			return StartCoroutine(methodName, null);
-		}
-
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			MethodInfo m = Messages.Find(GetType(), methodName, value != null);
-			if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
+			MethodInfo m = Messages.Find(GetType(), methodName, false);
+			if (m == null || m.GetParameters().Length != 0 || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
 			{
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
@@ -80,7 +50,7 @@ namespace UnityEngine
 			IEnumerator routine;
 			try
 			{
-				routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new object[] { value } : null);
+				routine = (IEnumerator)m.Invoke(this, null);
 			}
 			catch (TargetInvocationException e)
 			{
@@ -92,17 +62,7 @@ namespace UnityEngine
 
 		public void StopCoroutine(string methodName)
 		{
-			Scheduler.Stop(this, methodName, null, null);
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			if (routine != null) Scheduler.Stop(this, null, routine, null);
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null) Scheduler.Stop(this, null, null, routine);
+			Scheduler.Stop(this, methodName);
 		}
 
 		public void StopAllCoroutines()
@@ -263,15 +223,8 @@ namespace UnityEngine
 		internal static void CancelInvokes(MonoBehaviour mb, string name)
 		{
 			foreach (InvokeEntry e in invokes)
-				if (ReferenceEquals(e.owner, mb) && (name == null || e.name == name)) e.cancelled = true;
+				if (ReferenceEquals(e.owner, mb) && e.name == name) e.cancelled = true;
 			invokes.RemoveAll(x => x.cancelled);
-		}
-
-		internal static bool IsInvoking(MonoBehaviour mb, string name)
-		{
-			foreach (InvokeEntry e in invokes)
-				if (!e.cancelled && ReferenceEquals(e.owner, mb) && (name == null || e.name == name)) return true;
-			return false;
 		}
 
 		internal static void RunInvokes()
@@ -362,8 +315,6 @@ namespace UnityEngine
 			if (op != null) return op.isDone;
 			Coroutine nested = y as Coroutine;
 			if (nested != null) return nested.m_done;
-			WWW www = y as WWW;
-			if (www != null) return www.isDone;
 			return true;
 		}
 
@@ -384,14 +335,10 @@ namespace UnityEngine
 			running.RemoveAll(x => x.m_done);
 		}
 
-		internal static void Stop(MonoBehaviour mb, string name, IEnumerator routine, Coroutine co)
+		internal static void Stop(MonoBehaviour mb, string name)
 		{
 			foreach (Coroutine c in running)
-			{
-				if (!ReferenceEquals(c.m_owner, mb)) continue;
-				if ((name != null && c.m_name == name) || (routine != null && ReferenceEquals(c.m_routine, routine)) || ReferenceEquals(c, co))
-					c.m_done = true;
-			}
+				if (ReferenceEquals(c.m_owner, mb) && c.m_name == name) c.m_done = true;
 		}
 
 		internal static void StopAll(MonoBehaviour mb)

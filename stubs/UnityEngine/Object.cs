@@ -11,7 +11,7 @@ namespace UnityEngine
 		string m_name = "";
 		internal bool m_destroyed;
 		internal bool m_destroyQueued;
-		internal int m_id;
+		internal int m_id;                    // creation order
 		static int s_nextId;
 
 		public Object()
@@ -35,11 +35,6 @@ namespace UnityEngine
 			}
 		}
 
-		public override string ToString()
-		{
-			return name + " (" + GetType().FullName + ")";
-		}
-
 		public override bool Equals(object other)
 		{
 			Object o = other as Object;
@@ -50,11 +45,6 @@ namespace UnityEngine
 		public override int GetHashCode()
 		{
 			return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
-		}
-
-		public int GetInstanceID()
-		{
-			return m_id;
 		}
 
 		static bool IsNull(Object o)
@@ -89,11 +79,6 @@ namespace UnityEngine
 		public static void Destroy(Object obj, float t)
 		{
 			if (IsNull(obj)) return;
-			if (obj is Transform)
-			{
-				Debug.LogError("Can't destroy Transform component of '" + obj.name + "'. If you want to destroy the game object, please call 'Destroy' on the game object instead.");
-				return;
-			}
 			GameObject owner = obj as GameObject;
 			if ((object)owner == null && obj is Component) owner = ((Component)obj).m_gameObject;
 			if ((object)owner != null && !owner.m_live)
@@ -102,12 +87,6 @@ namespace UnityEngine
 				return;
 			}
 			Engine.QueueDestroy(obj, t);
-		}
-
-		public static void DestroyImmediate(Object obj)
-		{
-			if (IsNull(obj)) return;
-			Engine.DestroyNow(obj);
 		}
 
 		public static void DontDestroyOnLoad(Object target)
@@ -123,17 +102,12 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			return Cloner.Clone(original, false, Vector3.zero, Quaternion.identity);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Cloner.Clone(original, true, position, rotation);
+			return Cloner.Clone(original);
 		}
 
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			return (T)Cloner.Clone(original, false, Vector3.zero, Quaternion.identity);
+			return (T)Cloner.Clone(original);
 		}
 
 		internal Object ShallowCopy()
@@ -147,21 +121,11 @@ namespace UnityEngine
 
 		// ---- Find ----
 
-		public static Object FindObjectOfType(Type type)
-		{
-			foreach (Object o in Engine.FindLiveObjects(type))
-				return o;
-			return null;
-		}
-
 		public static T FindObjectOfType<T>() where T : Object
 		{
-			return (T)FindObjectOfType(typeof(T));
-		}
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			return new List<Object>(Engine.FindLiveObjects(type)).ToArray();
+			foreach (Object o in Engine.FindLiveObjects(typeof(T)))
+				return (T)o;
+			return null;
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object
@@ -182,9 +146,8 @@ namespace UnityEngine
 		const System.Reflection.BindingFlags FieldFlags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
 		static readonly System.Reflection.MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
 
-		internal static Object Clone(Object original, bool place, Vector3 position, Quaternion rotation)
+		internal static Object Clone(Object original)
 		{
-			if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject go = original as GameObject;
 			Component comp = original as Component;
 			if ((object)comp != null) go = comp.m_gameObject;
@@ -203,16 +166,8 @@ namespace UnityEngine
 			root.name = go.name + "(Clone)";
 			Transform t = root.transform;
 			t.m_localScale = go.transform.m_localScale;
-			if (place)
-			{
-				t.m_localPosition = position;
-				t.m_localRotation = rotation;
-			}
-			else
-			{
-				t.m_localPosition = go.transform.position;
-				t.m_localRotation = go.transform.rotation;
-			}
+			t.m_localPosition = go.transform.position;
+			t.m_localRotation = go.transform.rotation;
 			Engine.RegisterNew(root);
 			if ((object)comp != null) return (Object)map[comp];
 			return root;
@@ -279,14 +234,7 @@ namespace UnityEngine
 
 		static bool IsSerializedField(System.Reflection.FieldInfo f)
 		{
-			if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) return false;
-			if (!f.IsPublic)
-			{
-				bool marked = false;
-				foreach (object a in f.GetCustomAttributes(false))
-					if (a.GetType().Name == "SerializeField" || a.GetType().Name == "SerializeFieldAttribute") marked = true;
-				if (!marked) return false;
-			}
+			if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsNotSerialized || !f.IsPublic) return false;
 			return IsSerializableType(f.FieldType, 0);
 		}
 

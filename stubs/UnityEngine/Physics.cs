@@ -8,10 +8,9 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		internal bool m_enabled = true;
-		bool m_isTrigger;
 
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
-		public bool isTrigger { get { return m_isTrigger; } set { m_isTrigger = value; } }
+		public bool isTrigger { get; set; }
 
 		public Rigidbody attachedRigidbody
 		{
@@ -52,16 +51,6 @@ namespace UnityEngine
 		{
 			get { return !m_destroyed && m_enabled && (object)m_gameObject != null && m_gameObject.m_live && !m_gameObject.m_destroyed && m_gameObject.activeInHierarchy; }
 		}
-
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-		{
-			hitInfo = new RaycastHit();
-			float d;
-			Vector3 n;
-			if (!IsLive || !Physics.RayBox(ray, bounds, out d, out n) || d > maxDistance) return false;
-			hitInfo = Physics.MakeHit(this, ray, d, n);
-			return true;
-		}
 	}
 
 	public sealed class BoxCollider : Collider
@@ -79,45 +68,22 @@ namespace UnityEngine
 	public sealed class Rigidbody : Component
 	{
 		public bool isKinematic { get; set; }
-		public bool useGravity { get; set; } = true;
-		public float mass { get; set; } = 1f;
-		public float drag { get; set; }
-		public float angularDrag { get; set; } = 0.05f;
-		public bool detectCollisions { get; set; } = true;
-		public Vector3 velocity { get; set; }
-		public Vector3 angularVelocity { get; set; }
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-		public void MovePosition(Vector3 position) { transform.position = position; }
-		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
+		public bool useGravity { get; set; }
 	}
 
 	public struct RaycastHit
 	{
 		internal Collider m_collider;
-		internal Vector3 m_point;
-		internal Vector3 m_normal;
-		internal float m_distance;
 
 		public Collider collider { get { return m_collider; } }
 		public Transform transform { get { return m_collider == null ? null : m_collider.transform; } }
-		public Rigidbody rigidbody { get { return m_collider == null ? null : m_collider.attachedRigidbody; } }
-		public Vector3 point { get { return m_point; } set { m_point = value; } }
-		public Vector3 normal { get { return m_normal; } set { m_normal = value; } }
-		public float distance { get { return m_distance; } set { m_distance = value; } }
 	}
 
 	public struct ContactPoint
 	{
 		internal Vector3 m_point;
-		internal Vector3 m_normal;
-		internal Collider m_this;
-		internal Collider m_other;
 
 		public Vector3 point { get { return m_point; } }
-		public Vector3 normal { get { return m_normal; } }
-		public Collider thisCollider { get { return m_this; } }
-		public Collider otherCollider { get { return m_other; } }
 	}
 
 	public class Collision
@@ -126,8 +92,6 @@ namespace UnityEngine
 		internal ContactPoint[] m_contacts;
 
 		public Collider collider { get { return m_collider; } }
-		public Rigidbody rigidbody { get { return m_collider.attachedRigidbody; } }
-		public Transform transform { get { return gameObject.transform; } }
 		public GameObject gameObject
 		{
 			get
@@ -137,109 +101,30 @@ namespace UnityEngine
 			}
 		}
 		public ContactPoint[] contacts { get { return m_contacts; } }
-		public Vector3 relativeVelocity { get { return Vector3.zero; } }
 	}
 
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = ~4;
-		public const int IgnoreRaycastLayer = 4;
-		public const int AllLayers = -1;
-
+		// The nearest live collider on the layers of layerMask that the ray meets within distance.
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
-		{
-			return Cast(ray, distance, layerMask, out hitInfo);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-		{
-			return Cast(ray, distance, DefaultRaycastLayers, out hitInfo);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-		{
-			return Cast(ray, float.PositiveInfinity, DefaultRaycastLayers, out hitInfo);
-		}
-
-		public static bool Raycast(Ray ray, float distance, int layerMask)
-		{
-			RaycastHit h;
-			return Cast(ray, distance, layerMask, out h);
-		}
-
-		public static bool Raycast(Ray ray, float distance)
-		{
-			RaycastHit h;
-			return Cast(ray, distance, DefaultRaycastLayers, out h);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
-		{
-			return Cast(new Ray(origin, direction), distance, layerMask, out hitInfo);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
-		{
-			return Cast(new Ray(origin, direction), distance, DefaultRaycastLayers, out hitInfo);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask)
-		{
-			RaycastHit h;
-			return Cast(new Ray(origin, direction), distance, layerMask, out h);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance)
-		{
-			RaycastHit h;
-			return Cast(new Ray(origin, direction), distance, DefaultRaycastLayers, out h);
-		}
-
-		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
-		{
-			List<RaycastHit> hits = new List<RaycastHit>();
-			foreach (Collider c in LiveColliders())
-			{
-				if ((layerMask & (1 << c.m_gameObject.m_layer)) == 0) continue;
-				float d;
-				Vector3 n;
-				if (RayBox(ray, c.bounds, out d, out n) && d <= distance) hits.Add(MakeHit(c, ray, d, n));
-			}
-			return hits.ToArray();
-		}
-
-		static bool Cast(Ray ray, float distance, int layerMask, out RaycastHit hitInfo)
 		{
 			hitInfo = new RaycastHit();
 			Collider best = null;
 			float bestD = float.PositiveInfinity;
-			Vector3 bestN = Vector3.zero;
 			foreach (Collider c in LiveColliders())
 			{
 				if ((layerMask & (1 << c.m_gameObject.m_layer)) == 0) continue;
 				float d;
-				Vector3 n;
-				if (!RayBox(ray, c.bounds, out d, out n) || d > distance || d >= bestD) continue;
+				if (!RayBox(ray, c.bounds, out d) || d > distance || d >= bestD) continue;
 				best = c;
 				bestD = d;
-				bestN = n;
 			}
 			if ((object)best == null) return false;
-			hitInfo = MakeHit(best, ray, bestD, bestN);
+			hitInfo.m_collider = best;
 			return true;
 		}
 
-		internal static RaycastHit MakeHit(Collider c, Ray ray, float d, Vector3 n)
-		{
-			RaycastHit h = new RaycastHit();
-			h.m_collider = c;
-			h.m_distance = d;
-			h.m_point = ray.origin + ray.direction * d;
-			h.m_normal = n;
-			return h;
-		}
-
-		internal static IEnumerable<Collider> LiveColliders()
+		static IEnumerable<Collider> LiveColliders()
 		{
 			foreach (GameObject go in Engine.LiveObjects)
 			{
@@ -253,19 +138,17 @@ namespace UnityEngine
 		}
 
 		// Ray against an axis-aligned box; a ray that starts inside the box does not hit it (as in the engine).
-		internal static bool RayBox(Ray ray, Bounds b, out float distance, out Vector3 normal)
+		static bool RayBox(Ray ray, Bounds b, out float distance)
 		{
 			distance = 0f;
-			normal = Vector3.zero;
 			Vector3 o = ray.origin, dir = ray.direction, min = b.min, max = b.max;
 			double tEnter = double.NegativeInfinity, tExit = double.PositiveInfinity;
-			int enterAxis = -1;
 			for (int axis = 0; axis < 3; axis++)
 			{
-				double oa = axis == 0 ? o.x : axis == 1 ? o.y : o.z;
-				double da = axis == 0 ? dir.x : axis == 1 ? dir.y : dir.z;
-				double lo = axis == 0 ? min.x : axis == 1 ? min.y : min.z;
-				double hi = axis == 0 ? max.x : axis == 1 ? max.y : max.z;
+				double oa = Axis(o, axis);
+				double da = Axis(dir, axis);
+				double lo = Axis(min, axis);
+				double hi = Axis(max, axis);
 				if (Math.Abs(da) < 1e-12)
 				{
 					if (oa < lo || oa > hi) return false;
@@ -273,14 +156,12 @@ namespace UnityEngine
 				}
 				double t1 = (lo - oa) / da, t2 = (hi - oa) / da;
 				if (t1 > t2) { double tmp = t1; t1 = t2; t2 = tmp; }
-				if (t1 > tEnter) { tEnter = t1; enterAxis = axis; }
+				if (t1 > tEnter) tEnter = t1;
 				if (t2 < tExit) tExit = t2;
 				if (tEnter > tExit) return false;
 			}
-			if (tExit < 0 || tEnter < 0 || enterAxis < 0) return false;
+			if (tExit < 0 || tEnter < 0) return false;
 			distance = (float)tEnter;
-			float sign = (enterAxis == 0 ? dir.x : enterAxis == 1 ? dir.y : dir.z) > 0 ? -1f : 1f;
-			normal = enterAxis == 0 ? new Vector3(sign, 0f, 0f) : enterAxis == 1 ? new Vector3(0f, sign, 0f) : new Vector3(0f, 0f, sign);
 			return true;
 		}
 
@@ -403,10 +284,6 @@ namespace UnityEngine
 			Vector3 hi = new Vector3(Math.Min(a.max.x, b.max.x), Math.Min(a.max.y, b.max.y), Math.Min(a.max.z, b.max.z));
 			ContactPoint cp = new ContactPoint();
 			cp.m_point = (lo + hi) * 0.5f;
-			Vector3 d = a.center - b.center;
-			cp.m_normal = d.sqrMagnitude > 0f ? d.normalized : Vector3.up;
-			cp.m_this = self;
-			cp.m_other = other;
 			Collision c = new Collision();
 			c.m_collider = other;
 			c.m_contacts = new ContactPoint[] { cp };

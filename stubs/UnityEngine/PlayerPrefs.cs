@@ -23,7 +23,6 @@ namespace UnityEngine
 			foreach (string line in File.ReadAllLines(file, Encoding.UTF8))
 			{
 				string[] parts = line.Split('\t');
-				if (parts.Length != 3) continue;
 				string key = Unescape(parts[1]);
 				string raw = Unescape(parts[2]);
 				switch (parts[0])
@@ -37,8 +36,6 @@ namespace UnityEngine
 
 		public static void Save()
 		{
-			if (folder == null) return;
-			Directory.CreateDirectory(folder);
 			StringBuilder sb = new StringBuilder();
 			List<string> keys = new List<string>(values.Keys);
 			keys.Sort(StringComparer.Ordinal);

@@ -4,19 +4,11 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random rng = new System.Random();
-		static int currentSeed;
 
 		// Reseeds the generator; the host and tests call this so runs repeat.
 		public static void InitState(int seed)
 		{
-			currentSeed = seed;
 			rng = new System.Random(seed);
-		}
-
-		public static int seed
-		{
-			get { return currentSeed; }
-			set { InitState(value); }
 		}
 
 		// A float in [0, 1], both ends included.

@@ -16,26 +16,15 @@ namespace UnityEngine
 		public static int sleepTimeout { get; set; }
 
 		// The display's own resolution; SetResolution does not change it.
-		public static Resolution currentResolution { get; private set; }
-
-		static Screen()
+		public static Resolution currentResolution
 		{
-			Resolution r = new Resolution();
-			r.width = m_Width;
-			r.height = m_Height;
-			r.refreshRate = 60;
-			currentResolution = r;
-		}
-
-		// For the host: the size of the simulated display.
-		public static void SetSize(int w, int h)
-		{
-			m_Width = w;
-			m_Height = h;
-			Resolution r = currentResolution;
-			r.width = w;
-			r.height = h;
-			currentResolution = r;
+			get
+			{
+				Resolution r = new Resolution();
+				r.width = 1280;
+				r.height = 720;
+				return r;
+			}
 		}
 
 		public static void SetResolution(int width, int height, bool fullscreen)
@@ -73,21 +62,13 @@ namespace UnityEngine
 	public sealed class RenderSettings : Object
 	{
 		public static float fogStartDistance { get; set; }
-		public static float fogEndDistance { get; set; } = 300f;
+		public static float fogEndDistance { get; set; }
 	}
 
 	public sealed class QualitySettings : Object
 	{
-		static int level;
-
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges)
 		{
-			level = index;
-		}
-
-		public static int GetQualityLevel()
-		{
-			return level;
 		}
 	}
 

@@ -19,8 +19,6 @@ namespace UnityEngine
 			s_timeScale = 1f;
 			s_deltaTime = FrameSeconds;
 			s_frameCount = 0;
-			fixedDeltaTime = 0.02f;
-			maximumDeltaTime = 0.3333333f;
 		}
 
 		// start of a frame: this frame's delta
@@ -38,22 +36,15 @@ namespace UnityEngine
 		}
 
 		public static float deltaTime { get { return s_deltaTime; } }
-		public static float smoothDeltaTime { get { return s_deltaTime; } }
 		public static float unscaledDeltaTime { get { return FrameSeconds; } }
 		public static float time { get { return (float)s_time; } }
-		public static float unscaledTime { get { return (float)s_unscaled; } }
 		public static float realtimeSinceStartup { get { return (float)s_unscaled; } }
 		public static float timeSinceLevelLoad { get { return (float)(s_time - s_levelLoadTime); } }
-		public static int frameCount { get { return s_frameCount; } }
-		public static float fixedTime { get { return (float)s_time; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
-		public static int captureFramerate { get; set; }
 
 		public static float timeScale
 		{
 			get { return s_timeScale; }
-			set { s_timeScale = value < 0f ? 0f : value; }
+			set { s_timeScale = value; }
 		}
 	}
 }

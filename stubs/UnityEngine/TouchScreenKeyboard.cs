@@ -15,7 +15,6 @@ namespace UnityEngine
 		{
 			TouchScreenKeyboard k = new TouchScreenKeyboard();
 			k.text = text;
-			k.active = true;
 			last = k;
 			return k;
 		}

@@ -10,15 +10,12 @@ namespace UnityEngine
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
 
-		string m_url;
 		byte[] m_bytes = new byte[0];
 		string m_error;
-		bool m_done;
 
 		// The whole answer is read here, so the request is done when the caller first looks.
 		public WWW(string url)
 		{
-			m_url = url;
 			try
 			{
 				if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
@@ -39,17 +36,12 @@ namespace UnityEngine
 			}
 			catch (Exception e)
 			{
-				Exception inner = e is AggregateException && e.InnerException != null ? e.InnerException : e;
-				m_error = inner.Message;
+				m_error = e.Message;
 			}
-			m_done = true;
 		}
 
-		public string url { get { return m_url; } }
-		public bool isDone { get { return m_done; } }
-		public float progress { get { return m_done ? 1f : 0f; } }
+		public bool isDone { get { return true; } }
 		public string error { get { return m_error; } }
-		public byte[] bytes { get { return m_bytes; } }
 		public int bytesDownloaded { get { return m_bytes.Length; } }
 
 		public string text
@@ -63,16 +55,6 @@ namespace UnityEngine
 
 		public void Dispose()
 		{
-		}
-
-		public static string EscapeURL(string s)
-		{
-			return Uri.EscapeDataString(s);
-		}
-
-		public static string UnEscapeURL(string s)
-		{
-			return Uri.UnescapeDataString(s);
 		}
 	}
 }

@@ -10,16 +10,14 @@ public class iTween : MonoBehaviour
 	public enum EaseType
 	{
 		easeInQuad, easeOutQuad, easeInOutQuad,
-		easeInCubic, easeOutCubic, easeInOutCubic,
 		easeInQuart, easeOutQuart, easeInOutQuart,
-		easeInQuint, easeOutQuint, easeInOutQuint,
+		easeInOutQuint,
 		easeInSine, easeOutSine, easeInOutSine,
-		easeInExpo, easeOutExpo, easeInOutExpo,
-		easeInCirc, easeOutCirc, easeInOutCirc,
-		linear, spring,
-		easeInBounce, easeOutBounce, easeInOutBounce,
-		easeInBack, easeOutBack, easeInOutBack,
-		easeInElastic, easeOutElastic, easeInOutElastic,
+		easeOutExpo,
+		easeInOutCirc,
+		linear,
+		easeInBack, easeOutBack,
+		easeInElastic, easeOutElastic,
 	}
 
 	enum Kind { MoveTo, MoveBy, ScaleTo, RotateTo, RotateBy, ColorTo, ValueTo }
@@ -69,11 +67,11 @@ public class iTween : MonoBehaviour
 	public static void ColorTo(GameObject target, Hashtable args) { Launch(target, args, Kind.ColorTo); }
 	public static void ValueTo(GameObject target, Hashtable args) { Launch(target, args, Kind.ValueTo); }
 
-	// FadeTo is a ColorTo of the alpha ("alpha" or "amount").
+	// FadeTo is a ColorTo of the alpha.
 	public static void FadeTo(GameObject target, Hashtable args)
 	{
 		Hashtable copy = Lower(args);
-		object alpha = Get(copy, "alpha") ?? Get(copy, "amount");
+		object alpha = Get(copy, "alpha");
 		if (alpha != null)
 		{
 			copy["a"] = alpha;
@@ -168,7 +166,7 @@ public class iTween : MonoBehaviour
 		}
 		float percent = time <= 0f ? 1f : Math.Min(1f, elapsed / time);
 		Apply(Ease(easeType, percent));
-		Callback("onupdate", kind == Kind.ValueTo ? CurrentValue(Ease(easeType, percent)) : Arg("onupdateparams"));
+		Callback("onupdate", kind == Kind.ValueTo ? CurrentValue(Ease(easeType, percent)) : null);
 		if (percent >= 1f && !done)
 		{
 			done = true;
@@ -208,13 +206,12 @@ public class iTween : MonoBehaviour
 			to3 = Target3(from3, "rotation");
 			break;
 		case Kind.MoveBy:
-			to3 = Target3(Vector3.zero, "amount");
+			to3 = By();
 			break;
 		case Kind.RotateBy:
 			// In whole turns.
 			from3 = transform.localEulerAngles;
-			to3 = Target3(Vector3.zero, "amount");
-			to3 = new Vector3(to3.x * 360f, to3.y * 360f, to3.z * 360f);
+			to3 = By() * 360f;
 			break;
 		case Kind.ColorTo:
 			BeginColors();
@@ -224,7 +221,7 @@ public class iTween : MonoBehaviour
 			toValue = Arg("to");
 			break;
 		}
-		Callback("onstart", Arg("onstartparams"));
+		Callback("onstart", null);
 	}
 
 	// The end value: the whole vector under key, else start with x/y/z replaced where given.
@@ -235,20 +232,18 @@ public class iTween : MonoBehaviour
 		return new Vector3(Float("x", v.x), Float("y", v.y), Float("z", v.z));
 	}
 
+	// MoveBy and RotateBy: the amount on x/y/z.
+	Vector3 By()
+	{
+		return new Vector3(Float("x", 0f), Float("y", 0f), Float("z", 0f));
+	}
+
 	void BeginColors()
 	{
 		colors = new List<ColorTarget>();
 		List<Component> found = new List<Component>();
-		if (Bool("includechildren", true))
-		{
-			found.AddRange(GetComponentsInChildren<Renderer>(true));
-			found.AddRange(GetComponentsInChildren<TextMesh>(true));
-		}
-		else
-		{
-			found.AddRange(GetComponents<Renderer>());
-			found.AddRange(GetComponents<TextMesh>());
-		}
+		found.AddRange(GetComponentsInChildren<Renderer>(true));
+		found.AddRange(GetComponentsInChildren<TextMesh>(true));
 		foreach (Component c in found)
 		{
 			ColorTarget t = new ColorTarget();
@@ -309,17 +304,10 @@ public class iTween : MonoBehaviour
 		lastEased = e;
 	}
 
-	// ValueTo's value now: float, Vector2, Vector3 or Color, as "from" and "to" are.
+	// ValueTo's value now: float or Color, as "from" and "to" are.
 	object CurrentValue(float e)
 	{
 		if (fromValue is Color) return Lerp((Color)fromValue, (Color)toValue, e);
-		if (fromValue is Vector3) return Lerp((Vector3)fromValue, (Vector3)toValue, e);
-		if (fromValue is Vector2)
-		{
-			Vector2 a = (Vector2)fromValue;
-			Vector2 b = (Vector2)toValue;
-			return new Vector2(a.x + (b.x - a.x) * e, a.y + (b.y - a.y) * e);
-		}
 		float f = Convert.ToSingle(fromValue);
 		return f + (Convert.ToSingle(toValue) - f) * e;
 	}
@@ -368,10 +356,6 @@ public class iTween : MonoBehaviour
 		{
 			return t;
 		}
-		if (type == EaseType.spring)
-		{
-			return 1f - (1f - t) * (1f - t);
-		}
 		string name = type.ToString();
 		if (name.StartsWith("easeInOut"))
 		{
@@ -390,7 +374,6 @@ public class iTween : MonoBehaviour
 		switch (shape)
 		{
 		case "Quad": return t * t;
-		case "Cubic": return t * t * t;
 		case "Quart": return t * t * t * t;
 		case "Quint": return t * t * t * t * t;
 		case "Sine": return 1f - (float)Math.Cos(t * Math.PI / 2);
@@ -401,17 +384,7 @@ public class iTween : MonoBehaviour
 			if (t <= 0f) return 0f;
 			if (t >= 1f) return 1f;
 			return -(float)(Math.Pow(2, 10 * (t - 1)) * Math.Sin((t - 1.075) * 2 * Math.PI / 0.3));
-		case "Bounce": return 1f - OutBounce(1f - t);
 		}
 		return t;
-	}
-
-	static float OutBounce(float t)
-	{
-		if (t < 1f / 2.75f) return 7.5625f * t * t;
-		if (t < 2f / 2.75f) { t -= 1.5f / 2.75f; return 7.5625f * t * t + 0.75f; }
-		if (t < 2.5f / 2.75f) { t -= 2.25f / 2.75f; return 7.5625f * t * t + 0.9375f; }
-		t -= 2.625f / 2.75f;
-		return 7.5625f * t * t + 0.984375f;
 	}
 }

@@ -84,10 +84,7 @@ namespace MIVEFEN.ExtendedInput
                 }
             }
 
-            if (onComplete != null)
-            {
-                onComplete(success, error);
-            }
+            onComplete(success, error);
         }
 
         /// <summary>

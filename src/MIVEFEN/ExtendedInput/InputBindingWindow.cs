@@ -154,7 +154,7 @@ namespace MIVEFEN.ExtendedInput
 
         private TextMesh GetLabel(GameKey key)
         {
-            if (bindingLabels == null || (int)key >= bindingLabels.Length)
+            if ((int)key >= bindingLabels.Length)
             {
                 return null;
             }
