@@ -35,7 +35,7 @@ public class Coin : MonoBehaviour
 		// Pickup radius grows with speed; at 190 speed it is 3.5.
 		if(distance < 2.5f + GameController.instance.playerObj.currentSpeed/190 && magnetAvailable)
 		{
-			CoinCollected();
+			GameController.instance.playerObj.CollectCoin(gameObject);
 		}
 		
 		if(GameController.instance.coinMagnetBoost && Vector3.Distance(tr.position, GameController.instance.playerObj.transform.position) < BoostsData.instance.magnetRadius && !follow)

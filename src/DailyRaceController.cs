@@ -162,9 +162,8 @@ public class DailyRaceController : MonoBehaviour {
 			if(newDaily) {
 				// Stages are split into 7 equal blocks, one per tier, and a random stage is taken
 				// from the current tier's block. For example, with 21 stages and tier 2 the value
-				// ranges from 3 to 6. Convert.ToInt32 rounds to nearest, so the upper end can
-				// reach the next block's first index, or the array length on the last tier.
-				loadTrackNr = Convert.ToInt32(UnityEngine.Random.Range(0f, DailyRaceData.instance.stage.Length / 7f) + DailyRaceData.instance.stage.Length / 7f * (Global.GetCurrentTier() - 1));
+				// ranges from 3 to 5.
+				loadTrackNr = UnityEngine.Random.Range(0, DailyRaceData.instance.stage.Length / 7) + DailyRaceData.instance.stage.Length / 7 * (Global.GetCurrentTier() - 1);
 				mapNr = DailyRaceData.instance.stage[loadTrackNr].mapNr;
 				PrefsManager.prefsContainer.currentDailyRace = loadTrackNr;
 			}else{

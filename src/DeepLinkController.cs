@@ -313,7 +313,7 @@ public class DeepLinkController : MonoBehaviour
                     MenuController2.instance.ShowShop();
                     break;
                 case "soft_shop":
-                    ShopPaneController.instance.softPriority = true;
+                    MenuController2.instance.shop.GetComponent<ShopPaneController>().softPriority = true;
                     MenuController2.instance.BackToMainMap();
                     MenuController2.instance.ShowShop();
                     break;

@@ -427,11 +427,7 @@ using System.Collections;
 		{
 			currentSpeed = gears [0].minVel;
 			
-			autoAcceleration = PrefsManager.prefsContainer.acceleration == 1;
-			
-			// This assignment overwrites the one above, so only the steering preference decides
-			// autoAcceleration.
-			autoAcceleration = PrefsManager.prefsContainer.steering == 0;
+			autoAcceleration = PrefsManager.prefsContainer.acceleration == 0;
 			
 			maxSpeed = gears [gears.Length - 1].maxVel;
 

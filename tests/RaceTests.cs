@@ -199,6 +199,14 @@ namespace Tests
 			Assert.Equal(3, GameInterface.instance.boostsUsed);
 			Game.Until(() => !Gc.starting, 3f, "the launch");
 			Assert.False(Gc.isPaused);
+
+			// The magnet pulls in a star whose collider it turned off (as GameController places stars) and counts it.
+			int stars = Gc.stars;
+			Coin magnetStar = Place("Race/Star", 20f, 0).GetComponent<Coin>();
+			magnetStar.collider.enabled = false;
+			Game.Run("wait 2");
+			Assert.True(magnetStar.collected);
+			Assert.Equal(stars + 1, Gc.stars);
 			Assert.Empty(Engine.Errors);
 		}
 
@@ -428,6 +436,16 @@ namespace Tests
 			pc.steering = 1;
 			int gold = pc.premiumBalance;
 			Assert.Equal("GO NOW", Game.Text("DailyRace.Text"));
+			// Each new day picks a stage of the current tier's block of 15, the last tier's too.
+			Global.tier7Unlocked = true;
+			for (int day = 0; day < 80; day++)
+			{
+				pc.lastDaily = "";
+				DailyRaceController.instance.TryStartDaily();
+				Assert.InRange(pc.currentDailyRace, 90, 104);
+			}
+			Global.tier7Unlocked = false;
+			Game.Run("key Back");
 			Game.Run("tap DailyRace.Go");
 			Assert.Equal("DAILY RACE", Game.Text("StageInfo.Stage"));
 			Race(NoTraffic);
@@ -516,10 +534,14 @@ namespace Tests
 		public void PauseStopsTheRaceAndShowsItsGoalsResumeGoesOnOptionsOpenFromItAndAPadIsOfferedAndMissed()
 		{
 			Game.ToMap();
+			// Tilt with manual acceleration: no gas, no speed gained.
+			PrefsManager.prefsContainer.acceleration = 1;
 			ToRace(0, NoTraffic);
 			Game.Run("tap Boosts.Start");
 			Game.Until(() => !Gc.starting, 3f, "the launch");
+			float speed = Car.currentSpeed;
 			Game.Run("wait 1\ntap Race.Pause");
+			Assert.True(Car.currentSpeed <= speed);
 			Assert.True(Gc.isPaused);
 			Assert.Equal(0f, Time.timeScale);
 			Assert.Equal("Score 2 000 points or more!", Game.Text("Pause.Goal1"));

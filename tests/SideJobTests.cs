@@ -388,6 +388,11 @@ namespace Tests
 			Game.ToMap(online: true);
 			MenuController2 menu = MenuController2.instance;
 
+			Game.Run("swrve-action swrve://deeplink?goto=soft_shop");
+			Assert.True(menu.shop.activeSelf, "shop");
+			Assert.True(ShopPaneController.instance.MoneyPane.activeSelf, "cash pane");
+			Game.Run("key Back");
+
 			Game.Run("swrve-action swrve://deeplink?goto=garage");
 			Assert.True(GaragePane.instance.pane.activeSelf, "garage");
 
@@ -405,11 +410,6 @@ namespace Tests
 			Game.Run("swrve-action swrve://deeplink?goto=premium_shop");
 			Assert.True(menu.shop.activeSelf, "shop");
 			Assert.True(ShopPaneController.instance.PremiumPane.activeSelf, "premium pane");
-			Game.Run("key Back");
-
-			Game.Run("swrve-action swrve://deeplink?goto=soft_shop");
-			Assert.True(menu.shop.activeSelf, "shop");
-			Assert.True(ShopPaneController.instance.MoneyPane.activeSelf, "cash pane");
 			Game.Run("key Back");
 
 			Game.Run("swrve-action swrve://deeplink?goto=highest_unlocked");
