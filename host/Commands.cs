@@ -103,6 +103,12 @@ namespace Host
 			case "show": Show(); break;
 			case "swrve-action": SwrveComponent.Instance.SDK.DeliverCustomButtonAction(arg); Engine.Run(0.5f); break;
 			case "net": Engine.Reachability = arg == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; break;
+			case "push": SwrveComponent.Instance.SDK.DeliverPushOpened(new Dictionary<string, object> { { "event", arg } }); Engine.Run(0.5f); break;
+			case "pad": HostInput.SetJoystickNames(arg == "off" ? new string[0] : new[] { "Pad" }); break;
+			case "axis":
+				int gap = arg.LastIndexOf(' ');
+				HostInput.SetAxis(arg.Substring(0, gap), Number(arg.Substring(gap + 1)));
+				break;
 			case "swrve-resources": SwrveSDK.ResourcesFile = System.IO.Path.GetFullPath(arg); break;
 			case "quit": Application.Quit(); break;
 			default: Console.WriteLine("unknown command: " + verb); break;

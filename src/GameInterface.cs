@@ -97,6 +97,7 @@ public class GameInterface : MonoBehaviour {
 	private int controllerCount;
 	private bool controllerFound;
 	private bool controllerLost;
+	private bool twoButtonsOpen;
 
 	void Awake () {
 		instance = this;
@@ -128,10 +129,6 @@ public class GameInterface : MonoBehaviour {
 		// ResultWindow2 reads the best combo back from this text.
 		bestComboText.text = ((int)OverTake.instance.maxCombo).ToString();
 
-		if (GameInput.IsKeyDown(GameKey.Back) && ButtonController.instance.btnEnabled) {
-			Back();
-		}
-
 		GameController gc = GameController.instance;
 		if (gc.playerObj == null) {
 			return;
@@ -151,6 +148,17 @@ public class GameInterface : MonoBehaviour {
 		speedText.text = ((int)car.currentSpeed).ToString();
 		highSpeed.SetActive(car.currentSpeed > 100f && !gc.policeMode && !gc.gameOver);
 		oppositeDirection.SetActive(gc.oppositeDirection && !gc.policeMode && !gc.gameOver);
+	}
+
+	/// <summary>
+	/// Back is taken after GamePopupsController's Update, which closes its open two-button popup on
+	/// the same key: one press closes that popup or does what Back does here, never both.
+	/// </summary>
+	void LateUpdate () {
+		if (GameInput.IsKeyDown(GameKey.Back) && ButtonController.instance.btnEnabled && !twoButtonsOpen) {
+			Back();
+		}
+		twoButtonsOpen = GamePopupsController.instance.popupTwoButtons.gameObject.activeSelf;
 	}
 
 	/// <summary>

@@ -503,6 +503,14 @@ namespace Tests
 			Assert.True(Global.tutorial);
 			Assert.True(Global.firstSession);
 			Assert.Equal(0f, Time.timeScale);
+			// Back asks whether to quit; a second Back, or CANCEL, closes the question.
+			Game.Run("key Back");
+			Assert.Equal("QUIT", Game.Text("TwoButtons.Headline"));
+			Game.Run("key Back");
+			Assert.False(Game.Active("TwoButtonsPopup"));
+			Game.Run("key Back\ntap TwoButtons.Left");
+			Assert.False(Game.Active("TwoButtonsPopup"));
+			Assert.True(Game.Active("Tutorial.SteeringPopup"));
 			Game.Run("tap Tutorial.Tilt\ntap Tutorial.Go");
 			Assert.Equal(0, PrefsManager.prefsContainer.steering);
 			Assert.Equal(1f, Time.timeScale);
@@ -561,21 +569,17 @@ namespace Tests
 			Assert.True(Car.transform.position.x > x);
 
 			// A pad plugged in: the race stops and asks; steering with it, the stick steers.
-			HostInput.SetJoystickNames(new[] { "Pad" });
-			Game.Run("wait 0.1");
+			Game.Run("pad on\nwait 0.1");
 			Assert.True(Gc.isPaused && Game.Active("Pause.PadConnected"));
 			Game.Run("tap Pause.UsePad");
 			Assert.Equal(2, PrefsManager.prefsContainer.steering);
 			Game.Run("tap Pause.Resume");
 			float z = Car.transform.position.z;
-			HostInput.SetAxis("Horizontal", -1f);
-			Game.Run("wait 0.2");
-			HostInput.SetAxis("Horizontal", 0f);
+			Game.Run("axis Horizontal -1\nwait 0.2\naxis Horizontal 0");
 			Assert.True(Car.transform.position.z > z + 0.5f);
 
 			// The pad gone: the race stops and says so; its button opens the steering options.
-			HostInput.SetJoystickNames(new string[0]);
-			Game.Run("wait 0.1");
+			Game.Run("pad off\nwait 0.1");
 			Assert.True(Gc.isPaused && Game.Active("Pause.PadDisconnected") && Game.Active("Pause.PadLost"));
 			Game.Run("tap Pause.PadSettings");
 			Assert.True(Game.Active("Options.Pane"));

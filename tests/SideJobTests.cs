@@ -454,10 +454,9 @@ namespace Tests
 			}
 
 			// A push opened: the game's listener sends the payload's event (once a session).
-			SwrveSDK sdk = SwrveComponent.Instance.SDK;
-			sdk.DeliverPushOpened(new Dictionary<string, object> { { "event", "push.weekly.opened" } });
+			Game.Run("push push.weekly.opened");
 			Assert.Contains("[swrve] event push.weekly.opened {}", SwrveSDK.Log);
-			sdk.DeliverPushOpened(new Dictionary<string, object> { { "event", "push.other.opened" } });
+			Game.Run("push push.other.opened");
 			Assert.DoesNotContain("[swrve] event push.other.opened {}", SwrveSDK.Log);
 		}
 	}
