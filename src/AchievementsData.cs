@@ -62,17 +62,17 @@ public class AchievementsData : MonoBehaviour {
 		// only when no file exists.
 		if(System.IO.File.Exists(path)){
 			text = System.IO.File.ReadAllText(path);
-			lines = text.Split('\n');
+			lines = text.TrimEnd('\r', '\n').Split('\n');
 		}
 		else{
 			// Load data from resources storage
 			path = "text/ACHIEVEMENTS";
 			TextAsset asset = Resources.Load(path) as TextAsset;
-			lines = asset.text.Split('\n');	
+			lines = asset.text.TrimEnd('\r', '\n').Split('\n');	
 		}
 
-		// Line 0 is a header, so arrays hold Lines.Length-1 entries; a trailing newline leaves an
-		// empty last line whose Split gives one word and makes words[1] throw.
+		// Line 0 is a header, so arrays hold Lines.Length-1 entries; trailing line breaks are
+		// trimmed before splitting, so no empty last line remains.
 		achievName = new string[lines.Length-1];
 		description = new string[lines.Length-1];
 		maxValue = new int[lines.Length-1];
