@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 /// <summary>
 /// Loads five fixed boost rows; each row must sit at its line number, 1 to 5, because rows are read
@@ -89,32 +90,32 @@ public class BoostsData : MonoBehaviour {
 		// Coin Magnet
 		string[] words = lines[1].Split('\t');
 		coinMagnet.boostCurrency = System.Convert.ToInt32(words[1]);
-		magnetRadius = System.Convert.ToSingle(words[2]);
-		coinMagnet.boostChance = System.Convert.ToSingle(words[8]);
-		coinMagnet.boostChanceFirst = System.Convert.ToSingle(words[9]);
+		magnetRadius = System.Convert.ToSingle(words[2], CultureInfo.InvariantCulture);
+		coinMagnet.boostChance = System.Convert.ToSingle(words[8], CultureInfo.InvariantCulture);
+		coinMagnet.boostChanceFirst = System.Convert.ToSingle(words[9], CultureInfo.InvariantCulture);
 		
 		// Turbo
 		words = lines[2].Split('\t');
 		turbo.boostCurrency = System.Convert.ToInt32(words[1]);
-		turboTimeToMax = System.Convert.ToSingle(words[3]);
-		turboMaxSpeed = System.Convert.ToSingle(words[4]);
-		turbo.boostChance = System.Convert.ToSingle(words[8]);
-		turbo.boostChanceFirst = System.Convert.ToSingle(words[9]);
+		turboTimeToMax = System.Convert.ToSingle(words[3], CultureInfo.InvariantCulture);
+		turboMaxSpeed = System.Convert.ToSingle(words[4], CultureInfo.InvariantCulture);
+		turbo.boostChance = System.Convert.ToSingle(words[8], CultureInfo.InvariantCulture);
+		turbo.boostChanceFirst = System.Convert.ToSingle(words[9], CultureInfo.InvariantCulture);
 			
 		// Faster Nitro Refill
 		words = lines[3].Split('\t');
 		fasterNitroRefill.boostCurrency = System.Convert.ToInt32(words[1]);
-		nitroRefillAuto = System.Convert.ToSingle(words[5]);
-		nitroRefillNearMiss = System.Convert.ToSingle(words[6]);
-		fasterNitroRefill.boostChance = System.Convert.ToSingle(words[8]);
-		fasterNitroRefill.boostChanceFirst = System.Convert.ToSingle(words[9]);
+		nitroRefillAuto = System.Convert.ToSingle(words[5], CultureInfo.InvariantCulture);
+		nitroRefillNearMiss = System.Convert.ToSingle(words[6], CultureInfo.InvariantCulture);
+		fasterNitroRefill.boostChance = System.Convert.ToSingle(words[8], CultureInfo.InvariantCulture);
+		fasterNitroRefill.boostChanceFirst = System.Convert.ToSingle(words[9], CultureInfo.InvariantCulture);
 		
 		// Cash Multiplier
 		words = lines[4].Split('\t');
 		cashMultiplier.boostCurrency = System.Convert.ToInt32(words[1]);
-		cashMultiplierValue = System.Convert.ToSingle(words[7]);
-		cashMultiplier.boostChance = System.Convert.ToSingle(words[8]);
-		cashMultiplier.boostChanceFirst = System.Convert.ToSingle(words[9]);
+		cashMultiplierValue = System.Convert.ToSingle(words[7], CultureInfo.InvariantCulture);
+		cashMultiplier.boostChance = System.Convert.ToSingle(words[8], CultureInfo.InvariantCulture);
+		cashMultiplier.boostChanceFirst = System.Convert.ToSingle(words[9], CultureInfo.InvariantCulture);
 		
 		// Random Boost
 		words = lines[5].Split('\t');
