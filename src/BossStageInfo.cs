@@ -29,9 +29,9 @@ public class BossStageInfo : MonoBehaviour
 	void OnEnable ()
 	{
 		SwrveEvents.instance.SendEvent("navigation.anyrace.pre_race_popup.enter");
-		// Holds one entry fewer than CarsData.instance.cars, so the last car gets no CarInfo and
-		// carsInfo[suggestedCar] needs suggestedCar below cars.Length - 1.
-		carsInfo = new CarInfo[CarsData.instance.cars.Length - 1];
+		// Holds one entry for every car in CarsData.instance.cars, so carsInfo[suggestedCar]
+		// is valid for any car index.
+		carsInfo = new CarInfo[CarsData.instance.cars.Length];
 		for (int i = 0; i < carsInfo.Length; i++) {
 			carsInfo[i] = CarInfo.Load(CarsData.instance.cars[i]);
 		}
