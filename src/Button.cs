@@ -35,9 +35,9 @@ public class Button : Touchable, INavigatable
 			
 			// Captured before the shrink so SilverBtn can scale back to the starting size. Z is
 			// never shrunk.
-			startScaleX = activeObject.transform.lossyScale.x;
-			startScaleY = activeObject.transform.lossyScale.y;
-			startScaleZ = activeObject.transform.lossyScale.z;
+			startScaleX = activeObject.transform.localScale.x;
+			startScaleY = activeObject.transform.localScale.y;
+			startScaleZ = activeObject.transform.localScale.z;
 			
 			if (showClick && !whileClicking && showScale)
 			{
