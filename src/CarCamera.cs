@@ -262,9 +262,11 @@ public class CarCamera : MonoBehaviour
 			if(!startCamera)
 			{
 	    		float policeLerpMove = 0;
+	    		float policeLerpVal = 0;
 	    		if(PoliceCar.instance != null)
 				{
 					policeLerpMove = PoliceCar.instance.camDiff;
+					policeLerpVal = PoliceCar.instance.lerpVal;
 				}
 				
 				
@@ -323,7 +325,7 @@ public class CarCamera : MonoBehaviour
 					currentCamPos = new Vector3(targetTrans.position.x + cameraDelta2.x - nitroDelta, targetTrans.position.y + cameraDelta2.y, targetTrans.position.z);
 					currentCamRot = new Vector3(camera2Rot.x, camera2Rot.y, (targetTrans.rotation.eulerAngles.y - 90)*0.2f);
 					// Background roll follows the car only when no chase blend is active.
-					if(PoliceCar.instance.lerpVal <= 0)
+					if(policeLerpVal <= 0)
 					{
 						backgroundCam.eulerAngles = new Vector3(backgroundCam.eulerAngles.x, backgroundCam.eulerAngles.y, (targetTrans.rotation.eulerAngles.y - 90)*0.2f);
 					}					
@@ -333,16 +335,16 @@ public class CarCamera : MonoBehaviour
 					currentCamPos = new Vector3(targetTrans.position.x + cameraDelta3.x, targetTrans.position.y + cameraDelta3.y, targetTrans.position.z);
 					currentCamRot = new Vector3(camera3Rot.x, camera3Rot.y, (targetTrans.rotation.eulerAngles.y - 90)*0.5f);
 					
-					if(PoliceCar.instance.lerpVal <= 0)
+					if(policeLerpVal <= 0)
 					{
 						backgroundCam.eulerAngles = new Vector3(backgroundCam.eulerAngles.x, backgroundCam.eulerAngles.y, (targetTrans.rotation.eulerAngles.y - 90)*0.5f);
 					}
 				}
 
-				if(PoliceCar.instance.lerpVal < 1)
+				if(policeLerpVal < 1)
 				{	
-					tr.position = Vector3.Lerp(currentCamPos, policeCamPos, PoliceCar.instance.lerpVal);
-					tr.rotation = Quaternion.Lerp(Quaternion.Euler(currentCamRot), Quaternion.Euler(policeCamRot), PoliceCar.instance.lerpVal);
+					tr.position = Vector3.Lerp(currentCamPos, policeCamPos, policeLerpVal);
+					tr.rotation = Quaternion.Lerp(Quaternion.Euler(currentCamRot), Quaternion.Euler(policeCamRot), policeLerpVal);
 					shakeCamDelay = 0;
 				}
 				else
