@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Linq;
+using System.Globalization;
 
 /// <summary>
 /// Persists car tables across scene loads; CARS, CAR_SKILLS and CARS_UPGRADES must list cars in the
@@ -237,14 +238,14 @@ public class CarsData : MonoBehaviour {
 		string[] lines;
 		if(System.IO.File.Exists(path)){
 			text = System.IO.File.ReadAllText(path);
-			lines = text.Split('\n');
+			lines = text.TrimEnd('\r', '\n').Split('\n');
 		}
 		else
 		{
 			// Load data from resources storage
 			path = "text/CARS";
 			TextAsset asset = Resources.Load(path) as TextAsset;
-			lines = asset.text.Split('\n');
+			lines = asset.text.TrimEnd('\r', '\n').Split('\n');
 		}
 		// Create data array
 		cars = new CarData[lines.Length - 1];
@@ -273,20 +274,20 @@ public class CarsData : MonoBehaviour {
 				// Every gear shares the same curve object, so editing one gear's curve changes
 				// all.
 				cars[i-1].gears[j].curve = curveAcc;
-				cars[i-1].gears[j].minVel = System.Convert.ToSingle( words[ 3 + j * 5 ] );
-				cars[i-1].gears[j].maxVel = System.Convert.ToSingle( words[ 4 + j * 5 ] );
-				cars[i-1].gears[j].timeToMax = System.Convert.ToSingle( words[ 5 + j * 5 ] );
-				cars[i-1].gears[j].minRPM = System.Convert.ToSingle( words[ 6 + j * 5 ] );
-				cars[i-1].gears[j].maxRPM = System.Convert.ToSingle( words[ 7 + j * 5 ] );
+				cars[i-1].gears[j].minVel = System.Convert.ToSingle( words[ 3 + j * 5 ], CultureInfo.InvariantCulture );
+				cars[i-1].gears[j].maxVel = System.Convert.ToSingle( words[ 4 + j * 5 ], CultureInfo.InvariantCulture );
+				cars[i-1].gears[j].timeToMax = System.Convert.ToSingle( words[ 5 + j * 5 ], CultureInfo.InvariantCulture );
+				cars[i-1].gears[j].minRPM = System.Convert.ToSingle( words[ 6 + j * 5 ], CultureInfo.InvariantCulture );
+				cars[i-1].gears[j].maxRPM = System.Convert.ToSingle( words[ 7 + j * 5 ], CultureInfo.InvariantCulture );
 			}
 			
 			cars[i-1].brakeController = new PlayerCarControl.BreakController();
-			cars[i-1].brakeController.timeToMax = System.Convert.ToSingle(words[33]);
-			cars[i-1].brakeController.minVel = System.Convert.ToSingle(words[34]);
-			cars[i-1].brakeController.maxVel = System.Convert.ToSingle(words[35]);
+			cars[i-1].brakeController.timeToMax = System.Convert.ToSingle(words[33], CultureInfo.InvariantCulture);
+			cars[i-1].brakeController.minVel = System.Convert.ToSingle(words[34], CultureInfo.InvariantCulture);
+			cars[i-1].brakeController.maxVel = System.Convert.ToSingle(words[35], CultureInfo.InvariantCulture);
 			cars[i-1].brakeController.curve = curveBrake;
 			
-			cars[i-1].turnSpeed = System.Convert.ToSingle(words[36]);
+			cars[i-1].turnSpeed = System.Convert.ToSingle(words[36], CultureInfo.InvariantCulture);
 			
 			// Car price
 			cars[i-1].price = System.Convert.ToInt32(words[37]);
@@ -304,18 +305,18 @@ public class CarsData : MonoBehaviour {
 			
 			// Name
 			cars[i-1].name = words[41];
-			cars[i-1].rotTimeLR = System.Convert.ToSingle(words[42]);
-			cars[i-1].rotTimeF = System.Convert.ToSingle(words[43]);
-			cars[i-1].rotTimeB = System.Convert.ToSingle(words[44]);
-			cars[i-1].maxRotLR = System.Convert.ToSingle(words[45]);
-			cars[i-1].maxCarRot = System.Convert.ToSingle(words[46]);
-			cars[i-1].maxRotFB = System.Convert.ToSingle(words[47]);
+			cars[i-1].rotTimeLR = System.Convert.ToSingle(words[42], CultureInfo.InvariantCulture);
+			cars[i-1].rotTimeF = System.Convert.ToSingle(words[43], CultureInfo.InvariantCulture);
+			cars[i-1].rotTimeB = System.Convert.ToSingle(words[44], CultureInfo.InvariantCulture);
+			cars[i-1].maxRotLR = System.Convert.ToSingle(words[45], CultureInfo.InvariantCulture);
+			cars[i-1].maxCarRot = System.Convert.ToSingle(words[46], CultureInfo.InvariantCulture);
+			cars[i-1].maxRotFB = System.Convert.ToSingle(words[47], CultureInfo.InvariantCulture);
 			
 			
 			cars[i-1].premiumCar = System.Convert.ToInt32(words[48]);
 			
-			cars[i-1].nitroTime = System.Convert.ToSingle(words[49]);
-			cars[i-1].timeTo100 = System.Convert.ToSingle(words[50]);
+			cars[i-1].nitroTime = System.Convert.ToSingle(words[49], CultureInfo.InvariantCulture);
+			cars[i-1].timeTo100 = System.Convert.ToSingle(words[50], CultureInfo.InvariantCulture);
 			
 			// Twelve decal prices fill columns 51 to 62, which is why stars lock sits at column
 			// 63.
@@ -341,14 +342,14 @@ public class CarsData : MonoBehaviour {
 		
 		if(System.IO.File.Exists(path)){
 			text = System.IO.File.ReadAllText(path);
-			lines = text.Split('\n');
+			lines = text.TrimEnd('\r', '\n').Split('\n');
 		}
 		else
 		{
 			// Load data from resources storage
 			path = "text/CAR_SKILLS";
 			TextAsset asset = Resources.Load(path) as TextAsset;
-			lines = asset.text.Split('\n');
+			lines = asset.text.TrimEnd('\r', '\n').Split('\n');
 		}
 		
 		for(int i=1; i<lines.Length; i++){
@@ -359,7 +360,7 @@ public class CarsData : MonoBehaviour {
 				CheckSkillType(i - 1, words[j], words[j + 1]);
 			}
 			cars[i-1].specialType = words[words.Length - 2];
-			cars[i-1].specialValue = System.Convert.ToSingle(words[words.Length - 1]);
+			cars[i-1].specialValue = System.Convert.ToSingle(words[words.Length - 1], CultureInfo.InvariantCulture);
 			cars[i-1].specialUnlocked = false;
 		}
 	
@@ -380,14 +381,14 @@ public class CarsData : MonoBehaviour {
 		
 		if(System.IO.File.Exists(path)){
 			text = System.IO.File.ReadAllText(path);
-			lines = text.Split('\n');
+			lines = text.TrimEnd('\r', '\n').Split('\n');
 		}
 		else
 		{
 			// Load data from resources storage
 			path = "text/CARS_UPGRADES";
 			TextAsset asset = Resources.Load(path) as TextAsset;
-			lines = asset.text.Split('\n');
+			lines = asset.text.TrimEnd('\r', '\n').Split('\n');
 		}
 		
 		// First pass counts upgrade rows per car, using column 1 as a 1-based car number.
@@ -414,13 +415,13 @@ public class CarsData : MonoBehaviour {
 		for(int i=1; i<lines.Length; ){
 			for(int j=0; j<cars[counter].upgradeCounts; j++){
 				string[] words = lines[i].Split('\t');
-				cars[counter].upgradeSpeedAdd[j] = System.Convert.ToSingle(words[3]);
+				cars[counter].upgradeSpeedAdd[j] = System.Convert.ToSingle(words[3], CultureInfo.InvariantCulture);
 				cars[counter].upgradeSpeedPrice[j] = System.Convert.ToInt32(words[4]);
 				
-				cars[counter].upgradeNitroAdd[j] = System.Convert.ToSingle(words[5]);
+				cars[counter].upgradeNitroAdd[j] = System.Convert.ToSingle(words[5], CultureInfo.InvariantCulture);
 				cars[counter].upgradeNitroPrice[j] = System.Convert.ToInt32(words[6]);
 				
-				cars[counter].upgradeTankAdd[j] = System.Convert.ToSingle(words[7]);
+				cars[counter].upgradeTankAdd[j] = System.Convert.ToSingle(words[7], CultureInfo.InvariantCulture);
 				cars[counter].upgradeTankPrice[j] = System.Convert.ToInt32(words[8]);
 				i++;
 			}
@@ -437,28 +438,28 @@ public class CarsData : MonoBehaviour {
 	public void CheckSkillType(int carNum, string skillName, string skillValue){
 		switch(skillName){
 		case "Reduced_Slow_Down":
-			cars[carNum].oilBraking = System.Convert.ToSingle(skillValue);
+			cars[carNum].oilBraking = System.Convert.ToSingle(skillValue, CultureInfo.InvariantCulture);
 			break;
 		case "Cash_Multiplier":
-			cars[carNum].cashModifier = System.Convert.ToSingle(skillValue);
+			cars[carNum].cashModifier = System.Convert.ToSingle(skillValue, CultureInfo.InvariantCulture);
 			break;
 		case "Points_Multiplier":
-			cars[carNum].pointsModifier = System.Convert.ToSingle(skillValue);
+			cars[carNum].pointsModifier = System.Convert.ToSingle(skillValue, CultureInfo.InvariantCulture);
 			break;
 		case "More_Coins":
-			cars[carNum].moreCoins = System.Convert.ToSingle(skillValue);
+			cars[carNum].moreCoins = System.Convert.ToSingle(skillValue, CultureInfo.InvariantCulture);
 			break;		
 		case "More_Stars":
-			cars[carNum].moreStars = System.Convert.ToSingle(skillValue);
+			cars[carNum].moreStars = System.Convert.ToSingle(skillValue, CultureInfo.InvariantCulture);
 			break;
 		case "Head_Start":
-			cars[carNum].headStart = System.Convert.ToSingle(skillValue);
+			cars[carNum].headStart = System.Convert.ToSingle(skillValue, CultureInfo.InvariantCulture);
 			break;		
 		case "Easy_Near_Miss":
-			cars[carNum].easyNearMiss = System.Convert.ToSingle(skillValue);
+			cars[carNum].easyNearMiss = System.Convert.ToSingle(skillValue, CultureInfo.InvariantCulture);
 			break;
 		case "Easy_Combo":
-			cars[carNum].easyCombo = System.Convert.ToSingle(skillValue);
+			cars[carNum].easyCombo = System.Convert.ToSingle(skillValue, CultureInfo.InvariantCulture);
 			break;
 		case "Extra_Life":
 			cars[carNum].bonusLife = System.Convert.ToInt32(skillValue);
