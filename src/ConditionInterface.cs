@@ -120,10 +120,15 @@ public class ConditionInterface : MonoBehaviour
 		}
 
 		// Pulls fresh values before drawing so the panel never lags a checker tick behind.
-		if(ConditionsChecker.instance != null)
+		if(ConditionsChecker.instance == null)
 		{
-			ConditionsChecker.instance.UpdateConditions();
+			if(!continous)
+			{
+				StartCoroutine(WaitForChecker());
+			}
+			return;
 		}
+		ConditionsChecker.instance.UpdateConditions();
 
 		if(raysWheel != null)
 		{
@@ -261,6 +266,15 @@ public class ConditionInterface : MonoBehaviour
 				}
 			}
 		}
+	}
+
+	private IEnumerator WaitForChecker()
+	{
+		while(ConditionsChecker.instance == null)
+		{
+			yield return null;
+		}
+		CheckConditions();
 	}
 
 	/// <summary>
