@@ -20,9 +20,11 @@ public class ContinueTimer : MonoBehaviour
 
 	void Start()
 	{
-		// Replaces the inspector value with the global setting; OnEnable reads it, so the order
-		// between them matters.
+		// Replaces the inspector value with the global setting; OnEnable has already run on the
+		// first activation, so the first countdown is reset here.
 		continueTime = GameParameters.instance.cotinueTime;
+		currentTime = System.Convert.ToSingle(continueTime);
+		timeText.text = System.Convert.ToInt32(currentTime).ToString();
 	}
 
 	void OnEnable()
