@@ -65,8 +65,8 @@ public class CustomizeController : MonoBehaviour {
         colorsNum = CarsData.instance.colors.Length;
         decalsNum = CarsData.instance.decals.Length;
 
-        // A negative stored colour leaves the car's current material untouched on open, although
-        // SelectDecal below still indexes the colour arrays with it.
+        // A negative stored colour leaves the car's current material untouched on open, and
+        // SelectDecal below does not index the colour arrays with it either.
         if (selectedColorIndex >= 0)
         {
             SelectColor();
@@ -233,8 +233,11 @@ public class CustomizeController : MonoBehaviour {
             selectedCar.carRenderer.material.SetTexture("_Decal", null);
         }
 
-        selectedCar.carRenderer.material.SetColor("_Color", CarsData.instance.colors[selectedColorIndex]);
-		selectedCar.carRenderer.material.SetColor("_SpecColor", CarsData.instance.specularColors[selectedColorIndex]);
+        if (selectedColorIndex >= 0)
+        {
+            selectedCar.carRenderer.material.SetColor("_Color", CarsData.instance.colors[selectedColorIndex]);
+            selectedCar.carRenderer.material.SetColor("_SpecColor", CarsData.instance.specularColors[selectedColorIndex]);
+        }
 		selectedCar.carRenderer.material.SetColor("_DecalColor", CarsData.instance.decalColors[selectedDecalColorIndex]);
         iTween.ColorTo(decalColorBall, iTween.Hash("color", CarsData.instance.decalColors[selectedDecalColorIndex], "time", 0f, "easetype", "linear"));
 
