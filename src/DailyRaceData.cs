@@ -151,7 +151,7 @@ public class DailyRaceData : MonoBehaviour
         if (System.IO.File.Exists(path))
         {
             var data = System.IO.File.ReadAllText(path);
-            rows = data.Split('\n');
+            rows = data.TrimEnd('\r', '\n').Split('\n');
         }
         else
         {
@@ -159,11 +159,11 @@ public class DailyRaceData : MonoBehaviour
             // Resources.Load takes a path under a Resources folder with no extension; if the asset
             // is missing the cast gives null and the next line throws.
             TextAsset data = (TextAsset)Resources.Load(path);
-            rows = data.text.Split('\n');
+            rows = data.text.TrimEnd('\r', '\n').Split('\n');
         }
 
-        // Row 0 is a header and is skipped, so N rows yield N - 1 stages. A trailing newline
-        // leaves a last empty row, whose missing columns make the parse throw.
+        // Row 0 is a header and is skipped, so N rows yield N - 1 stages. Trailing newlines are
+        // trimmed before splitting, so they leave no empty last row.
         stage = new StageData[rows.Length - 1];
         for (int i = 1; i < rows.Length; i++)
         {
@@ -173,9 +173,8 @@ public class DailyRaceData : MonoBehaviour
             // Columns are tab separated and read by fixed position, so inserting or reordering a
             // sheet column shifts every later field. Column 0 is never read.
             string[] columns = rows[i].Split('\t');
-            // Convert.ToSingle uses the current culture, so on a device whose decimal separator is
-            // a comma, "1.5" parses differently.
-            stage[i - 1].multiplier = (float)System.Convert.ToSingle(columns[1]);
+            // Floats are parsed with the invariant culture, so "1.5" reads the same on every device.
+            stage[i - 1].multiplier = (float)System.Convert.ToSingle(columns[1], System.Globalization.CultureInfo.InvariantCulture);
             stage[i - 1].mode = GetMode(columns[2]);
             stage[i - 1].scoreToBeatReq = GetScoreReq(columns[3]);
             stage[i - 1].scoreToBeat = (int)System.Convert.ToInt32(columns[4]);
@@ -195,7 +194,7 @@ public class DailyRaceData : MonoBehaviour
             index++;
             // rayDistance is read before spawnType, the reverse of the field order in StageData;
             // the file order governs.
-            stage[i - 1].rayDistance = (float)System.Convert.ToSingle(columns[index]);
+            stage[i - 1].rayDistance = (float)System.Convert.ToSingle(columns[index], System.Globalization.CultureInfo.InvariantCulture);
             index++;
             stage[i - 1].spawnType = (int)System.Convert.ToInt32(columns[index]);
             index++;
@@ -237,11 +236,11 @@ public class DailyRaceData : MonoBehaviour
             index++;
             stage[i - 1].policeStartSpeed = (int)System.Convert.ToInt32(columns[index]);
             index++;
-            stage[i - 1].policeEscapeSpeed = (float)System.Convert.ToSingle(columns[index]);
+            stage[i - 1].policeEscapeSpeed = (float)System.Convert.ToSingle(columns[index], System.Globalization.CultureInfo.InvariantCulture);
             index++;
-            stage[i - 1].policeEscapeOn = (float)System.Convert.ToSingle(columns[index]);
+            stage[i - 1].policeEscapeOn = (float)System.Convert.ToSingle(columns[index], System.Globalization.CultureInfo.InvariantCulture);
             index++;
-            stage[i - 1].policeCatchOn = (float)System.Convert.ToSingle(columns[index]);
+            stage[i - 1].policeCatchOn = (float)System.Convert.ToSingle(columns[index], System.Globalization.CultureInfo.InvariantCulture);
             index++;
             stage[i - 1].policeMaxTime = (int)System.Convert.ToInt32(columns[index]);
             index++;
@@ -255,15 +254,15 @@ public class DailyRaceData : MonoBehaviour
             index++;
             stage[i - 1].maxStarsInGroup = (int)System.Convert.ToInt32(columns[index]);
             index++;
-            stage[i - 1].timeToCar = (float)System.Convert.ToSingle(columns[index]);
+            stage[i - 1].timeToCar = (float)System.Convert.ToSingle(columns[index], System.Globalization.CultureInfo.InvariantCulture);
             index++;
-            stage[i - 1].minAddCarSpawnDistance = (float)System.Convert.ToSingle(columns[index]);
+            stage[i - 1].minAddCarSpawnDistance = (float)System.Convert.ToSingle(columns[index], System.Globalization.CultureInfo.InvariantCulture);
             index++;
-            stage[i - 1].maxAddCarSpawnDistance = (float)System.Convert.ToSingle(columns[index]);
+            stage[i - 1].maxAddCarSpawnDistance = (float)System.Convert.ToSingle(columns[index], System.Globalization.CultureInfo.InvariantCulture);
             index++;
-            stage[i - 1].trafficCarsSpeedModMin = (float)System.Convert.ToSingle(columns[index]);
+            stage[i - 1].trafficCarsSpeedModMin = (float)System.Convert.ToSingle(columns[index], System.Globalization.CultureInfo.InvariantCulture);
             index++;
-            stage[i - 1].trafficCarsSpeedModMax = (float)System.Convert.ToSingle(columns[index]);
+            stage[i - 1].trafficCarsSpeedModMax = (float)System.Convert.ToSingle(columns[index], System.Globalization.CultureInfo.InvariantCulture);
             index++;
             stage[i - 1].roadWorkSideMin = (int)System.Convert.ToInt32(columns[index]);
             index++;
