@@ -70,13 +70,13 @@ public class DailyRewardData : MonoBehaviour {
         if (System.IO.File.Exists(path))
         {
             var data = System.IO.File.ReadAllText(path);
-            rows = data.Split('\n');
+            rows = data.TrimEnd('\r', '\n').Split('\n');
         }
         else
         {
             path = "text/DAILY_REWARD";
             TextAsset data = (TextAsset)Resources.Load(path);
-            rows = data.text.Split('\n');
+            rows = data.text.TrimEnd('\r', '\n').Split('\n');
         }
 
         // Row 0 is a header. Each row has a day in column 0, then six triples of type, value and
