@@ -50,22 +50,22 @@ public class DecalsData : MonoBehaviour {
         if (System.IO.File.Exists(path))
         {
             var data = System.IO.File.ReadAllText(path);
-            rows = data.Split('\n');
+            rows = data.TrimEnd('\r', '\n').Split('\n');
         }
         else
         {
             path = "text/DECAL_SKILLS";
             TextAsset data = (TextAsset)Resources.Load(path);
-            rows = data.text.Split('\n');
+            rows = data.text.TrimEnd('\r', '\n').Split('\n');
         }
 
-        // Row 0 is a header and column 0 is not read; a trailing empty line throws on columns[1].
+        // Row 0 is a header and column 0 is not read; trailing line breaks are trimmed first.
         for (int i = 1; i < rows.Length; i++)
         {
             string[] columns = rows[i].Split('\t');
             swrveId[i - 1] = System.Convert.ToInt32(columns[1]);
-            extraTime[i - 1] = System.Convert.ToSingle(columns[2]);
-            cashModifier[i - 1] = System.Convert.ToSingle(columns[3]);
+            extraTime[i - 1] = System.Convert.ToSingle(columns[2], System.Globalization.CultureInfo.InvariantCulture);
+            cashModifier[i - 1] = System.Convert.ToSingle(columns[3], System.Globalization.CultureInfo.InvariantCulture);
             currency[i - 1] = System.Convert.ToInt32(columns[4]);
         }
     }
