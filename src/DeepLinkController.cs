@@ -34,7 +34,7 @@ public class DeepLinkController : MonoBehaviour
 
     void LateStart()
     {
-        carsInfo = new CarInfo[CarsData.instance.cars.Length-1];
+        carsInfo = new CarInfo[CarsData.instance.cars.Length];
 
         for(int i = 0;i<carsInfo.Length;i++)
         {
