@@ -144,8 +144,8 @@ public static class Device
 	public static void SetScreenHeight(int height)
 	{
 		Resolution res = NativeResolution;
-		// Scales the native size to 720 rows while keeping the aspect: 1920x1080 becomes 1280x720.
-		float ratio = 720f / (float)res.height;
+		// Scales the native size to the given height while keeping the aspect: with 720, 1920x1080 becomes 1280x720.
+		float ratio = (float)height / (float)res.height;
 		Screen.SetResolution(Mathf.RoundToInt(res.width * ratio), Mathf.RoundToInt(res.height * ratio), true);
 	}
 	
