@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Globalization;
 
 /// <summary>
 /// Game parameters. Initialize on scene start.
@@ -437,50 +438,50 @@ public class GameParameters : MonoBehaviour
 		
 		for(int x = 1; x < linesData.Length; x++)
 		{
-			// Each row needs at least two tab-separated columns. A trailing newline leaves an
-			// empty last line, and row[1] then throws.
+			// Each row needs at least two tab-separated columns. A row without a tab, such as the
+			// empty last line left by a trailing newline, gets an empty value.
 			string[] row = linesData[x].Split('\t');
 			
-			dict[x - 1] = row[1];
+			dict[x - 1] = row.Length > 1 ? row[1] : string.Empty;
 		}
 
 		// Every index below depends on the row order of the table. Inserting or removing a row
 		// shifts all later fields.
 		version = dict[0];
-		// Convert.ToSingle uses the current culture, so the decimal separator in the table must
-		// match the device locale.
-		timeToChangeGear = Convert.ToSingle(dict[1]);
-		distanceBetweenStarsInGroup = Convert.ToSingle(dict[2]);
-		minDistToNextStarGroup = Convert.ToSingle(dict[3]);
-		distanceBetweenCarAndNextStarGroup = Convert.ToSingle(dict[4]);
-		pointsForDistance = Convert.ToSingle(dict[5]);
-		cashForDistance = Convert.ToSingle(dict[6]);
-		pointsForNearMissCombo = Convert.ToSingle(dict[7]);
-		cashForNearMissCombo = Convert.ToSingle(dict[8]);
-		pointsForNearMissComboWrongWayMultiplier = Convert.ToSingle(dict[9]);
-		cashForNearMissComboWrongWayMultiplier = Convert.ToSingle(dict[10]);
-		pointsForNearMiss = Convert.ToSingle(dict[11]);
-		cashForNearMiss = Convert.ToSingle(dict[12]);
-		pointsForEachMeterOver100Kmh = Convert.ToSingle(dict[13]);
-		cashForEachMeterOver100Kmh = Convert.ToSingle(dict[14]);
-		pointsForWrongWay = Convert.ToSingle(dict[15]);
-		cashForWrongWay = Convert.ToSingle(dict[16]);
-		pointsForStar = Convert.ToSingle(dict[17]);
-		cashForStar = Convert.ToSingle(dict[18]);
-		pointsForEachMeterOnMaxSpeed = Convert.ToSingle(dict[19]);
-		cashForEachMeterOnMaxSpeed = Convert.ToSingle(dict[20]);
+		// Floats are parsed with the invariant culture, so the table always uses a dot as the
+		// decimal separator.
+		timeToChangeGear = Convert.ToSingle(dict[1], CultureInfo.InvariantCulture);
+		distanceBetweenStarsInGroup = Convert.ToSingle(dict[2], CultureInfo.InvariantCulture);
+		minDistToNextStarGroup = Convert.ToSingle(dict[3], CultureInfo.InvariantCulture);
+		distanceBetweenCarAndNextStarGroup = Convert.ToSingle(dict[4], CultureInfo.InvariantCulture);
+		pointsForDistance = Convert.ToSingle(dict[5], CultureInfo.InvariantCulture);
+		cashForDistance = Convert.ToSingle(dict[6], CultureInfo.InvariantCulture);
+		pointsForNearMissCombo = Convert.ToSingle(dict[7], CultureInfo.InvariantCulture);
+		cashForNearMissCombo = Convert.ToSingle(dict[8], CultureInfo.InvariantCulture);
+		pointsForNearMissComboWrongWayMultiplier = Convert.ToSingle(dict[9], CultureInfo.InvariantCulture);
+		cashForNearMissComboWrongWayMultiplier = Convert.ToSingle(dict[10], CultureInfo.InvariantCulture);
+		pointsForNearMiss = Convert.ToSingle(dict[11], CultureInfo.InvariantCulture);
+		cashForNearMiss = Convert.ToSingle(dict[12], CultureInfo.InvariantCulture);
+		pointsForEachMeterOver100Kmh = Convert.ToSingle(dict[13], CultureInfo.InvariantCulture);
+		cashForEachMeterOver100Kmh = Convert.ToSingle(dict[14], CultureInfo.InvariantCulture);
+		pointsForWrongWay = Convert.ToSingle(dict[15], CultureInfo.InvariantCulture);
+		cashForWrongWay = Convert.ToSingle(dict[16], CultureInfo.InvariantCulture);
+		pointsForStar = Convert.ToSingle(dict[17], CultureInfo.InvariantCulture);
+		cashForStar = Convert.ToSingle(dict[18], CultureInfo.InvariantCulture);
+		pointsForEachMeterOnMaxSpeed = Convert.ToSingle(dict[19], CultureInfo.InvariantCulture);
+		cashForEachMeterOnMaxSpeed = Convert.ToSingle(dict[20], CultureInfo.InvariantCulture);
 
-		turboBoostMaxSpeedMod = Convert.ToSingle(dict[21]);
-		turboBoostTimeToMaxMod = Convert.ToSingle(dict[22]);
-		nitroRefillForNearMiss = Convert.ToSingle(dict[23]);
-		nitroRefillFor1s = Convert.ToSingle(dict[24]);
-		nitroTimeToMaxMod = Convert.ToSingle(dict[25]);
-		nitroTimeToChangeGear = Convert.ToSingle(dict[26]);
-		nitroMaxSpeedMod = Convert.ToSingle(dict[27]);
+		turboBoostMaxSpeedMod = Convert.ToSingle(dict[21], CultureInfo.InvariantCulture);
+		turboBoostTimeToMaxMod = Convert.ToSingle(dict[22], CultureInfo.InvariantCulture);
+		nitroRefillForNearMiss = Convert.ToSingle(dict[23], CultureInfo.InvariantCulture);
+		nitroRefillFor1s = Convert.ToSingle(dict[24], CultureInfo.InvariantCulture);
+		nitroTimeToMaxMod = Convert.ToSingle(dict[25], CultureInfo.InvariantCulture);
+		nitroTimeToChangeGear = Convert.ToSingle(dict[26], CultureInfo.InvariantCulture);
+		nitroMaxSpeedMod = Convert.ToSingle(dict[27], CultureInfo.InvariantCulture);
 
-		policeOverSpeedMod = Convert.ToSingle(dict[28]);
-		rayDistance = Convert.ToSingle(dict[29]);
-		overtakeDistance = Convert.ToSingle(dict[30]);
+		policeOverSpeedMod = Convert.ToSingle(dict[28], CultureInfo.InvariantCulture);
+		rayDistance = Convert.ToSingle(dict[29], CultureInfo.InvariantCulture);
+		overtakeDistance = Convert.ToSingle(dict[30], CultureInfo.InvariantCulture);
 
 		pointsForEscape = Convert.ToInt32(dict[31]);
 		cashForEscape = Convert.ToInt32(dict[32]);
@@ -489,19 +490,19 @@ public class GameParameters : MonoBehaviour
 
 		speedOnStart = Convert.ToInt32(dict[35]);
 
-		searchingTime = Convert.ToSingle(dict[36]);
-		followingTime = Convert.ToSingle(dict[37]);
-		viewfinderScaleTime = Convert.ToSingle(dict[38]);
-		shootSize = Convert.ToSingle(dict[39]);
-		overTakingTime = Convert.ToSingle(dict[40]);
+		searchingTime = Convert.ToSingle(dict[36], CultureInfo.InvariantCulture);
+		followingTime = Convert.ToSingle(dict[37], CultureInfo.InvariantCulture);
+		viewfinderScaleTime = Convert.ToSingle(dict[38], CultureInfo.InvariantCulture);
+		shootSize = Convert.ToSingle(dict[39], CultureInfo.InvariantCulture);
+		overTakingTime = Convert.ToSingle(dict[40], CultureInfo.InvariantCulture);
 
-		canisterModificator = Convert.ToSingle(dict[41]);
-		canisterCapacity = Convert.ToSingle(dict[42]);
+		canisterModificator = Convert.ToSingle(dict[41], CultureInfo.InvariantCulture);
+		canisterCapacity = Convert.ToSingle(dict[42], CultureInfo.InvariantCulture);
 		freeCarAlternativePrize = Convert.ToInt32(dict[43]);
 		dailyRaceWaitingTime = Convert.ToInt32(dict[44]);
-		pointsToExp = Convert.ToSingle(dict[45]);
-		policeGasBonus = Convert.ToSingle(dict[46]);
-		oilBrakingMain = Convert.ToSingle(dict[47]);
+		pointsToExp = Convert.ToSingle(dict[45], CultureInfo.InvariantCulture);
+		policeGasBonus = Convert.ToSingle(dict[46], CultureInfo.InvariantCulture);
+		oilBrakingMain = Convert.ToSingle(dict[47], CultureInfo.InvariantCulture);
 		premiumToSoft = Convert.ToInt32(dict[48]);
 
 		// Rows 49 to 55 fill the seven soft rewards and rows 56 to 62 the seven premium rewards,
@@ -512,7 +513,7 @@ public class GameParameters : MonoBehaviour
 		dailyVideoLimit = Convert.ToInt32(dict[63]);
 		cotinueTime = Convert.ToInt32(dict[64]);
 
-		continueExtraRadar = Convert.ToSingle(dict[65]);
+		continueExtraRadar = Convert.ToSingle(dict[65], CultureInfo.InvariantCulture);
 		
 		checkNewContent = Convert.ToInt32(dict[66]);
 
@@ -523,7 +524,7 @@ public class GameParameters : MonoBehaviour
 		avatarsOrder = new int[splited.Length];
 		for(int i = 0; i < splited.Length; i++) avatarsOrder[i] = Convert.ToInt32(splited[i]);
 		
-		anomalyDetectingLevel = Convert.ToSingle(dict[69]);
+		anomalyDetectingLevel = Convert.ToSingle(dict[69], CultureInfo.InvariantCulture);
 		
 		// Convert.ToBoolean accepts only "True" or "False", ignoring case. A value such as "1"
 		// throws.
@@ -534,8 +535,8 @@ public class GameParameters : MonoBehaviour
 		tutorialEMP = Convert.ToBoolean(dict[74]);
 		comics = Convert.ToBoolean(dict[75]);
 		localNotifications = Convert.ToBoolean(dict[76]);
-		bossExpModificator = Convert.ToSingle(dict[77]);
-		dailyExpModificator = Convert.ToSingle(dict[78]);
+		bossExpModificator = Convert.ToSingle(dict[77], CultureInfo.InvariantCulture);
+		dailyExpModificator = Convert.ToSingle(dict[78], CultureInfo.InvariantCulture);
 		softStartAmount = Convert.ToInt32(dict[79]);
 		hardStartAmount = Convert.ToInt32(dict[80]);
 		aggresiveAdSystem = Convert.ToBoolean(dict[81]);
