@@ -88,7 +88,7 @@ public class GaragePane : MonoBehaviour
 		}
 		// carsInfo is first filled 3 seconds after the loader reports done. Anything that reads
 		// carsInfo before then finds it null, unless it calls LateStart itself, as
-		// CanAffordNextCar and CancelUpgrade do.
+		// CanAffordNextCar, CancelUpgrade and RefreshCarInfo do.
 		Invoke("LateStart", 3f);
 	}
 
@@ -1095,6 +1095,10 @@ public class GaragePane : MonoBehaviour
 	public void RefreshCarInfo()
 	{
 		int temp = PrefsManager.prefsContainer.tempModeNr;
+		if (carsInfo == null)
+		{
+			LateStart();
+		}
 		// Switching the car object off and on again re-runs its enable logic when its first tier
 		// differs from tempModeNr.
 		if (CarsData.instance.cars[activeCarNr].tier[0] != temp)
