@@ -57,6 +57,7 @@ public class LevelUpPopup : MonoBehaviour
         this.lastLvl = PlayerLevelController.instance.lastLvl;
         this.currentLvl = Global.playerLevel;
         this.levelList.text = string.Empty;
+        this.reward = 0;
         SwrveEvents.instance.SendEvent("level_up.show", "levelNr", this.currentLvl.ToString());
         // Lists levels from current down to last, one per line. Only levels above the last earn
         // coins, read from premiumCoins at level minus one; going from 3 to 5 adds entries 3 and
@@ -65,8 +66,6 @@ public class LevelUpPopup : MonoBehaviour
         {
             if (i != this.currentLvl)
             {
-                // reward is never reset here, so it keeps adding on every time the popup is
-                // enabled.
                 this.levelList.text = this.levelList.text + "\n";
             }
             if (i > this.lastLvl)
