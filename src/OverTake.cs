@@ -36,6 +36,7 @@ public class OverTake : MonoBehaviour
 	public float	maxCombo;
 	public float	maxCombo2;
 	public float	maxCombo3;
+	float			comboStartMaxCombo; //best combo as it was when the current combo started
 	
 	/// <summary>
 	/// The dictionary to track the last dictionary of all instantiate traffic
@@ -115,7 +116,7 @@ public class OverTake : MonoBehaviour
 			if(overTakedCurrent >= maxCombo)
 			{
 				maxCombo3 = maxCombo2;
-				maxCombo2 = maxCombo;	
+				maxCombo2 = comboStartMaxCombo;	
 			}
 			else if(overTakedCurrent >= maxCombo2)
 			{
@@ -225,6 +226,8 @@ public class OverTake : MonoBehaviour
 			// The pass counts once the player's left edge has moved past the right edge of the
 			// marked car or trap collider.
 			overTakedCurrent++;
+			if(overTakedCurrent == 1)
+				comboStartMaxCombo = maxCombo;
 			AchievementsManager.instance.AddCombo(overTakedCurrent);
 			
 			if(overTakedCurrent>= maxCombo)
