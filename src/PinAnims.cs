@@ -103,9 +103,10 @@ public class PinAnims : MonoBehaviour
 		starEmpty2.SetActive(true);
 		starEmpty3.SetActive(true);
 		iTween.ValueTo(gameObject, iTween.Hash("from", new Color(1f,1f,1f,0f), "to", new Color(1f,1f,1f,1f), "time", 0.3f, "delay", 0.5f, "onupdate", "OnColorUpdatedStar1", "easetype", "linear"));
-		// Only the first two stars fade in, 0.1 seconds apart; the second one's completion
+		// The three stars fade in 0.1 seconds apart; the second one's completion
 		// continues the chain.
 		iTween.ValueTo(gameObject, iTween.Hash("from", new Color(1f,1f,1f,0f), "to", new Color(1f,1f,1f,1f), "time", 0.3f, "delay", 0.6f, "onupdate", "OnColorUpdatedStar2",  "easetype", "linear", "oncomplete", "PinScaleUp", "oncompletetarget", gameObject));
+		iTween.ValueTo(gameObject, iTween.Hash("from", new Color(1f,1f,1f,0f), "to", new Color(1f,1f,1f,1f), "time", 0.3f, "delay", 0.7f, "onupdate", "OnColorUpdatedStar3",  "easetype", "linear"));
 	}
 	
 	private void OnColorUpdatedStar1(Color color)
