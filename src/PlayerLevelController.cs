@@ -139,15 +139,15 @@ public class PlayerLevelController : MonoBehaviour {
 		// A file in persistent data takes precedence over the bundled resource.
 		if(File.Exists(fileName)){
 			string fileString = File.ReadAllText(fileName);
-			levelFile = fileString.Split ('\n');
+			levelFile = fileString.TrimEnd('\r', '\n').Split ('\n');
 		}else{
 			fileName = "text/PLAYER_LEVEL";
 			TextAsset levelData = Resources.Load(fileName) as TextAsset;
-			levelFile = levelData.text.Split(new char[]{'\n'});
+			levelFile = levelData.text.TrimEnd('\r', '\n').Split(new char[]{'\n'});
 		}
 		// The first row is a header, so arrays are one shorter than the line count, and row i
 		// fills index i-1. Column 2 holds the exp threshold, column 3 premium coins; an empty cell
-		// counts as 0. A row with fewer than four columns, such as a trailing empty line, throws.
+		// counts as 0. A row with fewer than four columns throws.
 		levelLock = new int[levelFile.Length - 1];
 		unlockedCars = new int[levelFile.Length - 1];
 		unlockedStages = new int[levelFile.Length - 1];
