@@ -4,8 +4,8 @@ public class PopUpOn : MonoBehaviour
 {
 	void OnEnable ()
 	{
-		// Only runs the pop-in when the game clock is exactly 1 second on enabling.
-		if(Time.time == 1)
+		// Only runs the pop-in when the game clock runs at normal speed on enabling.
+		if(Time.timeScale == 1)
 			PopUpIn();
 	}
 
