@@ -53,7 +53,7 @@ public class RoadGenerator : MonoBehaviour {
 
 		// Redraws until the pick is none of the four live blocks and does not put two cross roads
 		// in a row; this loops forever unless at least five blocks are in the array.
-		while(block1 == tmp || block2 == tmp || block3 == tmp || block4 == tmp || (block3.crossRoad && tmp.crossRoad)) {
+		while(block1 == tmp || block2 == tmp || block3 == tmp || block4 == tmp || (block4.crossRoad && tmp.crossRoad)) {
 			rnd = CheckBlockNum(UnityEngine.Random.Range(0, allWeights));
 			tmp = roadBlocks[rnd];
 		}
