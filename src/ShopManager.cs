@@ -43,7 +43,8 @@ public class ShopManager : MonoBehaviour
 
     void OnDestroy()
     {
-        instance = null;
+        if (instance == this)
+            instance = null;
 		Destroy (gameObject.rigidbody);
 		Destroy(gameObject.collider);
 		Destroy (gameObject);
