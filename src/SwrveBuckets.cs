@@ -49,14 +49,14 @@ public class SwrveBuckets : MonoBehaviour
         if (File.Exists(path))
         {
             text = File.ReadAllText(path);
-            txt = text.Split('\n');
+            txt = text.TrimEnd('\r', '\n').Split('\n');
         }
         else
         {
             path = "text/BUCKETS";
 
             TextAsset txtSrc = Resources.Load(path) as TextAsset;          
-            txt = txtSrc.text.Split('\n');
+            txt = txtSrc.text.TrimEnd('\r', '\n').Split('\n');
         }
 
         string[] bucketsValues = new string[txt.Length-1];
