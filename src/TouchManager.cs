@@ -9,6 +9,7 @@ public class TouchManager : MonoBehaviour {
 	[System.NonSerialized]
 	public Camera interfaceCamera;
 	Touchable buttonPressed;
+	int pressedFingerId;
 	[System.NonSerialized]
 	public Vector3 leftTop;
 	[System.NonSerialized]
@@ -51,9 +52,10 @@ public class TouchManager : MonoBehaviour {
 					if (button != null) {
 						button.OnTouchDown(Input.touches[0].position);
 						buttonPressed = button;
+						pressedFingerId = Input.touches[0].fingerId;
 					}
 				}
-			} else {
+			} else if (Input.touches[0].fingerId == pressedFingerId) {
 				buttonPressed.OnTouchDrag(Input.touches[0].position);
 			}
 		} else if (Input.touchCount == 0 && buttonPressed!=null) {
