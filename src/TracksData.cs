@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -82,7 +83,7 @@ public class TracksData : MonoBehaviour
 		if (File.Exists(path))	
 		{
 			string	data = File.ReadAllText(path);
-			line = data.Split('\n');
+			line = data.TrimEnd('\r', '\n').Split('\n');
 		}
 		else
 		{
@@ -90,11 +91,11 @@ public class TracksData : MonoBehaviour
 			path = "text/STAGES";
 			// The built-in table must exist at Resources/text/STAGES as a TextAsset.
 			TextAsset txt = Resources.Load(path) as TextAsset;
-			line = txt.text.Split('\n');
+			line = txt.text.TrimEnd('\r', '\n').Split('\n');
 		}
 
-		// The first line is a header, so file line k becomes stage[k - 1]. Every later line,
-		// including a last line after a trailing newline, must be a full row.
+		// The first line is a header, so file line k becomes stage[k - 1]. Trailing newlines are
+		// dropped before splitting, and every later line must be a full row.
 		stage = new StageData[line.Length - 1];
 
 		for (int i = 1; i < line.Length; i++)
@@ -104,7 +105,7 @@ public class TracksData : MonoBehaviour
 			stage[i - 1] = new StageData();
 			// Column 0 is never read.
 			string[] param = line[i].Split('\t');
-			stage[i - 1].multiplier			= Convert.ToSingle(param[1]);
+			stage[i - 1].multiplier			= Convert.ToSingle(param[1], CultureInfo.InvariantCulture);
 			stage[i - 1].mode				= GetMode(param[2]);
 			
 			//	Different Score requirements
@@ -167,7 +168,7 @@ public class TracksData : MonoBehaviour
 			iStage++;
 			stage[i - 1].timeToNewCar		= Convert.ToInt32(param[iStage]) ;
 			iStage++;
-			stage[i - 1].rayDistance		= Convert.ToSingle(param[iStage]);
+			stage[i - 1].rayDistance		= Convert.ToSingle(param[iStage], CultureInfo.InvariantCulture);
 			iStage++;
 			stage[i - 1].spawnType			= Convert.ToInt32(param[iStage]) ;
 			iStage++;
@@ -219,11 +220,11 @@ public class TracksData : MonoBehaviour
 
 			stage[i - 1].policeStartSpeed	= Convert.ToInt32(param[iStage]) ;
 			iStage++;
-			stage[i - 1].policeEscapeSpeed	= Convert.ToSingle(param[iStage]);
+			stage[i - 1].policeEscapeSpeed	= Convert.ToSingle(param[iStage], CultureInfo.InvariantCulture);
 			iStage++;
-			stage[i - 1].policeEscapeOn		= Convert.ToSingle(param[iStage]);
+			stage[i - 1].policeEscapeOn		= Convert.ToSingle(param[iStage], CultureInfo.InvariantCulture);
 			iStage++;
-			stage[i - 1].policeCatchOn		= Convert.ToSingle(param[iStage]);
+			stage[i - 1].policeCatchOn		= Convert.ToSingle(param[iStage], CultureInfo.InvariantCulture);
 			iStage++;
 			stage[i - 1].policeMaxTime		= Convert.ToInt32(param[iStage]) ;
 			iStage++;
@@ -239,16 +240,16 @@ public class TracksData : MonoBehaviour
 			stage[i - 1].maxStarsInGroup	= Convert.ToInt32(param[iStage]) ;
 			iStage++;
 
-			stage[i - 1].timeToCar		= Convert.ToSingle(param[iStage]);
+			stage[i - 1].timeToCar		= Convert.ToSingle(param[iStage], CultureInfo.InvariantCulture);
 			iStage++;
-			stage[i - 1].minAddCarSpawnDistance		= Convert.ToSingle(param[iStage]);
+			stage[i - 1].minAddCarSpawnDistance		= Convert.ToSingle(param[iStage], CultureInfo.InvariantCulture);
 			iStage++;
-			stage[i - 1].maxAddCarSpawnDistance		= Convert.ToSingle(param[iStage]);
+			stage[i - 1].maxAddCarSpawnDistance		= Convert.ToSingle(param[iStage], CultureInfo.InvariantCulture);
 			iStage++;
 
-			stage[i - 1].trafficCarsSpeedModMin		= Convert.ToSingle(param[iStage]);
+			stage[i - 1].trafficCarsSpeedModMin		= Convert.ToSingle(param[iStage], CultureInfo.InvariantCulture);
 			iStage++;
-			stage[i - 1].trafficCarsSpeedModMax		= Convert.ToSingle(param[iStage]);
+			stage[i - 1].trafficCarsSpeedModMax		= Convert.ToSingle(param[iStage], CultureInfo.InvariantCulture);
 			iStage++;
 			
 			stage[i - 1].roadWorkSideMin	= Convert.ToInt32(param[iStage]) ;
