@@ -544,7 +544,7 @@ public class TrafficCar : CarController {
             }
             trafficTr.position = new Vector3(trafficTr.position.x, trafficTr.position.y, newPositionZ);
             turnBackTo0 = true;
-            trackIndex += changingTrack == ChangeTrackType.left ? -1 : 1;
+            trackIndex += changingTrack == ChangeTrackType.left ? 1 : -1;
         }
         // After the turn turnSpeed is reset to the base value of 8.
         StopCoroutine("ChangeTurnSpeed");
