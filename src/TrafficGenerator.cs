@@ -721,7 +721,7 @@ public class TrafficGenerator : MonoBehaviour {
 				//if checking passed
 				if(set0){
 					//backward tracks for reverse cars
-					if(GameController.instance.tracks[trackFinal].backward && !isRoadwork){
+					if(GameController.instance.tracks[trackFinal].backward && !isRoadwork && !isOil){
 						currentTrafficCar.backward = true;
 					}
 					//set pos
@@ -747,6 +747,7 @@ public class TrafficGenerator : MonoBehaviour {
 
 						if(isOil){
 							GameController.instance.oilGenerated++;
+							currentRoadTrap = ins.GetComponent<RoadTrap>();
 						} else {
 							GameController.instance.roadWorkGenerated++;
 						}
@@ -1166,14 +1167,14 @@ public class TrafficGenerator : MonoBehaviour {
 				}
 				
 				if(set0){
-					if(GameController.instance.tracks[trackFinal].backward && !isRoadwork){
+					if(GameController.instance.tracks[trackFinal].backward && !isRoadwork && !isOil){
 						currentTrafficCar.backward = true;
 					}
 					ins.transform.position = new Vector3(GameController.instance.playerObj.transform.position.x + 2*carLength,
 					                                     ins.transform.position.y,GameController.instance.tracks[trackFinal].GetCenter());
 					lastTrackIndex = trackFinal;
 					
-					if(!isRoadwork){
+					if(!isRoadwork && !isOil){
 						
 						//apply car properties
 						currentTrafficCar.trackIndex = trackFinal;
@@ -1185,6 +1186,7 @@ public class TrafficGenerator : MonoBehaviour {
 						
 						if(isOil){
 							GameController.instance.oilGenerated += 1;
+							currentRoadTrap = ins.GetComponent<RoadTrap>();
 						}else{
 							GameController.instance.roadWorkGenerated += 1;
 						}
