@@ -783,6 +783,7 @@ public class TutorialController : MonoBehaviour
 
     public void StopTiltAnim()
     {
+        CancelInvoke("StartTiltAnim");
         StopCoroutine("TiltAnimCor");
         tiltAnim.SetActive(false);
     }
