@@ -480,7 +480,7 @@ public class UpgradesController : MonoBehaviour
         // be saved before this runs. UpgradeSpeed, UpgradeNitro and UpgradeTank therefore call
         // Save before the Show method that schedules this refresh; otherwise the old level would
         // be reloaded.
-        carsInfo = new CarInfo[CarsData.instance.cars.Length - 1];
+        carsInfo = new CarInfo[CarsData.instance.cars.Length];
         for (var i = 0; i < carsInfo.Length; i++)
         {
             carsInfo[i] = CarInfo.Load(CarsData.instance.cars[i]);
