@@ -33,7 +33,7 @@ public class CustomizeData : MonoBehaviour {
 			// Load data from resources storage
 			string path = "text/customize";
 			TextAsset asset = Resources.Load(path) as TextAsset;
-			string[] lines = asset.text.Split('\n');
+			string[] lines = asset.text.TrimEnd('\r', '\n').Split('\n');
         // Columns are read from 0 here, unlike the other tables, which skip column 0.
         for(int i=1; i<lines.Length; i++){
             string[] words = lines[i].Split('\t');

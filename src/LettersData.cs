@@ -55,17 +55,17 @@ public class LettersData : MonoBehaviour
         if (System.IO.File.Exists(path))
         {
             var data = System.IO.File.ReadAllText(path);
-            rows = data.Split('\n');
+            rows = data.TrimEnd('\r', '\n').Split('\n');
         }
         else
         {
             path = "text/MISSION_WORDS";
             TextAsset data = (TextAsset)Resources.Load(path);
-            rows = data.text.Split('\n');
+            rows = data.text.TrimEnd('\r', '\n').Split('\n');
         }
 
-        // There is no header row; every line is treated as word then letter count. An empty last
-        // line has no columns[1] and throws.
+        // There is no header row; every line is treated as word then letter count. Trailing line
+        // breaks are trimmed first, so no empty last line is read.
         for (int i = 0; i < rows.Length; i++)
         {
             string[] columns = rows[i].Split('\t');

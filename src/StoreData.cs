@@ -57,13 +57,13 @@ public class StoreData : MonoBehaviour {
 		string path = Application.persistentDataPath + "/STORE.txt";
 		string[] lines;
 		if (System.IO.File.Exists(path)) {
-			lines = System.IO.File.ReadAllText(path).Split('\n');
+			lines = System.IO.File.ReadAllText(path).TrimEnd('\r', '\n').Split('\n');
 		}
 		else {
 			// Load data from resources storage
 			path = "text/STORE";
 			TextAsset asset = Resources.Load(path) as TextAsset;
-			lines = asset.text.Split('\n');
+			lines = asset.text.TrimEnd('\r', '\n').Split('\n');
 		}
 
 		// Line 0 is a header. Columns: 0 label (not read), 1 swrve_id, 2 currency_amount,

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 /// <summary>
 /// Per-tier star thresholds and colours, index = 0-based tier. starsLock[t] is the number of stars
@@ -48,13 +49,13 @@ public class TiersData : MonoBehaviour {
 		string path = Application.persistentDataPath + "/TIERS.txt";
 		string[] lines;
 		if (System.IO.File.Exists(path)) {
-			lines = System.IO.File.ReadAllText(path).Split('\n');
+			lines = System.IO.File.ReadAllText(path).TrimEnd('\r', '\n').Split('\n');
 		}
 		else {
 			// Load data from resources storage
 			path = "text/TIERS";
 			TextAsset asset = Resources.Load(path) as TextAsset;
-			lines = asset.text.Split('\n');
+			lines = asset.text.TrimEnd('\r', '\n').Split('\n');
 		}
 
 		// Line 0 is a header; row k is tier index k-1. Columns: 0 tier number (not read),
@@ -64,7 +65,7 @@ public class TiersData : MonoBehaviour {
 		for (int i = 1; i < lines.Length; i++) {
 			string[] words = lines[i].Split('\t');
 			starsLock[i - 1] = System.Convert.ToInt32(words[1]);
-			colors[i - 1] = new Color(System.Convert.ToSingle(words[2]), System.Convert.ToSingle(words[3]), System.Convert.ToSingle(words[4]), 1f);
+			colors[i - 1] = new Color(System.Convert.ToSingle(words[2], CultureInfo.InvariantCulture), System.Convert.ToSingle(words[3], CultureInfo.InvariantCulture), System.Convert.ToSingle(words[4], CultureInfo.InvariantCulture), 1f);
 		}
 
 		initialized = true;
