@@ -2,8 +2,11 @@
 // as the host starts it, hold every row and column the code goes on to index, in the shapes the code expects.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using Host;
 using MIVEFEN.ProjectPluginParameters;
 using UnityEngine;
 using UnityEngine.Hosting;
@@ -166,6 +169,43 @@ namespace Tests
 				for (int i = 0; i + 1 < bucket.bucketValues.Length; i++) Assert.True(bucket.bucketValues[i + 1] >= bucket.bucketValues[i]);
 			}
 			Assert.NotEmpty(SwrveBuckets.instance.GetBucket(4, buckets[3].bucketValues[0]));
+		}
+
+		/// <summary>Values the tables write with a decimal point, one from each table that has them.</summary>
+		static float[] Decimals()
+		{
+			CarsData.CarData car = CarsData.instance.cars[0];
+			return new[] { car.specialValue, car.upgradeSpeedAdd[0], GameParameters.instance.timeToChangeGear, TracksData.instance.stage[0].multiplier,
+				DailyRaceData.instance.stage[0].multiplier, DecalsData.instance.cashModifier[1], BoostsData.instance.turboTimeToMax, TiersData.instance.colors[0].g };
+		}
+
+		[Fact]
+		public void TablesEndingInALineBreakLoadAlikeOnADeviceThatWritesDecimalCommas()
+		{
+			Game.ToMenu();
+			Game.Until(Loaded, 10f, "every table loader to finish");
+			Game.Run("wait 1");
+			float[] shipped = Decimals();
+			Commands.Stop();
+
+			// The save folder's copies of the tables (as a content update leaves them) each end in a line break.
+			string folder = Game.NewFolder();
+			foreach (string table in Directory.GetFiles(Path.Combine(Engine.ResourcesFolder, "text"), "*.txt"))
+				File.WriteAllText(Path.Combine(folder, Path.GetFileName(table)), File.ReadAllText(table) + "\n");
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				Game.ToMenu(folder);
+				Game.Until(Loaded, 10f, "every table loader to finish");
+				Game.Run("wait 1");
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
+			Assert.Empty(Engine.Errors);
+			Assert.Equal(shipped, Decimals());
 		}
 
 		[Fact]
