@@ -58,6 +58,16 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheGarageOpensRightAfterTheLoader()
+		{
+			// Tapped before the pane's late start has read the cars' saves (3 s after the loader).
+			Game.Launch(pc => { });
+			Game.Run("tap UpperBelt.Garage\nwait 1");
+			Assert.Empty(Engine.Errors);
+			Assert.Equal("81", Game.Text("Garage.Speed"));
+		}
+
+		[Fact]
 		public void GarageKeepsALockedCarFromSale()
 		{
 			Game.ToMap(setup: pc => { StarsInTier1(pc, 5); pc.moneyBalance = 9000; });
