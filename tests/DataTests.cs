@@ -1,4 +1,4 @@
-// The game's data files (issue 6): the bundled tables, texts and plugin parameters, read by the game's own loaders
+// The game's data files: the bundled tables, texts and plugin parameters, read by the game's own loaders
 // as the host starts it, hold every row and column the code goes on to index, in the shapes the code expects.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The menu's core jobs (issue 8 jobs 1, 6, 7): the map and the pre-race popups, the daily reward wheel and the
+// The menu's core jobs: the map and the pre-race popups, the daily reward wheel and the
 // level-up popup; each driven through NewMainMenu as the host builds it, asserting what the game computed.
 using System;
 using System.Linq;
@@ -27,7 +27,7 @@ namespace Tests
 			return TracksData.instance.stage[nr];
 		}
 
-		// ---- job 1: map and pre-race ----
+		// ---- map and pre-race ----
 
 		[Fact]
 		public void MapShowsTheSavedStarsAndLocksAndAPinLeadsThroughStageInfoToTheRace()
@@ -133,7 +133,7 @@ namespace Tests
 			Assert.Empty(Engine.Errors);
 		}
 
-		// ---- job 6: daily reward wheel ----
+		// ---- daily reward wheel ----
 
 		[Fact]
 		public void OnANewDayTheWheelOpensItsFreeSpinGrantsOneRewardAndTheDayAdvances()
@@ -264,7 +264,7 @@ namespace Tests
 			}
 		}
 
-		// ---- job 7: level-up ----
+		// ---- level-up ----
 
 		[Fact]
 		public void AfterEnoughExperienceTheMenuOpensTheLevelUpPopupAndCollectCreditsItsGold()

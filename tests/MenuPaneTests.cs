@@ -1,6 +1,5 @@
 // The menu's panes, driven from the start with the host's commands: garage, upgrades, customize, shop, achievements,
-// free car and promo keys, options, the garage and customize tutorials, the rater popup and the video slider
-// (issue 8 jobs 2-5, 8-13).
+// free car and promo keys, options, the garage and customize tutorials, the rater popup and the video slider.
 using System;
 using System.IO;
 using System.Xml.Serialization;
@@ -16,7 +15,7 @@ namespace Tests
 	[Collection("Engine")]
 	public class MenuPaneTests
 	{
-		// ---- 2. garage ----
+		// ---- garage ----
 
 		[Theory]
 		[InlineData("Garage.Buy", "Buy.Confirm", false)]
@@ -77,7 +76,7 @@ namespace Tests
 			Assert.Equal("COLLECT 6 STARS\nIN TIER 1 TO UNLOCK", Game.Text("Garage.LockText"));
 		}
 
-		// ---- 3. upgrades ----
+		// ---- upgrades ----
 
 		[Fact]
 		public void UpgradesDebitTheirPriceUpToTheCarsCountAndUseAFreeUpgradeFirst()
@@ -103,7 +102,7 @@ namespace Tests
 			Assert.False(Game.Active("Upgrades.Speed"));
 		}
 
-		// ---- 4. customize (and the decal bonus text of a decal without one) ----
+		// ---- customize (and the decal bonus text of a decal without one) ----
 
 		[Fact]
 		public void CustomizeEquipsColoursAndBuysDecalsWithTheirCurrency()
@@ -139,7 +138,7 @@ namespace Tests
 			Assert.Equal("BUY DECAL FOR CAR\nTO UNLOCK BONUS", Game.Text("Garage.DecalSkillText"));
 		}
 
-		// ---- 5. shop ----
+		// ---- shop ----
 
 		[Fact]
 		public void ShopPurchasesFailUnpaidAndGoldBuysCashAtTheStoresRate()
@@ -195,7 +194,7 @@ namespace Tests
 			Assert.Equal(10, PrefsManager.prefsContainer.premiumBalance);
 		}
 
-		// ---- 8. achievements and leaderboards ----
+		// ---- achievements and leaderboards ----
 
 		[Fact]
 		public void AchievementsListTheTableWithProgressAndPayACompletedOneOnce()
@@ -231,7 +230,7 @@ namespace Tests
 			Assert.DoesNotContain(SwrveSDK.Log, l => l.Contains("] event navigation.leaderboards.enter"));
 		}
 
-		// ---- 9. free car and promo keys ----
+		// ---- free car and promo keys ----
 
 		// Keys whose codes (two digits a character, 0-9 then a-z) divide by 1031.
 		const string Key1 = "baaed", Key2 = "baddc", Key3 = "bagcb";
@@ -281,7 +280,7 @@ namespace Tests
 			Assert.False(Saved().keysPrizeCar);
 		}
 
-		// ---- 10. options ----
+		// ---- options ----
 
 		[Fact]
 		public void OptionsSaveSteeringAccelerationSlidersAndPadBindings()
@@ -315,7 +314,7 @@ namespace Tests
 			Assert.True(MainMap.instance.pane.activeSelf);
 		}
 
-		// ---- 11. garage and customize tutorials ----
+		// ---- garage and customize tutorials ----
 
 		[Fact]
 		public void GarageAndCustomizeTutorialsRunOnTheFirstVisitWhenTurnedOn()
@@ -363,7 +362,7 @@ namespace Tests
 			Assert.Equal(1, Saved().customizeTutorial);
 		}
 
-		// ---- 12. rate-the-app popup ----
+		// ---- rate-the-app popup ----
 
 		[Fact]
 		public void RaterOpensAfterItsConditionsAndLaterResumesTheGarage()
@@ -402,7 +401,7 @@ namespace Tests
 			Assert.Equal(!online, MenuController2.instance.popupOneButton.gameObject.activeSelf);
 		}
 
-		// ---- 13. video slider ----
+		// ---- video slider ----
 
 		[Fact]
 		public void VideoSliderStaysHiddenWithoutAnAdAndCreditsAWatchedOne()

@@ -1,4 +1,4 @@
-// The race's jobs (issue 9): the race, the pre-race boosts, continuing after a crash, an empty tank or an arrest,
+// The race's jobs: the race, the pre-race boosts, continuing after a crash, an empty tank or an arrest,
 // the results, the boss race, the daily race, the tutorial race and the pause; each driven from the start through
 // the host's scenes and commands as a player would, asserting what the game computed. The races are given a
 // stage without traffic of its own where a test needs a known road: the test then puts the traffic, the

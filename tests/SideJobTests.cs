@@ -1,6 +1,5 @@
-// The jobs that run beside the screens (issue 10): content update, analytics, ads, deep links and
-// notifications, each driven from the start through the game's code and the SDK stand-ins; and the plain
-// slips 1 and 4 of issue 11 (the player level user property, the deep link upgrade purchase).
+// The jobs that run beside the screens: content update, analytics, ads, deep links and notifications, each
+// driven from the start through the game's code and the SDK stand-ins.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -99,7 +98,7 @@ namespace Tests
 			return printed.ToString();
 		}
 
-		// ---- (1) content update (J2) ----
+		// ---- content update ----
 
 		[Fact]
 		public void ContentUpdateDownloadsTheTablesAndTheLoadersReadTheNewCopies()
@@ -170,7 +169,7 @@ namespace Tests
 			Assert.Equal(1234, GameParameters.instance.softStartAmount);
 		}
 
-		// ---- (2) analytics (J28) ----
+		// ---- analytics ----
 
 		[Fact]
 		public void AnalyticsReportEventsUserPropertiesAndPurchasesToSwrveAndTheScreenToGoogleAnalytics()
@@ -186,8 +185,8 @@ namespace Tests
 			Assert.Contains("[swrve] event navigation.choose_avatar.selected {\"selectedAvatarId\":\"2\"}", SwrveSDK.Log);
 			Assert.Contains("[swrve] event navigation.choose_avatar.accepted {\"chosenAvatarId\":\"2\",\"selectCount\":\"1\"}", SwrveSDK.Log);
 
-			// User updates: balances, the chosen avatar, and the player level under its own name (issue 11.1: it
-			// was sent as "Level", which took id 0, the soft balance's slot), each cached under its id.
+			// User updates: balances, the chosen avatar, and the player level under its own name (it was once
+			// sent as "Level", which took id 0, the soft balance's slot), each cached under its id.
 			Assert.Contains("[swrve] user {\"chosen_avatar\":\"2\"}", SwrveSDK.Log);
 			Assert.Contains("[swrve] user {\"player_level\":\"1\"}", SwrveSDK.Log);
 			Assert.DoesNotContain(SwrveSDK.Log, l => l.Contains("\"Level\""));
@@ -236,7 +235,7 @@ namespace Tests
 			Assert.Equal(new[] { "[swrve] event first {}", "[swrve] event second {}" }, SwrveSDK.Log.Skip(before + 1).ToArray());
 		}
 
-		// ---- (3) ads (J20) ----
+		// ---- ads ----
 
 		[Fact]
 		public void AdsInitialiseWithTheParameterIdsAndTheLoaderDoesNotWaitForAnAdThatDoesNotFill()
@@ -294,7 +293,7 @@ namespace Tests
 			Assert.DoesNotContain("interstitial shown", Printed());
 		}
 
-		// ---- (4) deep links (J25) ----
+		// ---- deep links ----
 
 		/// <summary>Records whether the buttons were enabled while the message's button action ran.</summary>
 		sealed class ActionWatch : ISwrveCustomButtonListener
@@ -365,7 +364,7 @@ namespace Tests
 		[Fact]
 		public void ADeepLinkUpgradePurchaseUpgradesThatCarForItsPrice()
 		{
-			// Issue 11.4: "upgrade" made the car available and the upgrade switch sat under "decal", and the
+			// "upgrade" once made the car available and the upgrade switch sat under "decal", and the
 			// upgrades were saved into the garage's active car.
 			Game.ToMap(online: true);
 			string activeCar = Prefs.carsInfo[Prefs.activeCarNr];
@@ -423,7 +422,7 @@ namespace Tests
 			Assert.Contains("[playgames] authenticate", Printed().Substring(Printed().IndexOf("> swrve-action swrve://deeplink?goto=leaderboards")));
 		}
 
-		// ---- (5) notifications (J27) ----
+		// ---- notifications ----
 
 		[Fact]
 		public void TheStartSchedulesTheWeeklyNotificationsAndAnOpenedPushSendsItsEvent()

@@ -1,4 +1,4 @@
-// The start's jobs (issue 7): start-up and loading, the intro comic, the first launch, saving, back and quit;
+// The start's jobs: start-up and loading, the intro comic, the first launch, saving, back and quit;
 // each driven through the host's scenes and commands as a player would, asserting what the game computed.
 using Host;
 using UnityEngine;
