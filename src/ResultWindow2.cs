@@ -752,95 +752,95 @@ public class ResultWindow2 : MonoBehaviour
 				if (endType == "crash") {
 					// The "avgSpeed" fields convert metres and seconds into km/h after removing
 					// the head start. For example, 5000 m over 300 s gives 5 / (300/3600) = 60.
-					SwrveEvents.instance.SendEvent((string)("gameplay.daily." + (PrefsManager.prefsContainer.currentDailyRace+1) + ".finish"), "continuationsUsed", (string)(GameController.instance.continueCounter.ToString()), "raceTime", 
-						(string)(SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString()), "nearMiss", (string)(overTaked.ToString()), 
-						"coinMagnetUsed", ((string)(Convert.ToInt32(GameController.instance.coinMagnetBoost)).ToString()), "cashMultiplierUsed",
-						((string)(Convert.ToInt32(GameController.instance.cashMultiplier)).ToString()), "turboUsed", ((string)(Convert.ToInt32(GameController.instance.turbo)).ToString()), 
-						"fasterNitroRefillUsed", ((string)(Convert.ToInt32(GameController.instance.fasterNitroRefill)).ToString()), "carID", 
-						CarsData.instance.cars[10].swrveId.ToString(), "highestCombo", (string)(((int)OverTake.instance.maxCombo).ToString()), "endType", 
-						(string)(endType), "maxSpeedDistance", (string)(((float)GameController.instance.maxSpeedDistance).ToString()),
-						"wrongWayDistance", (string)(((float)GameController.instance.scoreWrongWay).ToString()), "nitroTime", ((string)(Convert.ToInt32(nitroTime)).ToString()), 
-						"coinsCollectionRatio", (string)(((float)coinPerc).ToString()), "nearMissRatio", 
-						(string)(((float)nearMissPerc).ToString()), "distance", ((string)(Convert.ToInt32(GameController.instance.distanceTravelled)).ToString()), 
-						"avgSpeed", ((string)(Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600))).ToString()),
-						"points", ((string)(score.ToString())), "cash", (string)(money.ToString()), "star1Percent", ((string)(mission1Perc.ToString())), "crash_type", GameController.instance.crashType);
+					SwrveEvents.instance.SendEvent("gameplay.daily." + (PrefsManager.prefsContainer.currentDailyRace+1) + ".finish", "continuationsUsed", GameController.instance.continueCounter.ToString(), "raceTime", 
+						SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString(), "nearMiss", overTaked.ToString(), 
+						"coinMagnetUsed", Convert.ToInt32(GameController.instance.coinMagnetBoost).ToString(), "cashMultiplierUsed",
+						Convert.ToInt32(GameController.instance.cashMultiplier).ToString(), "turboUsed", Convert.ToInt32(GameController.instance.turbo).ToString(), 
+						"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "carID", 
+						CarsData.instance.cars[10].swrveId.ToString(), "highestCombo", ((int)OverTake.instance.maxCombo).ToString(), "endType", 
+						endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
+						"wrongWayDistance", GameController.instance.scoreWrongWay.ToString(), "nitroTime", Convert.ToInt32(nitroTime).ToString(), 
+						"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
+						nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+						"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
+						"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1Perc.ToString(), "crash_type", GameController.instance.crashType);
 				}
 				else {
-					SwrveEvents.instance.SendEvent((string)("gameplay.daily." + (PrefsManager.prefsContainer.currentDailyRace+1) + ".finish"), "continuationsUsed", (string)(GameController.instance.continueCounter.ToString()), "raceTime", 
-						(string)(SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString()), "nearMiss", (string)(OverTake.instance.overTaked.ToString()), 
-						"coinMagnetUsed", ((string)(Convert.ToInt32(GameController.instance.coinMagnetBoost)).ToString()), "cashMultiplierUsed",
-						((string)(Convert.ToInt32(GameController.instance.cashMultiplier)).ToString()), "turboUsed", ((string)(Convert.ToInt32(GameController.instance.turbo)).ToString()), 
-						"fasterNitroRefillUsed", ((string)(Convert.ToInt32(GameController.instance.fasterNitroRefill)).ToString()), "carID", 
-						CarsData.instance.cars[10].swrveId.ToString(), "highestCombo", (string)(((int)OverTake.instance.maxCombo).ToString()), "endType", 
-						(string)(endType), "maxSpeedDistance", (string)(((float)GameController.instance.maxSpeedDistance).ToString()),
-						"wrongWayDistance", (string)(((float)Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString()), "nitroTime", ((string)(Convert.ToInt32(nitroTime)).ToString()), 
-						"coinsCollectionRatio", (string)(((float)coinPerc).ToString()), "nearMissRatio", 
-						(string)(((float)nearMissPerc).ToString()), "distance", ((string)(Convert.ToInt32(GameController.instance.distanceTravelled)).ToString()), 
-						"avgSpeed", ((string)(Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600))).ToString()),
-						"points", ((string)(score.ToString())), "cash", (string)(money.ToString()), "star1Percent", ((string)(mission1Perc.ToString())));
+					SwrveEvents.instance.SendEvent("gameplay.daily." + (PrefsManager.prefsContainer.currentDailyRace+1) + ".finish", "continuationsUsed", GameController.instance.continueCounter.ToString(), "raceTime", 
+						SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString(), "nearMiss", OverTake.instance.overTaked.ToString(), 
+						"coinMagnetUsed", Convert.ToInt32(GameController.instance.coinMagnetBoost).ToString(), "cashMultiplierUsed",
+						Convert.ToInt32(GameController.instance.cashMultiplier).ToString(), "turboUsed", Convert.ToInt32(GameController.instance.turbo).ToString(), 
+						"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "carID", 
+						CarsData.instance.cars[10].swrveId.ToString(), "highestCombo", ((int)OverTake.instance.maxCombo).ToString(), "endType", 
+						endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
+						"wrongWayDistance", ((float)Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString(), "nitroTime", Convert.ToInt32(nitroTime).ToString(), 
+						"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
+						nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+						"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
+						"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1Perc.ToString());
 				}
 				
 				// The reference-finish event is sent only for runs that reached the fuel end
 				// without any continue.
 				if (GameController.instance.continueCounter == 0) {
 					if (GameController.instance.gasFinished) {
-						SwrveEvents.instance.SendEvent((string)("gameplay.daily." + (PrefsManager.prefsContainer.currentDailyRace+1) + ".referenceFinish"), "continuationsUsed", (string)(GameController.instance.continueCounter.ToString()), "raceTime", 
-						(string)(SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString()), "nearMiss", (string)(OverTake.instance.overTaked.ToString()), 
-						"coinMagnetUsed", ((string)(Convert.ToInt32(GameController.instance.coinMagnetBoost)).ToString()), "cashMultiplierUsed",
-						((string)(Convert.ToInt32(GameController.instance.cashMultiplier)).ToString()), "turboUsed", ((string)(Convert.ToInt32(GameController.instance.turbo)).ToString()), 
-						"fasterNitroRefillUsed", ((string)(Convert.ToInt32(GameController.instance.fasterNitroRefill)).ToString()), "highestCombo", (string)(OverTake.instance.maxCombo.ToString()), 
-						"maxSpeedDistance", (string)(((float)GameController.instance.maxSpeedDistance).ToString()),
-						"wrongWayDistance", (string)(((float)Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString()), "nitroTime", ((string)(Convert.ToInt32(nitroTime)).ToString()), 
-						"coinsCollectionRatio", (string)(((float)coinPerc).ToString()), "nearMissRatio", 
-						(string)(((float)nearMissPerc).ToString()), "distance", ((string)(Convert.ToInt32(GameController.instance.distanceTravelled)).ToString()), 
-						"avgSpeed", ((string)(Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600))).ToString()),
-						"points", ((string)(score.ToString())), "cash", (string)(money.ToString()), "star1Percent", ((string)(mission1Perc.ToString())));
+						SwrveEvents.instance.SendEvent("gameplay.daily." + (PrefsManager.prefsContainer.currentDailyRace+1) + ".referenceFinish", "continuationsUsed", GameController.instance.continueCounter.ToString(), "raceTime", 
+						SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString(), "nearMiss", OverTake.instance.overTaked.ToString(), 
+						"coinMagnetUsed", Convert.ToInt32(GameController.instance.coinMagnetBoost).ToString(), "cashMultiplierUsed",
+						Convert.ToInt32(GameController.instance.cashMultiplier).ToString(), "turboUsed", Convert.ToInt32(GameController.instance.turbo).ToString(), 
+						"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), 
+						"maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
+						"wrongWayDistance", ((float)Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString(), "nitroTime", Convert.ToInt32(nitroTime).ToString(), 
+						"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
+						nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+						"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
+						"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1Perc.ToString());
 					}
 				}
 			}
 			else {
 				if (endType == "crash") {
-					SwrveEvents.instance.SendEvent((string)("gameplay.daily." + (PrefsManager.prefsContainer.currentDailyRace+1) + ".finish"), "continuationsUsed", (string)(GameController.instance.continueCounter.ToString()), "raceTime", 
-						(string)(SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString()), "nearMiss", (string)(OverTake.instance.overTaked.ToString()), 
-						"coinMagnetUsed", ((string)(Convert.ToInt32(GameController.instance.coinMagnetBoost)).ToString()), "cashMultiplierUsed",
-						((string)(Convert.ToInt32(GameController.instance.cashMultiplier)).ToString()), "turboUsed", ((string)(Convert.ToInt32(GameController.instance.turbo)).ToString()), 
-						"fasterNitroRefillUsed", ((string)(Convert.ToInt32(GameController.instance.fasterNitroRefill)).ToString()), "carID", 
-						CarsData.instance.cars[10].swrveId.ToString(), "highestCombo", (string)(OverTake.instance.maxCombo.ToString()), "endType", 
-						(string)(endType), "maxSpeedDistance", (string)(((float)GameController.instance.maxSpeedDistance).ToString()),
-						"nitroTime", ((string)(Convert.ToInt32(nitroTime)).ToString()), 
-						"coinsCollectionRatio", (string)(((float)coinPerc).ToString()), "nearMissRatio", 
-						(string)(((float)nearMissPerc).ToString()), "distance", ((string)(Convert.ToInt32(GameController.instance.distanceTravelled)).ToString()), 
-						"avgSpeed", ((string)(Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600))).ToString()),
-						"points", ((string)(score.ToString())), "cash", (string)(money.ToString()), "star1Percent", ((string)(mission1Perc.ToString())), "crash_type", GameController.instance.crashType);
+					SwrveEvents.instance.SendEvent("gameplay.daily." + (PrefsManager.prefsContainer.currentDailyRace+1) + ".finish", "continuationsUsed", GameController.instance.continueCounter.ToString(), "raceTime", 
+						SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString(), "nearMiss", OverTake.instance.overTaked.ToString(), 
+						"coinMagnetUsed", Convert.ToInt32(GameController.instance.coinMagnetBoost).ToString(), "cashMultiplierUsed",
+						Convert.ToInt32(GameController.instance.cashMultiplier).ToString(), "turboUsed", Convert.ToInt32(GameController.instance.turbo).ToString(), 
+						"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "carID", 
+						CarsData.instance.cars[10].swrveId.ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), "endType", 
+						endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
+						"nitroTime", Convert.ToInt32(nitroTime).ToString(), 
+						"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
+						nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+						"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
+						"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1Perc.ToString(), "crash_type", GameController.instance.crashType);
 				}
 				else {
-					SwrveEvents.instance.SendEvent((string)("gameplay.daily." + (PrefsManager.prefsContainer.currentDailyRace+1) + ".finish"), "continuationsUsed", (string)(GameController.instance.continueCounter.ToString()), "raceTime", 
-						(string)(SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString()), "nearMiss", (string)(OverTake.instance.overTaked.ToString()), 
-						"coinMagnetUsed", ((string)(Convert.ToInt32(GameController.instance.coinMagnetBoost)).ToString()), "cashMultiplierUsed",
-						((string)(Convert.ToInt32(GameController.instance.cashMultiplier)).ToString()), "turboUsed", ((string)(Convert.ToInt32(GameController.instance.turbo)).ToString()), 
-						"fasterNitroRefillUsed", ((string)(Convert.ToInt32(GameController.instance.fasterNitroRefill)).ToString()), "carID", 
-						CarsData.instance.cars[10].swrveId.ToString(), "highestCombo", (string)(OverTake.instance.maxCombo.ToString()), "endType", 
-						(string)(endType), "maxSpeedDistance", (string)(((float)GameController.instance.maxSpeedDistance).ToString()),
-						"nitroTime", ((string)(Convert.ToInt32(nitroTime)).ToString()), 
-						"coinsCollectionRatio", (string)(((float)coinPerc).ToString()), "nearMissRatio", 
-						(string)(((float)nearMissPerc).ToString()), "distance", ((string)(Convert.ToInt32(GameController.instance.distanceTravelled)).ToString()), 
-						"avgSpeed", ((string)(Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600))).ToString()),
-						"points", ((string)(score.ToString())), "cash", (string)(money.ToString()), "star1Percent", ((string)(mission1Perc.ToString())));
+					SwrveEvents.instance.SendEvent("gameplay.daily." + (PrefsManager.prefsContainer.currentDailyRace+1) + ".finish", "continuationsUsed", GameController.instance.continueCounter.ToString(), "raceTime", 
+						SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString(), "nearMiss", OverTake.instance.overTaked.ToString(), 
+						"coinMagnetUsed", Convert.ToInt32(GameController.instance.coinMagnetBoost).ToString(), "cashMultiplierUsed",
+						Convert.ToInt32(GameController.instance.cashMultiplier).ToString(), "turboUsed", Convert.ToInt32(GameController.instance.turbo).ToString(), 
+						"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "carID", 
+						CarsData.instance.cars[10].swrveId.ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), "endType", 
+						endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
+						"nitroTime", Convert.ToInt32(nitroTime).ToString(), 
+						"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
+						nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+						"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
+						"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1Perc.ToString());
 				}
 				
 				if (GameController.instance.continueCounter == 0) {
 					if (GameController.instance.gasFinished) {
-						SwrveEvents.instance.SendEvent((string)("gameplay.daily." + (PrefsManager.prefsContainer.currentDailyRace+1) + ".referenceFinish"), "continuationsUsed", (string)(GameController.instance.continueCounter.ToString()), "raceTime", 
-						(string)(SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString()), "nearMiss", (string)(OverTake.instance.overTaked.ToString()), 
-						"coinMagnetUsed", ((string)(Convert.ToInt32(GameController.instance.coinMagnetBoost)).ToString()), "cashMultiplierUsed",
-						((string)(Convert.ToInt32(GameController.instance.cashMultiplier)).ToString()), "turboUsed", ((string)(Convert.ToInt32(GameController.instance.turbo)).ToString()), 
-						"fasterNitroRefillUsed", ((string)(Convert.ToInt32(GameController.instance.fasterNitroRefill)).ToString()), "highestCombo", (string)(OverTake.instance.maxCombo.ToString()), 
-						"maxSpeedDistance", (string)(((float)GameController.instance.maxSpeedDistance).ToString()),
-						"nitroTime", ((string)(Convert.ToInt32(nitroTime)).ToString()), 
-						"coinsCollectionRatio", (string)(((float)coinPerc).ToString()), "nearMissRatio", 
-						(string)(((float)nearMissPerc).ToString()), "distance", ((string)(Convert.ToInt32(GameController.instance.distanceTravelled)).ToString()), 
-						"avgSpeed", ((string)(Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600))).ToString()),
-						"points", ((string)(score.ToString())), "cash", (string)(money.ToString()), "star1Percent", ((string)(mission1Perc.ToString())));
+						SwrveEvents.instance.SendEvent("gameplay.daily." + (PrefsManager.prefsContainer.currentDailyRace+1) + ".referenceFinish", "continuationsUsed", GameController.instance.continueCounter.ToString(), "raceTime", 
+						SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString(), "nearMiss", OverTake.instance.overTaked.ToString(), 
+						"coinMagnetUsed", Convert.ToInt32(GameController.instance.coinMagnetBoost).ToString(), "cashMultiplierUsed",
+						Convert.ToInt32(GameController.instance.cashMultiplier).ToString(), "turboUsed", Convert.ToInt32(GameController.instance.turbo).ToString(), 
+						"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), 
+						"maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
+						"nitroTime", Convert.ToInt32(nitroTime).ToString(), 
+						"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
+						nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+						"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
+						"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1Perc.ToString());
 					}
 				}
 			}
@@ -1047,32 +1047,32 @@ public class ResultWindow2 : MonoBehaviour
 					
 					if (Global.playModeType == Global.PlayModeType.twoWay) {
 						if (endType == "crash") {
-							SwrveEvents.instance.SendEvent((string)("gameplay.boss." + (Global.currentMode + 1) + ".finish"), "continuationsUsed", (string)(GameController.instance.continueCounter.ToString()), "raceTime", 
-								(string)(SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString()), "nearMiss", (string)(OverTake.instance.overTaked.ToString()), 
-								"coinMagnetUsed", ((string)(Convert.ToInt32(GameController.instance.coinMagnetBoost)).ToString()), "cashMultiplierUsed",
-								((string)(Convert.ToInt32(GameController.instance.cashMultiplier)).ToString()), "turboUsed", ((string)(Convert.ToInt32(GameController.instance.turbo)).ToString()), 
-								"fasterNitroRefillUsed", ((string)(Convert.ToInt32(GameController.instance.fasterNitroRefill)).ToString()), "carID", 
-								CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", (string)(OverTake.instance.maxCombo.ToString()), "endType", 
-								(string)(endType), "maxSpeedDistance", (string)(((float)GameController.instance.maxSpeedDistance).ToString()),
-								"wrongWayDistance", (string)(((float)Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString()), "nitroTime", ((string)(Convert.ToInt32(nitroTime)).ToString()), 
-								"coinsCollectionRatio", (string)(((float)coinPerc).ToString()), "nearMissRatio", 
-								(string)(((float)nearMissPerc).ToString()), "distance", ((string)(Convert.ToInt32(GameController.instance.distanceTravelled)).ToString()), 
-								"avgSpeed", ((string)(Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600))).ToString()),
-								"points", ((string)(score.ToString())), "cash", (string)(money.ToString()), "star1Percent", ((string)(mission1.ToString())), "crash_type", GameController.instance.crashType);
+							SwrveEvents.instance.SendEvent("gameplay.boss." + (Global.currentMode + 1) + ".finish", "continuationsUsed", GameController.instance.continueCounter.ToString(), "raceTime", 
+								SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString(), "nearMiss", OverTake.instance.overTaked.ToString(), 
+								"coinMagnetUsed", Convert.ToInt32(GameController.instance.coinMagnetBoost).ToString(), "cashMultiplierUsed",
+								Convert.ToInt32(GameController.instance.cashMultiplier).ToString(), "turboUsed", Convert.ToInt32(GameController.instance.turbo).ToString(), 
+								"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "carID", 
+								CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), "endType", 
+								endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
+								"wrongWayDistance", ((float)Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString(), "nitroTime", Convert.ToInt32(nitroTime).ToString(), 
+								"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
+								nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+								"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
+								"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1.ToString(), "crash_type", GameController.instance.crashType);
 						}
 						else {
-							SwrveEvents.instance.SendEvent((string)("gameplay.boss." + (Global.currentMode + 1) + ".finish"), "continuationsUsed", (string)(GameController.instance.continueCounter.ToString()), "raceTime", 
-								(string)(SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString()), "nearMiss", (string)(OverTake.instance.overTaked.ToString()), 
-								"coinMagnetUsed", ((string)(Convert.ToInt32(GameController.instance.coinMagnetBoost)).ToString()), "cashMultiplierUsed",
-								((string)(Convert.ToInt32(GameController.instance.cashMultiplier)).ToString()), "turboUsed", ((string)(Convert.ToInt32(GameController.instance.turbo)).ToString()), 
-								"fasterNitroRefillUsed", ((string)(Convert.ToInt32(GameController.instance.fasterNitroRefill)).ToString()), "carID", 
-								CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", (string)(OverTake.instance.maxCombo.ToString()), "endType", 
-								(string)(endType), "maxSpeedDistance", (string)(((float)GameController.instance.maxSpeedDistance).ToString()),
-								"wrongWayDistance", (string)(((float)Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString()), "nitroTime", ((string)(Convert.ToInt32(nitroTime)).ToString()), 
-								"coinsCollectionRatio", (string)(((float)coinPerc).ToString()), "nearMissRatio", 
-								(string)(((float)nearMissPerc).ToString()), "distance", ((string)(Convert.ToInt32(GameController.instance.distanceTravelled)).ToString()), 
-								"avgSpeed", ((string)(Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600))).ToString()),
-								"points", ((string)(score.ToString())), "cash", (string)(money.ToString()), "star1Percent", ((string)(mission1.ToString())));
+							SwrveEvents.instance.SendEvent("gameplay.boss." + (Global.currentMode + 1) + ".finish", "continuationsUsed", GameController.instance.continueCounter.ToString(), "raceTime", 
+								SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString(), "nearMiss", OverTake.instance.overTaked.ToString(), 
+								"coinMagnetUsed", Convert.ToInt32(GameController.instance.coinMagnetBoost).ToString(), "cashMultiplierUsed",
+								Convert.ToInt32(GameController.instance.cashMultiplier).ToString(), "turboUsed", Convert.ToInt32(GameController.instance.turbo).ToString(), 
+								"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "carID", 
+								CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), "endType", 
+								endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
+								"wrongWayDistance", ((float)Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString(), "nitroTime", Convert.ToInt32(nitroTime).ToString(), 
+								"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
+								nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+								"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
+								"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1.ToString());
 						}
 						
 						if (GameController.instance.continueCounter == 0) {
@@ -1080,65 +1080,65 @@ public class ResultWindow2 : MonoBehaviour
 								// The reference finish is reported only when the car driven is the
 								// stage's suggested car.
 								if (CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId == TracksData.instance.stage[Convert.ToInt32(Global.currentMode)].suggestedCar) {
-									SwrveEvents.instance.SendEvent((string)("gameplay.boss." + (Global.currentMode + 1) + ".referenceFinish"), "continuationsUsed", (string)(GameController.instance.continueCounter.ToString()), "raceTime", 
-									(string)(SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString()), "nearMiss", (string)(OverTake.instance.overTaked.ToString()), 
-									"coinMagnetUsed", ((string)(Convert.ToInt32(GameController.instance.coinMagnetBoost)).ToString()), "cashMultiplierUsed",
-									((string)(Convert.ToInt32(GameController.instance.cashMultiplier)).ToString()), "turboUsed", ((string)(Convert.ToInt32(GameController.instance.turbo)).ToString()), 
-									"fasterNitroRefillUsed", ((string)(Convert.ToInt32(GameController.instance.fasterNitroRefill)).ToString()), "highestCombo", (string)(OverTake.instance.maxCombo.ToString()), 
-									"maxSpeedDistance", (string)(SwrveBuckets.instance.GetBucket(4, GameController.instance.maxSpeedDistance).ToString()),
-									"wrongWayDistance", (string)(SwrveBuckets.instance.GetBucket(4, Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString()), "nitroTime", ((string)(Convert.ToInt32(nitroTime)).ToString()), 
-									"coinsCollectionRatio", (string)(((float)coinPerc).ToString()), "nearMissRatio", 
-									(string)(((float)nearMissPerc).ToString()), "distance", ((string)(Convert.ToInt32(GameController.instance.distanceTravelled)).ToString()), 
-									"avgSpeed", ((string)(Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600))).ToString()),
-									"points", ((string)(score.ToString())), "cash", (string)(money.ToString()), "star1Percent", ((string)(mission1.ToString())));
+									SwrveEvents.instance.SendEvent("gameplay.boss." + (Global.currentMode + 1) + ".referenceFinish", "continuationsUsed", GameController.instance.continueCounter.ToString(), "raceTime", 
+									SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString(), "nearMiss", OverTake.instance.overTaked.ToString(), 
+									"coinMagnetUsed", Convert.ToInt32(GameController.instance.coinMagnetBoost).ToString(), "cashMultiplierUsed",
+									Convert.ToInt32(GameController.instance.cashMultiplier).ToString(), "turboUsed", Convert.ToInt32(GameController.instance.turbo).ToString(), 
+									"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), 
+									"maxSpeedDistance", SwrveBuckets.instance.GetBucket(4, GameController.instance.maxSpeedDistance).ToString(),
+									"wrongWayDistance", SwrveBuckets.instance.GetBucket(4, Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString(), "nitroTime", Convert.ToInt32(nitroTime).ToString(), 
+									"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
+									nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+									"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
+									"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1.ToString());
 								}
 							}
 						}
 					}
 					else {
 						if (endType == "crash") {
-							SwrveEvents.instance.SendEvent((string)("gameplay.boss." + (Global.currentMode + 1) + ".finish"), "continuationsUsed", (string)(GameController.instance.continueCounter.ToString()), "raceTime", 
-								(string)(SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString()), "nearMiss", (string)(OverTake.instance.overTaked.ToString()), 
-								"coinMagnetUsed", ((string)(Convert.ToInt32(GameController.instance.coinMagnetBoost)).ToString()), "cashMultiplierUsed",
-								((string)(Convert.ToInt32(GameController.instance.cashMultiplier)).ToString()), "turboUsed", ((string)(Convert.ToInt32(GameController.instance.turbo)).ToString()), 
-								"fasterNitroRefillUsed", ((string)(Convert.ToInt32(GameController.instance.fasterNitroRefill)).ToString()), "carID", 
-								CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", (string)(OverTake.instance.maxCombo.ToString()), "endType", 
-								(string)(endType), "maxSpeedDistance", (string)(((float)GameController.instance.maxSpeedDistance).ToString()),
-								"nitroTime", ((string)(Convert.ToInt32(nitroTime)).ToString()), 
-								"coinsCollectionRatio", (string)(((float)coinPerc).ToString()), "nearMissRatio", 
-								(string)(((float)nearMissPerc).ToString()), "distance", ((string)(Convert.ToInt32(GameController.instance.distanceTravelled)).ToString()), 
-								"avgSpeed", ((string)(Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600))).ToString()),
-								"points", ((string)(score.ToString())), "cash", (string)(money.ToString()), "star1Percent", ((string)(mission1.ToString())), "crash_type", GameController.instance.crashType);
+							SwrveEvents.instance.SendEvent("gameplay.boss." + (Global.currentMode + 1) + ".finish", "continuationsUsed", GameController.instance.continueCounter.ToString(), "raceTime", 
+								SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString(), "nearMiss", OverTake.instance.overTaked.ToString(), 
+								"coinMagnetUsed", Convert.ToInt32(GameController.instance.coinMagnetBoost).ToString(), "cashMultiplierUsed",
+								Convert.ToInt32(GameController.instance.cashMultiplier).ToString(), "turboUsed", Convert.ToInt32(GameController.instance.turbo).ToString(), 
+								"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "carID", 
+								CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), "endType", 
+								endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
+								"nitroTime", Convert.ToInt32(nitroTime).ToString(), 
+								"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
+								nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+								"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
+								"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1.ToString(), "crash_type", GameController.instance.crashType);
 						}
 						else {
-							SwrveEvents.instance.SendEvent((string)("gameplay.boss." + (Global.currentMode + 1) + ".finish"), "continuationsUsed", (string)(GameController.instance.continueCounter.ToString()), "raceTime", 
-								(string)(SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString()), "nearMiss", (string)(OverTake.instance.overTaked.ToString()), 
-								"coinMagnetUsed", ((string)(Convert.ToInt32(GameController.instance.coinMagnetBoost)).ToString()), "cashMultiplierUsed",
-								((string)(Convert.ToInt32(GameController.instance.cashMultiplier)).ToString()), "turboUsed", ((string)(Convert.ToInt32(GameController.instance.turbo)).ToString()), 
-								"fasterNitroRefillUsed", ((string)(Convert.ToInt32(GameController.instance.fasterNitroRefill)).ToString()), "carID", 
-								CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", (string)(OverTake.instance.maxCombo.ToString()), "endType", 
-								(string)(endType), "maxSpeedDistance", (string)(((float)GameController.instance.maxSpeedDistance).ToString()),
-								"nitroTime", ((string)(Convert.ToInt32(nitroTime)).ToString()), 
-								"coinsCollectionRatio", (string)(((float)coinPerc).ToString()), "nearMissRatio", 
-								(string)(((float)nearMissPerc).ToString()), "distance", ((string)(Convert.ToInt32(GameController.instance.distanceTravelled)).ToString()), 
-								"avgSpeed", ((string)(Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600))).ToString()),
-								"points", ((string)(score.ToString())), "cash", (string)(money.ToString()), "star1Percent", ((string)(mission1.ToString())));
+							SwrveEvents.instance.SendEvent("gameplay.boss." + (Global.currentMode + 1) + ".finish", "continuationsUsed", GameController.instance.continueCounter.ToString(), "raceTime", 
+								SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString(), "nearMiss", OverTake.instance.overTaked.ToString(), 
+								"coinMagnetUsed", Convert.ToInt32(GameController.instance.coinMagnetBoost).ToString(), "cashMultiplierUsed",
+								Convert.ToInt32(GameController.instance.cashMultiplier).ToString(), "turboUsed", Convert.ToInt32(GameController.instance.turbo).ToString(), 
+								"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "carID", 
+								CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), "endType", 
+								endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
+								"nitroTime", Convert.ToInt32(nitroTime).ToString(), 
+								"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
+								nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+								"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
+								"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1.ToString());
 						}
 						
 						if (GameController.instance.continueCounter == 0) {
 							if (GameController.instance.gasFinished) {
 								if (CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId == TracksData.instance.stage[Convert.ToInt32(Global.currentMode)].suggestedCar) {
-									SwrveEvents.instance.SendEvent((string)("gameplay.boss." + (Global.currentMode + 1) + ".referenceFinish"), "continuationsUsed", (string)(GameController.instance.continueCounter.ToString()), "raceTime", 
-									(string)(SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString()), "nearMiss", (string)(OverTake.instance.overTaked.ToString()), 
-									"coinMagnetUsed", ((string)(Convert.ToInt32(GameController.instance.coinMagnetBoost)).ToString()), "cashMultiplierUsed",
-									((string)(Convert.ToInt32(GameController.instance.cashMultiplier)).ToString()), "turboUsed", ((string)(Convert.ToInt32(GameController.instance.turbo)).ToString()), 
-									"fasterNitroRefillUsed", ((string)(Convert.ToInt32(GameController.instance.fasterNitroRefill)).ToString()), "highestCombo", (string)(OverTake.instance.maxCombo.ToString()), 
-									"maxSpeedDistance", (string)(((float)GameController.instance.maxSpeedDistance).ToString()),
-									"nitroTime", ((string)(Convert.ToInt32(nitroTime)).ToString()), 
-									"coinsCollectionRatio", (string)(((float)coinPerc).ToString()), "nearMissRatio", 
-									(string)(((float)nearMissPerc).ToString()), "distance", ((string)(Convert.ToInt32(GameController.instance.distanceTravelled)).ToString()), 
-									"avgSpeed", ((string)(Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart) / 1000 / (GameController.instance.totalTime/3600))).ToString()),
-									"points", ((string)(score.ToString())), "cash", (string)(money.ToString()), "star1Percent", ((string)(mission1.ToString())));
+									SwrveEvents.instance.SendEvent("gameplay.boss." + (Global.currentMode + 1) + ".referenceFinish", "continuationsUsed", GameController.instance.continueCounter.ToString(), "raceTime", 
+									SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString(), "nearMiss", OverTake.instance.overTaked.ToString(), 
+									"coinMagnetUsed", Convert.ToInt32(GameController.instance.coinMagnetBoost).ToString(), "cashMultiplierUsed",
+									Convert.ToInt32(GameController.instance.cashMultiplier).ToString(), "turboUsed", Convert.ToInt32(GameController.instance.turbo).ToString(), 
+									"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), 
+									"maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
+									"nitroTime", Convert.ToInt32(nitroTime).ToString(), 
+									"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
+									nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+									"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart) / 1000 / (GameController.instance.totalTime/3600)).ToString(),
+									"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1.ToString());
 								}
 							}
 						}
@@ -1388,103 +1388,103 @@ public class ResultWindow2 : MonoBehaviour
 			
 			if (Global.playModeType == Global.PlayModeType.twoWay) {
 				if (endType == "crash") {
-					SwrveEvents.instance.SendEvent((string)("gameplay.normal." + (Global.currentMode+1) + ".finish"), "continuationsUsed", (string)(GameController.instance.continueCounter.ToString()), "raceTime", 
-						(string)(SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString()), "nearMiss", (string)(OverTake.instance.overTaked.ToString()), 
-						"coinMagnetUsed", ((string)(Convert.ToInt32(GameController.instance.coinMagnetBoost)).ToString()), "cashMultiplierUsed",
-						((string)(Convert.ToInt32(GameController.instance.cashMultiplier)).ToString()), "turboUsed", ((string)(Convert.ToInt32(GameController.instance.turbo)).ToString()), 
-						"fasterNitroRefillUsed", ((string)(Convert.ToInt32(GameController.instance.fasterNitroRefill)).ToString()), "carID", 
-						CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", (string)(OverTake.instance.maxCombo.ToString()), "endType", 
-						(string)(endType), "maxSpeedDistance", (string)(((float)GameController.instance.maxSpeedDistance).ToString()),
-						"wrongWayDistance", (string)(((float)Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString()), "nitroTime", ((string)(Convert.ToInt32(nitroTime)).ToString()), 
-						"coinsCollectionRatio", (string)(((float)coinPerc).ToString()), "nearMissRatio", 
-						(string)(((float)nearMissPerc).ToString()), "distance", ((string)(Convert.ToInt32(GameController.instance.distanceTravelled)).ToString()), 
-						"avgSpeed", ((string)(Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600))).ToString()),
-						"points", ((string)(score.ToString())), "cash", (string)(money.ToString()), "star1Percent", ((string)(star1Perc.ToString())), 
-						"star2Percent", ((string)(star2Perc.ToString())),  "star3Percent", ((string)(star3Perc.ToString())), "crash_type", GameController.instance.crashType);
+					SwrveEvents.instance.SendEvent("gameplay.normal." + (Global.currentMode+1) + ".finish", "continuationsUsed", GameController.instance.continueCounter.ToString(), "raceTime", 
+						SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString(), "nearMiss", OverTake.instance.overTaked.ToString(), 
+						"coinMagnetUsed", Convert.ToInt32(GameController.instance.coinMagnetBoost).ToString(), "cashMultiplierUsed",
+						Convert.ToInt32(GameController.instance.cashMultiplier).ToString(), "turboUsed", Convert.ToInt32(GameController.instance.turbo).ToString(), 
+						"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "carID", 
+						CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), "endType", 
+						endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
+						"wrongWayDistance", ((float)Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString(), "nitroTime", Convert.ToInt32(nitroTime).ToString(), 
+						"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
+						nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+						"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
+						"points", score.ToString(), "cash", money.ToString(), "star1Percent", star1Perc.ToString(), 
+						"star2Percent", star2Perc.ToString(),  "star3Percent", star3Perc.ToString(), "crash_type", GameController.instance.crashType);
 				}
 				else {
-					SwrveEvents.instance.SendEvent((string)("gameplay.normal." + (Global.currentMode+1) + ".finish"), "continuationsUsed", (string)(GameController.instance.continueCounter.ToString()), "raceTime", 
-						(string)(SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString()), "nearMiss", (string)(OverTake.instance.overTaked.ToString()), 
-						"coinMagnetUsed", ((string)(Convert.ToInt32(GameController.instance.coinMagnetBoost)).ToString()), "cashMultiplierUsed",
-						((string)(Convert.ToInt32(GameController.instance.cashMultiplier)).ToString()), "turboUsed", ((string)(Convert.ToInt32(GameController.instance.turbo)).ToString()), 
-						"fasterNitroRefillUsed", ((string)(Convert.ToInt32(GameController.instance.fasterNitroRefill)).ToString()), "carID", 
-						CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", (string)(OverTake.instance.maxCombo.ToString()), "endType", 
-						(string)(endType), "maxSpeedDistance", (string)(((float)GameController.instance.maxSpeedDistance).ToString()),
-						"wrongWayDistance", (string)(((float)Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString()), "nitroTime", ((string)(Convert.ToInt32(nitroTime)).ToString()), 
-						"coinsCollectionRatio", (string)(((float)coinPerc).ToString()), "nearMissRatio", 
-						(string)(((float)nearMissPerc).ToString()), "distance", ((string)(Convert.ToInt32(GameController.instance.distanceTravelled)).ToString()), 
-						"avgSpeed", ((string)(Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600))).ToString()),
-						"points", ((string)(score.ToString())), "cash", (string)(money.ToString()), "star1Percent", ((string)(star1Perc.ToString())), 
-						"star2Percent", ((string)(star2Perc.ToString())),  "star3Percent", ((string)(star3Perc.ToString())));
+					SwrveEvents.instance.SendEvent("gameplay.normal." + (Global.currentMode+1) + ".finish", "continuationsUsed", GameController.instance.continueCounter.ToString(), "raceTime", 
+						SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString(), "nearMiss", OverTake.instance.overTaked.ToString(), 
+						"coinMagnetUsed", Convert.ToInt32(GameController.instance.coinMagnetBoost).ToString(), "cashMultiplierUsed",
+						Convert.ToInt32(GameController.instance.cashMultiplier).ToString(), "turboUsed", Convert.ToInt32(GameController.instance.turbo).ToString(), 
+						"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "carID", 
+						CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), "endType", 
+						endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
+						"wrongWayDistance", ((float)Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString(), "nitroTime", Convert.ToInt32(nitroTime).ToString(), 
+						"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
+						nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+						"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
+						"points", score.ToString(), "cash", money.ToString(), "star1Percent", star1Perc.ToString(), 
+						"star2Percent", star2Perc.ToString(),  "star3Percent", star3Perc.ToString());
 				}
 				
 				if (GameController.instance.continueCounter == 0) {
 					if (GameController.instance.gasFinished) {
 						if (CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId == TracksData.instance.stage[Convert.ToInt32(Global.currentMode)].suggestedCar) {
-							SwrveEvents.instance.SendEvent((string)("gameplay.normal." + (Global.currentMode+1) + ".referenceFinish"), "continuationsUsed", (string)(GameController.instance.continueCounter.ToString()), "raceTime", 
-							(string)(SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString()), "nearMiss", (string)(OverTake.instance.overTaked.ToString()), 
-							"coinMagnetUsed", ((string)(Convert.ToInt32(GameController.instance.coinMagnetBoost)).ToString()), "cashMultiplierUsed",
-							((string)(Convert.ToInt32(GameController.instance.cashMultiplier)).ToString()), "turboUsed", ((string)(Convert.ToInt32(GameController.instance.turbo)).ToString()), 
-							"fasterNitroRefillUsed", ((string)(Convert.ToInt32(GameController.instance.fasterNitroRefill)).ToString()), "highestCombo", (string)(OverTake.instance.maxCombo.ToString()), 
-							"maxSpeedDistance", (string)(((float)GameController.instance.maxSpeedDistance).ToString()),
-							"wrongWayDistance", (string)(((float)Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString()), "nitroTime", ((string)(Convert.ToInt32(nitroTime)).ToString()), 
-							"coinsCollectionRatio", (string)(((float)coinPerc).ToString()), "nearMissRatio", 
-							(string)(((float)nearMissPerc).ToString()), "distance", ((string)(Convert.ToInt32(GameController.instance.distanceTravelled)).ToString()), 
-							"avgSpeed", ((string)(Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart) / 1000 / (GameController.instance.totalTime/3600))).ToString()),
-							"points", ((string)(score.ToString())), "cash", (string)(money.ToString()), "star1Percent", ((string)(star1Perc.ToString())), 
-							"star2Percent", ((string)(star2Perc.ToString())),  "star3Percent", ((string)(star3Perc.ToString())));
+							SwrveEvents.instance.SendEvent("gameplay.normal." + (Global.currentMode+1) + ".referenceFinish", "continuationsUsed", GameController.instance.continueCounter.ToString(), "raceTime", 
+							SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString(), "nearMiss", OverTake.instance.overTaked.ToString(), 
+							"coinMagnetUsed", Convert.ToInt32(GameController.instance.coinMagnetBoost).ToString(), "cashMultiplierUsed",
+							Convert.ToInt32(GameController.instance.cashMultiplier).ToString(), "turboUsed", Convert.ToInt32(GameController.instance.turbo).ToString(), 
+							"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), 
+							"maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
+							"wrongWayDistance", ((float)Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString(), "nitroTime", Convert.ToInt32(nitroTime).ToString(), 
+							"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
+							nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+							"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart) / 1000 / (GameController.instance.totalTime/3600)).ToString(),
+							"points", score.ToString(), "cash", money.ToString(), "star1Percent", star1Perc.ToString(), 
+							"star2Percent", star2Perc.ToString(),  "star3Percent", star3Perc.ToString());
 						}
 					}
 				}
 			}
 			else {
 				if (endType == "crash") {
-					SwrveEvents.instance.SendEvent((string)("gameplay.normal." + (Global.currentMode+1) + ".finish"), "continuationsUsed", (string)(GameController.instance.continueCounter.ToString()), "raceTime", 
-						(string)(SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString()), "nearMiss", (string)(OverTake.instance.overTaked.ToString()), 
-						"coinMagnetUsed", ((string)(Convert.ToInt32(GameController.instance.coinMagnetBoost)).ToString()), "cashMultiplierUsed",
-						((string)(Convert.ToInt32(GameController.instance.cashMultiplier)).ToString()), "turboUsed", ((string)(Convert.ToInt32(GameController.instance.turbo)).ToString()), 
-						"fasterNitroRefillUsed", ((string)(Convert.ToInt32(GameController.instance.fasterNitroRefill)).ToString()), "carID", 
-						CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", (string)(OverTake.instance.maxCombo.ToString()), "endType", 
-						(string)(endType), "maxSpeedDistance", (string)(((float)GameController.instance.maxSpeedDistance).ToString()),
-						"nitroTime", ((string)(Convert.ToInt32(nitroTime)).ToString()), 
-						"coinsCollectionRatio", (string)(((float)coinPerc).ToString()), "nearMissRatio", 
-						(string)(((float)nearMissPerc).ToString()), "distance", ((string)(Convert.ToInt32(GameController.instance.distanceTravelled)).ToString()), 
-						"avgSpeed", ((string)(Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600))).ToString()),
-						"points", ((string)(score.ToString())), "cash", 
-						(string)(money.ToString()), "star1Percent", ((string)(star1Perc.ToString())), 
-						"star2Percent", ((string)(star2Perc.ToString())),  "star3Percent", ((string)(star3Perc.ToString())), "crash_type", GameController.instance.crashType);
+					SwrveEvents.instance.SendEvent("gameplay.normal." + (Global.currentMode+1) + ".finish", "continuationsUsed", GameController.instance.continueCounter.ToString(), "raceTime", 
+						SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString(), "nearMiss", OverTake.instance.overTaked.ToString(), 
+						"coinMagnetUsed", Convert.ToInt32(GameController.instance.coinMagnetBoost).ToString(), "cashMultiplierUsed",
+						Convert.ToInt32(GameController.instance.cashMultiplier).ToString(), "turboUsed", Convert.ToInt32(GameController.instance.turbo).ToString(), 
+						"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "carID", 
+						CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), "endType", 
+						endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
+						"nitroTime", Convert.ToInt32(nitroTime).ToString(), 
+						"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
+						nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+						"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
+						"points", score.ToString(), "cash", 
+						money.ToString(), "star1Percent", star1Perc.ToString(), 
+						"star2Percent", star2Perc.ToString(),  "star3Percent", star3Perc.ToString(), "crash_type", GameController.instance.crashType);
 				}
 				else {
-					SwrveEvents.instance.SendEvent((string)("gameplay.normal." + (Global.currentMode+1) + ".finish"), "continuationsUsed", (string)(GameController.instance.continueCounter.ToString()), "raceTime", 
-						(string)(SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString()), "nearMiss", (string)(OverTake.instance.overTaked.ToString()), 
-						"coinMagnetUsed", ((string)(Convert.ToInt32(GameController.instance.coinMagnetBoost)).ToString()), "cashMultiplierUsed",
-						((string)(Convert.ToInt32(GameController.instance.cashMultiplier)).ToString()), "turboUsed", ((string)(Convert.ToInt32(GameController.instance.turbo)).ToString()), 
-						"fasterNitroRefillUsed", ((string)(Convert.ToInt32(GameController.instance.fasterNitroRefill)).ToString()), "carID", 
-						CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", (string)(OverTake.instance.maxCombo.ToString()), "endType", 
-						(string)(endType), "maxSpeedDistance", (string)(((float)GameController.instance.maxSpeedDistance).ToString()),
-						"nitroTime", ((string)(Convert.ToInt32(nitroTime)).ToString()), 
-						"coinsCollectionRatio", (string)(((float)coinPerc).ToString()), "nearMissRatio", 
-						(string)(((float)nearMissPerc).ToString()), "distance", ((string)(Convert.ToInt32(GameController.instance.distanceTravelled)).ToString()), 
-						"avgSpeed", ((string)(Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart) / 1000 / (GameController.instance.totalTime/3600))).ToString()),
-						"points", ((string)(score.ToString())), "cash", (string)(money.ToString()), "star1Percent", ((string)(star1Perc.ToString())), 
-						"star2Percent", ((string)(star2Perc.ToString())),  "star3Percent", ((string)(star3Perc.ToString())));
+					SwrveEvents.instance.SendEvent("gameplay.normal." + (Global.currentMode+1) + ".finish", "continuationsUsed", GameController.instance.continueCounter.ToString(), "raceTime", 
+						SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString(), "nearMiss", OverTake.instance.overTaked.ToString(), 
+						"coinMagnetUsed", Convert.ToInt32(GameController.instance.coinMagnetBoost).ToString(), "cashMultiplierUsed",
+						Convert.ToInt32(GameController.instance.cashMultiplier).ToString(), "turboUsed", Convert.ToInt32(GameController.instance.turbo).ToString(), 
+						"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "carID", 
+						CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), "endType", 
+						endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
+						"nitroTime", Convert.ToInt32(nitroTime).ToString(), 
+						"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
+						nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+						"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart) / 1000 / (GameController.instance.totalTime/3600)).ToString(),
+						"points", score.ToString(), "cash", money.ToString(), "star1Percent", star1Perc.ToString(), 
+						"star2Percent", star2Perc.ToString(),  "star3Percent", star3Perc.ToString());
 				}
 				
 				if (GameController.instance.continueCounter == 0) {
 					if (GameController.instance.gasFinished) {
 						if (CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId == TracksData.instance.stage[Convert.ToInt32(Global.currentMode)].suggestedCar) {
-							SwrveEvents.instance.SendEvent((string)("gameplay.normal." + (Global.currentMode+1) + ".referenceFinish"), "continuationsUsed", (string)(GameController.instance.continueCounter.ToString()), "raceTime", 
-							(string)(SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString()), "nearMiss", (string)(OverTake.instance.overTaked.ToString()), 
-							"coinMagnetUsed", ((string)(Convert.ToInt32(GameController.instance.coinMagnetBoost)).ToString()), "cashMultiplierUsed",
-							((string)(Convert.ToInt32(GameController.instance.cashMultiplier)).ToString()), "turboUsed", ((string)(Convert.ToInt32(GameController.instance.turbo)).ToString()), 
-							"fasterNitroRefillUsed", ((string)(Convert.ToInt32(GameController.instance.fasterNitroRefill)).ToString()), "highestCombo", (string)(OverTake.instance.maxCombo.ToString()), 
-							"maxSpeedDistance", (string)(((float)GameController.instance.maxSpeedDistance).ToString()),
-							"nitroTime", ((string)(Convert.ToInt32(nitroTime)).ToString()), 
-							"coinsCollectionRatio", (string)(((float)coinPerc).ToString()), "nearMissRatio", 
-							(string)(((float)nearMissPerc).ToString()), "distance", ((string)(Convert.ToInt32(GameController.instance.distanceTravelled)).ToString()), 
-							"avgSpeed", ((string)(Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart) / 1000 / (GameController.instance.totalTime/3600))).ToString()),
-							"points", ((string)(score.ToString())), "cash", (string)(money.ToString()), "star1Percent", ((string)(star1Perc.ToString())), 
-							"star2Percent", ((string)(star2Perc.ToString())),  "star3Percent", ((string)(star3Perc.ToString())));
+							SwrveEvents.instance.SendEvent("gameplay.normal." + (Global.currentMode+1) + ".referenceFinish", "continuationsUsed", GameController.instance.continueCounter.ToString(), "raceTime", 
+							SwrveDataTransform.GameTime(GameController.instance.totalTime).ToString(), "nearMiss", OverTake.instance.overTaked.ToString(), 
+							"coinMagnetUsed", Convert.ToInt32(GameController.instance.coinMagnetBoost).ToString(), "cashMultiplierUsed",
+							Convert.ToInt32(GameController.instance.cashMultiplier).ToString(), "turboUsed", Convert.ToInt32(GameController.instance.turbo).ToString(), 
+							"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), 
+							"maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
+							"nitroTime", Convert.ToInt32(nitroTime).ToString(), 
+							"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
+							nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+							"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart) / 1000 / (GameController.instance.totalTime/3600)).ToString(),
+							"points", score.ToString(), "cash", money.ToString(), "star1Percent", star1Perc.ToString(), 
+							"star2Percent", star2Perc.ToString(),  "star3Percent", star3Perc.ToString());
 						}
 					}
 				}
