@@ -49,20 +49,20 @@ public class DeepLinkController : MonoBehaviour
         if (uri.Scheme == "swrve")
         {
             DeepLinkController.query = new NameValueCollection();
-            string[] array = Regex.Split(uri.Query.TrimStart(new char[]
+            string[] pairs = Regex.Split(uri.Query.TrimStart(new char[]
             {
                 '?'
             }), "&");
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < pairs.Length; i++)
             {
-                string[] array2 = Regex.Split(array[i], "=");
-                if (array2.Length == 2)
+                string[] pair = Regex.Split(pairs[i], "=");
+                if (pair.Length == 2)
                 {
-                    DeepLinkController.query.Add(array2[0], array2[1]);
+                    DeepLinkController.query.Add(pair[0], pair[1]);
                 }
                 else
                 {
-                    DeepLinkController.query.Add(array2[0], string.Empty);
+                    DeepLinkController.query.Add(pair[0], string.Empty);
                 }
             }
 
@@ -116,21 +116,20 @@ public class DeepLinkController : MonoBehaviour
 
     private void PurchaseItem(string item, string parameters, int amount, int soft, int premium, string noCurrencyEvent)
     {
-        string[] array = parameters.Split(new char[]
+        string[] values = parameters.Split(new char[]
         {
             ';'
         });
-        int[] array2 = new int[array.Length];
-        for (int i = 0; i < array.Length; i++)
+        int[] numbers = new int[values.Length];
+        for (int i = 0; i < values.Length; i++)
         {
-            int.TryParse(array[i], out array2[i]);
+            int.TryParse(values[i], out numbers[i]);
         }
         if (ShopManager.instance.GetMoney() >= (decimal) soft && ShopManager.instance.GetPremium() >= (decimal) premium)
         {
             ShopManager.instance.DebitBalance((decimal) soft);
             ShopManager.instance.DebitPremiumBalance((decimal) premium);
-            string text = item;
-            switch (text)
+            switch (item)
             {
                 case "coinMgnet":
                     for (int j = 0; j < amount; j++)
@@ -157,23 +156,23 @@ public class DeepLinkController : MonoBehaviour
                     }
                     break;
                 case "car":
-                    carsInfo[array2[0]-1].available = true;
-                    carsInfo[array2[0]-1].Save(array2[0]-1);
+                    carsInfo[numbers[0]-1].available = true;
+                    carsInfo[numbers[0]-1].Save(numbers[0]-1);
                     break;
                 case "decal":
-                    carsInfo[array2[0]-1].available = true;
-                    carsInfo[array2[0]-1].Save(array2[0] - 1);
+                    carsInfo[numbers[0]-1].available = true;
+                    carsInfo[numbers[0]-1].Save(numbers[0] - 1);
                     break;
                 case "upgrade":
-                    switch (array[1])
+                    switch (values[1])
                     {
                         case "N":
                             for (int n = 0; n < amount; n++)
                             {
-                                if(carsInfo[array2[0]-1].nitro < CarsData.instance.cars[array2[0]-1].upgradeCounts)
+                                if(carsInfo[numbers[0]-1].nitro < CarsData.instance.cars[numbers[0]-1].upgradeCounts)
                                 {
-                                    carsInfo[array2[0]-1].nitro += 1;
-                                    carsInfo[array2[0]-1].Save(array2[0]-1);
+                                    carsInfo[numbers[0]-1].nitro += 1;
+                                    carsInfo[numbers[0]-1].Save(numbers[0]-1);
                                 }
                                 
                             }
@@ -181,10 +180,10 @@ public class DeepLinkController : MonoBehaviour
                         case "T":
                             for (int n = 0; n < amount; n++)
                             {
-                                if (carsInfo[array2[0]-1].tankCapacity < CarsData.instance.cars[array2[0]-1].upgradeCounts)
+                                if (carsInfo[numbers[0]-1].tankCapacity < CarsData.instance.cars[numbers[0]-1].upgradeCounts)
                                 {
-                                    carsInfo[array2[0]-1].tankCapacity += 1;
-                                    carsInfo[array2[0]-1].Save(array2[0]-1);
+                                    carsInfo[numbers[0]-1].tankCapacity += 1;
+                                    carsInfo[numbers[0]-1].Save(numbers[0]-1);
                                 }
 
                             }
@@ -192,10 +191,10 @@ public class DeepLinkController : MonoBehaviour
                         case "S":
                             for (int n = 0; n < amount; n++)
                             {
-                                if (carsInfo[array2[0]-1].speed < CarsData.instance.cars[array2[0]-1].upgradeCounts)
+                                if (carsInfo[numbers[0]-1].speed < CarsData.instance.cars[numbers[0]-1].upgradeCounts)
                                 {
-                                    carsInfo[array2[0]-1].speed += 1;
-                                    carsInfo[array2[0]-1].Save(array2[0]-1);
+                                    carsInfo[numbers[0]-1].speed += 1;
+                                    carsInfo[numbers[0]-1].Save(numbers[0]-1);
                                 }
 
                             }
@@ -218,17 +217,16 @@ public class DeepLinkController : MonoBehaviour
 
     private void GiftItem(string item, string parameters, int amount)
     {
-        string[] array = parameters.Split(new char[]
+        string[] values = parameters.Split(new char[]
         {
             ';'
         });
-        int[] array2 = new int[array.Length];
-        for (int i = 0; i < array.Length; i++)
+        int[] numbers = new int[values.Length];
+        for (int i = 0; i < values.Length; i++)
         {
-            int.TryParse(array[i], out array2[i]);
+            int.TryParse(values[i], out numbers[i]);
         }
-        string text = item;
-        switch (text)
+        switch (item)
         {
             case "coinMgnet":
                 for (int j = 0; j < amount; j++)
@@ -255,39 +253,39 @@ public class DeepLinkController : MonoBehaviour
                 }
                 break;
             case "car":
-                carsInfo[array2[0]-1].available = true;
-                carsInfo[array2[0]-1].Save(array2[0]-1);
+                carsInfo[numbers[0]-1].available = true;
+                carsInfo[numbers[0]-1].Save(numbers[0]-1);
                 break;
             case "upgrade":
-                switch (array[1])
+                switch (values[1])
                 {
                     case "N":
                         for (int n = 0; n < amount; n++)
                         {                         
-                            if(carsInfo[array2[0]-1].nitro < CarsData.instance.cars[array2[0]-1].upgradeCounts)
+                            if(carsInfo[numbers[0]-1].nitro < CarsData.instance.cars[numbers[0]-1].upgradeCounts)
                             {
-                                carsInfo[array2[0]-1].nitro += 1;
-                                carsInfo[array2[0]-1].Save(array2[0]-1);
+                                carsInfo[numbers[0]-1].nitro += 1;
+                                carsInfo[numbers[0]-1].Save(numbers[0]-1);
                             }
                         }
                         break;
                     case "T":
                         for (int n = 0; n < amount; n++)
                         {
-                            if (carsInfo[array2[0]-1].tankCapacity < CarsData.instance.cars[array2[0]-1].upgradeCounts)
+                            if (carsInfo[numbers[0]-1].tankCapacity < CarsData.instance.cars[numbers[0]-1].upgradeCounts)
                             {
-                                carsInfo[array2[0]-1].tankCapacity += 1;
-                                carsInfo[array2[0]-1].Save(array2[0]-1);
+                                carsInfo[numbers[0]-1].tankCapacity += 1;
+                                carsInfo[numbers[0]-1].Save(numbers[0]-1);
                             }
                         }
                         break;
                     case "S":
                         for (int n = 0; n < amount; n++)
                         {
-                            if (carsInfo[array2[0]-1].speed < CarsData.instance.cars[array2[0]-1].upgradeCounts)
+                            if (carsInfo[numbers[0]-1].speed < CarsData.instance.cars[numbers[0]-1].upgradeCounts)
                             {
-                                carsInfo[array2[0]-1].speed += 1;
-                                carsInfo[array2[0]-1].Save(array2[0]-1);
+                                carsInfo[numbers[0]-1].speed += 1;
+                                carsInfo[numbers[0]-1].Save(numbers[0]-1);
                             }
                         }
                         break;
