@@ -921,12 +921,12 @@ public class MenuController2 : MonoBehaviour
 			// at 49 for analytics.
 			if (CarsData.instance.cars[GaragePane.instance.activeCarNr].premiumCar == 0)
 			{
-				float num = Convert.ToSingle(ShopManager.instance.GetMoney()) / Convert.ToSingle(CarsData.instance.cars[GaragePane.instance.activeCarNr].price);
-				if (num > 49f)
+				float priceRatio = Convert.ToSingle(ShopManager.instance.GetMoney()) / Convert.ToSingle(CarsData.instance.cars[GaragePane.instance.activeCarNr].price);
+				if (priceRatio > 49f)
 				{
-					num = 49f;
+					priceRatio = 49f;
 				}
-				SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[GaragePane.instance.activeCarNr].swrveId + ".cancelled", "haveToPriceSoftRatio", num.ToString());
+				SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[GaragePane.instance.activeCarNr].swrveId + ".cancelled", "haveToPriceSoftRatio", priceRatio.ToString());
 			}
 			if (ShopManager.instance.GetPremium() >= (decimal)transferValue)
 			{
@@ -990,21 +990,21 @@ public class MenuController2 : MonoBehaviour
 		{
 			if (swrveIsPremium)
 			{
-				float num = Convert.ToSingle(ShopManager.instance.GetPremium()) / Convert.ToSingle(CarsData.instance.cars[GaragePane.instance.activeCarNr].price);
-				if (num > 49f)
+				float priceRatio = Convert.ToSingle(ShopManager.instance.GetPremium()) / Convert.ToSingle(CarsData.instance.cars[GaragePane.instance.activeCarNr].price);
+				if (priceRatio > 49f)
 				{
-					num = 49f;
+					priceRatio = 49f;
 				}
-				SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[GaragePane.instance.activeCarNr].swrveId + ".cancelled", "haveToPricePremiumRatio", num.ToString());
+				SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[GaragePane.instance.activeCarNr].swrveId + ".cancelled", "haveToPricePremiumRatio", priceRatio.ToString());
 			}
 			else
 			{
-				float num2 = Convert.ToSingle(ShopManager.instance.GetMoney()) / Convert.ToSingle(CarsData.instance.cars[GaragePane.instance.activeCarNr].price);
-				if (num2 > 49f)
+				float priceRatio = Convert.ToSingle(ShopManager.instance.GetMoney()) / Convert.ToSingle(CarsData.instance.cars[GaragePane.instance.activeCarNr].price);
+				if (priceRatio > 49f)
 				{
-					num2 = 49f;
+					priceRatio = 49f;
 				}
-				SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[GaragePane.instance.activeCarNr].swrveId + ".cancelled", "haveToPriceSoftRatio", num2.ToString());
+				SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[GaragePane.instance.activeCarNr].swrveId + ".cancelled", "haveToPriceSoftRatio", priceRatio.ToString());
 			}
 			if (transferValue > 199)
 			{
@@ -1044,24 +1044,24 @@ public class MenuController2 : MonoBehaviour
 	{
 		if (currentPane == Pane.garage && !GaragePane.instance.upgrades.activeSelf && !GaragePane.instance.customize.activeSelf)
 		{
-			float num = Convert.ToSingle(ShopManager.instance.GetMoney()) / Convert.ToSingle(swrvePrice);
-			if (num > 49f)
+			float priceRatio = Convert.ToSingle(ShopManager.instance.GetMoney()) / Convert.ToSingle(swrvePrice);
+			if (priceRatio > 49f)
 			{
-				num = 49f;
+				priceRatio = 49f;
 			}
-			SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[GaragePane.instance.activeCarNr].swrveId + ".cancelled", "haveToPriceSoftRatio", num.ToString());
-			SwrveEvents.instance.SendEvent("navigation.garage.car.can_afford.cancel", "haveToPriceSoftRatio", num.ToString());
+			SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[GaragePane.instance.activeCarNr].swrveId + ".cancelled", "haveToPriceSoftRatio", priceRatio.ToString());
+			SwrveEvents.instance.SendEvent("navigation.garage.car.can_afford.cancel", "haveToPriceSoftRatio", priceRatio.ToString());
 		}
 		if (currentPane == Pane.garage && GaragePane.instance.upgrades.activeSelf && !GaragePane.instance.customize.activeSelf)
 		{
 			GaragePane.instance.CancelUpgrade();
 			// Money is truncated to an integer before dividing, unlike the car branch above.
-			float num2 = Convert.ToSingle(Convert.ToInt32(ShopManager.instance.GetMoney()) / Convert.ToSingle(swrvePrice));
-			if (num2 > 49f)
+			float priceRatio = Convert.ToSingle(Convert.ToInt32(ShopManager.instance.GetMoney()) / Convert.ToSingle(swrvePrice));
+			if (priceRatio > 49f)
 			{
-				num2 = 49f;
+				priceRatio = 49f;
 			}
-			SwrveEvents.instance.SendEvent("navigation.garage.upgrades.can_afford.cancel", "haveToPriceRatio", num2.ToString());
+			SwrveEvents.instance.SendEvent("navigation.garage.upgrades.can_afford.cancel", "haveToPriceRatio", priceRatio.ToString());
 		}
 		// quitPopupActive here is the quit confirmation flag. The event reports the price gap.
 		if (currentPane == Pane.mainMap && quitPopupActive)
@@ -1080,12 +1080,12 @@ public class MenuController2 : MonoBehaviour
 	{
 		if (currentPane == Pane.garage && !GaragePane.instance.upgrades.activeSelf && !GaragePane.instance.customize.activeSelf)
 		{
-			float num = Convert.ToSingle(ShopManager.instance.GetMoney()) / Convert.ToSingle(swrvePrice);
-			if (num > 49f)
+			float priceRatio = Convert.ToSingle(ShopManager.instance.GetMoney()) / Convert.ToSingle(swrvePrice);
+			if (priceRatio > 49f)
 			{
-				num = 49f;
+				priceRatio = 49f;
 			}
-			SwrveEvents.instance.SendEvent("navigation.garage.car.can_afford.ok", "haveToPriceSoftRatio", num.ToString());
+			SwrveEvents.instance.SendEvent("navigation.garage.car.can_afford.ok", "haveToPriceSoftRatio", priceRatio.ToString());
 		}
 		// The stored action belongs to the most recent ShowBuyPopup or ShowBuyPopup2 call. Both
 		// popups share one field, so opening one replaces the other's action.
@@ -1110,13 +1110,13 @@ public class MenuController2 : MonoBehaviour
 		popupBuy2.gameObject.SetActive(false);
 		if (currentPane == Pane.garage && !GaragePane.instance.upgrades.activeSelf && !GaragePane.instance.customize.activeSelf)
 		{
-			float num = Convert.ToSingle(ShopManager.instance.GetPremium()) / Convert.ToSingle(swrvePrice);
-			if (num > 49f)
+			float priceRatio = Convert.ToSingle(ShopManager.instance.GetPremium()) / Convert.ToSingle(swrvePrice);
+			if (priceRatio > 49f)
 			{
-				num = 49f;
+				priceRatio = 49f;
 			}
-			SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[GaragePane.instance.activeCarNr].swrveId + ".cancelled", "haveToPricePremiumRatio", num.ToString());
-			SwrveEvents.instance.SendEvent("navigation.garage.car.can_afford.cancel", "haveToPricePremiumRatio", num.ToString());
+			SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[GaragePane.instance.activeCarNr].swrveId + ".cancelled", "haveToPricePremiumRatio", priceRatio.ToString());
+			SwrveEvents.instance.SendEvent("navigation.garage.car.can_afford.cancel", "haveToPricePremiumRatio", priceRatio.ToString());
 		}
 	}
 
@@ -1124,12 +1124,12 @@ public class MenuController2 : MonoBehaviour
 	{
 		if (currentPane == Pane.garage && !GaragePane.instance.upgrades.activeSelf && !GaragePane.instance.customize.activeSelf)
 		{
-			float num = Convert.ToSingle(ShopManager.instance.GetPremium()) / Convert.ToSingle(swrvePrice);
-			if (num > 49f)
+			float priceRatio = Convert.ToSingle(ShopManager.instance.GetPremium()) / Convert.ToSingle(swrvePrice);
+			if (priceRatio > 49f)
 			{
-				num = 49f;
+				priceRatio = 49f;
 			}
-			SwrveEvents.instance.SendEvent("navigation.garage.car.can_afford.ok", "haveToPricePremiumRatio", num.ToString());
+			SwrveEvents.instance.SendEvent("navigation.garage.car.can_afford.ok", "haveToPricePremiumRatio", priceRatio.ToString());
 		}
 		if (buyConfirmAction != null)
 		{
