@@ -90,10 +90,10 @@ public class LevelUpPopup : MonoBehaviour
     /// </summary>
     private IEnumerator PlayLevelUpSounds()
     {
-        int num = this.currentLvl - this.lastLvl;
+        int levelsLeft = this.currentLvl - this.lastLvl;
         yield return new WaitForSeconds(1f);
         SoundManager.instance.PlayLevelUpSwishSound();
-        for (num--; num > 0; num--)
+        for (levelsLeft--; levelsLeft > 0; levelsLeft--)
         {
             yield return new WaitForSeconds(this.moveSpeed);
             SoundManager.instance.PlayLevelUpSwishSound();
