@@ -234,6 +234,7 @@ namespace Tests
 			Assert.Equal(Gc.tracks[1].GetCenter(), Car.transform.position.z, 3);
 			Assert.True(Game.Active("RepairPopup") && Game.Active("Repair.Crash"));
 			Assert.Equal(stage.continuePrice.ToString(), Game.Text("Repair.Price"));
+			Assert.Equal(GameParameters.instance.cotinueTime.ToString(), Game.Text("Repair.Time"));
 
 			// The first continue may be a video (an ad is ready).
 			float fuel = Gc.gameTime;
