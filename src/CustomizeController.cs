@@ -451,7 +451,7 @@ public class CustomizeController : MonoBehaviour {
                 {
                     // The shortfall is passed as price minus current balance, for example price
                     // 500 with balance 320 gives 180.
-                    MenuController2.instance.ShowNoMoneyPopup(Convert.ToInt32((decimal)CarsData.instance.cars[GaragePane.instance.activeCarNr].decalPrice[selectedDecalIndex] - ShopManager.instance.GetMoney()), Convert.ToInt32(CarsData.instance.cars[GaragePane.instance.activeCarNr].decalPrice[selectedDecalIndex]));
+                    MenuController2.instance.ShowNoMoneyPopup(Convert.ToInt32((decimal)CarsData.instance.cars[GaragePane.instance.activeCarNr].decalPrice[selectedDecalIndex] - ShopManager.instance.GetMoney()), CarsData.instance.cars[GaragePane.instance.activeCarNr].decalPrice[selectedDecalIndex]);
                     // Records what triggered the shop visit so the later shop flow can attribute
                     // it.
                     Global.shopTrigger = "buyDecalMissing";

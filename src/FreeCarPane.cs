@@ -175,13 +175,13 @@ public class FreeCarPane : MonoBehaviour {
 		// Skips the first frame before the rotation starts.
 		yield return null;
 		
-		float count = 0;
+		float angle = 0;
 		while (gameObject.activeSelf) {
 			yield return null;
 			// Six degrees per second; rays2 turns 1.5 times as fast in the opposite direction.
-			count -= Time.deltaTime * 6;
-			rays.eulerAngles = new Vector3(0,0,count);
-			rays2.eulerAngles = new Vector3(0,0, -1.5f * count);
+			angle -= Time.deltaTime * 6;
+			rays.eulerAngles = new Vector3(0,0,angle);
+			rays2.eulerAngles = new Vector3(0,0, -1.5f * angle);
 		}
 	}
 }

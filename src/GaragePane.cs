@@ -165,8 +165,8 @@ public class GaragePane : MonoBehaviour
 
 	public void CanAffordNextCar()
 	{
-		int can = 0;
-		int np = 0;
+		int canAffordSoftCar = 0;
+		int canAffordPremiumCar = 0;
 		// Reloads carsInfo so the availability checks below see the latest saved purchases.
 		LateStart();
 		for (int i = 1; i < CarsData.instance.cars.Length - 1; i++)
@@ -175,7 +175,7 @@ public class GaragePane : MonoBehaviour
 			{
 				if (PrefsManager.prefsContainer.moneyBalance >= CarsData.instance.cars[i].price && !carsInfo[i].available)
 				{
-					can = 1;
+					canAffordSoftCar = 1;
 				}
 			}
 			else
@@ -184,23 +184,23 @@ public class GaragePane : MonoBehaviour
 				{
 					if (PrefsManager.prefsContainer.premiumBalance >= CarsData.instance.cars[i].premium && !carsInfo[i].available)
 					{
-						np = 1;
+						canAffordPremiumCar = 1;
 					}
 				}
 			}
 		}
-		UserProperties.instance.SendUserProperties("can_afford_next_car", can, false);
-		UserProperties.instance.SendUserProperties("can_afford_next_premium_car", np, false);
+		UserProperties.instance.SendUserProperties("can_afford_next_car", canAffordSoftCar, false);
+		UserProperties.instance.SendUserProperties("can_afford_next_premium_car", canAffordPremiumCar, false);
 		MissingMoney();
 	}
 
 	public void MissingMoney()
 	{
-		bool missMon = false;
-		bool missPrem = false;
+		bool softCarFound = false;
+		bool premiumCarFound = false;
 		int missMoney = 0;
 		int missPremium = 0;
-		int missPremiumPrem = 0;
+		int missingPremiumForSoftCar = 0;
 		// Skips car 0 and the last data entry. Setting i past the end stops the loop at the first
 		// match, so this picks the lowest-index soft car that is unlocked but not owned.
 		for (int i = 1; i < CarsData.instance.cars.Length - 1; i++)
@@ -208,17 +208,17 @@ public class GaragePane : MonoBehaviour
 			if (Global.TierUnlocked(CarsData.instance.cars[i].tier[0]) && Global.stars[CarsData.instance.cars[i].tier[0] - 1] >= CarsData.instance.cars[i].starsLock && CarsData.instance.cars[i].premiumCar == 0 && !carsInfo[i].available)
 			{
 				missMoney = CarsData.instance.cars[i].price - PrefsManager.prefsContainer.moneyBalance;
-				missPremiumPrem = CarsData.instance.cars[i].premium - PrefsManager.prefsContainer.premiumBalance;
+				missingPremiumForSoftCar = CarsData.instance.cars[i].premium - PrefsManager.prefsContainer.premiumBalance;
 				if (missMoney < 0)
 				{
 					missMoney = 0;
 				}
-				if (missPremiumPrem < 0)
+				if (missingPremiumForSoftCar < 0)
 				{
-					missPremiumPrem = 0;
+					missingPremiumForSoftCar = 0;
 				}
 				i = CarsData.instance.cars.Length - 1;
-				missMon = true;
+				softCarFound = true;
 			}
 		}
 		// Walks back to the highest-index premium car only. If that car is owned, missPremium
@@ -237,7 +237,7 @@ public class GaragePane : MonoBehaviour
 		if (missPremium != -1)
 		{
 			// Finds the highest-index owned premium car, then the first unowned premium car above
-			// it. missPrem records that such a car was found, even when the clamped gap is 0.
+			// it. premiumCarFound records that such a car was found, even when the clamped gap is 0.
 			for (int i = CarsData.instance.cars.Length - 2; i > 0; i--)
 			{
 				if (CarsData.instance.cars[i].premiumCar == 1 && carsInfo[i].available)
@@ -253,7 +253,7 @@ public class GaragePane : MonoBehaviour
 								missPremium = 0;
 							}
 							n = CarsData.instance.cars.Length - 1;
-							missPrem = true;
+							premiumCarFound = true;
 						}
 					}
 					i = 0;
@@ -261,9 +261,9 @@ public class GaragePane : MonoBehaviour
 			}
 		}
 		// Runs when no owned premium car has an unowned one above it. It falls back to the first
-		// unowned premium car in index order. A gap already clamped to 0 has missPrem set, so it
+		// unowned premium car in index order. A gap already clamped to 0 has premiumCarFound set, so it
 		// is not recomputed.
-		if (missPremium == 0 && !missPrem)
+		if (missPremium == 0 && !premiumCarFound)
 		{
 			for (int i = 1; i < CarsData.instance.cars.Length - 1; i++)
 			{
@@ -279,18 +279,18 @@ public class GaragePane : MonoBehaviour
 			}
 		}
 		// -1 for both values means no unlocked, unowned soft car exists.
-		if (missMon)
+		if (softCarFound)
 		{
 			if (missMoney < 0)
 			{
 				missMoney = 0;
 			}
-			if (missPremiumPrem < 0)
+			if (missingPremiumForSoftCar < 0)
 			{
-				missPremiumPrem = 0;
+				missingPremiumForSoftCar = 0;
 			}
 			UserProperties.instance.SendUserProperties("missing_X_soft_for_next_unlocked_car", missMoney, false);
-			UserProperties.instance.SendUserProperties("missing_X_premium_for_next_unlocked_car", missPremiumPrem, false);
+			UserProperties.instance.SendUserProperties("missing_X_premium_for_next_unlocked_car", missingPremiumForSoftCar, false);
 		}
 		else
 		{
@@ -473,110 +473,110 @@ public class GaragePane : MonoBehaviour
 				// Ratio of money to the price of the next speed level. The money is first
 				// converted to an integer. Example: 1000 money and a price of 400 give 2.5. It is
 				// capped at 49, and the premium figures are capped at 199.
-				float rat = Convert.ToSingle(Convert.ToInt32(ShopManager.instance.GetMoney())/ Convert.ToSingle(CarsData.instance.cars[instance.activeCarNr].upgradeSpeedPrice[carsInfo[instance.activeCarNr].speed]));
-				int mp = instance.eventMissingPremium;
-				int p = instance.eventPremiumPrice;
-				if (rat > 49f)
+				float priceRatio = Convert.ToInt32(ShopManager.instance.GetMoney())/ Convert.ToSingle(CarsData.instance.cars[instance.activeCarNr].upgradeSpeedPrice[carsInfo[instance.activeCarNr].speed]);
+				int missingPremium = instance.eventMissingPremium;
+				int premiumPrice = instance.eventPremiumPrice;
+				if (priceRatio > 49f)
 				{
-					rat = 49f;
+					priceRatio = 49f;
 				}
-				if (mp > 199)
+				if (missingPremium > 199)
 				{
-					mp = 199;
+					missingPremium = 199;
 				}
-				if (p > 199)
+				if (premiumPrice > 199)
 				{
-					p = 199;
+					premiumPrice = 199;
 				}
 				// Three event shapes exist. The full one needs the purchase offer shown plus a
 				// positive missing amount and premium price. If the offer was shown but either
 				// amount is not positive, no event is sent.
 				if (instance.eventPurchaseShowed == true && instance.eventMissingPremium > 0 && instance.eventPremiumPrice > 0)
 				{
-					SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[instance.activeCarNr].swrveId + ".upgrades.speed.cancelled", "haveToPriceRatio", Convert.ToString(rat), "purchaseID", "id_" + instance.eventPurchaseID, "missingPremium", mp, "premiumPrice", p);
+					SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[instance.activeCarNr].swrveId + ".upgrades.speed.cancelled", "haveToPriceRatio", Convert.ToString(priceRatio), "purchaseID", "id_" + instance.eventPurchaseID, "missingPremium", missingPremium, "premiumPrice", premiumPrice);
 				}	
 				else
 				{
 					if (instance.eventPurchaseShowed == false && instance.eventPremiumPrice > 0)
 					{
-						SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[instance.activeCarNr].swrveId + ".upgrades.speed.cancelled", "haveToPriceRatio", Convert.ToString(rat), "premiumPrice", p.ToString());
+						SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[instance.activeCarNr].swrveId + ".upgrades.speed.cancelled", "haveToPriceRatio", Convert.ToString(priceRatio), "premiumPrice", premiumPrice.ToString());
 					}
 					else
 					{
 						if (instance.eventPurchaseShowed == false)
 						{
-							SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[instance.activeCarNr].swrveId + ".upgrades.speed.cancelled", "haveToPriceRatio", Convert.ToString(rat));
+							SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[instance.activeCarNr].swrveId + ".upgrades.speed.cancelled", "haveToPriceRatio", Convert.ToString(priceRatio));
 						}
 					}
 
 				}
 				break;
 			case 2:
-				rat = Convert.ToSingle(Convert.ToInt32(ShopManager.instance.GetMoney())/ Convert.ToSingle(CarsData.instance.cars[instance.activeCarNr].upgradeNitroPrice[carsInfo[instance.activeCarNr].nitro]));
-				mp = instance.eventMissingPremium;
-				p = instance.eventPremiumPrice;
-				if (rat > 49f)
+				priceRatio = Convert.ToInt32(ShopManager.instance.GetMoney())/ Convert.ToSingle(CarsData.instance.cars[instance.activeCarNr].upgradeNitroPrice[carsInfo[instance.activeCarNr].nitro]);
+				missingPremium = instance.eventMissingPremium;
+				premiumPrice = instance.eventPremiumPrice;
+				if (priceRatio > 49f)
 				{
-					rat = 49f;
+					priceRatio = 49f;
 				}
-				if (mp > 199)
+				if (missingPremium > 199)
 				{
-					mp = 199;
+					missingPremium = 199;
 				}
-				if (p > 199)
+				if (premiumPrice > 199)
 				{
-					p = 199;
+					premiumPrice = 199;
 				}
 				if (instance.eventPurchaseShowed == true && instance.eventMissingPremium > 0 && instance.eventPremiumPrice > 0)
 				{
-					SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[instance.activeCarNr].swrveId + ".upgrades.nitro.cancelled", "haveToPriceRatio", Convert.ToString(rat), "purchaseID", "id_" + instance.eventPurchaseID, "missingPremium", mp, "premiumPrice", p);
+					SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[instance.activeCarNr].swrveId + ".upgrades.nitro.cancelled", "haveToPriceRatio", Convert.ToString(priceRatio), "purchaseID", "id_" + instance.eventPurchaseID, "missingPremium", missingPremium, "premiumPrice", premiumPrice);
 				}
 				else
 				{
 					if (instance.eventPurchaseShowed == false && instance.eventPremiumPrice > 0)
 					{
-						SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[instance.activeCarNr].swrveId + ".upgrades.nitro.cancelled", "haveToPriceRatio", Convert.ToString(rat), "premiumPrice", p.ToString());
+						SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[instance.activeCarNr].swrveId + ".upgrades.nitro.cancelled", "haveToPriceRatio", Convert.ToString(priceRatio), "premiumPrice", premiumPrice.ToString());
 					}
 					else
 					{
 						if (instance.eventPurchaseShowed == false)
 						{
-							SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[instance.activeCarNr].swrveId + ".upgrades.nitro.cancelled", "haveToPriceRatio", Convert.ToString(rat));
+							SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[instance.activeCarNr].swrveId + ".upgrades.nitro.cancelled", "haveToPriceRatio", Convert.ToString(priceRatio));
 						}
 					}
 				}
 				break;
 			case 3:
-				rat = Convert.ToSingle(Convert.ToInt32(ShopManager.instance.GetMoney())/ Convert.ToSingle(CarsData.instance.cars[instance.activeCarNr].upgradeTankPrice[carsInfo[instance.activeCarNr].tankCapacity]));
-				mp = instance.eventMissingPremium;
-				p = instance.eventPremiumPrice;
-				if (rat > 49f)
+				priceRatio = Convert.ToInt32(ShopManager.instance.GetMoney())/ Convert.ToSingle(CarsData.instance.cars[instance.activeCarNr].upgradeTankPrice[carsInfo[instance.activeCarNr].tankCapacity]);
+				missingPremium = instance.eventMissingPremium;
+				premiumPrice = instance.eventPremiumPrice;
+				if (priceRatio > 49f)
 				{
-					rat = 49f;
+					priceRatio = 49f;
 				}
-				if (mp > 199)
+				if (missingPremium > 199)
 				{
-					mp = 199;
+					missingPremium = 199;
 				}
-				if (p > 199)
+				if (premiumPrice > 199)
 				{
-					p = 199;
+					premiumPrice = 199;
 				}
 				if (instance.eventPurchaseShowed == true && instance.eventMissingPremium > 0 && instance.eventPremiumPrice > 0)
 				{
-					SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[instance.activeCarNr].swrveId + ".upgrades.tank.cancelled", "haveToPriceRatio", Convert.ToString(rat), "purchaseID", "id_" + instance.eventPurchaseID, "missingPremium", mp, "premiumPrice", p);
+					SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[instance.activeCarNr].swrveId + ".upgrades.tank.cancelled", "haveToPriceRatio", Convert.ToString(priceRatio), "purchaseID", "id_" + instance.eventPurchaseID, "missingPremium", missingPremium, "premiumPrice", premiumPrice);
 				}
 				else
 				{
 					if (instance.eventPurchaseShowed == false && instance.eventPremiumPrice > 0)
 					{
-						SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[instance.activeCarNr].swrveId + ".upgrades.tank.cancelled", "haveToPriceRatio", Convert.ToString(rat), "premiumPrice", p.ToString());
+						SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[instance.activeCarNr].swrveId + ".upgrades.tank.cancelled", "haveToPriceRatio", Convert.ToString(priceRatio), "premiumPrice", premiumPrice.ToString());
 					}
 					else
 					{
 						if (instance.eventPurchaseShowed == false)
 						{
-							SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[instance.activeCarNr].swrveId + ".upgrades.tank.cancelled", "haveToPriceRatio", Convert.ToString(rat));
+							SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[instance.activeCarNr].swrveId + ".upgrades.tank.cancelled", "haveToPriceRatio", Convert.ToString(priceRatio));
 						}
 					}
 				}
@@ -603,42 +603,42 @@ public class GaragePane : MonoBehaviour
 
 	/// <summary>
 	/// Picks the unowned car with the longest watch time. Meeting an owned car with a new longer
-	/// time resets cTime to 0, so any later unowned car with time above 0 wins.
+	/// time resets longestWatchTime to 0, so any later unowned car with time above 0 wins.
 	/// </summary>
 	public void CheckPopularCarPropertie()
 	{
 		int car = 1;
-		float cTime = 0f;
-		int carLock = -1;
+		float longestWatchTime = 0f;
+		int anomalyCar = -1;
 
 		for (int i = 0; i < CarsData.instance.cars.Length - 1; i++)
 		{
-			if (PlayerPrefs.GetFloat("carWatchTime" + i, 0f) > cTime)
+			if (PlayerPrefs.GetFloat("carWatchTime" + i, 0f) > longestWatchTime)
 			{
 				if (carsInfo[i].available == true)
 				{
-					cTime = 0f;
-					carLock = -1;
+					longestWatchTime = 0f;
+					anomalyCar = -1;
 				}
 				else
 				{
-					cTime = PlayerPrefs.GetFloat("carWatchTime" + i, 0f);
+					longestWatchTime = PlayerPrefs.GetFloat("carWatchTime" + i, 0f);
 					car = i;
 
-					// carLock is the first unowned car that sets a new maximum and has at least
+					// anomalyCar is the first unowned car that sets a new maximum and has at least
 					// anomalyDetectingLevel times the watch time of the car before it, which must
 					// also be unowned. Example: with a level of 3, 30 s after 10 s qualifies.
-					if (i > 0 && carLock == -1 && PlayerPrefs.GetFloat("carWatchTime" + i, 0f) >= GameParameters.instance.anomalyDetectingLevel * PlayerPrefs.GetFloat("carWatchTime" + (i - 1), 0f) && carsInfo[i - 1].available == false)
+					if (i > 0 && anomalyCar == -1 && PlayerPrefs.GetFloat("carWatchTime" + i, 0f) >= GameParameters.instance.anomalyDetectingLevel * PlayerPrefs.GetFloat("carWatchTime" + (i - 1), 0f) && carsInfo[i - 1].available == false)
 					{
-						carLock = i;
+						anomalyCar = i;
 					}
 				}
 			}
 		}
 
-		// cTime of 0 means no unowned car was watched after the last owned leader, so -1 is
+		// longestWatchTime of 0 means no unowned car was watched after the last owned leader, so -1 is
 		// reported.
-		if (cTime != 0f)
+		if (longestWatchTime != 0f)
 		{
 			UserProperties.instance.SendUserProperties("most_popular_car_simple", CarsData.instance.cars[car].swrveId, false);
 		}
@@ -647,10 +647,10 @@ public class GaragePane : MonoBehaviour
 			UserProperties.instance.SendUserProperties("most_popular_car_simple", -1, false);
 		}
 
-		// carLock is always at least 1 when set, because the check needs i > 0.
-		if (carLock > 0)
+		// anomalyCar is always at least 1 when set, because the check needs i > 0.
+		if (anomalyCar > 0)
 		{
-			UserProperties.instance.SendUserProperties("most_popular_car_advanced", CarsData.instance.cars[carLock].swrveId, false);
+			UserProperties.instance.SendUserProperties("most_popular_car_advanced", CarsData.instance.cars[anomalyCar].swrveId, false);
 		}
 		else
 		{
@@ -809,8 +809,8 @@ public class GaragePane : MonoBehaviour
 		// Stats are shown as floored percentages of fixed references: 196 for speed and 9.7 for
 		// nitro. Example: maxSpeed 150 with +10 % gives 165 / 196 × 100 = 84.18, shown as 84.
 		// Nitro 5 with no upgrade gives 51.
-		float speedValue = Mathf.Floor((((float)CarsData.instance.cars[activeCarNr].maxSpeed * (1.0f + addedSpeed)) / 196) * 100.0f);
-		float nitroValue = Mathf.Floor((((float)CarsData.instance.cars[activeCarNr].nitroTime * (1.0f + addedNitro)) / 9.7f) * 100.0f);
+		float speedValue = Mathf.Floor((((float)CarsData.instance.cars[activeCarNr].maxSpeed * (1.0f + addedSpeed)) / Global.maxSpeed) * 100.0f);
+		float nitroValue = Mathf.Floor(((CarsData.instance.cars[activeCarNr].nitroTime * (1.0f + addedNitro)) / Global.maxNitro) * 100.0f);
 		// Tank adds the bonus to the raw capacity before dividing by Global.maxTankCapacity.
 		float tankValue = Mathf.Floor((((float)CarsData.instance.cars[activeCarNr].tankCapacity + addedTank) / Global.maxTankCapacity) * 100.0f);
 
@@ -844,56 +844,56 @@ public class GaragePane : MonoBehaviour
 
 		// Skill slots fill in this fixed order. A skill matching the car's special type is left
 		// out, because it appears in upgradeSkill instead.
-		int a = 0;
+		int skillSlot = 0;
 		if (CarsData.instance.cars[activeCarNr].bonusLife > 0 && carSpecial != "Extra_Life")
 		{
-			carSkill[a].sprite = SpritesContainer.instance.extraLife;
-			a++;
+			carSkill[skillSlot].sprite = SpritesContainer.instance.extraLife;
+			skillSlot++;
 		}
 		if (CarsData.instance.cars[activeCarNr].cashModifier != 1.0f && carSpecial != "Cash_Multiplier")
 		{
-			carSkill[a].sprite = SpritesContainer.instance.cashMultiplier;
-			a++;
+			carSkill[skillSlot].sprite = SpritesContainer.instance.cashMultiplier;
+			skillSlot++;
 		}
 		if (CarsData.instance.cars[activeCarNr].easyCombo > 0 && carSpecial != "Easy_Combo")
 		{
-			carSkill[a].sprite = SpritesContainer.instance.easyCombo;
-			a++;
+			carSkill[skillSlot].sprite = SpritesContainer.instance.easyCombo;
+			skillSlot++;
 		}
 		if (CarsData.instance.cars[activeCarNr].easyNearMiss != 1.0f && carSpecial != "Easy_Near_Miss")
 		{
-			carSkill[a].sprite = SpritesContainer.instance.easyNearMiss;
-			a++;
+			carSkill[skillSlot].sprite = SpritesContainer.instance.easyNearMiss;
+			skillSlot++;
 		}
 		if (CarsData.instance.cars[activeCarNr].headStart > 0 && carSpecial != "Head_Start")
 		{
-			carSkill[a].sprite = SpritesContainer.instance.headStart;
-			a++;
+			carSkill[skillSlot].sprite = SpritesContainer.instance.headStart;
+			skillSlot++;
 		}
 		if (CarsData.instance.cars[activeCarNr].moreCoins > 0 && carSpecial != "More_Coins")
 		{
-			carSkill[a].sprite = SpritesContainer.instance.moreCoins;
-			a++;
+			carSkill[skillSlot].sprite = SpritesContainer.instance.moreCoins;
+			skillSlot++;
 		}
 		if (CarsData.instance.cars[activeCarNr].moreStars > 0 && carSpecial != "More_Stars")
 		{
-			carSkill[a].sprite = SpritesContainer.instance.moreStars;
-			a++;
+			carSkill[skillSlot].sprite = SpritesContainer.instance.moreStars;
+			skillSlot++;
 		}
 		if (CarsData.instance.cars[activeCarNr].oilBraking > 0 && carSpecial != "Reduced_Slow_Down")
 		{
-			carSkill[a].sprite = SpritesContainer.instance.reducedSlowDown;
-			a++;
+			carSkill[skillSlot].sprite = SpritesContainer.instance.reducedSlowDown;
+			skillSlot++;
 		}
 		if (CarsData.instance.cars[activeCarNr].pointsModifier != 1.0f && carSpecial != "Points_Multiplier")
 		{
-			carSkill[a].sprite = SpritesContainer.instance.pointsMultiplier;
-			a++;
+			carSkill[skillSlot].sprite = SpritesContainer.instance.pointsMultiplier;
+			skillSlot++;
 		}
 
-		// Slots from a up to index 3 are reset to the empty sprite, so no icon from the previous
+		// Slots from skillSlot up to index 3 are reset to the empty sprite, so no icon from the previous
 		// car lingers.
-		for (int i = a; i < 4; i++)
+		for (int i = skillSlot; i < 4; i++)
 		{
 			carSkill[i].sprite = SpritesContainer.instance.emptySkill;
 		}
@@ -996,21 +996,21 @@ public class GaragePane : MonoBehaviour
 
 	public void UpdateCarText()
 	{
-		int t = CarsData.instance.cars[activeCarNr].tier[0];
+		int firstTier = CarsData.instance.cars[activeCarNr].tier[0];
 
 		// A car spanning several tiers shows a range and sprite 7 with no short tier. A single
-		// tier shows its Roman numeral and sprite t - 1.
+		// tier shows its Roman numeral and sprite firstTier - 1.
 		if (CarsData.instance.cars[activeCarNr].tier.Length > 1)
 		{
 			tierShort.text = "";
-			carTier.text = "CAR FOR TIERS " + t + " - " + CarsData.instance.cars[activeCarNr].tier[1];
+			carTier.text = "CAR FOR TIERS " + firstTier + " - " + CarsData.instance.cars[activeCarNr].tier[1];
 			carTierSprite.sprite = SpritesContainer.instance.tier[7];
 		}
 		else
 		{
-			tierShort.text = Global.IntToRom(t);
-			carTier.text = "CAR FOR TIER " + t;
-			carTierSprite.sprite = SpritesContainer.instance.tier[t - 1];
+			tierShort.text = Global.IntToRom(firstTier);
+			carTier.text = "CAR FOR TIER " + firstTier;
+			carTierSprite.sprite = SpritesContainer.instance.tier[firstTier - 1];
 		}
 		carName.text = CarsData.instance.cars[activeCarNr].garageName;
 	}
@@ -1197,19 +1197,19 @@ public class GaragePane : MonoBehaviour
 
 			// Ratio of balance to price, capped at 49. A zero price with a positive balance gives
 			// infinity, which the cap turns into 49.
-			float rtm = Convert.ToSingle(ShopManager.instance.GetMoney())/ Convert.ToSingle(carPrice);
-			if (rtm > 49f)
+			float priceRatio = Convert.ToSingle(ShopManager.instance.GetMoney())/ Convert.ToSingle(carPrice);
+			if (priceRatio > 49f)
 			{
-				rtm = 49f;
+				priceRatio = 49f;
 			}
 
 			if (ShopManager.instance.GetMoney() >= (decimal)carPrice)
 			{
-				SwrveEvents.instance.SendEvent("navigation.garage.car.buy_button", "haveToPriceSoftRatio", rtm.ToString(), "canAfford", "1");
+				SwrveEvents.instance.SendEvent("navigation.garage.car.buy_button", "haveToPriceSoftRatio", priceRatio.ToString(), "canAfford", "1");
 			}
 			else
 			{
-				SwrveEvents.instance.SendEvent("navigation.garage.car.buy_button", "haveToPriceSoftRatio", rtm.ToString(), "canAfford", "0");
+				SwrveEvents.instance.SendEvent("navigation.garage.car.buy_button", "haveToPriceSoftRatio", priceRatio.ToString(), "canAfford", "0");
 			}
 		}
 	}
@@ -1229,19 +1229,19 @@ public class GaragePane : MonoBehaviour
 				Global.shopTrigger = "buyCarMissing";
 			}
 
-			float rtpm = Convert.ToSingle(ShopManager.instance.GetPremium())/ Convert.ToSingle(carPrice);
-			if (rtpm > 49f)
+			float priceRatio = Convert.ToSingle(ShopManager.instance.GetPremium())/ Convert.ToSingle(carPrice);
+			if (priceRatio > 49f)
 			{
-				rtpm = 49f;
+				priceRatio = 49f;
 			}
 
 			if (ShopManager.instance.GetPremium() >= (decimal)carPrice)
 			{
-				SwrveEvents.instance.SendEvent("navigation.garage.car.buy_button", "haveToPricePremiumRatio", rtpm.ToString(), "canAfford", "1");
+				SwrveEvents.instance.SendEvent("navigation.garage.car.buy_button", "haveToPricePremiumRatio", priceRatio.ToString(), "canAfford", "1");
 			}
 			else
 			{
-				SwrveEvents.instance.SendEvent("navigation.garage.car.buy_button", "haveToPricePremiumRatio", rtpm.ToString(), "canAfford", "0");
+				SwrveEvents.instance.SendEvent("navigation.garage.car.buy_button", "haveToPricePremiumRatio", priceRatio.ToString(), "canAfford", "0");
 			}
 		}
 	}
@@ -1298,34 +1298,34 @@ public class GaragePane : MonoBehaviour
 
 			// Grind time is stored in seconds and sent in whole minutes, capped at 199. The count
 			// is capped at 99.
-			int cgt = Convert.ToInt32(PlayerPrefs.GetInt("car_grind_time" + PrefsManager.prefsContainer.lockStage, 0) / 60f);
-			int cgc = PlayerPrefs.GetInt("car_grind_count" + PrefsManager.prefsContainer.lockStage, 0);
+			int grindMinutes = Convert.ToInt32(PlayerPrefs.GetInt("car_grind_time" + PrefsManager.prefsContainer.lockStage, 0) / 60f);
+			int grindCount = PlayerPrefs.GetInt("car_grind_count" + PrefsManager.prefsContainer.lockStage, 0);
 			// The balance has already been debited, so the price is added back to get the balance
 			// before buying. Example: 300 left after a 1200 car gives 1500 / 1200 = 1.25.
-			float rat = Convert.ToSingle(ShopManager.instance.GetMoney() + (decimal)CarsData.instance.cars[activeCarNr].price)/ Convert.ToSingle(CarsData.instance.cars[activeCarNr].price);
+			float priceRatio = Convert.ToSingle(ShopManager.instance.GetMoney() + (decimal)CarsData.instance.cars[activeCarNr].price)/ Convert.ToSingle(CarsData.instance.cars[activeCarNr].price);
 
-			if (cgt > 199)
+			if (grindMinutes > 199)
 			{
-				cgt = 199;
+				grindMinutes = 199;
 			}
-			if (cgc > 99)
+			if (grindCount > 99)
 			{
-				cgc = 99;
+				grindCount = 99;
 			}
-			if (rat > 49f)
+			if (priceRatio > 49f)
 			{
-				rat = 49f;
+				priceRatio = 49f;
 			}
 
 			// A stored value of 0 sends the ratio only. A missing key reads as -1, so grind data
 			// is included.
 			if (PlayerPrefs.GetInt("car_grind_optimal" + activeCarNr, -1) == 0)
 			{
-				SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[activeCarNr].swrveId + ".bought", "haveToPriceSoftRatio", rat.ToString());
+				SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[activeCarNr].swrveId + ".bought", "haveToPriceSoftRatio", priceRatio.ToString());
 			}
 			else
 			{
-				SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[activeCarNr].swrveId + ".bought", "grindTime", cgt.ToString(), "grindCount", cgc.ToString(), "haveToPriceSoftRatio", rat.ToString());	
+				SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[activeCarNr].swrveId + ".bought", "grindTime", grindMinutes.ToString(), "grindCount", grindCount.ToString(), "haveToPriceSoftRatio", priceRatio.ToString());	
 			}
 
 			UserProperties.instance.SendUserProperties("monetization_soft_balance", PrefsManager.prefsContainer.moneyBalance, false);
@@ -1387,30 +1387,30 @@ public class GaragePane : MonoBehaviour
 			}
 			SwrveEvents.instance.SendItemVirtual("Car(" + CarsData.instance.cars[activeCarNr].swrveId + ")", "premium", CarsData.instance.cars[activeCarNr].premium, 1);
 
-			int cgt = Convert.ToInt32(PlayerPrefs.GetInt("car_grind_time" + PrefsManager.prefsContainer.lockStage, 0) / 60f);
-			int cgc = PlayerPrefs.GetInt("car_grind_count" + PrefsManager.prefsContainer.lockStage, 0);
+			int grindMinutes = Convert.ToInt32(PlayerPrefs.GetInt("car_grind_time" + PrefsManager.prefsContainer.lockStage, 0) / 60f);
+			int grindCount = PlayerPrefs.GetInt("car_grind_count" + PrefsManager.prefsContainer.lockStage, 0);
 			// Same pre-purchase reconstruction as BuyCar, using the premium balance and price.
-			float rat = Convert.ToSingle(ShopManager.instance.GetPremium() + (decimal)CarsData.instance.cars[activeCarNr].premium)/ Convert.ToSingle(CarsData.instance.cars[activeCarNr].premium);
-			if (cgt > 199)
+			float priceRatio = Convert.ToSingle(ShopManager.instance.GetPremium() + (decimal)CarsData.instance.cars[activeCarNr].premium)/ Convert.ToSingle(CarsData.instance.cars[activeCarNr].premium);
+			if (grindMinutes > 199)
 			{
-				cgt = 199;
+				grindMinutes = 199;
 			}
-			if (cgc > 99)
+			if (grindCount > 99)
 			{
-				cgc = 99;
+				grindCount = 99;
 			}
-			if (rat > 49f)
+			if (priceRatio > 49f)
 			{
-				rat = 49f;
+				priceRatio = 49f;
 			}
 
 			if (PlayerPrefs.GetInt("car_grind_optimal" + activeCarNr, -1) == 0)
 			{
-				SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[activeCarNr].swrveId + ".bought", "haveToPriceSoftRatio", rat.ToString());
+				SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[activeCarNr].swrveId + ".bought", "haveToPriceSoftRatio", priceRatio.ToString());
 			}
 			else
 			{
-				SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[activeCarNr].swrveId + ".bought", "grindTime", cgt.ToString(), "grindCount", cgc.ToString(), "haveToPricePremiumRatio", rat.ToString());
+				SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[activeCarNr].swrveId + ".bought", "grindTime", grindMinutes.ToString(), "grindCount", grindCount.ToString(), "haveToPricePremiumRatio", priceRatio.ToString());
 			}
 			
 			UserProperties.instance.SendUserProperties("monetization_soft_balance", PrefsManager.prefsContainer.moneyBalance, false);

@@ -111,7 +111,7 @@ public class GarageSkillsHints : MonoBehaviour
 	/// </summary>
 	public void SetTexts()
 	{
-		string _special = GaragePane.instance.carSpecial;
+		string carSpecial = GaragePane.instance.carSpecial;
 		haveDecalSkill = false;
 		for(int i = 0; i < 4; i++)
 		{
@@ -120,8 +120,8 @@ public class GarageSkillsHints : MonoBehaviour
 		haveUpgradeSkill = false;
 
 		
-		int cag = GaragePane.instance.activeCarNr;
-		float value = CarsData.instance.cars[cag].specialValue;
+		int carIndex = GaragePane.instance.activeCarNr;
+		float specialValue = CarsData.instance.cars[carIndex].specialValue;
 		// j is the next free skill slot, so skills fill slots from 0 in this fixed order.
 		// haveSkill has four entries, so a car with more than four of these skills would run past
 		// the arrays.
@@ -129,97 +129,97 @@ public class GarageSkillsHints : MonoBehaviour
 
 		// Each skill is skipped when it is the car's special, because the special is shown on the
 		// upgrade hint instead.
-		if ((CarsData.instance.cars[cag].bonusLife > 0)&&(_special != "Extra_Life")) {
+		if ((CarsData.instance.cars[carIndex].bonusLife > 0)&&(carSpecial != "Extra_Life")) {
 			carHintText[j].text = "1 Extra Life - saves you from the crashes";
 			haveSkill[j] = true;
 			j++;
 		}
-		if ((CarsData.instance.cars[cag].cashModifier != 1)&&(_special != "Cash_Multiplier")) {
+		if ((CarsData.instance.cars[carIndex].cashModifier != 1)&&(carSpecial != "Cash_Multiplier")) {
 			// Modifiers are stored as multipliers, so 1.25 shows as +25%; 1 means no bonus.
-			carHintText[j].text = "+" + System.Convert.ToInt32(CarsData.instance.cars[cag].cashModifier*100-100) + "% cash in every race";
+			carHintText[j].text = "+" + System.Convert.ToInt32(CarsData.instance.cars[carIndex].cashModifier*100-100) + "% cash in every race";
 			haveSkill [j] = true;
 			j++;
 		}
-		if ((CarsData.instance.cars[cag].easyCombo > 0)&&(_special != "Easy_Combo")) {
-			carHintText[j].text = "" + System.Convert.ToInt32(CarsData.instance.cars[cag].easyCombo*100-100) + "% More time to make combo";
+		if ((CarsData.instance.cars[carIndex].easyCombo > 0)&&(carSpecial != "Easy_Combo")) {
+			carHintText[j].text = "" + System.Convert.ToInt32(CarsData.instance.cars[carIndex].easyCombo*100-100) + "% More time to make combo";
 			haveSkill [j] = true;
 			j++;
 		}
-		if ((CarsData.instance.cars[cag].easyNearMiss != 1)&&(_special != "Easy_Near_Miss")) {
-			carHintText[j].text = "Near misses are easier to make by " + System.Convert.ToInt32(CarsData.instance.cars[cag].easyNearMiss*100-100) + "%";
+		if ((CarsData.instance.cars[carIndex].easyNearMiss != 1)&&(carSpecial != "Easy_Near_Miss")) {
+			carHintText[j].text = "Near misses are easier to make by " + System.Convert.ToInt32(CarsData.instance.cars[carIndex].easyNearMiss*100-100) + "%";
 			haveSkill [j] = true;
 			j++;
 		}
-		if ((CarsData.instance.cars[cag].headStart > 0)&&(_special != "Head_Start")) {
-			carHintText[j].text = CarsData.instance.cars[cag].headStart + " distance added to your total\nin every race";
+		if ((CarsData.instance.cars[carIndex].headStart > 0)&&(carSpecial != "Head_Start")) {
+			carHintText[j].text = CarsData.instance.cars[carIndex].headStart + " distance added to your total\nin every race";
 			haveSkill [j] = true;
 			j++;
 		}
-		if ((CarsData.instance.cars[cag].moreCoins > 0)&&(_special != "More_Coins")) {
-			carHintText[j].text = "+" + System.Convert.ToInt32(CarsData.instance.cars[cag].moreCoins*100-100) + "% more coins on track in every race";
+		if ((CarsData.instance.cars[carIndex].moreCoins > 0)&&(carSpecial != "More_Coins")) {
+			carHintText[j].text = "+" + System.Convert.ToInt32(CarsData.instance.cars[carIndex].moreCoins*100-100) + "% more coins on track in every race";
 			haveSkill [j] = true;
 			j++;
 		}
-		if ((CarsData.instance.cars[cag].moreStars > 0)&&(_special != "More_Stars")) {
-			carHintText[j].text = "+" + System.Convert.ToInt32(CarsData.instance.cars[cag].moreStars*100-100) + "% more special coins, letters,\ngears and logos on track in every race";
+		if ((CarsData.instance.cars[carIndex].moreStars > 0)&&(carSpecial != "More_Stars")) {
+			carHintText[j].text = "+" + System.Convert.ToInt32(CarsData.instance.cars[carIndex].moreStars*100-100) + "% more special coins, letters,\ngears and logos on track in every race";
 			haveSkill [j] = true;
 			j++;
 		}
-		if ((CarsData.instance.cars[cag].oilBraking > 0)&&(_special != "Reduced_Slow_Down")) {
+		if ((CarsData.instance.cars[carIndex].oilBraking > 0)&&(carSpecial != "Reduced_Slow_Down")) {
 			// Oil braking is already a fraction, so 0.3 shows as 30% with nothing subtracted.
-			carHintText[j].text = "Reduces slow downs on oil spills by " + System.Convert.ToInt32(CarsData.instance.cars[cag].oilBraking*100) + "%";
+			carHintText[j].text = "Reduces slow downs on oil spills by " + System.Convert.ToInt32(CarsData.instance.cars[carIndex].oilBraking*100) + "%";
 			haveSkill [j] = true;
 			j++;
 		}
-		if ((CarsData.instance.cars[cag].pointsModifier != 1)&&(_special != "Points_Multiplier")) {
-			carHintText[j].text = "+" + System.Convert.ToInt32(CarsData.instance.cars[cag].pointsModifier*100-100) + "% points in every race";
+		if ((CarsData.instance.cars[carIndex].pointsModifier != 1)&&(carSpecial != "Points_Multiplier")) {
+			carHintText[j].text = "+" + System.Convert.ToInt32(CarsData.instance.cars[carIndex].pointsModifier*100-100) + "% points in every race";
 			haveSkill [j] = true;
 			j++;
 		}
 
-		int dec = GaragePane.instance.carDecal;
+		int decalIndex = GaragePane.instance.carDecal;
 		// A negative decal index means no decal, leaving the decal hint off.
-		if (dec >= 0)
+		if (decalIndex >= 0)
 		{
 			// Extra time wins when a decal has both bonuses; the decal cash value is shown as a
 			// percentage as stored, with no scaling.
-			if (DecalsData.instance.extraTime[dec] > 0) {
-				decalHintText.text = "Fuel for extra "+DecalsData.instance.extraTime[dec] + " seconds!";
+			if (DecalsData.instance.extraTime[decalIndex] > 0) {
+				decalHintText.text = "Fuel for extra "+DecalsData.instance.extraTime[decalIndex] + " seconds!";
 				haveDecalSkill = true;
-			} else if (DecalsData.instance.cashModifier[dec] > 0) {
-				decalHintText.text = "+"+DecalsData.instance.cashModifier[dec] +"% cash in every race";
+			} else if (DecalsData.instance.cashModifier[decalIndex] > 0) {
+				decalHintText.text = "+"+DecalsData.instance.cashModifier[decalIndex] +"% cash in every race";
 				haveDecalSkill = true;
 			}
 		}
 
 		// The special value uses the same scaling as the matching skill above, except Head_Start,
 		// which is shown as the raw distance.
-		if (CarsData.instance.cars[cag].specialUnlocked) {
+		if (CarsData.instance.cars[carIndex].specialUnlocked) {
 			haveUpgradeSkill = true;
 			switch (GaragePane.instance.carSpecial) {
 			case "Reduced_Slow_Down":
-				upgradeHintText.text = "Reduces slow downs on oil spills by " + System.Convert.ToInt32(value*100) + "%";
+				upgradeHintText.text = "Reduces slow downs on oil spills by " + System.Convert.ToInt32(specialValue*100) + "%";
 				break;
 			case "Cash_Multiplier":
-				upgradeHintText.text = "+" + System.Convert.ToInt32(value*100-100) + "% cash in every race";
+				upgradeHintText.text = "+" + System.Convert.ToInt32(specialValue*100-100) + "% cash in every race";
 				break;
 			case "Points_Multiplier":
-				upgradeHintText.text = "+" + System.Convert.ToInt32(value*100-100) + "% points in every race";
+				upgradeHintText.text = "+" + System.Convert.ToInt32(specialValue*100-100) + "% points in every race";
 				break;
 			case "More_Coins":
-				upgradeHintText.text = "+" + System.Convert.ToInt32(value*100-100) + "% more coins on track\nin every race";
+				upgradeHintText.text = "+" + System.Convert.ToInt32(specialValue*100-100) + "% more coins on track\nin every race";
 				break;
 			case "More_Stars":
-				upgradeHintText.text = "+" + System.Convert.ToInt32(value*100-100) + "% more special coins, letters,\ngears and logos on track in every race";
+				upgradeHintText.text = "+" + System.Convert.ToInt32(specialValue*100-100) + "% more special coins, letters,\ngears and logos on track in every race";
 				break;
 			case "Head_Start":
-				upgradeHintText.text = "" + System.Convert.ToInt32(value) + " distance added to your total\nin every race";
+				upgradeHintText.text = "" + System.Convert.ToInt32(specialValue) + " distance added to your total\nin every race";
 				break;
 			case "Easy_Near_Miss":
-				upgradeHintText.text = "Near misses are easier to make by " + System.Convert.ToInt32(value*100-100) + "%";
+				upgradeHintText.text = "Near misses are easier to make by " + System.Convert.ToInt32(specialValue*100-100) + "%";
 				break;
 			case "Easy_Combo":
-				upgradeHintText.text = "" + System.Convert.ToInt32(value*100-100) + "% More time to make combo";
+				upgradeHintText.text = "" + System.Convert.ToInt32(specialValue*100-100) + "% More time to make combo";
 				break;
 			case "Extra_Life":
 				upgradeHintText.text = "1 Extra Life - saves you from the crashes";

@@ -7,7 +7,7 @@ public class GarageSlider : MonoBehaviour
 	public RotateGarageCam rotateGarageCam;
 	private Vector3 touchVec;
 	public bool move = false;
-	private float startX;
+	private float lastMouseX;
 	// Use this for initialization
 	void Start ()
 	{
@@ -21,7 +21,7 @@ public class GarageSlider : MonoBehaviour
 		touchVec = Input.mousePosition;
 		move = true;
 		rotateGarageCam.stopRotating ();
-		startX = Input.mousePosition.x;
+		lastMouseX = Input.mousePosition.x;
 	}
 
 	void OnMouseUp ()
@@ -36,16 +36,16 @@ public class GarageSlider : MonoBehaviour
 		if (move) {
 			touchVec = Input.mousePosition;
 			// Rotation follows the horizontal drag since the last frame, one degree per 6 pixels.
-			rotateGarageCam.cameraRotator.transform.Rotate (new Vector3 (0, (Input.mousePosition.x-startX)/6, 0));
-			startX = Input.mousePosition.x;
+			rotateGarageCam.cameraRotator.transform.Rotate (new Vector3 (0, (Input.mousePosition.x-lastMouseX)/6, 0));
+			lastMouseX = Input.mousePosition.x;
 		}
 	}
 
 	IEnumerator FinishMove ()
 	{
-		// touchVec and startX both come from the release frame, so this is usually only the last
+		// touchVec and lastMouseX both come from the release frame, so this is usually only the last
 		// small movement, clamped to 5 degrees per step.
-		float rotate = (touchVec.x - startX)/6;
+		float rotate = (touchVec.x - lastMouseX)/6;
 		if (rotate>5)
 			rotate = 5;
 		if (rotate < -5)

@@ -85,7 +85,7 @@ public class MenuController2 : MonoBehaviour
 
 	public int transferValue;
 
-	private DateTime lockDateTimeLong;
+	private DateTime lastRewardDate;
 
 	private bool noCarPopupActive;
 
@@ -730,17 +730,17 @@ public class MenuController2 : MonoBehaviour
 	{
 		bool result = false;
 		string dailyReward = PrefsManager.prefsContainer.dailyReward;
-		// On a failed parse lockDateTimeLong keeps its default value, whose DayOfYear is 1. The
+		// On a failed parse lastRewardDate keeps its default value, whose DayOfYear is 1. The
 		// result then rests on the dailyReward == string.Empty check and the day comparison below.
-		DateTime.TryParse(dailyReward, out lockDateTimeLong);
+		DateTime.TryParse(dailyReward, out lastRewardDate);
 		// Offers the reward when the stored day is yesterday, when the year wrapped from day 365
 		// or 366 to day 1, or when nothing is stored yet. It never offers it during the first
 		// session.
-		if ((lockDateTimeLong.DayOfYear + 1 == DateTime.Now.DayOfYear || (lockDateTimeLong.DayOfYear == 365 && DateTime.Now.DayOfYear == 1) || (lockDateTimeLong.DayOfYear == 366 && DateTime.Now.DayOfYear == 1) || dailyReward == string.Empty) && !global::Global.firstSession)
+		if ((lastRewardDate.DayOfYear + 1 == DateTime.Now.DayOfYear || (lastRewardDate.DayOfYear == 365 && DateTime.Now.DayOfYear == 1) || (lastRewardDate.DayOfYear == 366 && DateTime.Now.DayOfYear == 1) || dailyReward == string.Empty) && !global::Global.firstSession)
 		{
 			result = true;
 		}
-		else if (lockDateTimeLong.DayOfYear != DateTime.Now.DayOfYear && !global::Global.firstSession)
+		else if (lastRewardDate.DayOfYear != DateTime.Now.DayOfYear && !global::Global.firstSession)
 		{
 			PrefsManager.prefsContainer.dailyDay = 0;
 			PrefsManager.instance.SavePrefs();
@@ -1056,7 +1056,7 @@ public class MenuController2 : MonoBehaviour
 		{
 			GaragePane.instance.CancelUpgrade();
 			// Money is truncated to an integer before dividing, unlike the car branch above.
-			float priceRatio = Convert.ToSingle(Convert.ToInt32(ShopManager.instance.GetMoney()) / Convert.ToSingle(swrvePrice));
+			float priceRatio = Convert.ToInt32(ShopManager.instance.GetMoney()) / Convert.ToSingle(swrvePrice);
 			if (priceRatio > 49f)
 			{
 				priceRatio = 49f;

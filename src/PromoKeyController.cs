@@ -29,8 +29,7 @@ public class PromoKeyController : MonoBehaviour
 		usedKeys = PrefsManager.prefsContainer.usedKeys;
 		for(int i = 0 ; i < usedKeysLong.Length ; i++)
 		{
-			string cos = PrefsManager.prefsContainer.usedKeysLong[i];
-			usedKeysLong[i] = Convert.ToInt64(cos);
+			usedKeysLong[i] = Convert.ToInt64(PrefsManager.prefsContainer.usedKeysLong[i]);
 		}
 		
 		

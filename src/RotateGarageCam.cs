@@ -7,15 +7,15 @@ public class RotateGarageCam : MonoBehaviour
     public GarageSlider garageSlider;
     public float speed = 10f;
 
-    float startTime;
-    float startY;
+    float timeSinceCheck;
+    float lastRotationY;
 
     void Start()
     {
         StartCoroutine("RotateCam");
         // Stores the quaternion's y component, not an angle in degrees; it is only compared to
         // detect a stalled rotation.
-        startY = cameraRotator.transform.rotation.y;
+        lastRotationY = cameraRotator.transform.rotation.y;
     }
 
     public void startRotating()
@@ -34,19 +34,19 @@ public class RotateGarageCam : MonoBehaviour
             return;
 
 
-        startTime += Time.deltaTime;
+        timeSinceCheck += Time.deltaTime;
         // Every 0.1 s, an unchanged rotation means the spin stopped, so the coroutine is
         // restarted.
-        if (startTime > 0.1F)
+        if (timeSinceCheck > 0.1F)
         {
-            startTime = 0;
-            if (startY == cameraRotator.transform.rotation.y)
+            timeSinceCheck = 0;
+            if (lastRotationY == cameraRotator.transform.rotation.y)
             {
                 StartCoroutine("RotateCam");
             }
             else
             {
-                startY = cameraRotator.transform.rotation.y;
+                lastRotationY = cameraRotator.transform.rotation.y;
             }
         }
     }

@@ -214,10 +214,10 @@ public class ShopManager : MonoBehaviour
 			PurchasableItem productBought	= purchaseEvent.PurchasedItem;
 			string transactionID			= purchaseEvent.TransactionId;
 			
-			var obj = SwrveMiniJSON.Json.Deserialize(purchaseEvent.Receipt); 
+			var receipt = SwrveMiniJSON.Json.Deserialize(purchaseEvent.Receipt); 
 			
-			string signature 	= (string)((System.Collections.IDictionary)obj)["signature"];
-			string json 		= (string)((System.Collections.IDictionary)obj)["json"];
+			string signature 	= (string)((System.Collections.IDictionary)receipt)["signature"];
+			string json 		= (string)((System.Collections.IDictionary)receipt)["json"];
 			
 			int missingAmount = 0;
 			
@@ -500,19 +500,19 @@ public class ShopManager : MonoBehaviour
         switch (type)
         {
             case PurchaseType.doubleMoney:
-				return (purchaseDoubleMoney != null) ? (purchaseDoubleMoney.localizedPriceString != null) ? purchaseDoubleMoney.localizedPriceString.ToString() : "Buy" : "Buy";
+				return (purchaseDoubleMoney != null) ? (purchaseDoubleMoney.localizedPriceString != null) ? purchaseDoubleMoney.localizedPriceString : "Buy" : "Buy";
             case PurchaseType.premium1:
-				return (purchasePremium1 != null) ? (purchasePremium1.localizedPriceString != null) ? purchasePremium1.localizedPriceString.ToString() : "Buy" : "Buy";
+				return (purchasePremium1 != null) ? (purchasePremium1.localizedPriceString != null) ? purchasePremium1.localizedPriceString : "Buy" : "Buy";
             case PurchaseType.premium2:
-				return (purchasePremium2 != null) ? (purchasePremium2.localizedPriceString != null) ? purchasePremium2.localizedPriceString.ToString() : "Buy" : "Buy";
+				return (purchasePremium2 != null) ? (purchasePremium2.localizedPriceString != null) ? purchasePremium2.localizedPriceString : "Buy" : "Buy";
             case PurchaseType.premium3:
-				return (purchasePremium3 != null) ? (purchasePremium3.localizedPriceString != null) ? purchasePremium3.localizedPriceString.ToString() : "Buy" : "Buy";
+				return (purchasePremium3 != null) ? (purchasePremium3.localizedPriceString != null) ? purchasePremium3.localizedPriceString : "Buy" : "Buy";
             case PurchaseType.premium4:
-				return (purchasePremium4 != null) ? (purchasePremium4.localizedPriceString != null) ? purchasePremium4.localizedPriceString.ToString() : "Buy" : "Buy";
+				return (purchasePremium4 != null) ? (purchasePremium4.localizedPriceString != null) ? purchasePremium4.localizedPriceString : "Buy" : "Buy";
             case PurchaseType.premium5:
-				return (purchasePremium5 != null) ? (purchasePremium5.localizedPriceString != null) ? purchasePremium5.localizedPriceString.ToString() : "Buy" : "Buy";
+				return (purchasePremium5 != null) ? (purchasePremium5.localizedPriceString != null) ? purchasePremium5.localizedPriceString : "Buy" : "Buy";
             case PurchaseType.premium6:
-				return (purchasePremium6 != null) ? (purchasePremium6.localizedPriceString != null) ? purchasePremium6.localizedPriceString.ToString() : "Buy" : "Buy";
+				return (purchasePremium6 != null) ? (purchasePremium6.localizedPriceString != null) ? purchasePremium6.localizedPriceString : "Buy" : "Buy";
 			default:
 				return "Buy";
         }

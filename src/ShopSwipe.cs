@@ -92,43 +92,43 @@ public class ShopSwipe : MonoBehaviour
 
 	private IEnumerator CheckDifference()
 	{
-		float pos1 = 0f;
-		float pos2 = 0f;
-		float dif = 0f;
-		float dif2 = 0f;
+		float lastX = 0f;
+		float previousX = 0f;
+		float flingSpeed = 0f;
+		float dragDistance = 0f;
 		float startSwipeX = 0f;
 		
-		pos1 = tr.position.x;
-		startSwipeX = pos1;
+		lastX = tr.position.x;
+		startSwipeX = lastX;
 
 		while (checkDif)
 		{
-			// pos2 trails pos1 by one sample, so after release pos2 - pos1 is the last per-sample
-			// movement. That value becomes the fling speed.
-			pos2 = pos1;
-			pos1 = tr.position.x;
+			// previousX trails lastX by one sample, so after release previousX - lastX is the last
+			// per-sample movement. That value becomes the fling speed.
+			previousX = lastX;
+			lastX = tr.position.x;
 
 			yield return new WaitForSeconds(0.001f);
 		}
 		
-		dif = pos2 - pos1;
-		dif2 = startSwipeX - pos1; // компонуем дистанцию по мирку
+		flingSpeed = previousX - lastX;
+		dragDistance = startSwipeX - lastX; // компонуем дистанцию по мирку
 		
-		if(dif2 < 0f)
+		if(dragDistance < 0f)
 		{
-			dif2 = -dif2;
+			dragDistance = -dragDistance;
 		}
 
-		bool up;
+		bool movingRight;
 		
-		if(dif > 0f)
+		if(flingSpeed > 0f)
 		{
-			up = false;
+			movingRight = false;
 		}
 		else
 		{
-			up = true;
-			dif = -dif;
+			movingRight = true;
+			flingSpeed = -flingSpeed;
 		}
 
 		// timeDif switches from the press time to the press duration here.
@@ -137,7 +137,7 @@ public class ShopSwipe : MonoBehaviour
 		// A release within 1 second that moved less than 5 units counts as a tap. The tap is
 		// passed on to whatever button is under the pointer, not treated as a swipe.
 		if (timeDif < 1f && 
-		    dif2 < 5f)
+		    dragDistance < 5f)
 		{			  
 			// If we click
 			Ray ray = swipeCamera.ScreenPointToRay(Input.mousePosition);
@@ -157,44 +157,45 @@ public class ShopSwipe : MonoBehaviour
 				}
 			}
 		}
-		else if(pos1 > minX &&
-		        pos1 < maxX)
+		else if(lastX > minX &&
+		        lastX < maxX)
 		{
 			// The fling decays by 1000 units per second and can overshoot the limits by up to
-			// border. For example, a dif of 20 becomes 40 and stops after about 0.04 seconds.
-			dif *= 2f;
+			// border. For example, a flingSpeed of 20 becomes 40 and stops after about 0.04
+			// seconds.
+			flingSpeed *= 2f;
 			
-			while(dif > precise)
+			while(flingSpeed > precise)
 			{
-				if(up)
+				if(movingRight)
 				{
 					if(tr.position.x < maxX + border)
 					{
-						tr.position += -Vector3.left * autoSwipeSpeed * Time.deltaTime * dif;
+						tr.position += -Vector3.left * autoSwipeSpeed * Time.deltaTime * flingSpeed;
 					}
 					else
 					{
-						dif = 0;
+						flingSpeed = 0;
 					}
 				}
 
-				if(!up)
+				if(!movingRight)
 				{
 					if(tr.position.x > minX - border)
 					{
-						tr.position += Vector3.left * autoSwipeSpeed * Time.deltaTime * dif;
+						tr.position += Vector3.left * autoSwipeSpeed * Time.deltaTime * flingSpeed;
 					}
 					else
 					{
-						dif = 0;
+						flingSpeed = 0;
 					}
 				}
 			    	
-				dif -= Time.deltaTime * 1000;
+				flingSpeed -= Time.deltaTime * 1000;
 				
-				if(dif < 0)
+				if(flingSpeed < 0)
 				{
-					dif = 0;
+					flingSpeed = 0;
 				}
 				
 				yield return new WaitForSeconds(0.01f);

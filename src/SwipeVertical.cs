@@ -91,35 +91,35 @@ public class SwipeVertical : MonoBehaviour
     }
 
     IEnumerator CheckDifference(){
-        float pos1 = 0f;
-        float pos2 = 0f;
-        float dif = 0f;
-        float dif2 = 0f;
+        float lastY = 0f;
+        float previousY = 0f;
+        float flingSpeed = 0f;
+        float dragDistance = 0f;
         float startSwipeY = 0f;
 
-        pos1 = tr.position.y;
-        startSwipeY = pos1;
+        lastY = tr.position.y;
+        startSwipeY = lastY;
         
-        // Samples the position every frame while the pointer is down; on release pos2 and pos1
-        // hold the last two samples, so dif is the final per-frame motion.
+        // Samples the position every frame while the pointer is down; on release previousY and
+        // lastY hold the last two samples, so flingSpeed is the final per-frame motion.
         while(checkDif){
-            pos2 = pos1;
-            pos1 = tr.position.y;
+            previousY = lastY;
+            lastY = tr.position.y;
             yield return new WaitForSeconds(0.001f);
         }
-        dif = pos2 - pos1;
-        // dif2 is the total distance dragged since press, used to tell a tap from a swipe.
-        dif2 = startSwipeY - pos1;
-        if (dif2 < 0)
-            dif2 = -dif2;
+        flingSpeed = previousY - lastY;
+        // dragDistance is the total distance dragged since press, used to tell a tap from a swipe.
+        dragDistance = startSwipeY - lastY;
+        if (dragDistance < 0)
+            dragDistance = -dragDistance;
 
 
         bool up;
-        if (dif > 0)
+        if (flingSpeed > 0)
             up = false;
         else{
             up = true;
-            dif = -dif;
+            flingSpeed = -flingSpeed;
         }
         
         // timeDif held the press time; it now becomes the hold duration.
@@ -127,7 +127,7 @@ public class SwipeVertical : MonoBehaviour
 
         // A press shorter than 1 second that moved under 5 units counts as a tap and is forwarded
         // to the Button under the pointer instead of scrolling.
-        if (timeDif < 1 && dif2 < 5){
+        if (timeDif < 1 && dragDistance < 5){
             Ray ray = swipeCamera.ScreenPointToRay(Input.mousePosition);
             if (Physics.Raycast(ray, out hit, 500f, layerMask))
             {
@@ -142,28 +142,28 @@ public class SwipeVertical : MonoBehaviour
 
         else
 
-        if (pos1 > minY && pos1 < maxY)
+        if (lastY > minY && lastY < maxY)
         {
             // Coasting speed starts at twice the last frame's motion and decays by 1000 per
             // second, stopping once at or below precise or past the bounds plus border.
-            dif *= 2;
-            while(dif > precise){
+            flingSpeed *= 2;
+            while(flingSpeed > precise){
                 if(up){
                     if(tr.position.y < maxY + border){
-                        tr.position += -Vector3.down * autoSwipeSpeed * Time.deltaTime * dif;
+                        tr.position += -Vector3.down * autoSwipeSpeed * Time.deltaTime * flingSpeed;
                     }
-                    else dif = 0;
+                    else flingSpeed = 0;
                 }
                 if(!up){
                     if(tr.position.y > minY - border){
-                        tr.position += Vector3.down * autoSwipeSpeed * Time.deltaTime * dif;
+                        tr.position += Vector3.down * autoSwipeSpeed * Time.deltaTime * flingSpeed;
                     }
-                    else dif = 0;
+                    else flingSpeed = 0;
                 }
 
-                dif -= Time.deltaTime * 1000;
-                if (dif < 0)
-                    dif = 0;
+                flingSpeed -= Time.deltaTime * 1000;
+                if (flingSpeed < 0)
+                    flingSpeed = 0;
                 yield return new WaitForSeconds(0.01f);
             }
 

@@ -36,36 +36,36 @@ public class TierLock : MonoBehaviour {
     /// </summary>
     public void SetValues(){
         int starsCollected = 0;
-        int starsLocked = 0;
+        int starsToUnlock = 0;
         if (tierNr > 0){
             // Stars are checked against the previous tier's total, so tier N unlocks from progress
             // in tier N-1.
             starsCollected = Global.stars[tierNr - 1];
-            starsLocked = TiersData.instance.starsLock[tierNr];
+            starsToUnlock = TiersData.instance.starsLock[tierNr];
 
-            string starsFirstZero;
+            string starsText;
             // Pads to two digits: 7 stars against a lock of 30 shows "07/30".
             if (starsCollected < 10)
-                starsFirstZero = "0" + starsCollected;
+                starsText = "0" + starsCollected;
             else
-                starsFirstZero = "" + starsCollected;
+                starsText = "" + starsCollected;
 
-            starsFirstZero = starsFirstZero + "/" + starsLocked;
-            starsCollectedText.text = starsFirstZero;
+            starsText = starsText + "/" + starsToUnlock;
+            starsCollectedText.text = starsText;
 
-            if (starsCollected >= starsLocked)
+            if (starsCollected >= starsToUnlock)
                 starsNeed.text = "Achieved!";
             else
-                starsNeed.text = "need " + (starsLocked - starsCollected) + " more";
+                starsNeed.text = "need " + (starsToUnlock - starsCollected) + " more";
 
             // The stars must suffice and the saved unlock flag must be set; having enough stars
             // alone keeps the locked look.
-            if (starsCollected >= starsLocked && PrefsManager.prefsContainer.tierUnlocked[tierNr] != 0)
+            if (starsCollected >= starsToUnlock && PrefsManager.prefsContainer.tierUnlocked[tierNr] != 0)
                 SetUnlock (true);
             else
             	SetUnlock (false);
 
-            if (starsCollected >= starsLocked)
+            if (starsCollected >= starsToUnlock)
                 starsCheck.SetActive(true);
             else
                 starsCheck.SetActive(false);
@@ -79,9 +79,9 @@ public class TierLock : MonoBehaviour {
         }
         // 41 is used as the tier's full star count; 20 stars gives 0.4878, shown as 49% after
         // rounding.
-        float tp = Global.stars[tierNr] / 41f;
-        tp = System.Convert.ToInt32(tp * 100f);
-        tierPercent.text = "TIER "+(tierNr+1)+": "+tp+"%";
+        float tierPercentValue = Global.stars[tierNr] / 41f;
+        tierPercentValue = System.Convert.ToInt32(tierPercentValue * 100f);
+        tierPercent.text = "TIER "+(tierNr+1)+": "+tierPercentValue+"%";
         tierTracks.text = "TRACKS: " + Global.tracksUnlocked[tierNr] + "/15";
     }
 

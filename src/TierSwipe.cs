@@ -247,21 +247,21 @@ public class TierSwipe : MonoBehaviour
     /// </summary>
     IEnumerator MoveToTierLock(int tierNr)
     {
-        float avatarX = MainMap.instance.tierLockObj[tierNr].transform.position.x;
-        if (avatarX > camPosX){
-            while (camPosX < avatarX){
+        float tierLockX = MainMap.instance.tierLockObj[tierNr].transform.position.x;
+        if (tierLockX > camPosX){
+            while (camPosX < tierLockX){
                 tr.position += Vector3.left * autoSwipeSpeed * 20;
                 mapCamera.transform.position = new Vector3(backCamStartX - (maxX - tr.position.x) * backMultiplier, mapCamera.transform.position.y, mapCamera.transform.position.z);
-                avatarX = MainMap.instance.tierLockObj[tierNr].transform.position.x;
+                tierLockX = MainMap.instance.tierLockObj[tierNr].transform.position.x;
                 yield return new WaitForSeconds(0.01f);
             }
             yield return null;
         }
         else {
-            while (camPosX > avatarX){
+            while (camPosX > tierLockX){
                 tr.position -= Vector3.left * autoSwipeSpeed * 20;
                 mapCamera.transform.position = new Vector3(backCamStartX - (maxX - tr.position.x) * backMultiplier, mapCamera.transform.position.y, mapCamera.transform.position.z);
-                avatarX = MainMap.instance.tierLockObj[tierNr].transform.position.x;
+                tierLockX = MainMap.instance.tierLockObj[tierNr].transform.position.x;
                 yield return new WaitForSeconds(0.01f);
             }
             yield return null;
@@ -271,33 +271,33 @@ public class TierSwipe : MonoBehaviour
     }
 
     IEnumerator CheckDifference(){
-        float pos1 = 0f;
-        float pos2 = 0f;
-        float dif = 0f;
-        float dif2 = 0f;
+        float lastX = 0f;
+        float previousX = 0f;
+        float flingSpeed = 0f;
+        float dragDistance = 0f;
         float startSwipeX = 0f;
 
-        pos1 = tr.position.x;
-        startSwipeX = pos1;
+        lastX = tr.position.x;
+        startSwipeX = lastX;
         
         // Tracks the last two per-frame x samples; their difference on release is the fling speed.
         while(checkDif){
-            pos2 = pos1;
-            pos1 = tr.position.x;
+            previousX = lastX;
+            lastX = tr.position.x;
             yield return new WaitForSeconds(0.001f);
         }
-        dif = pos2 - pos1;
-        dif2 = startSwipeX - pos1;
-        if (dif2 < 0)
-            dif2 = -dif2;
+        flingSpeed = previousX - lastX;
+        dragDistance = startSwipeX - lastX;
+        if (dragDistance < 0)
+            dragDistance = -dragDistance;
 
 
-        bool up;
-        if (dif > 0)
-            up = false;
+        bool movingRight;
+        if (flingSpeed > 0)
+            movingRight = false;
         else{
-            up = true;
-            dif = -dif;
+            movingRight = true;
+            flingSpeed = -flingSpeed;
         }
         
         // Turns the stored press time into hold duration.
@@ -305,7 +305,7 @@ public class TierSwipe : MonoBehaviour
 
         // A press under 1 second that moved less than 5 units counts as a tap and selects the
         // TrackPin hit by the ray instead of scrolling.
-        if (timeDif < 1f && dif2 < 5f){
+        if (timeDif < 1f && dragDistance < 5f){
             Ray ray = swipeCamera.ScreenPointToRay(Input.mousePosition);
             //jezeli klikniecie lub szybki swipe, to nawiguje do pinezki
             if (Physics.Raycast(ray, out hit, 500f, layerMask))
@@ -321,30 +321,30 @@ public class TierSwipe : MonoBehaviour
 
         else
 
-        if (pos1 > minX && pos1 < maxX)
+        if (lastX > minX && lastX < maxX)
         {
             // Starts coasting at twice the last frame's motion, decaying by 1000 per second until
             // it drops to precise or passes an edge plus border.
-            dif *= 2;
-            while(dif > precise){
-                if(up){
+            flingSpeed *= 2;
+            while(flingSpeed > precise){
+                if(movingRight){
                     if(tr.position.x < maxX + border){
-                        tr.position += -Vector3.left * autoSwipeSpeed * Time.deltaTime * dif;
+                        tr.position += -Vector3.left * autoSwipeSpeed * Time.deltaTime * flingSpeed;
                         mapCamera.transform.position = new Vector3(backCamStartX - (maxX - tr.position.x) * backMultiplier, mapCamera.transform.position.y, mapCamera.transform.position.z);
                     }
-                    else dif = 0;
+                    else flingSpeed = 0;
                 }
-                if(!up){
+                if(!movingRight){
                     if(tr.position.x > minX - border){
-                        tr.position += Vector3.left * autoSwipeSpeed * Time.deltaTime * dif;
+                        tr.position += Vector3.left * autoSwipeSpeed * Time.deltaTime * flingSpeed;
                         mapCamera.transform.position = new Vector3(backCamStartX - (maxX - tr.position.x) * backMultiplier, mapCamera.transform.position.y, mapCamera.transform.position.z);
                     }
-                    else dif = 0;
+                    else flingSpeed = 0;
                 }
 
-                dif -= Time.deltaTime * 1000;
-                if (dif < 0)
-                    dif = 0;
+                flingSpeed -= Time.deltaTime * 1000;
+                if (flingSpeed < 0)
+                    flingSpeed = 0;
                 yield return new WaitForSeconds(0.01f);
             }
 

@@ -183,7 +183,7 @@ public class TrackPin : MonoBehaviour, INavigatable
 		trackNrText.text = (trackNr+1).ToString();
 		// Each tier holds 15 tracks and tiers are 1-based. Track 0 is tier 1 and track 15 is tier
 		// 2.
-		tier = ((int)(trackNr/15))+1; 		
+		tier = trackNr/15 + 1; 		
 		if(TracksData.instance.stage[trackNr].bossRace == true){
 			isBossRace = true;
 			// Boss sprite index 2 shows the boss portrait for this tier.
@@ -221,7 +221,7 @@ public class TrackPin : MonoBehaviour, INavigatable
 		bool unlocked = false;
 		if (Global.debugTracksEnabled) {
 			unlocked = true;
-		} else if (Convert.ToSingle(trackNr) == 0f || MainMap.instance.track [trackNr - 1].starsCollected > 0) {
+		} else if (trackNr == 0 || MainMap.instance.track [trackNr - 1].starsCollected > 0) {
 			if(Global.TierUnlocked(tier)) {
 				unlocked = true;
 			}
@@ -354,17 +354,17 @@ public class TrackPin : MonoBehaviour, INavigatable
 				
 				bool enoughCar = false;
 				
-				int testActiveCar = PrefsManager.prefsContainer.activeCarNr; 
+				int activeCarNr = PrefsManager.prefsContainer.activeCarNr; 
 				if(isBossRace){
 					enoughCar = true;
 				}else{
 					// A car's tier array is either a single tier or an inclusive range [min, max].
 					// Boss races skip this check.
-					if(CarsData.instance.cars[testActiveCar].tier.Length == 1){ 
-						if(CarsData.instance.cars[testActiveCar].tier[0] == tier){
+					if(CarsData.instance.cars[activeCarNr].tier.Length == 1){ 
+						if(CarsData.instance.cars[activeCarNr].tier[0] == tier){
 							enoughCar = true;
 						}
-					}else if((tier >= CarsData.instance.cars[testActiveCar].tier[0] && tier <= CarsData.instance.cars[testActiveCar].tier[1])){
+					}else if((tier >= CarsData.instance.cars[activeCarNr].tier[0] && tier <= CarsData.instance.cars[activeCarNr].tier[1])){
 						enoughCar = true;
 					}
 				}
@@ -427,10 +427,10 @@ public class TrackPin : MonoBehaviour, INavigatable
 		particleUnlock.SetActive(false);
 		particleUnlock.SetActive(true);
 
-		float counterTemp = 0;
-		while(counterTemp < 0.1f){
+		float elapsed = 0;
+		while(elapsed < 0.1f){
 			yield return null;
-			counterTemp += 1*Time.deltaTime;
+			elapsed += 1*Time.deltaTime;
 			particleUnlock.particleSystem.emissionRate = 350;
 		}
 		particleUnlock.particleSystem.emissionRate = 0;
@@ -639,10 +639,10 @@ public class TrackPin : MonoBehaviour, INavigatable
 		starParticle[0].SetActive(false);
 		starParticle[0].SetActive(true);
 
-		float counterTemp = 0;
-		while(counterTemp < 0.1f){
+		float elapsed = 0;
+		while(elapsed < 0.1f){
 			yield return null;
-			counterTemp += 1*Time.deltaTime;
+			elapsed += 1*Time.deltaTime;
 			starParticle[0].particleSystem.emissionRate = 350;
 		}
 		starParticle[0].particleSystem.emissionRate = 0;
@@ -653,10 +653,10 @@ public class TrackPin : MonoBehaviour, INavigatable
 		starParticle[1].SetActive(false);
 		starParticle[1].SetActive(true);
 
-		float counterTemp = 0;
-		while(counterTemp < 0.1f){
+		float elapsed = 0;
+		while(elapsed < 0.1f){
 			yield return null;
-			counterTemp += 1*Time.deltaTime;
+			elapsed += 1*Time.deltaTime;
 			starParticle[1].particleSystem.emissionRate = 350;
 		}
 		starParticle[1].particleSystem.emissionRate = 0;
@@ -667,10 +667,10 @@ public class TrackPin : MonoBehaviour, INavigatable
 		starParticle[2].SetActive(false);
 		starParticle[2].SetActive(true);
 
-		float counterTemp = 0;
-		while(counterTemp < 0.1f){
+		float elapsed = 0;
+		while(elapsed < 0.1f){
 			yield return null;
-			counterTemp += 1*Time.deltaTime;
+			elapsed += 1*Time.deltaTime;
 			starParticle[2].particleSystem.emissionRate = 350;
 		}
 		starParticle[2].particleSystem.emissionRate = 0;

@@ -196,21 +196,21 @@ public class UpgradesController : MonoBehaviour
                 SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[GaragePane.instance.activeCarNr].swrveId + ".upgrades.speed.buy_button","haveToPriceDifference", Convert.ToInt32(ShopManager.instance.GetMoney() - price));
                 // Money is converted to int and price to float, so the division keeps its
                 // fraction. For example, 320 / 500 gives 0.64, not 0.
-                var result = Convert.ToInt32(ShopManager.instance.GetMoney()) / Convert.ToSingle(price);
-                if (result > 49)
+                var haveToPriceRatio = Convert.ToInt32(ShopManager.instance.GetMoney()) / Convert.ToSingle(price);
+                if (haveToPriceRatio > 49)
                 {
-                    result = 49;
+                    haveToPriceRatio = 49;
                 }
 
                 // canAfford is judged on the converted money, which can differ from the decimal
                 // check above by the rounding done in Convert.ToInt32.
                 if (Convert.ToInt32(ShopManager.instance.GetMoney()) >= Convert.ToSingle(price))
                 {
-                    SwrveEvents.instance.SendEvent("navigation.garage.upgrades.buy_button", "haveToPriceRatio", result.ToString(), "canAfford", "1");
+                    SwrveEvents.instance.SendEvent("navigation.garage.upgrades.buy_button", "haveToPriceRatio", haveToPriceRatio.ToString(), "canAfford", "1");
                 }
                 else
                 {
-                    SwrveEvents.instance.SendEvent("navigation.garage.upgrades.buy_button", "haveToPriceRatio", result.ToString(), "canAfford", "0");
+                    SwrveEvents.instance.SendEvent("navigation.garage.upgrades.buy_button", "haveToPriceRatio", haveToPriceRatio.ToString(), "canAfford", "0");
                 }
             }
         }
@@ -221,10 +221,10 @@ public class UpgradesController : MonoBehaviour
         // The ratio is taken before the debit below, so it reflects the balance before spending.
         // For example, 1000 money and a price of 300 gives 3.33. The value is capped at 49 so that
         // very rich players all report the same top value.
-        var result = Convert.ToInt32(ShopManager.instance.GetMoney()) / Convert.ToSingle(CarsData.instance.cars[GaragePane.instance.activeCarNr].upgradeSpeedPrice[carsInfo[GaragePane.instance.activeCarNr].speed]);
-        if (result > 49)
+        var haveToPriceRatio = Convert.ToInt32(ShopManager.instance.GetMoney()) / Convert.ToSingle(CarsData.instance.cars[GaragePane.instance.activeCarNr].upgradeSpeedPrice[carsInfo[GaragePane.instance.activeCarNr].speed]);
+        if (haveToPriceRatio > 49)
         {
-            result = 49;
+            haveToPriceRatio = 49;
         }
 
         // isFreeUpgrade is set by TryUpgradeSpeed only on the free path. It skips the debit here
@@ -240,7 +240,7 @@ public class UpgradesController : MonoBehaviour
                 PlayerPrefs.SetInt("newPurchaseSoft", 0);
             }
             ShopManager.instance.DebitBalance(CarsData.instance.cars[GaragePane.instance.activeCarNr].upgradeSpeedPrice[carsInfo[GaragePane.instance.activeCarNr].speed]);
-            SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[GaragePane.instance.activeCarNr].swrveId + ".upgrades.speed.bought","haveToPriceRatio", Convert.ToString(result));
+            SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[GaragePane.instance.activeCarNr].swrveId + ".upgrades.speed.bought","haveToPriceRatio", Convert.ToString(haveToPriceRatio));
         }
         UpperBelt.instance.UpdateBelt();
         // The level is raised and saved before ShowSpeedUpgrade runs. That method reads the new
@@ -252,7 +252,7 @@ public class UpgradesController : MonoBehaviour
         // This must stay after the debit branch. Clearing it earlier would let a free upgrade be
         // charged; never clearing it would make later paid upgrades free.
         GaragePane.instance.isFreeUpgrade = false;
-        SwrveEvents.instance.SendEvent("navigation.garage.upgrades.can_afford.ok", "haveToPriceRatio", Convert.ToString(result));
+        SwrveEvents.instance.SendEvent("navigation.garage.upgrades.can_afford.ok", "haveToPriceRatio", Convert.ToString(haveToPriceRatio));
         // The level has already been raised, so speed - 1 indexes the price of the level just
         // bought. For example, going from 1 to 2 reports upgradeSpeedPrice[1].
         SwrveEvents.instance.SendItemVirtual("up(" + CarsData.instance.cars[GaragePane.instance.activeCarNr].swrveId + ")(S)(" + carsInfo[GaragePane.instance.activeCarNr].speed + ")", "soft", CarsData.instance.cars[GaragePane.instance.activeCarNr].upgradeSpeedPrice[carsInfo[GaragePane.instance.activeCarNr].speed-1], 1);
@@ -289,19 +289,19 @@ public class UpgradesController : MonoBehaviour
                 }
                 
                 SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[GaragePane.instance.activeCarNr].swrveId + ".upgrades.nitro.buy_button","haveToPriceDifference", Convert.ToInt32(ShopManager.instance.GetMoney() - price));
-                var result = Convert.ToInt32(ShopManager.instance.GetMoney()) / Convert.ToSingle(price);
-                if (result > 49)
+                var haveToPriceRatio = Convert.ToInt32(ShopManager.instance.GetMoney()) / Convert.ToSingle(price);
+                if (haveToPriceRatio > 49)
                 {
-                    result = 49;
+                    haveToPriceRatio = 49;
                 }
 
                 if (Convert.ToInt32(ShopManager.instance.GetMoney()) >= Convert.ToSingle(price))
                 {
-                    SwrveEvents.instance.SendEvent("navigation.garage.upgrades.buy_button", "haveToPriceRatio", result.ToString(), "canAfford", "1");
+                    SwrveEvents.instance.SendEvent("navigation.garage.upgrades.buy_button", "haveToPriceRatio", haveToPriceRatio.ToString(), "canAfford", "1");
                 }
                 else
                 {
-                    SwrveEvents.instance.SendEvent("navigation.garage.upgrades.buy_button", "haveToPriceRatio", result.ToString(), "canAfford", "0");
+                    SwrveEvents.instance.SendEvent("navigation.garage.upgrades.buy_button", "haveToPriceRatio", haveToPriceRatio.ToString(), "canAfford", "0");
                 }
             }
         }
@@ -309,10 +309,10 @@ public class UpgradesController : MonoBehaviour
 
     void UpgradeNitro()
     {
-        var result = Convert.ToInt32(ShopManager.instance.GetMoney()) / Convert.ToSingle(CarsData.instance.cars[GaragePane.instance.activeCarNr].upgradeNitroPrice[carsInfo[GaragePane.instance.activeCarNr].nitro]);
-        if (result > 49)
+        var haveToPriceRatio = Convert.ToInt32(ShopManager.instance.GetMoney()) / Convert.ToSingle(CarsData.instance.cars[GaragePane.instance.activeCarNr].upgradeNitroPrice[carsInfo[GaragePane.instance.activeCarNr].nitro]);
+        if (haveToPriceRatio > 49)
         {
-            result = 49;
+            haveToPriceRatio = 49;
         }
 
         if (!GaragePane.instance.isFreeUpgrade)
@@ -324,14 +324,14 @@ public class UpgradesController : MonoBehaviour
                 PlayerPrefs.SetInt("newPurchaseSoft", 0);
             }
             ShopManager.instance.DebitBalance(CarsData.instance.cars[GaragePane.instance.activeCarNr].upgradeNitroPrice[carsInfo[GaragePane.instance.activeCarNr].nitro]);
-            SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[GaragePane.instance.activeCarNr].swrveId + ".upgrades.nitro.bought","haveToPriceRatio", Convert.ToString(result));
+            SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[GaragePane.instance.activeCarNr].swrveId + ".upgrades.nitro.bought","haveToPriceRatio", Convert.ToString(haveToPriceRatio));
         }
         UpperBelt.instance.UpdateBelt();
         carsInfo[GaragePane.instance.activeCarNr].nitro++;
         carsInfo[GaragePane.instance.activeCarNr].Save();
         ShowNitroUpgrade();
         GaragePane.instance.isFreeUpgrade = false;
-        SwrveEvents.instance.SendEvent("navigation.garage.upgrades.can_afford.ok", "haveToPriceRatio", Convert.ToString(result));
+        SwrveEvents.instance.SendEvent("navigation.garage.upgrades.can_afford.ok", "haveToPriceRatio", Convert.ToString(haveToPriceRatio));
         SwrveEvents.instance.SendItemVirtual("up(" + CarsData.instance.cars[GaragePane.instance.activeCarNr].swrveId + ")(N)(" + carsInfo[GaragePane.instance.activeCarNr].nitro + ")", "soft", CarsData.instance.cars[GaragePane.instance.activeCarNr].upgradeNitroPrice[carsInfo[GaragePane.instance.activeCarNr].nitro - 1], 1);
     }
 
@@ -366,19 +366,19 @@ public class UpgradesController : MonoBehaviour
                 }
 
                 SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[GaragePane.instance.activeCarNr].swrveId + ".upgrades.tank.buy_button","haveToPriceDifference", Convert.ToInt32(ShopManager.instance.GetMoney() - price));
-                var result = Convert.ToInt32(ShopManager.instance.GetMoney()) / Convert.ToSingle(price);
-                if (result > 49)
+                var haveToPriceRatio = Convert.ToInt32(ShopManager.instance.GetMoney()) / Convert.ToSingle(price);
+                if (haveToPriceRatio > 49)
                 {
-                    result = 49;
+                    haveToPriceRatio = 49;
                 }
                 
                 if (Convert.ToInt32(ShopManager.instance.GetMoney()) >= Convert.ToSingle(price))
                 {
-                    SwrveEvents.instance.SendEvent("navigation.garage.upgrades.buy_button", "haveToPriceRatio", result.ToString(), "canAfford", "1");
+                    SwrveEvents.instance.SendEvent("navigation.garage.upgrades.buy_button", "haveToPriceRatio", haveToPriceRatio.ToString(), "canAfford", "1");
                 }
                 else
                 {
-                    SwrveEvents.instance.SendEvent("navigation.garage.upgrades.buy_button", "haveToPriceRatio", result.ToString(), "canAfford", "0");
+                    SwrveEvents.instance.SendEvent("navigation.garage.upgrades.buy_button", "haveToPriceRatio", haveToPriceRatio.ToString(), "canAfford", "0");
                 }
             }
         }
@@ -386,10 +386,10 @@ public class UpgradesController : MonoBehaviour
 
     void UpgradeTank()
     {
-        var result = Convert.ToInt32(ShopManager.instance.GetMoney()) / Convert.ToSingle(CarsData.instance.cars[GaragePane.instance.activeCarNr].upgradeTankPrice[carsInfo[GaragePane.instance.activeCarNr].tankCapacity]);
-        if (result > 49)
+        var haveToPriceRatio = Convert.ToInt32(ShopManager.instance.GetMoney()) / Convert.ToSingle(CarsData.instance.cars[GaragePane.instance.activeCarNr].upgradeTankPrice[carsInfo[GaragePane.instance.activeCarNr].tankCapacity]);
+        if (haveToPriceRatio > 49)
         {
-            result = 49;
+            haveToPriceRatio = 49;
         }
 
         if (!GaragePane.instance.isFreeUpgrade)
@@ -401,14 +401,14 @@ public class UpgradesController : MonoBehaviour
                 PlayerPrefs.SetInt("newPurchaseSoft", 0);
             }
             ShopManager.instance.DebitBalance(CarsData.instance.cars[GaragePane.instance.activeCarNr].upgradeTankPrice[carsInfo[GaragePane.instance.activeCarNr].tankCapacity]);
-            SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[GaragePane.instance.activeCarNr].swrveId + ".upgrades.tank.bought","haveToPriceRatio", Convert.ToString(result));
+            SwrveEvents.instance.SendEvent("navigation.garage.car" + CarsData.instance.cars[GaragePane.instance.activeCarNr].swrveId + ".upgrades.tank.bought","haveToPriceRatio", Convert.ToString(haveToPriceRatio));
         }
         UpperBelt.instance.UpdateBelt();
         carsInfo[GaragePane.instance.activeCarNr].tankCapacity++;
         carsInfo[GaragePane.instance.activeCarNr].Save();
         ShowTankUpgrade();
         GaragePane.instance.isFreeUpgrade = false;
-        SwrveEvents.instance.SendEvent("navigation.garage.upgrades.can_afford.ok", "haveToPriceRatio", Convert.ToString(result));
+        SwrveEvents.instance.SendEvent("navigation.garage.upgrades.can_afford.ok", "haveToPriceRatio", Convert.ToString(haveToPriceRatio));
         SwrveEvents.instance.SendItemVirtual("up(" + CarsData.instance.cars[GaragePane.instance.activeCarNr].swrveId + ")(T)(" + carsInfo[GaragePane.instance.activeCarNr].tankCapacity + ")", "soft", CarsData.instance.cars[GaragePane.instance.activeCarNr].upgradeTankPrice[carsInfo[GaragePane.instance.activeCarNr].tankCapacity - 1], 1);
     }
 
@@ -514,21 +514,21 @@ public class UpgradesController : MonoBehaviour
         // Stats are shown as floored percentages of fixed maxima. Example: maxSpeed 150 with
         // deltaSpeed 0.2 gives 150 * 1.2 / 196 = 0.918, shown as 91. Nitro: nitroTime 5 with delta
         // 0.1 gives 5.5 / 9.7 = 0.567, shown as 56.
-        var value1Final = Mathf.Floor((CarsData.instance.cars[GaragePane.instance.activeCarNr].maxSpeed * (1f + deltaSpeed) / 196f) * 100);
-        var value2Final = Mathf.Floor((CarsData.instance.cars[GaragePane.instance.activeCarNr].nitroTime * (1f + deltaNitro) / 9.7f) * 100);
+        var speedPercent = Mathf.Floor((CarsData.instance.cars[GaragePane.instance.activeCarNr].maxSpeed * (1f + deltaSpeed) / 196f) * 100);
+        var nitroPercent = Mathf.Floor((CarsData.instance.cars[GaragePane.instance.activeCarNr].nitroTime * (1f + deltaNitro) / 9.7f) * 100);
         // Tank bonuses are added as absolute capacity, not multiplied. Example: capacity 40 plus
         // 10 over a maximum of 100 gives 50.
-        var value3Final = Mathf.Floor(((CarsData.instance.cars[GaragePane.instance.activeCarNr].tankCapacity + deltaTank) / Global.maxTankCapacity) * 100);
+        var tankPercent = Mathf.Floor(((CarsData.instance.cars[GaragePane.instance.activeCarNr].tankCapacity + deltaTank) / Global.maxTankCapacity) * 100);
         
-        speedText.text = value1Final.ToString();
-        nitroText.text = value2Final.ToString();
-        tankText.text = value3Final.ToString();
+        speedText.text = speedPercent.ToString();
+        nitroText.text = nitroPercent.ToString();
+        tankText.text = tankPercent.ToString();
         
         // The bar width is the percentage over 100, so 91 gives an x scale of 0.91. Values above
         // 100 stretch past full width.
-        speedBar.transform.localScale = new Vector3(value1Final/100, speedBar.transform.localScale.y, speedBar.transform.localScale.z);
-        nitroBar.transform.localScale = new Vector3(value2Final/100, speedBar.transform.localScale.y, speedBar.transform.localScale.z);
-        tankBar.transform.localScale = new Vector3(value3Final/100, speedBar.transform.localScale.y, speedBar.transform.localScale.z);
+        speedBar.transform.localScale = new Vector3(speedPercent/100, speedBar.transform.localScale.y, speedBar.transform.localScale.z);
+        nitroBar.transform.localScale = new Vector3(nitroPercent/100, speedBar.transform.localScale.y, speedBar.transform.localScale.z);
+        tankBar.transform.localScale = new Vector3(tankPercent/100, speedBar.transform.localScale.y, speedBar.transform.localScale.z);
         
         // Only the sprite whose index equals the current level stays visible. All others are
         // hidden instantly and reset to scale 1.
@@ -569,7 +569,7 @@ public class UpgradesController : MonoBehaviour
             {
                 speedUIUpgraded[i].SetActive(true);
             }
-            speedWithUpgrade.text = (value1Final).ToString();
+            speedWithUpgrade.text = (speedPercent).ToString();
         }
         else
         {
@@ -605,7 +605,7 @@ public class UpgradesController : MonoBehaviour
             }
             // The "with upgrade" value is the floored current value plus the rounded gain, so it
             // can differ by one from recomputing the total directly.
-            speedWithUpgrade.text = (value1Final + Mathf.Round((CarsData.instance.cars[GaragePane.instance.activeCarNr].maxSpeed * CarsData.instance.cars[GaragePane.instance.activeCarNr].upgradeSpeedAdd[carsInfo[GaragePane.instance.activeCarNr].speed] / 196) * 100)).ToString();
+            speedWithUpgrade.text = (speedPercent + Mathf.Round((CarsData.instance.cars[GaragePane.instance.activeCarNr].maxSpeed * CarsData.instance.cars[GaragePane.instance.activeCarNr].upgradeSpeedAdd[carsInfo[GaragePane.instance.activeCarNr].speed] / 196) * 100)).ToString();
         }
         
         for (var i = 0; i < nitroSprites.Length; i++)
@@ -641,7 +641,7 @@ public class UpgradesController : MonoBehaviour
             {
                 nitroUIUpgraded[i].SetActive(true);
             }
-            nitroWithUpgrade.text = (value2Final).ToString();
+            nitroWithUpgrade.text = (nitroPercent).ToString();
         }
         else
         {
@@ -669,7 +669,7 @@ public class UpgradesController : MonoBehaviour
             {
                 nitroUIUpgraded[i].SetActive(false);
             }
-            nitroWithUpgrade.text = (value2Final + Mathf.Round((CarsData.instance.cars[GaragePane.instance.activeCarNr].nitroTime * CarsData.instance.cars[GaragePane.instance.activeCarNr].upgradeNitroAdd[carsInfo[GaragePane.instance.activeCarNr].nitro] / 9.7f) * 100)).ToString();
+            nitroWithUpgrade.text = (nitroPercent + Mathf.Round((CarsData.instance.cars[GaragePane.instance.activeCarNr].nitroTime * CarsData.instance.cars[GaragePane.instance.activeCarNr].upgradeNitroAdd[carsInfo[GaragePane.instance.activeCarNr].nitro] / 9.7f) * 100)).ToString();
         }
         
         for (var i = 0; i < tankSprites.Length; i++)
@@ -705,7 +705,7 @@ public class UpgradesController : MonoBehaviour
             {
                 tankUIUpgraded[i].SetActive(true);
             }
-            tankWithUpgrade.text = (value3Final).ToString();
+            tankWithUpgrade.text = (tankPercent).ToString();
         }
         else
         {
@@ -735,7 +735,7 @@ public class UpgradesController : MonoBehaviour
             {
                 tankUIUpgraded[i].SetActive(false);
             }
-            tankWithUpgrade.text = (value3Final + Mathf.Round((CarsData.instance.cars[GaragePane.instance.activeCarNr].upgradeTankAdd[carsInfo[GaragePane.instance.activeCarNr].tankCapacity] / Global.maxTankCapacity) * 100)).ToString();
+            tankWithUpgrade.text = (tankPercent + Mathf.Round((CarsData.instance.cars[GaragePane.instance.activeCarNr].upgradeTankAdd[carsInfo[GaragePane.instance.activeCarNr].tankCapacity] / Global.maxTankCapacity) * 100)).ToString();
         }
 
         // There are three stars per stat. The fill loops below index stars by level, so a level
@@ -767,7 +767,6 @@ public class UpgradesController : MonoBehaviour
             carSkill[i].sprite = GaragePane.instance.carSkill[i].sprite;
         }
         
-        var specialType = CarsData.instance.cars[GaragePane.instance.activeCarNr].specialType;
         // Until the special skill is unlocked, a generic unknown icon replaces it.
         if (!CarsData.instance.cars[GaragePane.instance.activeCarNr].specialUnlocked)
         {
@@ -776,7 +775,7 @@ public class UpgradesController : MonoBehaviour
         else
         {
             // A specialType that matches none of these cases leaves the previous sprite in place.
-            switch (specialType)
+            switch (CarsData.instance.cars[GaragePane.instance.activeCarNr].specialType)
             {
                 case "Reduced_Slow_Down":
                     upgradeSkill.sprite = SpritesContainer.instance.reducedSlowDown;
