@@ -28,20 +28,20 @@ public class BlocksStaticBatching : MonoBehaviour
             foreach (var materialGroup in beingCombined)
             {
                 GameObject[] materialGroupObjects = materialGroup.Select(r => r.gameObject).ToArray();
-                var gMeshes =
+                var unreadableMeshes =
                     materialGroupObjects
                     .Select(o => o.GetComponent<MeshFilter>())
                     .Where(f => f && !f.sharedMesh.isReadable)
                         .Select(f => f.sharedMesh).ToList();
-                meshes.AddRange(gMeshes);
+                meshes.AddRange(unreadableMeshes);
                 // The block is the batch root, so the combined geometry stays relative to that
                 // block.
                 Combine(materialGroupObjects, block[i]);
             }
 
 
-            var combinedRenderersCount = renderers.Count();
-            var nonCombinedOneMatRenderers = combinedRenderersCount - goodRenderers.Count();
+            var renderersCount = renderers.Count();
+            var nonCombinedOneMatRenderers = renderersCount - goodRenderers.Count();
             int nonCombinedMultiMatRenderers = renderers.Where(r => r.sharedMaterials.Length != 1).Sum(r => r.sharedMaterials.Length);
 
             var nonCombinedMatGroups = materialGroups.Count() - beingCombined.Count();

@@ -369,14 +369,14 @@ public class CarCamera : MonoBehaviour
 				{
 					float lerp = curve.Evaluate(time - 1f);
 
-					Vector3 temp = new Vector3(targetTrans.position.x + cameraDeltaStarting.x, targetTrans.position.y + cameraDeltaStarting.y, 0);
-					temp.x += startDelta.x * lerp;
-					temp.y += startDelta.y * lerp;
-					tr.position = temp;
+					Vector3 panPosition = new Vector3(targetTrans.position.x + cameraDeltaStarting.x, targetTrans.position.y + cameraDeltaStarting.y, 0);
+					panPosition.x += startDelta.x * lerp;
+					panPosition.y += startDelta.y * lerp;
+					tr.position = panPosition;
 					
-					Vector3 temp2 = new Vector3(cameraDeltaStarting.z, 90f, 0);
-					temp2.x += startDelta.z * lerp;
-					tr.eulerAngles = temp2;
+					Vector3 panAngles = new Vector3(cameraDeltaStarting.z, 90f, 0);
+					panAngles.x += startDelta.z * lerp;
+					tr.eulerAngles = panAngles;
 
 					if(time >= 2f)
 					{

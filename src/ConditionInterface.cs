@@ -285,17 +285,17 @@ public class ConditionInterface : MonoBehaviour
 	{
 		// Skips one frame before the first turn.
 		yield return null;
-		float count = 0;
+		float angle = 0;
 		float count2 = 0;
 		while(true)
 		{
 			yield return null;
-			count -= Time.deltaTime*6;
+			angle -= Time.deltaTime*6;
 			count2 += Time.deltaTime*6;
-			raysWheel.transform.eulerAngles = new Vector3(0, 0, count);
+			raysWheel.transform.eulerAngles = new Vector3(0, 0, angle);
 			if(raysWheel2 != null)
 			{
-				raysWheel2.transform.eulerAngles = new Vector3(0, 0, -1.5f*count);
+				raysWheel2.transform.eulerAngles = new Vector3(0, 0, -1.5f*angle);
 			}
 		}
 	}

@@ -16,7 +16,7 @@ public class ConditionsChecker : MonoBehaviour
 	public int[] valueReq = new int[3];
 	private TracksData.scoreReq[] req = new TracksData.scoreReq[3];
 	private DailyRaceData.scoreReq[] dailyReq = new DailyRaceData.scoreReq[3];
-	private float coorWait = 1;
+	private float checkInterval = 1;
 	
 	void Start()
 	{
@@ -190,11 +190,11 @@ public class ConditionsChecker : MonoBehaviour
 	
 	IEnumerator CheckConditions()
 	{
-		// The first check waits 2 s, then repeats every coorWait seconds.
+		// The first check waits 2 s, then repeats every checkInterval seconds.
 		yield return new WaitForSeconds(2);
 		while(true)
 		{
-			yield return new WaitForSeconds(coorWait);
+			yield return new WaitForSeconds(checkInterval);
 			
 			// Pauses checks while the Boosts screen is open and when no run objects exist.
 			if(GameController.instance != null && !Boosts.instance.gameObject.activeSelf && OverTake.instance != null)

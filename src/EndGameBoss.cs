@@ -160,7 +160,7 @@ public class EndGameBoss : MonoBehaviour {
 
 				// Once the boss reaches the player's score, playerFirst becomes false, so the
 				// places swap only once.
-				if((Convert.ToInt32(bossCurrentValue) >= Convert.ToInt32(ConditionsChecker.instance.currentValue[0])) && playerFirst) {
+				if((Convert.ToInt32(bossCurrentValue) >= ConditionsChecker.instance.currentValue[0]) && playerFirst) {
 					ChangePositions();
 				}
 			}
@@ -217,18 +217,18 @@ public class EndGameBoss : MonoBehaviour {
 	IEnumerator SumRaysRotation() {
 
 		yield return null;
-		float count = 0;
+		float angle = 0;
 		
 		while(true) {
 
 			yield return null;
 			
-			count -= Time.deltaTime * 6.0f;
+			angle -= Time.deltaTime * 6.0f;
 			
-			raysWheel.transform.eulerAngles = new Vector3(0, 0, count);
+			raysWheel.transform.eulerAngles = new Vector3(0, 0, angle);
 			// The second wheel turns the other way at 1.5 times the speed: 9 degrees per second
 			// against 6.
-			raysWheel2.transform.eulerAngles = new Vector3(0, 0, count * -1.5f);
+			raysWheel2.transform.eulerAngles = new Vector3(0, 0, angle * -1.5f);
 		}
 	}
 	

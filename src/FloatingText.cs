@@ -6,13 +6,13 @@ public class FloatingText : MonoBehaviour {
 	public float timeLife;
 	public TextMesh textMesh;
 	
-	private float time;
+	private float timeLeft;
 	private Renderer[] renderers;
 	private Color color;
 	private Transform tr;
 	
 	void Start () {
-		time = timeLife;
+		timeLeft = timeLife;
 		renderers = GetComponentsInChildren<Renderer>();
 		tr = transform;
 	}
@@ -27,19 +27,19 @@ public class FloatingText : MonoBehaviour {
 	void Update () {
 		tr.position = new Vector3(tr.position.x, tr.position.y + speed * Time.deltaTime, tr.position.z);
 		
-		time -= Time.deltaTime;
+		timeLeft -= Time.deltaTime;
 		
 		// Destroy takes effect at the end of the frame, so the fade below still runs this frame.
-		if(time <= 0.0f) {
+		if(timeLeft <= 0.0f) {
 			Destroy (gameObject);
 		}
 		
-		if(time <= (timeLife/2.0f)) {
+		if(timeLeft <= (timeLife/2.0f)) {
 			for(int i=0; i<renderers.Length; i++) {			
 				color = renderers[i].material.color;
 				// Alpha falls from 1 at half of timeLife to 0 at the end. For example, timeLife 2
-				// and time 0.5 give 0.5.
-				color.a = (time / timeLife) * 2;
+				// and timeLeft 0.5 give 0.5.
+				color.a = (timeLeft / timeLife) * 2;
 				renderers[i].material.color = color;
 			}
 		}

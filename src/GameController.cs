@@ -149,7 +149,7 @@ public class GameController : MonoBehaviour {
 	public bool oppositeDirection;
 	private bool oppositeDirectionAvailable;
 	private float oppositeDirectionZ;
-	private float value;
+	private float startCurveValue;
 	private float startSpeedMulti;
 	private float newScore;
 	public int carCount;
@@ -175,7 +175,7 @@ public class GameController : MonoBehaviour {
 	public bool starting = true;
     [NonSerialized]
 	public bool gameReady = true;
-	private BoxCollider b;
+	private BoxCollider coinCollider;
 	public bool nitro;
 	private int rnd;
 	private int farTrack;
@@ -784,13 +784,13 @@ public class GameController : MonoBehaviour {
 			if ( startTime > 1.5f ) {
 				EngineSoundController.instance.SetRPM( 6000f - ( startTime - 1.5f ) / 0.5f * ( 6000f - 1000f ) );
 			}
-			value = startCurve.Evaluate( startTime / 2.0f );
+			startCurveValue = startCurve.Evaluate( startTime / 2.0f );
 			if ( Global.playModeType != Global.PlayModeType.bonus ) {
 				startSpeedMulti = 1.04f;
 			} else {
 				startSpeedMulti = 1.04f;
 			}
-			startVelocity = value * startSpeed * startSpeedMulti;
+			startVelocity = startCurveValue * startSpeed * startSpeedMulti;
 			startCar.transform.position = new Vector3( startCar.transform.position.x + Global.GetUnitySpeed( startVelocity ) * Time.deltaTime, startCar.transform.position.y, startCar.transform.position.z );
 	        playerObj.currentSpeed = ( int )startVelocity;
 			// The launch ends once the curve brings the speed to startSpeed × 1.04. The car is
@@ -938,8 +938,8 @@ public class GameController : MonoBehaviour {
 								coinsGenerated++;
 								newPosFound = true;
 								if ( coinMagnetBoost ) {
-					    	    	b = newCoin.collider as BoxCollider;
-						    		b.enabled = false;	
+					    	    	coinCollider = newCoin.collider as BoxCollider;
+						    		coinCollider.enabled = false;	
 								}
 								newCoinPos = new Vector3( playerObj.transform.position.x + distanceBetweenCarAndNextStarGroup + i * coinsDif, newCoin.transform.position.y, tracks[ newTrackIndex ].GetCenter() );
 								// CheckCoinPosition is true when something on physics layer 17

@@ -377,9 +377,7 @@ public class GamePopupsController : MonoBehaviour
 
 	public void ShowFailedPurchase()
 	{
-		string popupText = "PURCHASE FAILED. PLEASE TRY AGAIN.";
-
-		ShowOneButtonPopup("PURCHASE FAILED", popupText, "BACK", new EmptyDelegate(CloseOneButtonPopup));
+		ShowOneButtonPopup("PURCHASE FAILED", "PURCHASE FAILED. PLEASE TRY AGAIN.", "BACK", new EmptyDelegate(CloseOneButtonPopup));
 	}
 
 	/// <summary>
@@ -852,8 +850,8 @@ public class GamePopupsController : MonoBehaviour
 	/// </summary>
 	public void ContinueBuyRandom(float[] boostsChance)
 	{
-		bool randomed = false;
-		float random;
+		bool boostPicked = false;
+		float roll;
 		float sumChance = 0;
 		int currentIconAnimation = 1;
 
@@ -866,25 +864,25 @@ public class GamePopupsController : MonoBehaviour
 			sumChance += boostsChance[i];
 		}
 
-		while (!randomed)
+		while (!boostPicked)
 		{
-			random = UnityEngine.Random.Range(0, sumChance);
+			roll = UnityEngine.Random.Range(0, sumChance);
 			// Locks the boosts until the delayed Select call unlocks them after 3 seconds,
 			// matching the reveal animation.
 			Boosts.instance.locked = true;
 
-			if (random < boostsChance[0])
+			if (roll < boostsChance[0])
 			{
 				if (!GameController.instance.coinMagnetBoost)
 				{
 					GameController.instance.coinMagnetBoost = true;
 					BoostBought("coin_magnet");
 					Invoke("SelectCoinMagnet", 3);
-					randomed = true;
+					boostPicked = true;
 					currentIconAnimation = 2;
 				}
 			}
-			else if (random >= boostsChance[0] && random < boostsChance[0] + boostsChance[1])
+			else if (roll >= boostsChance[0] && roll < boostsChance[0] + boostsChance[1])
 			{
 				if (!GameController.instance.cashMultiplier)
 				{
@@ -893,29 +891,29 @@ public class GamePopupsController : MonoBehaviour
 					GameController.instance.cashMultiplier = true;
 					BoostBought("cash_multiplier");
 					Invoke("SelectDoubleCombo", 3);
-					randomed = true;
+					boostPicked = true;
 					currentIconAnimation = 3;
 				}
 			}
-			else if (random >= boostsChance[0] + boostsChance[1] && random < boostsChance[0] + boostsChance[1] + boostsChance[2])
+			else if (roll >= boostsChance[0] + boostsChance[1] && roll < boostsChance[0] + boostsChance[1] + boostsChance[2])
 			{
 				if (!GameController.instance.turbo)
 				{
 					GameController.instance.turbo = true;
 					BoostBought("turbo");
 					Invoke("SelectLessTraffic", 3);
-					randomed = true;
+					boostPicked = true;
 					currentIconAnimation = 1;
 				}
 			}
-			else if (random >= boostsChance[0] + boostsChance[1] + boostsChance[2] && random < boostsChance[0] + boostsChance[1] + boostsChance[2] + boostsChance[3])
+			else if (roll >= boostsChance[0] + boostsChance[1] + boostsChance[2] && roll < boostsChance[0] + boostsChance[1] + boostsChance[2] + boostsChance[3])
 			{
 				if (!GameController.instance.fasterNitroRefill)
 				{
 					GameController.instance.fasterNitroRefill = true;
 					BoostBought("faster_nitro_refill");
 					Invoke("SelectEasyCombo", 3);
-					randomed = true;
+					boostPicked = true;
 					currentIconAnimation = 4;
 				}
 			}

@@ -461,7 +461,7 @@ public static class Global {
 	
 		public static bool CheckVideoDailyLimit(){
 		
-		bool videeContinueAvailable = true;
+		bool videoContinueAvailable = true;
 			
 		DateTime videoContinueTime = new DateTime();
 
@@ -482,7 +482,7 @@ public static class Global {
 			}
 			
 			if(PrefsManager.prefsContainer.videoContinueCounter >= GameParameters.instance.dailyVideoLimit ){
-				videeContinueAvailable=false;
+				videoContinueAvailable=false;
 			}
 			
 		}else{
@@ -491,7 +491,7 @@ public static class Global {
 			PrefsManager.instance.SavePrefs();
 		}
 
-		return videeContinueAvailable;
+		return videoContinueAvailable;
 		}
 
     //Track listing

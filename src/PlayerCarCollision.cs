@@ -40,12 +40,12 @@ public class PlayerCarCollision : MonoBehaviour
         }
         // Always true, so the else branch is never taken; the slowdown to 70% speed there does not
         // run.
-        bool overTake = true;
+        bool removeWithReset = true;
         GameController.instance.playerObj.canTurn = false;
         GameController.instance.playerObj.turnToZero = true;
         // removingTrafficCar guards against a second hit starting another reset while one is in
         // progress.
-        if (overTake &&  !GameController.instance.playerObj.removingTrafficCar)
+        if (removeWithReset &&  !GameController.instance.playerObj.removingTrafficCar)
         {
             GameController.instance.playerObj.removingTrafficCar = true;
             Invoke("CarResetting", 0.2f);

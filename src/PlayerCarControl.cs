@@ -166,7 +166,7 @@ using System.Collections;
 		#endregion
 
 		#region others
-		private float[] gearsCpy;
+		private float[] baseTimeToMax;
 		public float maxVelCpy;
 		private float turboTimeToMax = 1f;
 		public bool nitro = false;
@@ -221,10 +221,10 @@ using System.Collections;
         
         private float sideMove;
         private float rotationChange;
-		private float temp;
+		private float barrierMarginFactor;
 		private Vector3 pos;
         private float multiplierRPM;
-        private float currRMP;
+        private float currentRPM;
         private GameController currentGameController;
         private float rawInput;
         private float sensitivity;
@@ -274,9 +274,9 @@ using System.Collections;
 			
 			// The unboosted timeToMax of each gear is saved so nitro can rescale from it and
 			// restore it without compounding.
-			gearsCpy = new float[gears.Length];
+			baseTimeToMax = new float[gears.Length];
 			for(int i = 0; i < gears.Length; i++){
-				gearsCpy[i] = gears[i].timeToMax;
+				baseTimeToMax[i] = gears[i].timeToMax;
 			}
 			
 			minVelCpy = gears[0].minVel;
@@ -351,14 +351,14 @@ using System.Collections;
 					multiplierRPM = 1;
 				}
 				
-				currRMP = (gears [gearIndex].maxRPM - gears [gearIndex].minRPM) * multiplierRPM + gears [gearIndex].minRPM;
-				EngineSoundController.instance.SetRPM (currRMP);
+				currentRPM = (gears [gearIndex].maxRPM - gears [gearIndex].minRPM) * multiplierRPM + gears [gearIndex].minRPM;
+				EngineSoundController.instance.SetRPM (currentRPM);
 			}else{
 				// While a gear change is pending, RPM falls from this gear's maxRPM toward the
 				// next gear's minRPM as gearTime runs down to zero. Only reached when gearIndex is
 				// below the last gear, because gearTime is set only in that case.
-				currRMP = gears [gearIndex + 1].minRPM + (gears [gearIndex].maxRPM - gears [gearIndex + 1].minRPM)  * (gearTime / changeGearTime);
-				EngineSoundController.instance.SetRPM (currRMP);
+				currentRPM = gears [gearIndex + 1].minRPM + (gears [gearIndex].maxRPM - gears [gearIndex + 1].minRPM)  * (gearTime / changeGearTime);
+				EngineSoundController.instance.SetRPM (currentRPM);
 			}
 		}
 		
@@ -401,8 +401,8 @@ using System.Collections;
 			{
 				// Brake strength follows its own curve over breakTime / timeToMax. Update clamps
 				// breakTime to timeToMax, so the curve argument stays within 0..1.
-				float bT = brakeController.curve.Evaluate(breakTime / brakeController.timeToMax);
-				float brakeSpeed = bT*(brakeController.maxVel-brakeController.minVel) + brakeController.minVel;
+				float brakeCurveValue = brakeController.curve.Evaluate(breakTime / brakeController.timeToMax);
+				float brakeSpeed = brakeCurveValue*(brakeController.maxVel-brakeController.minVel) + brakeController.minVel;
 				return currentSpeed - brakeSpeed*Time.deltaTime;
 			}
 			else if(accelerating && !empHit)
@@ -413,8 +413,7 @@ using System.Collections;
 				// curve position.
 				currentAccelerationTime += Time.deltaTime/gears [gearIndex].timeToMax;
 				float t = gears [gearIndex].curve.Evaluate(currentAccelerationTime);
-				float accelGear =t*(gears [gearIndex].maxVel-gears [gearIndex].minVel) + gears [gearIndex].minVel;
-				return accelGear;
+				return t*(gears [gearIndex].maxVel-gears [gearIndex].minVel) + gears [gearIndex].minVel;
 			}
 			else
 			{ 
@@ -579,20 +578,20 @@ using System.Collections;
 				}
 			}else if(incomingCollision.gameObject.tag == "Coin4"){
 				
-				FloatingLetter coin = incomingCollision.collider.gameObject.GetComponent<FloatingLetter>();
+				FloatingLetter letter = incomingCollision.collider.gameObject.GetComponent<FloatingLetter>();
 				
-				if(coin != null && !coin.collected){
-					coin.LetterCollected();
+				if(letter != null && !letter.collected){
+					letter.LetterCollected();
 					GameController.instance.coin4Collected++;
 					
 					WordProgress.instance.CollectLetter();
 				}else{					
-					Coin4 coin2 = incomingCollision.collider.gameObject.GetComponent<Coin4>();
+					Coin4 coin4 = incomingCollision.collider.gameObject.GetComponent<Coin4>();
 					
-					if( coin2 != null && !coin2.collected){
+					if( coin4 != null && !coin4.collected){
 						GameController.instance.coin4Collected++;
 						
-						coin2.LetterCollected();
+						coin4.LetterCollected();
 						WordProgress.instance.CollectLetter();
 					}
 				}
@@ -732,7 +731,7 @@ using System.Collections;
 				nitro = true;
 				
 				for(int i = 0; i < gears.Length; i++){
-					gears[i].timeToMax = gearsCpy[i] * turboTimeToMax * GameParameters.instance.nitroTimeToMaxMod;
+					gears[i].timeToMax = baseTimeToMax[i] * turboTimeToMax * GameParameters.instance.nitroTimeToMaxMod;
 				}
 				
 				changeGearTime = GameParameters.instance.nitroTimeToChangeGear;
@@ -751,7 +750,7 @@ using System.Collections;
 		
 		public void StopNitro(){
 			for(int i = 0; i < gears.Length; i++){
-				gears[i].timeToMax = gearsCpy[i] * turboTimeToMax;
+				gears[i].timeToMax = baseTimeToMax[i] * turboTimeToMax;
 			}
 			
 			changeGearTime = GameParameters.instance.timeToChangeGear;
@@ -847,20 +846,20 @@ using System.Collections;
 		{
 			float currentMin = float.MaxValue;
 			float nearPoint = 0;
-			float temp;
+			float distance;
 			
 			// There are spotsNum + 1 candidate points evenly spread from 8.2 down to -8.2. With 16
 			// spots the step is 1.025.
-			float r = 16.4f / spotsNum;
+			float spotStep = 16.4f / spotsNum;
 
 			float currentPoint = 8.2f;
 			for(int i = 0; i <= spotsNum; i++){
-				temp = PosDif(currentPoint, posZ, currentMin);
-				if(temp < currentMin) {
-					currentMin = temp;
+				distance = PosDif(currentPoint, posZ, currentMin);
+				if(distance < currentMin) {
+					currentMin = distance;
 					nearPoint = currentPoint;
 				}
-				currentPoint -= r;
+				currentPoint -= spotStep;
 			}
 
 			return nearPoint;
@@ -989,8 +988,8 @@ using System.Collections;
 			}else if (turnToZero) {
 				// When the last value was positive, turnToZero counts it down to exactly 0 and
 				// then switches itself off. Otherwise it counts up to 0.
-				bool left = turnValue>0;
-				if(left)
+				bool turningRight = turnValue>0;
+				if(turningRight)
 				{
 					turnValue = turnValue - Time.deltaTime * turnSpeed2;
 					if(turnValue <= 0)
@@ -1178,17 +1177,17 @@ using System.Collections;
 					turnValue * turnSpeed * rotationChange + (backward ? 270 : 90),
 					carAll.rotation.z);
 				}
-				temp = 0.1f;
+				barrierMarginFactor = 0.1f;
 				if(barierCollision == BarierCollision.none)
 				{
 					// Tracks[0].leftLine is the high-z edge and the last track's rightLine is the
 					// low-z edge. On first contact the car is pushed back inside, loses 20% speed,
 					// and re-picks its gear.
-					if(playerTr.position.z + carCollider.bounds.size.x * temp >= currentGameController.tracks[0].leftLine.transform.position.z)
+					if(playerTr.position.z + carCollider.bounds.size.x * barrierMarginFactor >= currentGameController.tracks[0].leftLine.transform.position.z)
 					{
 						pos=playerTr.position;
 						pos.z = currentGameController.tracks[0].leftLine.transform.position.z 
-							- carCollider.bounds.size.x * temp;
+							- carCollider.bounds.size.x * barrierMarginFactor;
 						playerTr.position=pos;
 						currentSpeed *= 0.8f;
 						UpdateGear();
@@ -1197,11 +1196,11 @@ using System.Collections;
 						}
 						barierCollision = BarierCollision.left;
 					}
-					else if(playerTr.position.z - carCollider.bounds.size.x * temp <= currentGameController.tracks[currentGameController.tracks.Length - 1].rightLine.transform.position.z)
+					else if(playerTr.position.z - carCollider.bounds.size.x * barrierMarginFactor <= currentGameController.tracks[currentGameController.tracks.Length - 1].rightLine.transform.position.z)
 					{
 						pos=transform.position;
 						pos.z = currentGameController.tracks[currentGameController.tracks.Length - 1].rightLine.transform.position.z
-							+ carCollider.bounds.size.x * temp;
+							+ carCollider.bounds.size.x * barrierMarginFactor;
 						playerTr.position=pos;
 						currentSpeed *= 0.8f;
 						UpdateGear();
@@ -1215,7 +1214,7 @@ using System.Collections;
 				{
 					// The barrier state is released only after the car moves 0.4 units away from
 					// the edge. Until then, steering toward the wall keeps the car pinned to it.
-					if(playerTr.position.z + carCollider.bounds.size.x * temp < currentGameController.tracks[0].leftLine.transform.position.z - 0.4f)
+					if(playerTr.position.z + carCollider.bounds.size.x * barrierMarginFactor < currentGameController.tracks[0].leftLine.transform.position.z - 0.4f)
 					{
 						barierCollision = BarierCollision.none;
 					}
@@ -1223,12 +1222,12 @@ using System.Collections;
 					{
 						pos=playerTr.position;
 						pos.z = currentGameController.tracks[0].leftLine.transform.position.z 
-							- carCollider.bounds.size.x * temp;
+							- carCollider.bounds.size.x * barrierMarginFactor;
 						playerTr.position=pos;
 					}
 				}
 				else {
-					if(playerTr.position.z - carCollider.bounds.size.x * temp >
+					if(playerTr.position.z - carCollider.bounds.size.x * barrierMarginFactor >
 					    currentGameController.tracks[currentGameController.tracks.Length - 1].rightLine.transform.position.z + 0.4f)
 					{
 						barierCollision = BarierCollision.none;
@@ -1237,7 +1236,7 @@ using System.Collections;
 					{
 						pos=playerTr.position;
 						pos.z = currentGameController.tracks[currentGameController.tracks.Length - 1].rightLine.transform.position.z
-							+ carCollider.bounds.size.x * temp;
+							+ carCollider.bounds.size.x * barrierMarginFactor;
 						playerTr.position=pos;
 					}
 				}
@@ -1322,9 +1321,9 @@ using System.Collections;
 			if (turnValue != 0) {
 				
 				// Roll is limited by speed: the full maxRotLR applies only at speed 100 and above.
-				float spedMult = currentSpeed / 100;
-				if(spedMult > 1){
-					spedMult = 1;
+				float rollSpeedFactor = currentSpeed / 100;
+				if(rollSpeedFactor > 1){
+					rollSpeedFactor = 1;
 				}
 				
 				Vector3 rot = carBody.transform.localEulerAngles;
@@ -1335,13 +1334,13 @@ using System.Collections;
 				
 				if (turnValue > 0) {
 					rot.z += Time.deltaTime * maxRotLR / rotTimeLR;
-					if (rot.z > maxRotLR * spedMult) {
-						rot.z = maxRotLR * spedMult;
+					if (rot.z > maxRotLR * rollSpeedFactor) {
+						rot.z = maxRotLR * rollSpeedFactor;
 					}
 				} else {
 					rot.z -= Time.deltaTime * maxRotLR / rotTimeLR;
-					if (rot.z < -maxRotLR * spedMult) {
-						rot.z = -maxRotLR * spedMult;
+					if (rot.z < -maxRotLR * rollSpeedFactor) {
+						rot.z = -maxRotLR * rollSpeedFactor;
 					}
 				}
 				

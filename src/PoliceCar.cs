@@ -110,10 +110,10 @@ public class PoliceCar : MonoBehaviour
     {
         // Estimated seconds until the player reaches top speed: time left in the last gear plus
         // one gear-change delay per remaining gear (gears.Length - gearIndex + 1 changes).
-        float coorTime = GameController.instance.playerObj.gears[GameController.instance.playerObj.gears.Length - 1].timeToMax - GameController.instance.playerObj.currentAccelerationTime + (GameController.instance.playerObj.gears.Length - GameController.instance.playerObj.gearIndex + 1) * GameParameters.instance.timeToChangeGear;
+        float timeToMaxSpeed = GameController.instance.playerObj.gears[GameController.instance.playerObj.gears.Length - 1].timeToMax - GameController.instance.playerObj.currentAccelerationTime + (GameController.instance.playerObj.gears.Length - GameController.instance.playerObj.gearIndex + 1) * GameParameters.instance.timeToChangeGear;
         float speedDif = GameController.instance.playerObj.maxSpeed - GameController.instance.playerObj.currentSpeed;
-        // Per-second speed gain; a zero coorTime gives an infinite or NaN step here.
-        speedDif /= coorTime;
+        // Per-second speed gain; a zero timeToMaxSpeed gives an infinite or NaN step here.
+        speedDif /= timeToMaxSpeed;
         
         // Ramps the reference top speed in 0.1 s ticks so escape is judged against what the player
         // could reach by now, not the absolute maximum.
@@ -415,10 +415,10 @@ public class PoliceCar : MonoBehaviour
 
         // playerPos is refreshed every LateUpdate, so this compares the light with the player's
         // latest position.
-        float tempDistance = Vector3.Distance(playerPos, helicopterLight.position);
+        float lightToPlayerDistance = Vector3.Distance(playerPos, helicopterLight.position);
 
         // A hit sends the rocket and blocks the timed drift toward escape in LateUpdate.
-        if (tempDistance < shootSize)
+        if (lightToPlayerDistance < shootSize)
         {
             if (GameController.instance.policeMode)
             {

@@ -341,7 +341,7 @@ public class ResultWindow2 : MonoBehaviour
 								Convert.ToInt32(GameController.instance.scoreWrongWay * GameParameters.instance.cashForWrongWay) + 
 								Convert.ToInt32((stars + stars10 * 10) * GameParameters.instance.cashForStar) +
 								Convert.ToInt32(GameController.instance.maxSpeedDistance * GameParameters.instance.cashForEachMeterOnMaxSpeed ) + 
-								Convert.ToInt32(GameController.instance.policeChaseBonus * GameParameters.instance.cashForEscape) + 
+								GameController.instance.policeChaseBonus * GameParameters.instance.cashForEscape + 
 								finishBonus)
 								* (levelMultiplier - 1 + GameController.instance.cashModifier)
 							);
@@ -355,7 +355,7 @@ public class ResultWindow2 : MonoBehaviour
 								Convert.ToInt32(GameController.instance.scoreWrongWayBasic * GameParameters.instance.cashForWrongWay) + 
 								Convert.ToInt32((starsBasic + stars10Basic * 10) * GameParameters.instance.cashForStar) +
 								Convert.ToInt32(GameController.instance.maxSpeedDistanceBasic * GameParameters.instance.cashForEachMeterOnMaxSpeed ) + 
-								Convert.ToInt32(GameController.instance.policeChaseBonusBasic * GameParameters.instance.cashForEscape) + 
+								GameController.instance.policeChaseBonusBasic * GameParameters.instance.cashForEscape + 
 								finishBonusBasic)
 								* (levelMultiplier - 1 + GameController.instance.cashModifier)
 							);
@@ -369,7 +369,7 @@ public class ResultWindow2 : MonoBehaviour
 								Convert.ToInt32(GameController.instance.scoreWrongWayVideo * GameParameters.instance.cashForWrongWay) + 
 								Convert.ToInt32((starsVideo + stars10Video * 10) * GameParameters.instance.cashForStar) +
 								Convert.ToInt32(GameController.instance.maxSpeedDistanceVideo * GameParameters.instance.cashForEachMeterOnMaxSpeed ) + 
-								Convert.ToInt32(GameController.instance.policeChaseBonusVideo * GameParameters.instance.cashForEscape) + 
+								GameController.instance.policeChaseBonusVideo * GameParameters.instance.cashForEscape + 
 								finishBonusVideo)
 								* (levelMultiplier - 1 + GameController.instance.cashModifier)
 							);
@@ -406,13 +406,12 @@ public class ResultWindow2 : MonoBehaviour
 		
 		// Score has no star, police or finish terms, unlike cash. It is scaled by pointsModifier
 		// instead of cashModifier.
-		score = Convert.ToInt32(
+		score =
 						Convert.ToInt32(GameController.instance.scoreOverTake) + 
 						Convert.ToInt32(GameController.instance.distanceOver100 * GameParameters.instance.pointsForEachMeterOver100Kmh) + 
 						Convert.ToInt32(GameController.instance.distanceTravelled * GameParameters.instance.pointsForDistance) + 
 						Convert.ToInt32(GameController.instance.scoreWrongWay*GameParameters.instance.pointsForWrongWay) + 
-						Convert.ToInt32(GameController.instance.maxSpeedDistance * GameParameters.instance.pointsForEachMeterOnMaxSpeed )
-						);
+						Convert.ToInt32(GameController.instance.maxSpeedDistance * GameParameters.instance.pointsForEachMeterOnMaxSpeed );
 		score = Convert.ToInt32(score * (levelMultiplier - 1 + GameController.instance.pointsModifier));
 		
 		// The comparison is >=, so an equal score also rewrites and saves the best. Daily (bonus)
@@ -650,7 +649,7 @@ public class ResultWindow2 : MonoBehaviour
 	public void CheckCups()
 	{
 		int starCount = 0;
-		int starsAchievedTemp = 0;
+		int newStarCount = 0;
 		if (bonus) {
 			int starNr = 0;
 			bool alreadyCollected = false;
@@ -728,8 +727,8 @@ public class ResultWindow2 : MonoBehaviour
 			}
 			
 			float nitroTime = GameController.instance.nitroUsedTime;
-			float coinPerc = stars / Convert.ToSingle(GameController.instance.coinsGenerated);
-			float nearMissPerc = OverTake.instance.overTaked / Convert.ToSingle(GameController.instance.carsGenerated + GameController.instance.roadWorkGenerated);
+			float coinRatio = stars / Convert.ToSingle(GameController.instance.coinsGenerated);
+			float nearMissRatio = OverTake.instance.overTaked / Convert.ToSingle(GameController.instance.carsGenerated + GameController.instance.roadWorkGenerated);
 			
 			// Progress toward the goal as a percentage. For example, 750 out of 1000 reports 75,
 			// and overshooting reports more than 100.
@@ -760,8 +759,8 @@ public class ResultWindow2 : MonoBehaviour
 						CarsData.instance.cars[10].swrveId.ToString(), "highestCombo", ((int)OverTake.instance.maxCombo).ToString(), "endType", 
 						endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
 						"wrongWayDistance", GameController.instance.scoreWrongWay.ToString(), "nitroTime", Convert.ToInt32(nitroTime).ToString(), 
-						"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
-						nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+						"coinsCollectionRatio", coinRatio.ToString(), "nearMissRatio", 
+						nearMissRatio.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
 						"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
 						"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1Perc.ToString(), "crash_type", GameController.instance.crashType);
 				}
@@ -774,8 +773,8 @@ public class ResultWindow2 : MonoBehaviour
 						CarsData.instance.cars[10].swrveId.ToString(), "highestCombo", ((int)OverTake.instance.maxCombo).ToString(), "endType", 
 						endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
 						"wrongWayDistance", ((float)Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString(), "nitroTime", Convert.ToInt32(nitroTime).ToString(), 
-						"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
-						nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+						"coinsCollectionRatio", coinRatio.ToString(), "nearMissRatio", 
+						nearMissRatio.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
 						"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
 						"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1Perc.ToString());
 				}
@@ -791,8 +790,8 @@ public class ResultWindow2 : MonoBehaviour
 						"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), 
 						"maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
 						"wrongWayDistance", ((float)Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString(), "nitroTime", Convert.ToInt32(nitroTime).ToString(), 
-						"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
-						nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+						"coinsCollectionRatio", coinRatio.ToString(), "nearMissRatio", 
+						nearMissRatio.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
 						"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
 						"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1Perc.ToString());
 					}
@@ -808,8 +807,8 @@ public class ResultWindow2 : MonoBehaviour
 						CarsData.instance.cars[10].swrveId.ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), "endType", 
 						endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
 						"nitroTime", Convert.ToInt32(nitroTime).ToString(), 
-						"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
-						nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+						"coinsCollectionRatio", coinRatio.ToString(), "nearMissRatio", 
+						nearMissRatio.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
 						"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
 						"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1Perc.ToString(), "crash_type", GameController.instance.crashType);
 				}
@@ -822,8 +821,8 @@ public class ResultWindow2 : MonoBehaviour
 						CarsData.instance.cars[10].swrveId.ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), "endType", 
 						endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
 						"nitroTime", Convert.ToInt32(nitroTime).ToString(), 
-						"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
-						nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+						"coinsCollectionRatio", coinRatio.ToString(), "nearMissRatio", 
+						nearMissRatio.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
 						"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
 						"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1Perc.ToString());
 				}
@@ -837,8 +836,8 @@ public class ResultWindow2 : MonoBehaviour
 						"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), 
 						"maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
 						"nitroTime", Convert.ToInt32(nitroTime).ToString(), 
-						"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
-						nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+						"coinsCollectionRatio", coinRatio.ToString(), "nearMissRatio", 
+						nearMissRatio.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
 						"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
 						"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1Perc.ToString());
 					}
@@ -848,8 +847,8 @@ public class ResultWindow2 : MonoBehaviour
 		else if (Global.isBoss) {
 			bool alreadyCollected = false;
 			float nitroTime = GameController.instance.nitroUsedTime;
-			float coinPerc = stars / Convert.ToSingle(GameController.instance.coinsGenerated);
-			float nearMissPerc = OverTake.instance.overTaked / Convert.ToSingle(GameController.instance.carsGenerated + GameController.instance.roadWorkGenerated);
+			float coinRatio = stars / Convert.ToSingle(GameController.instance.coinsGenerated);
+			float nearMissRatio = OverTake.instance.overTaked / Convert.ToSingle(GameController.instance.carsGenerated + GameController.instance.roadWorkGenerated);
 			
 			int mission1 = 0;
 			int currentScore = 0;
@@ -879,12 +878,12 @@ public class ResultWindow2 : MonoBehaviour
 				nitroTime = 99;
 			}
 			
-			if (coinPerc > 0.99f) {
-				coinPerc = 0.99f;
+			if (coinRatio > 0.99f) {
+				coinRatio = 0.99f;
 			}
 			
-			if (nearMissPerc > 0.99f) {
-				nearMissPerc = 0.99f;
+			if (nearMissRatio > 0.99f) {
+				nearMissRatio = 0.99f;
 			}
 			
 			starSprite[1].color = TiersData.instance.colors[Mathf.FloorToInt(Global.currentMode/15f)];
@@ -1055,8 +1054,8 @@ public class ResultWindow2 : MonoBehaviour
 								CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), "endType", 
 								endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
 								"wrongWayDistance", ((float)Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString(), "nitroTime", Convert.ToInt32(nitroTime).ToString(), 
-								"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
-								nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+								"coinsCollectionRatio", coinRatio.ToString(), "nearMissRatio", 
+								nearMissRatio.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
 								"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
 								"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1.ToString(), "crash_type", GameController.instance.crashType);
 						}
@@ -1069,8 +1068,8 @@ public class ResultWindow2 : MonoBehaviour
 								CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), "endType", 
 								endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
 								"wrongWayDistance", ((float)Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString(), "nitroTime", Convert.ToInt32(nitroTime).ToString(), 
-								"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
-								nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+								"coinsCollectionRatio", coinRatio.ToString(), "nearMissRatio", 
+								nearMissRatio.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
 								"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
 								"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1.ToString());
 						}
@@ -1087,8 +1086,8 @@ public class ResultWindow2 : MonoBehaviour
 									"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), 
 									"maxSpeedDistance", SwrveBuckets.instance.GetBucket(4, GameController.instance.maxSpeedDistance).ToString(),
 									"wrongWayDistance", SwrveBuckets.instance.GetBucket(4, Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString(), "nitroTime", Convert.ToInt32(nitroTime).ToString(), 
-									"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
-									nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+									"coinsCollectionRatio", coinRatio.ToString(), "nearMissRatio", 
+									nearMissRatio.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
 									"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
 									"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1.ToString());
 								}
@@ -1105,8 +1104,8 @@ public class ResultWindow2 : MonoBehaviour
 								CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), "endType", 
 								endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
 								"nitroTime", Convert.ToInt32(nitroTime).ToString(), 
-								"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
-								nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+								"coinsCollectionRatio", coinRatio.ToString(), "nearMissRatio", 
+								nearMissRatio.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
 								"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
 								"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1.ToString(), "crash_type", GameController.instance.crashType);
 						}
@@ -1119,8 +1118,8 @@ public class ResultWindow2 : MonoBehaviour
 								CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), "endType", 
 								endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
 								"nitroTime", Convert.ToInt32(nitroTime).ToString(), 
-								"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
-								nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+								"coinsCollectionRatio", coinRatio.ToString(), "nearMissRatio", 
+								nearMissRatio.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
 								"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
 								"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1.ToString());
 						}
@@ -1135,8 +1134,8 @@ public class ResultWindow2 : MonoBehaviour
 									"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), 
 									"maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
 									"nitroTime", Convert.ToInt32(nitroTime).ToString(), 
-									"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
-									nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+									"coinsCollectionRatio", coinRatio.ToString(), "nearMissRatio", 
+									nearMissRatio.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
 									"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart) / 1000 / (GameController.instance.totalTime/3600)).ToString(),
 									"points", score.ToString(), "cash", money.ToString(), "star1Percent", mission1.ToString());
 								}
@@ -1146,7 +1145,7 @@ public class ResultWindow2 : MonoBehaviour
 		}
 		else {		
 			// Here alreadyCollected becomes true if any of the three stars is owned.
-			// alreadyCollected2 tracks only the star currently being checked.
+			// starOwned tracks only the star currently being checked.
 			bool alreadyCollected = false;
 			
 			int star1Perc = 0;
@@ -1160,8 +1159,8 @@ public class ResultWindow2 : MonoBehaviour
 			int star2Target = TracksData.instance.stage[(int)Global.currentMode].scoreToBeat[1];
 			int star3Target = TracksData.instance.stage[(int)Global.currentMode].scoreToBeat[2];
 			float nitroTime = GameController.instance.nitroUsedTime;
-			float coinPerc = stars / Convert.ToSingle(GameController.instance.coinsGenerated);
-			float nearMissPerc = OverTake.instance.overTaked / Convert.ToSingle(GameController.instance.carsGenerated + GameController.instance.roadWorkGenerated);
+			float coinRatio = stars / Convert.ToSingle(GameController.instance.coinsGenerated);
+			float nearMissRatio = OverTake.instance.overTaked / Convert.ToSingle(GameController.instance.carsGenerated + GameController.instance.roadWorkGenerated);
 			
 			string endType;
 			if (GameController.instance.gasFinished) {
@@ -1182,18 +1181,18 @@ public class ResultWindow2 : MonoBehaviour
 				nitroTime = 99;
 			}
 			
-			if (coinPerc > 0.99f) {
-				coinPerc = 0.99f;
+			if (coinRatio > 0.99f) {
+				coinRatio = 0.99f;
 			}
 			
-			if (nearMissPerc > 0.99f) {
-				nearMissPerc = 0.99f;
+			if (nearMissRatio > 0.99f) {
+				nearMissRatio = 0.99f;
 			}
 			
 			// Handles the three stars of a normal stage, each with its own requirement type and
 			// target, stored in slots currentMode*3 + starNr.
 			for (int starNr = 0; starNr < 3; starNr++) {
-				bool alreadyCollected2 = false;
+				bool starOwned = false;
 				TracksData.scoreReq scoreReq = TracksData.instance.stage[(int)Global.currentMode].scoreToBeatReq[starNr];
 				scoreToBeat = TracksData.instance.stage[(int)Global.currentMode].scoreToBeat[starNr];
 				starSprite[starNr].color = TiersData.instance.colors[Mathf.FloorToInt(Global.currentMode/15f)];
@@ -1204,7 +1203,7 @@ public class ResultWindow2 : MonoBehaviour
 					starSprite[starNr].color = new Color( starSprite[starNr].color.r, starSprite[starNr].color.g, starSprite[starNr].color.b, 1);
 					check[starNr].transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
 					alreadyCollected = true;
-					alreadyCollected2 = true;
+					starOwned = true;
 					starCount++;
 				}
 				
@@ -1216,18 +1215,18 @@ public class ResultWindow2 : MonoBehaviour
 						currentScore = (int)GameController.instance.distanceTravelled;
 						if ((int)GameController.instance.distanceTravelled >= scoreToBeat) {
 							// conditionCompleted counts every condition met this race, including
-							// stars already owned. Only new stars increase starsAchievedTemp.
+							// stars already owned. Only new stars increase newStarCount.
 							conditionCompleted++;
 							// The best is updated only on a strict improvement, and a new star is
 							// awarded only inside that update. A star can therefore appear only
 							// when this run also beats the stored best.
 							if ((int)GameController.instance.distanceTravelled > PrefsManager.prefsContainer.bestScore[(int)Global.currentMode*3+starNr]) {
 								PrefsManager.prefsContainer.bestScore[(int)Global.currentMode*3+starNr] = (int)GameController.instance.distanceTravelled;
-								if (!alreadyCollected2) {
+								if (!starOwned) {
 									CollectStar(starNr);
 									
 									starCount++;
-									starsAchievedTemp++;
+									newStarCount++;
 								}
 							}
 						}
@@ -1242,11 +1241,11 @@ public class ResultWindow2 : MonoBehaviour
 							
 							if ((int)OverTake.instance.maxCombo > PrefsManager.prefsContainer.bestScore[(int)Global.currentMode*3+starNr]) {
 								PrefsManager.prefsContainer.bestScore[(int)Global.currentMode*3+starNr] = (int)OverTake.instance.maxCombo;
-								if (!alreadyCollected2) {
+								if (!starOwned) {
 									CollectStar(starNr);
 									
 									starCount++;
-									starsAchievedTemp++;
+									newStarCount++;
 								}
 							}
 						}
@@ -1259,11 +1258,11 @@ public class ResultWindow2 : MonoBehaviour
 							conditionCompleted++;
 							if (OverTake.instance.overTaked > PrefsManager.prefsContainer.bestScore[(int)Global.currentMode*3+starNr]) {
 								PrefsManager.prefsContainer.bestScore[(int)Global.currentMode*3+starNr] = overTaked;
-								if (!alreadyCollected2) {
+								if (!starOwned) {
 									CollectStar(starNr);
 									
 									starCount++;
-									starsAchievedTemp++;
+									newStarCount++;
 								}
 							}
 						}
@@ -1276,11 +1275,11 @@ public class ResultWindow2 : MonoBehaviour
 							conditionCompleted++;
 							if (score > PrefsManager.prefsContainer.bestScore[(int)Global.currentMode*3+starNr]) {
 								PrefsManager.prefsContainer.bestScore[(int)Global.currentMode*3+starNr] = score;
-								if (!alreadyCollected2) {
+								if (!starOwned) {
 									CollectStar(starNr);
 									
 									starCount++;
-									starsAchievedTemp++;
+									newStarCount++;
 								}
 							}
 						}
@@ -1293,11 +1292,11 @@ public class ResultWindow2 : MonoBehaviour
 						conditionCompleted++;
 						if (GameController.instance.coin4Collected > PrefsManager.prefsContainer.bestScore[(int)Global.currentMode*3+starNr]) {
 							PrefsManager.prefsContainer.bestScore[(int)Global.currentMode*3+starNr] = GameController.instance.coin4Collected;
-							if (!alreadyCollected2) {
+							if (!starOwned) {
 								CollectStar(starNr);
 								
 								starCount++;
-								starsAchievedTemp++;
+								newStarCount++;
 							}
 						}
 						}
@@ -1310,11 +1309,11 @@ public class ResultWindow2 : MonoBehaviour
 						conditionCompleted++;
 						if (GameController.instance.coin4Collected > PrefsManager.prefsContainer.bestScore[(int)Global.currentMode*3+starNr]) {
 							PrefsManager.prefsContainer.bestScore[(int)Global.currentMode*3+starNr] = GameController.instance.coin4Collected;
-							if (!alreadyCollected2) {
+							if (!starOwned) {
 								CollectStar(starNr);
 								
 								starCount++;
-								starsAchievedTemp++;
+								newStarCount++;
 							}
 						}
 						}
@@ -1327,11 +1326,11 @@ public class ResultWindow2 : MonoBehaviour
 						conditionCompleted++;
 						if (GameController.instance.coin4Collected > PrefsManager.prefsContainer.bestScore[(int)Global.currentMode*3+starNr]) {
 							PrefsManager.prefsContainer.bestScore[(int)Global.currentMode*3+starNr] = GameController.instance.coin4Collected;
-							if (!alreadyCollected2) {
+							if (!starOwned) {
 								CollectStar(starNr);
 								
 								starCount++;
-								starsAchievedTemp++;
+								newStarCount++;
 							}
 						}
 						}
@@ -1372,7 +1371,7 @@ public class ResultWindow2 : MonoBehaviour
 			star3Perc = Convert.ToInt32(star3Score / Convert.ToSingle(star3Target) * 100);
 			
 			// Sends the star count read before this race plus the stars newly earned in it.
-			UserProperties.instance.SendUserProperties("stars_achieved",Global.starsCollected + starsAchievedTemp, true);
+			UserProperties.instance.SendUserProperties("stars_achieved",Global.starsCollected + newStarCount, true);
 			
 			// The rater outcome: a new star counts as a win, a race where some star was already
 			// owned counts as a plain game, and anything else counts as a loss.
@@ -1396,8 +1395,8 @@ public class ResultWindow2 : MonoBehaviour
 						CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), "endType", 
 						endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
 						"wrongWayDistance", ((float)Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString(), "nitroTime", Convert.ToInt32(nitroTime).ToString(), 
-						"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
-						nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+						"coinsCollectionRatio", coinRatio.ToString(), "nearMissRatio", 
+						nearMissRatio.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
 						"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
 						"points", score.ToString(), "cash", money.ToString(), "star1Percent", star1Perc.ToString(), 
 						"star2Percent", star2Perc.ToString(),  "star3Percent", star3Perc.ToString(), "crash_type", GameController.instance.crashType);
@@ -1411,8 +1410,8 @@ public class ResultWindow2 : MonoBehaviour
 						CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), "endType", 
 						endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
 						"wrongWayDistance", ((float)Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString(), "nitroTime", Convert.ToInt32(nitroTime).ToString(), 
-						"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
-						nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+						"coinsCollectionRatio", coinRatio.ToString(), "nearMissRatio", 
+						nearMissRatio.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
 						"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
 						"points", score.ToString(), "cash", money.ToString(), "star1Percent", star1Perc.ToString(), 
 						"star2Percent", star2Perc.ToString(),  "star3Percent", star3Perc.ToString());
@@ -1428,8 +1427,8 @@ public class ResultWindow2 : MonoBehaviour
 							"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), 
 							"maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
 							"wrongWayDistance", ((float)Convert.ToInt32(GameController.instance.scoreWrongWay)).ToString(), "nitroTime", Convert.ToInt32(nitroTime).ToString(), 
-							"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
-							nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+							"coinsCollectionRatio", coinRatio.ToString(), "nearMissRatio", 
+							nearMissRatio.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
 							"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart) / 1000 / (GameController.instance.totalTime/3600)).ToString(),
 							"points", score.ToString(), "cash", money.ToString(), "star1Percent", star1Perc.ToString(), 
 							"star2Percent", star2Perc.ToString(),  "star3Percent", star3Perc.ToString());
@@ -1447,8 +1446,8 @@ public class ResultWindow2 : MonoBehaviour
 						CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), "endType", 
 						endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
 						"nitroTime", Convert.ToInt32(nitroTime).ToString(), 
-						"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
-						nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+						"coinsCollectionRatio", coinRatio.ToString(), "nearMissRatio", 
+						nearMissRatio.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
 						"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart)/1000 / (GameController.instance.totalTime/3600)).ToString(),
 						"points", score.ToString(), "cash", 
 						money.ToString(), "star1Percent", star1Perc.ToString(), 
@@ -1463,8 +1462,8 @@ public class ResultWindow2 : MonoBehaviour
 						CarsData.instance.cars[PrefsManager.prefsContainer.activeCarNr].swrveId.ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), "endType", 
 						endType, "maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
 						"nitroTime", Convert.ToInt32(nitroTime).ToString(), 
-						"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
-						nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+						"coinsCollectionRatio", coinRatio.ToString(), "nearMissRatio", 
+						nearMissRatio.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
 						"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart) / 1000 / (GameController.instance.totalTime/3600)).ToString(),
 						"points", score.ToString(), "cash", money.ToString(), "star1Percent", star1Perc.ToString(), 
 						"star2Percent", star2Perc.ToString(),  "star3Percent", star3Perc.ToString());
@@ -1480,8 +1479,8 @@ public class ResultWindow2 : MonoBehaviour
 							"fasterNitroRefillUsed", Convert.ToInt32(GameController.instance.fasterNitroRefill).ToString(), "highestCombo", OverTake.instance.maxCombo.ToString(), 
 							"maxSpeedDistance", ((float)GameController.instance.maxSpeedDistance).ToString(),
 							"nitroTime", Convert.ToInt32(nitroTime).ToString(), 
-							"coinsCollectionRatio", coinPerc.ToString(), "nearMissRatio", 
-							nearMissPerc.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
+							"coinsCollectionRatio", coinRatio.ToString(), "nearMissRatio", 
+							nearMissRatio.ToString(), "distance", Convert.ToInt32(GameController.instance.distanceTravelled).ToString(), 
 							"avgSpeed", Convert.ToInt32((GameController.instance.distanceTravelled - GameController.instance.headStart) / 1000 / (GameController.instance.totalTime/3600)).ToString(),
 							"points", score.ToString(), "cash", money.ToString(), "star1Percent", star1Perc.ToString(), 
 							"star2Percent", star2Perc.ToString(),  "star3Percent", star3Perc.ToString());

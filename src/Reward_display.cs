@@ -155,14 +155,14 @@ public class Reward_display : MonoBehaviour
 	{
 		yield return null;
 
-		float count = 0f;	
+		float angle = 0f;	
 		while(true)
 		{
 			yield return null;
 
-			count += Time.deltaTime * 50f;
-			select_circle1.transform.eulerAngles = new Vector3(0, 0, count * 2f);
-			select_circle2.transform.eulerAngles = new Vector3(0, 0, -count);
+			angle += Time.deltaTime * 50f;
+			select_circle1.transform.eulerAngles = new Vector3(0, 0, angle * 2f);
+			select_circle2.transform.eulerAngles = new Vector3(0, 0, -angle);
 		}
 	}
 

@@ -48,17 +48,17 @@ public class RoadGenerator : MonoBehaviour {
 			return;
 		}
 
-		int rnd = CheckBlockNum(UnityEngine.Random.Range(0, allWeights));
-		RoadBlock tmp = roadBlocks[rnd];
+		int blockIndex = CheckBlockNum(UnityEngine.Random.Range(0, allWeights));
+		RoadBlock nextBlock = roadBlocks[blockIndex];
 
 		// Redraws until the pick is none of the four live blocks and does not put two cross roads
 		// in a row; this loops forever unless at least five blocks are in the array.
-		while(block1 == tmp || block2 == tmp || block3 == tmp || block4 == tmp || (block4.crossRoad && tmp.crossRoad)) {
-			rnd = CheckBlockNum(UnityEngine.Random.Range(0, allWeights));
-			tmp = roadBlocks[rnd];
+		while(block1 == nextBlock || block2 == nextBlock || block3 == nextBlock || block4 == nextBlock || (block4.crossRoad && nextBlock.crossRoad)) {
+			blockIndex = CheckBlockNum(UnityEngine.Random.Range(0, allWeights));
+			nextBlock = roadBlocks[blockIndex];
 		}
 
-		tmp.ResetSwitching();
+		nextBlock.ResetSwitching();
 
 		// The radar countdown only runs outside police mode, one step per recycled block.
 		if(!GameController.instance.policeMode) {
@@ -68,12 +68,12 @@ public class RoadGenerator : MonoBehaviour {
 		Vector3 pos = block4.transform.position;
 		// Blocks are placed centre to centre: with a 40-long block4 and a 60-long new block, the
 		// new centre lies 50 further along x.
-		pos.x += block4.GetSize() / 2 + tmp.GetSize() / 2;
-		tmp.transform.position = pos;
+		pos.x += block4.GetSize() / 2 + nextBlock.GetSize() / 2;
+		nextBlock.transform.position = pos;
 		block1 = block2;
 		block2 = block3;
 		block3 = block4;
-		block4 = tmp;
+		block4 = nextBlock;
 
 		// Endless play lifts the radar cap and spaces radars 30 blocks apart instead of 10.
 		if(endless) {
@@ -102,10 +102,10 @@ public class RoadGenerator : MonoBehaviour {
 					lateRadar = true;
 					radarDelay = 1;
 					GameInterface.instance.PoliceRadar();
-				} else if(tmp.fotoradar != null) {
-					tmp.fotoradar.SetActive(true);
+				} else if(nextBlock.fotoradar != null) {
+					nextBlock.fotoradar.SetActive(true);
 					GameController.instance.isRadarOnTrack = true;
-					GameController.instance.policeRadar = tmp.fotoradar;
+					GameController.instance.policeRadar = nextBlock.fotoradar;
 
 					GameInterface.instance.PoliceRadar();
 
@@ -120,12 +120,12 @@ public class RoadGenerator : MonoBehaviour {
 		} else if(lateRadar) {
 			if(radarDelay > 0) {
 				radarDelay--;
-			} else if(tmp.fotoradar != null) {
+			} else if(nextBlock.fotoradar != null) {
 				lateRadar = false;
 
-				tmp.fotoradar.SetActive(true);
+				nextBlock.fotoradar.SetActive(true);
 				GameController.instance.isRadarOnTrack = true;
-				GameController.instance.policeRadar = tmp.fotoradar;
+				GameController.instance.policeRadar = nextBlock.fotoradar;
 
 				if(PrefsManager.prefsContainer.policeTutorial == 0 && !GameParameters.instance.tutorialRadar) {
 					PrefsManager.prefsContainer.policeTutorial = 1;

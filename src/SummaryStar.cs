@@ -148,7 +148,7 @@ public class SummaryStar : MonoBehaviour
 
 	/// <summary>
 	/// Moves linearly from fromValue toward toValue in AnimDuration seconds. Example: 0.6 to 0.12
-	/// gives dest 0.48 at 1.2 per second. With no clamp, the last value can pass toValue by one
+	/// gives distance 0.48 at 1.2 per second. With no clamp, the last value can pass toValue by one
 	/// frame's step. Equal from and to values never call toMove.
 	/// </summary>
 	IEnumerator ValueMoverShine(float fromValue, float toValue, float AnimDuration, System.Action<float> toMove)
@@ -158,7 +158,7 @@ public class SummaryStar : MonoBehaviour
 		float multiSign = 1;
 		
 		float valMove = 0;
-		float dest = Mathf.Abs(fromValue - toValue);
+		float distance = Mathf.Abs(fromValue - toValue);
 
 		if (fromValue < toValue) {
 			multiSign = 1f;
@@ -166,9 +166,9 @@ public class SummaryStar : MonoBehaviour
 			multiSign = -1f;
 		}
 
-		while (valMove < dest) {
+		while (valMove < distance) {
 			yield return null;
-			valMove += Time.deltaTime * (dest / AnimDuration);
+			valMove += Time.deltaTime * (distance / AnimDuration);
 			float valToMove = valMove * multiSign + fromValue;
 			
 			// A null action is allowed; the timing loop still runs.
@@ -181,11 +181,11 @@ public class SummaryStar : MonoBehaviour
 	
 	IEnumerator SumRaysRotation() {
 		yield return null;
-		float count = 0;		
+		float angle = 0;		
 		while (gameObject.activeSelf) {
 			yield return null;	
-			count -= Time.deltaTime * 6;
-			raysWheelTr.eulerAngles = new Vector3(0, 0, count);
+			angle -= Time.deltaTime * 6;
+			raysWheelTr.eulerAngles = new Vector3(0, 0, angle);
 		}
 	}
 }

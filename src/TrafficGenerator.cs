@@ -558,9 +558,9 @@ public class TrafficGenerator : MonoBehaviour {
 			
 			
 			//set length of the spawning area
-			float carLength = GameController.instance.playerObj.currentSpeed * 0.277777f * timeToCar + Random.Range(minAddCarSpawnDistance,maxAddCarSpawnDistance);
-			if(carLength < 90){
-				carLength = 90f;
+			float spawnDistance = GameController.instance.playerObj.currentSpeed * 0.277777f * timeToCar + Random.Range(minAddCarSpawnDistance,maxAddCarSpawnDistance);
+			if(spawnDistance < 90){
+				spawnDistance = 90f;
 			}
 			
 			//initialize a object
@@ -675,10 +675,10 @@ public class TrafficGenerator : MonoBehaviour {
 			//get choosen track
 			int trackFinal = track;
 			
-			// Each probe starts ahead of the spawn x (player x + 2*carLength) and casts back
+			// Each probe starts ahead of the spawn x (player x + 2*spawnDistance) and casts back
 			// toward the player (Vector3.left) over twice its distance. Layer mask 512 selects
 			// layer 9 only. The object is placed only if its own lane is clear.
-			Vector3 fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*carLength + rayDistance,
+			Vector3 fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*spawnDistance + rayDistance,
 			                          0.5f, 
 			                          GameController.instance.tracks[trackFinal].GetCenter());
 			Ray ray = new Ray(fwd, Vector3.left);
@@ -694,7 +694,7 @@ public class TrafficGenerator : MonoBehaviour {
 						if(isDouble){
 							//skip both tracks of the double object
 							if(i != trackFinal && i != trackFinal+1){
-								fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*carLength + curRayDistance,
+								fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*spawnDistance + curRayDistance,
 				                  0.5f, 
 				                  GameController.instance.tracks[i].GetCenter());
 								ray = new Ray(fwd, Vector3.left);
@@ -706,7 +706,7 @@ public class TrafficGenerator : MonoBehaviour {
 						}else{
 							//if not double check every track
 							if(i != trackFinal){
-								fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*carLength + curRayDistance,
+								fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*spawnDistance + curRayDistance,
 				                  0.5f, 
 				                  GameController.instance.tracks[i].GetCenter());
 								ray = new Ray(fwd, Vector3.left);
@@ -725,7 +725,7 @@ public class TrafficGenerator : MonoBehaviour {
 						currentTrafficCar.backward = true;
 					}
 					//set pos
-					ins.transform.position = new Vector3(GameController.instance.playerObj.transform.position.x + 2*carLength,
+					ins.transform.position = new Vector3(GameController.instance.playerObj.transform.position.x + 2*spawnDistance,
 					                                     ins.transform.position.y, 
 					                                     GameController.instance.tracks[trackFinal].GetCenter());
 					lastTrackIndex = trackFinal;
@@ -895,9 +895,9 @@ public class TrafficGenerator : MonoBehaviour {
 				isRoadwork = true;
 			}
 			
-			float carLength = GameController.instance.playerObj.currentSpeed * 0.277777f * timeToCar + Random.Range(minAddCarSpawnDistance,maxAddCarSpawnDistance);
-			if(carLength < 90){
-				carLength = 90f;
+			float spawnDistance = GameController.instance.playerObj.currentSpeed * 0.277777f * timeToCar + Random.Range(minAddCarSpawnDistance,maxAddCarSpawnDistance);
+			if(spawnDistance < 90){
+				spawnDistance = 90f;
 			}
 			
 			GameObject ins;
@@ -1058,7 +1058,7 @@ public class TrafficGenerator : MonoBehaviour {
 			}
 			
 			int trackFinal = track;
-			Vector3 fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*carLength + curRayDistance,
+			Vector3 fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*spawnDistance + curRayDistance,
 			                          0.5f, 
 			                          GameController.instance.tracks[trackFinal].GetCenter());
 			Ray ray = new Ray(fwd, Vector3.left);
@@ -1072,19 +1072,19 @@ public class TrafficGenerator : MonoBehaviour {
 					// checks 2, 0 and 3, and for lane 2 it checks 3, 1 and 0. The indices stay
 					// within range only because a trap's track is always 1 or 2.
 					if(trackFinal == 1){
-						fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*carLength + curRayDistance,
+						fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*spawnDistance + curRayDistance,
 			                              0.5f, 
 			                              GameController.instance.tracks[trackFinal+1].GetCenter());
 						ray = new Ray(fwd, Vector3.left);
 						if(!Physics.Raycast(ray, out hit, curRayDistance*2, 512)){
 							//check both/2 lane long trap as usual
-							fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*carLength + curRayDistance,
+							fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*spawnDistance + curRayDistance,
 			                              0.5f, 
 			                              GameController.instance.tracks[trackFinal-1].GetCenter());
 							ray = new Ray(fwd, Vector3.left);
 							if(!Physics.Raycast(ray, out hit, curRayDistance*2, 512)){
 								
-								fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*carLength + curRayDistance,
+								fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*spawnDistance + curRayDistance,
 			                              0.5f, 
 			                              GameController.instance.tracks[trackFinal+2].GetCenter());
 								ray = new Ray(fwd, Vector3.left);
@@ -1095,17 +1095,17 @@ public class TrafficGenerator : MonoBehaviour {
 						}
 					}else{
 						//do the same for the other lane
-						fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*carLength + curRayDistance,
+						fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*spawnDistance + curRayDistance,
 			                              0.5f, 
 			                              GameController.instance.tracks[trackFinal+1].GetCenter());
 						ray = new Ray(fwd, Vector3.left);
 						if(!Physics.Raycast(ray, out hit, curRayDistance*2, 512)){
-							fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*carLength + curRayDistance,
+							fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*spawnDistance + curRayDistance,
 			                              0.5f, 
 			                              GameController.instance.tracks[trackFinal-1].GetCenter());
 							ray = new Ray(fwd, Vector3.left);
 							if(!Physics.Raycast(ray, out hit, curRayDistance*2, 512)){
-								fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*carLength + curRayDistance,
+								fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*spawnDistance + curRayDistance,
 				                              0.5f, 
 				                              GameController.instance.tracks[trackFinal-2].GetCenter());
 								ray = new Ray(fwd, Vector3.left);
@@ -1119,13 +1119,13 @@ public class TrafficGenerator : MonoBehaviour {
 					//single police trap
 					if(isPolice){
 						//check for right/left
-						fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*carLength + curRayDistance,
+						fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*spawnDistance + curRayDistance,
 				                              0.5f, 
 				                              GameController.instance.tracks[trackFinal+1].GetCenter());
 						ray = new Ray(fwd, Vector3.left);
 						if(!Physics.Raycast(ray, out hit, curRayDistance*2, 512)){
 							
-							fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*carLength + curRayDistance,
+							fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*spawnDistance + curRayDistance,
 			                              0.5f, 
 			                              GameController.instance.tracks[trackFinal-1].GetCenter());
 							ray = new Ray(fwd, Vector3.left);
@@ -1142,7 +1142,7 @@ public class TrafficGenerator : MonoBehaviour {
 								
 								if(i != trackFinal && i != trackFinal+1){
 									
-									fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*carLength + curRayDistance,
+									fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*spawnDistance + curRayDistance,
 					                  0.5f, 
 					                  GameController.instance.tracks[i].GetCenter());
 									ray = new Ray(fwd, Vector3.left);
@@ -1153,7 +1153,7 @@ public class TrafficGenerator : MonoBehaviour {
 							}else{
 								
 								if(i != trackFinal){
-									fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*carLength + curRayDistance,
+									fwd = new Vector3(GameController.instance.playerObj.transform.position.x + 2*spawnDistance + curRayDistance,
 					                  0.5f, 
 					                  GameController.instance.tracks[i].GetCenter());
 									ray = new Ray(fwd, Vector3.left);
@@ -1170,7 +1170,7 @@ public class TrafficGenerator : MonoBehaviour {
 					if(GameController.instance.tracks[trackFinal].backward && !isRoadwork && !isOil){
 						currentTrafficCar.backward = true;
 					}
-					ins.transform.position = new Vector3(GameController.instance.playerObj.transform.position.x + 2*carLength,
+					ins.transform.position = new Vector3(GameController.instance.playerObj.transform.position.x + 2*spawnDistance,
 					                                     ins.transform.position.y,GameController.instance.tracks[trackFinal].GetCenter());
 					lastTrackIndex = trackFinal;
 					

@@ -16,7 +16,7 @@ public class TurnButton : Multitouchable {
 
 	public TurnSide turnSide;
 
-	private bool grow;
+	private bool turnedRight;
 	private bool buttonPressedByTouch = false;
 	private bool buttonPressedByController = false;
 
@@ -162,11 +162,11 @@ public class TurnButton : Multitouchable {
 		//Zataceni automobilu na nulu		
 		if (Global.turnToZero) {
 			//Rozlisuji leve a prave zatoceni
-			grow = GameController.instance.playerObj.turnValue > 0;
+			turnedRight = GameController.instance.playerObj.turnValue > 0;
 			//Narovnavani kol v pripade ovladani zataceni tiltem/2 tlacitky
 			if (GameController.instance.steeringMod != 2){
 				//Rovnani pri zataceni doprava
-				if (grow) {
+				if (turnedRight) {
 					GameController.instance.playerObj.turnValue -= Time.deltaTime*turnToZeroSpeed;
 					if (GameController.instance.playerObj.turnValue <= 0) {
 						GameController.instance.playerObj.turnValue = 0;
@@ -189,7 +189,7 @@ public class TurnButton : Multitouchable {
 					turnToZeroDestination = GameController.instance.playerObj.GetSteerPos(GameController.instance.playerObj.gameObject.transform.position.z);
 				}
 				//Rovnani pri zataceni doprava
-				if (grow) {
+				if (turnedRight) {
 					// Turning right, the wheels ease back only while the car is still short of the
 					// target z. turnLock stays set during that time.
 					if (GameController.instance.playerObj.gameObject.transform.position.z < turnToZeroDestination) {
@@ -202,7 +202,7 @@ public class TurnButton : Multitouchable {
 					}
 				}
 				//Rovnani pri zataceni doleva
-				if (!grow) {
+				if (!turnedRight) {
 					// Turning left is the mirror case: the wheels ease back only while the car is
 					// still past the target z.
 					if (GameController.instance.playerObj.gameObject.transform.position.z > turnToZeroDestination) {

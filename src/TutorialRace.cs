@@ -17,15 +17,14 @@ public static class TutorialRace
         int tempModeNr = 0;
 
         int mapNr = TracksData.instance.stage[tempModeNr].mapNr;
-        // The scene type is fixed here and does not come from the stage data, so the tutorial
-        // always uses this scene, whatever the stage holds.
-        Global.SceneType sceneType = Global.SceneType.postapoDay;
 
         // Each assignment below copies one stage field into Global unchanged. A field left out
         // keeps its value from the previous race.
         Global.playModeType = TracksData.instance.stage[tempModeNr].mode;
         Global.currentMode = tempModeNr;
-        Global.sceneType = sceneType;
+        // The scene type is fixed here and does not come from the stage data, so the tutorial
+        // always uses this scene, whatever the stage holds.
+        Global.sceneType = Global.SceneType.postapoDay;
         Global.stageBonus = TracksData.instance.stage[tempModeNr].multiplier;
         // The stage must hold at least three scoreToBeat entries. Indexes 0 to 2 give the three
         // score thresholds, and a shorter array throws IndexOutOfRangeException.
