@@ -294,10 +294,10 @@ public class CarsData : MonoBehaviour {
 			cars[i-1].premium = System.Convert.ToInt32(words[38]);
 			
 			// Tier list
-			string[] wrds = words[39].Split(';');
-			cars[i-1].tier = new int[wrds.Length];
-			for(int j=0; j<wrds.Length; j++){
-				cars[i-1].tier[j] = System.Convert.ToInt32(wrds[j]);				
+			string[] tierFields = words[39].Split(';');
+			cars[i-1].tier = new int[tierFields.Length];
+			for(int j=0; j<tierFields.Length; j++){
+				cars[i-1].tier[j] = System.Convert.ToInt32(tierFields[j]);				
 			}
 		
 			// Level lock
@@ -392,11 +392,11 @@ public class CarsData : MonoBehaviour {
 		}
 		
 		// First pass counts upgrade rows per car, using column 1 as a 1-based car number.
-		int counter = 0;
+		int carIndex = 0;
 		for(int i=1; i<lines.Length; i++){
 			string[] words = lines[i].Split('\t');
-			counter = System.Convert.ToInt32(words[1]) - 1;
-			cars[counter].upgradeCounts ++;
+			carIndex = System.Convert.ToInt32(words[1]) - 1;
+			cars[carIndex].upgradeCounts ++;
 		}
 		
 		for(int i=0; i<cars.Length; i++){
@@ -411,21 +411,21 @@ public class CarsData : MonoBehaviour {
 		}
 		// Second pass assumes upgrade rows are grouped by car in car order, with counts matching
 		// the first pass; otherwise values land on the wrong car or run past the end of lines.
-		counter = 0;
+		carIndex = 0;
 		for(int i=1; i<lines.Length; ){
-			for(int j=0; j<cars[counter].upgradeCounts; j++){
+			for(int j=0; j<cars[carIndex].upgradeCounts; j++){
 				string[] words = lines[i].Split('\t');
-				cars[counter].upgradeSpeedAdd[j] = System.Convert.ToSingle(words[3], CultureInfo.InvariantCulture);
-				cars[counter].upgradeSpeedPrice[j] = System.Convert.ToInt32(words[4]);
+				cars[carIndex].upgradeSpeedAdd[j] = System.Convert.ToSingle(words[3], CultureInfo.InvariantCulture);
+				cars[carIndex].upgradeSpeedPrice[j] = System.Convert.ToInt32(words[4]);
 				
-				cars[counter].upgradeNitroAdd[j] = System.Convert.ToSingle(words[5], CultureInfo.InvariantCulture);
-				cars[counter].upgradeNitroPrice[j] = System.Convert.ToInt32(words[6]);
+				cars[carIndex].upgradeNitroAdd[j] = System.Convert.ToSingle(words[5], CultureInfo.InvariantCulture);
+				cars[carIndex].upgradeNitroPrice[j] = System.Convert.ToInt32(words[6]);
 				
-				cars[counter].upgradeTankAdd[j] = System.Convert.ToSingle(words[7], CultureInfo.InvariantCulture);
-				cars[counter].upgradeTankPrice[j] = System.Convert.ToInt32(words[8]);
+				cars[carIndex].upgradeTankAdd[j] = System.Convert.ToSingle(words[7], CultureInfo.InvariantCulture);
+				cars[carIndex].upgradeTankPrice[j] = System.Convert.ToInt32(words[8]);
 				i++;
 			}
-			counter++;
+			carIndex++;
 		}
 		// Set only after all three tables parse, so a failed load can be retried by calling
 		// LoadData again.

@@ -144,37 +144,37 @@ public class DailyRewardData : MonoBehaviour {
     /// </summary>
     public void CheckBags(int dailyNum)
     {
-        int highestCoinIndex = -1;
+        int firstSlotIndex = -1;
         for (int i = 0; i < 6; i++)
         {
             if (daily[dailyNum].rewardType[i] == RewardType.coins)
             {
-                if (highestCoinIndex >= 0)
+                if (firstSlotIndex >= 0)
                 {
-                    if (daily[dailyNum].rewardValue[i] > daily[dailyNum].rewardValue[highestCoinIndex])
+                    if (daily[dailyNum].rewardValue[i] > daily[dailyNum].rewardValue[firstSlotIndex])
                         daily[dailyNum].rewardType[i] = RewardType.coinsBag;
                     else
-                        daily[dailyNum].rewardType[highestCoinIndex] = RewardType.coinsBag;
+                        daily[dailyNum].rewardType[firstSlotIndex] = RewardType.coinsBag;
                 }
                 else
-                    highestCoinIndex = i;
+                    firstSlotIndex = i;
             }
         }
 
-        highestCoinIndex = -1;
+        firstSlotIndex = -1;
         for (int i = 0; i < 6; i++)
         {
             if (daily[dailyNum].rewardType[i] == RewardType.premium)
             {
-                if (highestCoinIndex >= 0)
+                if (firstSlotIndex >= 0)
                 {
-                    if (daily[dailyNum].rewardValue[i] > daily[dailyNum].rewardValue[highestCoinIndex])
+                    if (daily[dailyNum].rewardValue[i] > daily[dailyNum].rewardValue[firstSlotIndex])
                         daily[dailyNum].rewardType[i] = RewardType.premiumBag;
                     else
-                        daily[dailyNum].rewardType[highestCoinIndex] = RewardType.premiumBag;
+                        daily[dailyNum].rewardType[firstSlotIndex] = RewardType.premiumBag;
                 }
                 else
-                    highestCoinIndex = i;
+                    firstSlotIndex = i;
             }
         }
     }

@@ -432,9 +432,9 @@ public class GameParameters : MonoBehaviour
 			linesData = rawData.text.Split('\n');
 		}
 		
-		// Line 0 of the table is a header and is skipped, so dict[k] holds the second column of
+		// Line 0 of the table is a header and is skipped, so values[k] holds the second column of
 		// file line k+1.
-		var dict = new string[linesData.Length - 1];
+		var values = new string[linesData.Length - 1];
 		
 		for(int x = 1; x < linesData.Length; x++)
 		{
@@ -442,111 +442,110 @@ public class GameParameters : MonoBehaviour
 			// empty last line left by a trailing newline, gets an empty value.
 			string[] row = linesData[x].Split('\t');
 			
-			dict[x - 1] = row.Length > 1 ? row[1] : string.Empty;
+			values[x - 1] = row.Length > 1 ? row[1] : string.Empty;
 		}
 
 		// Every index below depends on the row order of the table. Inserting or removing a row
 		// shifts all later fields.
-		version = dict[0];
+		version = values[0];
 		// Floats are parsed with the invariant culture, so the table always uses a dot as the
 		// decimal separator.
-		timeToChangeGear = Convert.ToSingle(dict[1], CultureInfo.InvariantCulture);
-		distanceBetweenStarsInGroup = Convert.ToSingle(dict[2], CultureInfo.InvariantCulture);
-		minDistToNextStarGroup = Convert.ToSingle(dict[3], CultureInfo.InvariantCulture);
-		distanceBetweenCarAndNextStarGroup = Convert.ToSingle(dict[4], CultureInfo.InvariantCulture);
-		pointsForDistance = Convert.ToSingle(dict[5], CultureInfo.InvariantCulture);
-		cashForDistance = Convert.ToSingle(dict[6], CultureInfo.InvariantCulture);
-		pointsForNearMissCombo = Convert.ToSingle(dict[7], CultureInfo.InvariantCulture);
-		cashForNearMissCombo = Convert.ToSingle(dict[8], CultureInfo.InvariantCulture);
-		pointsForNearMissComboWrongWayMultiplier = Convert.ToSingle(dict[9], CultureInfo.InvariantCulture);
-		cashForNearMissComboWrongWayMultiplier = Convert.ToSingle(dict[10], CultureInfo.InvariantCulture);
-		pointsForNearMiss = Convert.ToSingle(dict[11], CultureInfo.InvariantCulture);
-		cashForNearMiss = Convert.ToSingle(dict[12], CultureInfo.InvariantCulture);
-		pointsForEachMeterOver100Kmh = Convert.ToSingle(dict[13], CultureInfo.InvariantCulture);
-		cashForEachMeterOver100Kmh = Convert.ToSingle(dict[14], CultureInfo.InvariantCulture);
-		pointsForWrongWay = Convert.ToSingle(dict[15], CultureInfo.InvariantCulture);
-		cashForWrongWay = Convert.ToSingle(dict[16], CultureInfo.InvariantCulture);
-		pointsForStar = Convert.ToSingle(dict[17], CultureInfo.InvariantCulture);
-		cashForStar = Convert.ToSingle(dict[18], CultureInfo.InvariantCulture);
-		pointsForEachMeterOnMaxSpeed = Convert.ToSingle(dict[19], CultureInfo.InvariantCulture);
-		cashForEachMeterOnMaxSpeed = Convert.ToSingle(dict[20], CultureInfo.InvariantCulture);
+		timeToChangeGear = Convert.ToSingle(values[1], CultureInfo.InvariantCulture);
+		distanceBetweenStarsInGroup = Convert.ToSingle(values[2], CultureInfo.InvariantCulture);
+		minDistToNextStarGroup = Convert.ToSingle(values[3], CultureInfo.InvariantCulture);
+		distanceBetweenCarAndNextStarGroup = Convert.ToSingle(values[4], CultureInfo.InvariantCulture);
+		pointsForDistance = Convert.ToSingle(values[5], CultureInfo.InvariantCulture);
+		cashForDistance = Convert.ToSingle(values[6], CultureInfo.InvariantCulture);
+		pointsForNearMissCombo = Convert.ToSingle(values[7], CultureInfo.InvariantCulture);
+		cashForNearMissCombo = Convert.ToSingle(values[8], CultureInfo.InvariantCulture);
+		pointsForNearMissComboWrongWayMultiplier = Convert.ToSingle(values[9], CultureInfo.InvariantCulture);
+		cashForNearMissComboWrongWayMultiplier = Convert.ToSingle(values[10], CultureInfo.InvariantCulture);
+		pointsForNearMiss = Convert.ToSingle(values[11], CultureInfo.InvariantCulture);
+		cashForNearMiss = Convert.ToSingle(values[12], CultureInfo.InvariantCulture);
+		pointsForEachMeterOver100Kmh = Convert.ToSingle(values[13], CultureInfo.InvariantCulture);
+		cashForEachMeterOver100Kmh = Convert.ToSingle(values[14], CultureInfo.InvariantCulture);
+		pointsForWrongWay = Convert.ToSingle(values[15], CultureInfo.InvariantCulture);
+		cashForWrongWay = Convert.ToSingle(values[16], CultureInfo.InvariantCulture);
+		pointsForStar = Convert.ToSingle(values[17], CultureInfo.InvariantCulture);
+		cashForStar = Convert.ToSingle(values[18], CultureInfo.InvariantCulture);
+		pointsForEachMeterOnMaxSpeed = Convert.ToSingle(values[19], CultureInfo.InvariantCulture);
+		cashForEachMeterOnMaxSpeed = Convert.ToSingle(values[20], CultureInfo.InvariantCulture);
 
-		turboBoostMaxSpeedMod = Convert.ToSingle(dict[21], CultureInfo.InvariantCulture);
-		turboBoostTimeToMaxMod = Convert.ToSingle(dict[22], CultureInfo.InvariantCulture);
-		nitroRefillForNearMiss = Convert.ToSingle(dict[23], CultureInfo.InvariantCulture);
-		nitroRefillFor1s = Convert.ToSingle(dict[24], CultureInfo.InvariantCulture);
-		nitroTimeToMaxMod = Convert.ToSingle(dict[25], CultureInfo.InvariantCulture);
-		nitroTimeToChangeGear = Convert.ToSingle(dict[26], CultureInfo.InvariantCulture);
-		nitroMaxSpeedMod = Convert.ToSingle(dict[27], CultureInfo.InvariantCulture);
+		turboBoostMaxSpeedMod = Convert.ToSingle(values[21], CultureInfo.InvariantCulture);
+		turboBoostTimeToMaxMod = Convert.ToSingle(values[22], CultureInfo.InvariantCulture);
+		nitroRefillForNearMiss = Convert.ToSingle(values[23], CultureInfo.InvariantCulture);
+		nitroRefillFor1s = Convert.ToSingle(values[24], CultureInfo.InvariantCulture);
+		nitroTimeToMaxMod = Convert.ToSingle(values[25], CultureInfo.InvariantCulture);
+		nitroTimeToChangeGear = Convert.ToSingle(values[26], CultureInfo.InvariantCulture);
+		nitroMaxSpeedMod = Convert.ToSingle(values[27], CultureInfo.InvariantCulture);
 
-		policeOverSpeedMod = Convert.ToSingle(dict[28], CultureInfo.InvariantCulture);
-		rayDistance = Convert.ToSingle(dict[29], CultureInfo.InvariantCulture);
-		overtakeDistance = Convert.ToSingle(dict[30], CultureInfo.InvariantCulture);
+		policeOverSpeedMod = Convert.ToSingle(values[28], CultureInfo.InvariantCulture);
+		rayDistance = Convert.ToSingle(values[29], CultureInfo.InvariantCulture);
+		overtakeDistance = Convert.ToSingle(values[30], CultureInfo.InvariantCulture);
 
-		pointsForEscape = Convert.ToInt32(dict[31]);
-		cashForEscape = Convert.ToInt32(dict[32]);
-		pointsForFinish = Convert.ToInt32(dict[33]);
-		cashForFinish = Convert.ToInt32(dict[34]);
+		pointsForEscape = Convert.ToInt32(values[31]);
+		cashForEscape = Convert.ToInt32(values[32]);
+		pointsForFinish = Convert.ToInt32(values[33]);
+		cashForFinish = Convert.ToInt32(values[34]);
 
-		speedOnStart = Convert.ToInt32(dict[35]);
+		speedOnStart = Convert.ToInt32(values[35]);
 
-		searchingTime = Convert.ToSingle(dict[36], CultureInfo.InvariantCulture);
-		followingTime = Convert.ToSingle(dict[37], CultureInfo.InvariantCulture);
-		viewfinderScaleTime = Convert.ToSingle(dict[38], CultureInfo.InvariantCulture);
-		shootSize = Convert.ToSingle(dict[39], CultureInfo.InvariantCulture);
-		overTakingTime = Convert.ToSingle(dict[40], CultureInfo.InvariantCulture);
+		searchingTime = Convert.ToSingle(values[36], CultureInfo.InvariantCulture);
+		followingTime = Convert.ToSingle(values[37], CultureInfo.InvariantCulture);
+		viewfinderScaleTime = Convert.ToSingle(values[38], CultureInfo.InvariantCulture);
+		shootSize = Convert.ToSingle(values[39], CultureInfo.InvariantCulture);
+		overTakingTime = Convert.ToSingle(values[40], CultureInfo.InvariantCulture);
 
-		canisterModificator = Convert.ToSingle(dict[41], CultureInfo.InvariantCulture);
-		canisterCapacity = Convert.ToSingle(dict[42], CultureInfo.InvariantCulture);
-		freeCarAlternativePrize = Convert.ToInt32(dict[43]);
-		dailyRaceWaitingTime = Convert.ToInt32(dict[44]);
-		pointsToExp = Convert.ToSingle(dict[45], CultureInfo.InvariantCulture);
-		policeGasBonus = Convert.ToSingle(dict[46], CultureInfo.InvariantCulture);
-		oilBrakingMain = Convert.ToSingle(dict[47], CultureInfo.InvariantCulture);
-		premiumToSoft = Convert.ToInt32(dict[48]);
+		canisterModificator = Convert.ToSingle(values[41], CultureInfo.InvariantCulture);
+		canisterCapacity = Convert.ToSingle(values[42], CultureInfo.InvariantCulture);
+		freeCarAlternativePrize = Convert.ToInt32(values[43]);
+		dailyRaceWaitingTime = Convert.ToInt32(values[44]);
+		pointsToExp = Convert.ToSingle(values[45], CultureInfo.InvariantCulture);
+		policeGasBonus = Convert.ToSingle(values[46], CultureInfo.InvariantCulture);
+		oilBrakingMain = Convert.ToSingle(values[47], CultureInfo.InvariantCulture);
+		premiumToSoft = Convert.ToInt32(values[48]);
 
 		// Rows 49 to 55 fill the seven soft rewards and rows 56 to 62 the seven premium rewards,
 		// matching the array size of 7.
-		for(int i = 49; i < 56; i++) softVideo[i - 49] = Convert.ToInt32(dict[i]);
-		for(int i = 56; i < 63; i++) premiumVideo[i - 56] = Convert.ToInt32(dict[i]);
+		for(int i = 49; i < 56; i++) softVideo[i - 49] = Convert.ToInt32(values[i]);
+		for(int i = 56; i < 63; i++) premiumVideo[i - 56] = Convert.ToInt32(values[i]);
 
-		dailyVideoLimit = Convert.ToInt32(dict[63]);
-		cotinueTime = Convert.ToInt32(dict[64]);
+		dailyVideoLimit = Convert.ToInt32(values[63]);
+		cotinueTime = Convert.ToInt32(values[64]);
 
-		continueExtraRadar = Convert.ToSingle(dict[65], CultureInfo.InvariantCulture);
+		continueExtraRadar = Convert.ToSingle(values[65], CultureInfo.InvariantCulture);
 		
-		checkNewContent = Convert.ToInt32(dict[66]);
+		checkNewContent = Convert.ToInt32(values[66]);
 
-		freeCarID = Convert.ToInt32(dict[67]);
+		freeCarID = Convert.ToInt32(values[67]);
 
 		// Avatar order is a single cell of semicolon-separated ints, e.g. "2;0;1" gives {2, 0, 1}.
-		string[] splited = dict[68].Split(';');
-		avatarsOrder = new int[splited.Length];
-		for(int i = 0; i < splited.Length; i++) avatarsOrder[i] = Convert.ToInt32(splited[i]);
+		string[] orderParts = values[68].Split(';');
+		avatarsOrder = new int[orderParts.Length];
+		for(int i = 0; i < orderParts.Length; i++) avatarsOrder[i] = Convert.ToInt32(orderParts[i]);
 		
-		anomalyDetectingLevel = Convert.ToSingle(dict[69], CultureInfo.InvariantCulture);
+		anomalyDetectingLevel = Convert.ToSingle(values[69], CultureInfo.InvariantCulture);
 		
 		// Convert.ToBoolean accepts only "True" or "False", ignoring case. A value such as "1"
 		// throws.
-		tutorialGameplay = Convert.ToBoolean(dict[70]);
-		tutorialGarage = Convert.ToBoolean(dict[71]);
-		tutorialCustomize = Convert.ToBoolean(dict[72]);
-		tutorialRadar = Convert.ToBoolean(dict[73]);
-		tutorialEMP = Convert.ToBoolean(dict[74]);
-		comics = Convert.ToBoolean(dict[75]);
-		localNotifications = Convert.ToBoolean(dict[76]);
-		bossExpModificator = Convert.ToSingle(dict[77], CultureInfo.InvariantCulture);
-		dailyExpModificator = Convert.ToSingle(dict[78], CultureInfo.InvariantCulture);
-		softStartAmount = Convert.ToInt32(dict[79]);
-		hardStartAmount = Convert.ToInt32(dict[80]);
-		aggresiveAdSystem = Convert.ToBoolean(dict[81]);
+		tutorialGameplay = Convert.ToBoolean(values[70]);
+		tutorialGarage = Convert.ToBoolean(values[71]);
+		tutorialCustomize = Convert.ToBoolean(values[72]);
+		tutorialRadar = Convert.ToBoolean(values[73]);
+		tutorialEMP = Convert.ToBoolean(values[74]);
+		comics = Convert.ToBoolean(values[75]);
+		localNotifications = Convert.ToBoolean(values[76]);
+		bossExpModificator = Convert.ToSingle(values[77], CultureInfo.InvariantCulture);
+		dailyExpModificator = Convert.ToSingle(values[78], CultureInfo.InvariantCulture);
+		softStartAmount = Convert.ToInt32(values[79]);
+		hardStartAmount = Convert.ToInt32(values[80]);
+		aggresiveAdSystem = Convert.ToBoolean(values[81]);
 
 		// This runs only once per scene load, because of the initialized guard.
 		if (aggresiveAdSystem)
 			MoPubLib.AdManagerBase<AdManager>.Instance.IncrementGameCounter();
 		
 		// The daily race wait is given in hours, e.g. 3 becomes a retry time of 3:00:00.
-		TimeSpan time = new TimeSpan(dailyRaceWaitingTime,0,0);
-		Global.retryTime = time;
+		Global.retryTime = new TimeSpan(dailyRaceWaitingTime,0,0);
 	}
 }

@@ -43,39 +43,37 @@ public class SwrveBuckets : MonoBehaviour
 
         string path = Application.persistentDataPath + "/BUCKETS.txt";
 
-        string text = string.Empty;
-        string[] txt;
+        string[] lines;
 
         if (File.Exists(path))
         {
-            text = File.ReadAllText(path);
-            txt = text.TrimEnd('\r', '\n').Split('\n');
+            lines = File.ReadAllText(path).TrimEnd('\r', '\n').Split('\n');
         }
         else
         {
             path = "text/BUCKETS";
 
-            TextAsset txtSrc = Resources.Load(path) as TextAsset;          
-            txt = txtSrc.text.TrimEnd('\r', '\n').Split('\n');
+            TextAsset asset = Resources.Load(path) as TextAsset;          
+            lines = asset.text.TrimEnd('\r', '\n').Split('\n');
         }
 
-        string[] bucketsValues = new string[txt.Length-1];
-        buckets = new Bucket[txt.Length - 1];
+        string[] bucketsValues = new string[lines.Length-1];
+        buckets = new Bucket[lines.Length - 1];
 
-        for (int i = 1; i < txt.Length; i++)
+        for (int i = 1; i < lines.Length; i++)
         {
-            string[] line = txt[i].Split('\t');
-            bucketsValues[i - 1] = line[2];
+            string[] columns = lines[i].Split('\t');
+            bucketsValues[i - 1] = columns[2];
         }
 
-        for (int i = 0; i < txt.Length - 1; i++)
+        for (int i = 0; i < lines.Length - 1; i++)
         {
             buckets[i] = new Bucket();
-            string[] v = bucketsValues[i].Split(';');
-            buckets[i].bucketValues = new int[v.Length];
-            for (int j = 0; j < v.Length; j++)
+            string[] rangeBounds = bucketsValues[i].Split(';');
+            buckets[i].bucketValues = new int[rangeBounds.Length];
+            for (int j = 0; j < rangeBounds.Length; j++)
             {
-                buckets[i].bucketValues[j] = Convert.ToInt32(v[j]);
+                buckets[i].bucketValues[j] = Convert.ToInt32(rangeBounds[j]);
             }
         }
 

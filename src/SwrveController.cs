@@ -82,13 +82,7 @@ public class SwrveController : MonoBehaviour
 
     public static bool IsReady()
     {
-        bool result = false;
-        if (contentReady)
-        {
-            result = true;
-        }
-
-        return result;
+        return contentReady;
     }
 
     public void CheckNewContent()
@@ -206,8 +200,8 @@ public class SwrveController : MonoBehaviour
 
         //Check File
         File.WriteAllText(tempPath + files[fileDownloaded] + ".txt", content);
-        FileInfo f = new FileInfo(tempPath + files[fileDownloaded] + ".txt");
-        if (f.Length != 0 && (currentTime-startTime) < Global.contentWaitTime)
+        FileInfo downloadedFile = new FileInfo(tempPath + files[fileDownloaded] + ".txt");
+        if (downloadedFile.Length != 0 && (currentTime-startTime) < Global.contentWaitTime)
         {
             //File ok
             //Update counter
@@ -251,8 +245,8 @@ public class SwrveController : MonoBehaviour
     public void FileDownloaded(object sender, AsyncCompletedEventArgs e)
     {
         //Check File
-        FileInfo f = new FileInfo(tempPath + files[fileDownloaded] + ".txt");
-        if (f.Length != 0 && (currentTime-startTime) < Global.contentWaitTime)
+        FileInfo downloadedFile = new FileInfo(tempPath + files[fileDownloaded] + ".txt");
+        if (downloadedFile.Length != 0 && (currentTime-startTime) < Global.contentWaitTime)
         {
             //File ok
             //Update counter
@@ -302,13 +296,13 @@ public class SwrveController : MonoBehaviour
 
     public void ReplaceCurrentContent()
     {
-        foreach (string s in Directory.GetFiles(tempPath, "*txt"))
+        foreach (string tempFile in Directory.GetFiles(tempPath, "*txt"))
         {
-            if (File.Exists(destinationPath + Path.GetFileName(s)))
+            if (File.Exists(destinationPath + Path.GetFileName(tempFile)))
             {
-                File.Delete(destinationPath + Path.GetFileName(s));
+                File.Delete(destinationPath + Path.GetFileName(tempFile));
             }
-            File.Move(s, destinationPath + Path.GetFileName(s));
+            File.Move(tempFile, destinationPath + Path.GetFileName(tempFile));
         }
     }
 }

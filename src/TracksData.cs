@@ -77,50 +77,49 @@ public class TracksData : MonoBehaviour
 
 		// A stored copy in persistent data takes priority over the table built into the game.
 		string path = Application.persistentDataPath + "/STAGES.txt";				
-		string[] line;
+		string[] lines;
 		
 		//	Use the stored copy if available
 		if (File.Exists(path))	
 		{
-			string	data = File.ReadAllText(path);
-			line = data.TrimEnd('\r', '\n').Split('\n');
+			lines = File.ReadAllText(path).TrimEnd('\r', '\n').Split('\n');
 		}
 		else
 		{
 			//	Read data from project resources
 			path = "text/STAGES";
 			// The built-in table must exist at Resources/text/STAGES as a TextAsset.
-			TextAsset txt = Resources.Load(path) as TextAsset;
-			line = txt.text.TrimEnd('\r', '\n').Split('\n');
+			TextAsset asset = Resources.Load(path) as TextAsset;
+			lines = asset.text.TrimEnd('\r', '\n').Split('\n');
 		}
 
 		// The first line is a header, so file line k becomes stage[k - 1]. Trailing newlines are
 		// dropped before splitting, and every later line must be a full row.
-		stage = new StageData[line.Length - 1];
+		stage = new StageData[lines.Length - 1];
 
-		for (int i = 1; i < line.Length; i++)
+		for (int i = 1; i < lines.Length; i++)
 		{
-			int	iStage = 0;
+			int	column = 0;
 
 			stage[i - 1] = new StageData();
 			// Column 0 is never read.
-			string[] param = line[i].Split('\t');
-			stage[i - 1].multiplier			= Convert.ToSingle(param[1], CultureInfo.InvariantCulture);
-			stage[i - 1].mode				= GetMode(param[2]);
+			string[] columns = lines[i].Split('\t');
+			stage[i - 1].multiplier			= Convert.ToSingle(columns[1], CultureInfo.InvariantCulture);
+			stage[i - 1].mode				= GetMode(columns[2]);
 			
 			//	Different Score requirements
 			for (int j = 0; j < 3; j++)
 			{
 				// Requirement types sit in columns 3, 5 and 7, and their values in 4, 6 and 8. For
 				// j = 2 that is columns 7 and 8.
-				stage[i - 1].scoreToBeatReq[j]		= GetScoreReq(param[3 + 2 * j]);
+				stage[i - 1].scoreToBeatReq[j]		= GetScoreReq(columns[3 + 2 * j]);
 			}
 			//	Different Score requirements to unlock stage
 			for (int j = 0; j < 3; j++)
 			{
 				// Values are also stored in prefs three per stage at 3 * stageIndex + j. Stage
 				// index 4 with j = 1 lands at 13.
-				stage[i - 1].scoreToBeat[j]		= Convert.ToInt32(param[4 + 2 * j]);
+				stage[i - 1].scoreToBeat[j]		= Convert.ToInt32(columns[4 + 2 * j]);
 				
 				//	Store the score requirement
 				PrefsManager.prefsContainer.scoreReq[3 * (i - 1) + j] = stage[i - 1].scoreToBeat[j];
@@ -151,184 +150,184 @@ public class TracksData : MonoBehaviour
 
 			// From column 9 the columns are read in a fixed order, so inserting a column in the
 			// table shifts every later field.
-			iStage = 9;
+			column = 9;
 
-			stage[i - 1].mapNr				= Convert.ToInt32(param[iStage]);
-			iStage++;
+			stage[i - 1].mapNr				= Convert.ToInt32(columns[column]);
+			column++;
 			// The second increment skips column 10, so roadWorksChance comes from column 11.
-			iStage++;
+			column++;
 
-			stage[i - 1].roadWorksChance	= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].oilChance			= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].trafficCarLimit	= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].trafficCarLimitMax	= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].timeToNewCar		= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].rayDistance		= Convert.ToSingle(param[iStage], CultureInfo.InvariantCulture);
-			iStage++;
-			stage[i - 1].spawnType			= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].startChance		= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].timeToChange		= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].minChance			= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].maxChance			= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].timeChange			= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].changeChance		= Convert.ToInt32(param[iStage]) ;
-			iStage++;
+			stage[i - 1].roadWorksChance	= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].oilChance			= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].trafficCarLimit	= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].trafficCarLimitMax	= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].timeToNewCar		= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].rayDistance		= Convert.ToSingle(columns[column], CultureInfo.InvariantCulture);
+			column++;
+			stage[i - 1].spawnType			= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].startChance		= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].timeToChange		= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].minChance			= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].maxChance			= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].timeChange			= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].changeChance		= Convert.ToInt32(columns[column]) ;
+			column++;
 
-			stage[i - 1].coin2Chance		= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].coin2FrontChance	= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].coin2BackDif		= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].coin2FrontDif		= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].coin2Limit			= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].coin2DoubleChance	= Convert.ToInt32(param[iStage]) ;
-			iStage++;
+			stage[i - 1].coin2Chance		= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].coin2FrontChance	= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].coin2BackDif		= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].coin2FrontDif		= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].coin2Limit			= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].coin2DoubleChance	= Convert.ToInt32(columns[column]) ;
+			column++;
 
-			stage[i - 1].coin3Chance		= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].coin3Limit			= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].coin4Chance		= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].coin4FarTrackChance= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].coin4Distance		= Convert.ToInt32(param[iStage]) ;
-			iStage++;
+			stage[i - 1].coin3Chance		= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].coin3Limit			= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].coin4Chance		= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].coin4FarTrackChance= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].coin4Distance		= Convert.ToInt32(columns[column]) ;
+			column++;
 
-			stage[i - 1].radarChance		= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].radarLimit			= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].farRadarSpeed		= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].farRadarSpeed2		= Convert.ToInt32(param[iStage]) ;
-			iStage++;
+			stage[i - 1].radarChance		= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].radarLimit			= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].farRadarSpeed		= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].farRadarSpeed2		= Convert.ToInt32(columns[column]) ;
+			column++;
 
-			stage[i - 1].policeStartSpeed	= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].policeEscapeSpeed	= Convert.ToSingle(param[iStage], CultureInfo.InvariantCulture);
-			iStage++;
-			stage[i - 1].policeEscapeOn		= Convert.ToSingle(param[iStage], CultureInfo.InvariantCulture);
-			iStage++;
-			stage[i - 1].policeCatchOn		= Convert.ToSingle(param[iStage], CultureInfo.InvariantCulture);
-			iStage++;
-			stage[i - 1].policeMaxTime		= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].escapeModifier		= Convert.ToInt32(param[iStage]) ;
-			iStage++;
+			stage[i - 1].policeStartSpeed	= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].policeEscapeSpeed	= Convert.ToSingle(columns[column], CultureInfo.InvariantCulture);
+			column++;
+			stage[i - 1].policeEscapeOn		= Convert.ToSingle(columns[column], CultureInfo.InvariantCulture);
+			column++;
+			stage[i - 1].policeCatchOn		= Convert.ToSingle(columns[column], CultureInfo.InvariantCulture);
+			column++;
+			stage[i - 1].policeMaxTime		= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].escapeModifier		= Convert.ToInt32(columns[column]) ;
+			column++;
 
-			stage[i - 1].time				= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].tier				= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].minStarsInGroup	= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].maxStarsInGroup	= Convert.ToInt32(param[iStage]) ;
-			iStage++;
+			stage[i - 1].time				= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].tier				= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].minStarsInGroup	= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].maxStarsInGroup	= Convert.ToInt32(columns[column]) ;
+			column++;
 
-			stage[i - 1].timeToCar		= Convert.ToSingle(param[iStage], CultureInfo.InvariantCulture);
-			iStage++;
-			stage[i - 1].minAddCarSpawnDistance		= Convert.ToSingle(param[iStage], CultureInfo.InvariantCulture);
-			iStage++;
-			stage[i - 1].maxAddCarSpawnDistance		= Convert.ToSingle(param[iStage], CultureInfo.InvariantCulture);
-			iStage++;
+			stage[i - 1].timeToCar		= Convert.ToSingle(columns[column], CultureInfo.InvariantCulture);
+			column++;
+			stage[i - 1].minAddCarSpawnDistance		= Convert.ToSingle(columns[column], CultureInfo.InvariantCulture);
+			column++;
+			stage[i - 1].maxAddCarSpawnDistance		= Convert.ToSingle(columns[column], CultureInfo.InvariantCulture);
+			column++;
 
-			stage[i - 1].trafficCarsSpeedModMin		= Convert.ToSingle(param[iStage], CultureInfo.InvariantCulture);
-			iStage++;
-			stage[i - 1].trafficCarsSpeedModMax		= Convert.ToSingle(param[iStage], CultureInfo.InvariantCulture);
-			iStage++;
+			stage[i - 1].trafficCarsSpeedModMin		= Convert.ToSingle(columns[column], CultureInfo.InvariantCulture);
+			column++;
+			stage[i - 1].trafficCarsSpeedModMax		= Convert.ToSingle(columns[column], CultureInfo.InvariantCulture);
+			column++;
 			
-			stage[i - 1].roadWorkSideMin	= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].roadWorkSideMax	= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].oldRoadWorksChance			= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].oneLaneBlockLongChance		= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].oneLaneBlockLongMidChance	= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].oneLaneBlockShortChance	= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].twoLanesChance				= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].twoLanesSChance			= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].twoLanesShortChance		= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].roadWorkSideChance			= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].policeChaseSpikesChance	= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].policeRoadWorksChance		= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].policeTrapChance			= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].policeTrapLongChance		= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].policeTrapSameLaneChance	= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].policeCarOnPlayersTrackChance			= Convert.ToInt32(param[iStage]) ;
-			iStage++;
+			stage[i - 1].roadWorkSideMin	= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].roadWorkSideMax	= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].oldRoadWorksChance			= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].oneLaneBlockLongChance		= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].oneLaneBlockLongMidChance	= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].oneLaneBlockShortChance	= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].twoLanesChance				= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].twoLanesSChance			= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].twoLanesShortChance		= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].roadWorkSideChance			= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].policeChaseSpikesChance	= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].policeRoadWorksChance		= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].policeTrapChance			= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].policeTrapLongChance		= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].policeTrapSameLaneChance	= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].policeCarOnPlayersTrackChance			= Convert.ToInt32(columns[column]) ;
+			column++;
 
-			stage[i - 1].policeRoadWorkSideMin			= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].policeRoadWorkSideMax			= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].policeOldRoadWorkChance		= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].policeOneLaneBlockLongChance	= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].policeOneLaneBlockLongMidChance= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].policeOneLaneBlockShortChance	= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].policeTwoLanesChance			= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].policeTwoLanesSChance			= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].policeTwoLanesShortChance		= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].policeOilChance				= Convert.ToInt32(param[iStage]) ;
-			iStage++;
+			stage[i - 1].policeRoadWorkSideMin			= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].policeRoadWorkSideMax			= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].policeOldRoadWorkChance		= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].policeOneLaneBlockLongChance	= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].policeOneLaneBlockLongMidChance= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].policeOneLaneBlockShortChance	= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].policeTwoLanesChance			= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].policeTwoLanesSChance			= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].policeTwoLanesShortChance		= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].policeOilChance				= Convert.ToInt32(columns[column]) ;
+			column++;
 
-			stage[i - 1].policeTrafficLimit				= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].suggestedCar					= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].coinMagnetPrice				= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].turboPrice						= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].fasterNitroRefillPrice			= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].cashMultiplierPrice			= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].randomBoostPrice				= Convert.ToInt32(param[iStage]) ;
-			iStage++;
-			stage[i - 1].continuePrice					= Convert.ToInt32(param[iStage]) ;
-			iStage++;
+			stage[i - 1].policeTrafficLimit				= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].suggestedCar					= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].coinMagnetPrice				= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].turboPrice						= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].fasterNitroRefillPrice			= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].cashMultiplierPrice			= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].randomBoostPrice				= Convert.ToInt32(columns[column]) ;
+			column++;
+			stage[i - 1].continuePrice					= Convert.ToInt32(columns[column]) ;
+			column++;
 
-			stage[i - 1].continuePriceAdd				= Convert.ToInt32(param[iStage]);
-			iStage++;
+			stage[i - 1].continuePriceAdd				= Convert.ToInt32(columns[column]);
+			column++;
 
 			// videoContinue is the last column read, column 89, so every row needs at least 90
 			// columns.
-			stage[i - 1].videoContinue					= Convert.ToBoolean(param[iStage]);
+			stage[i - 1].videoContinue					= Convert.ToBoolean(columns[column]);
 			
 			//	Set BOSS races
 			if (i > 1 && (i - 1) % 5 == 0 && (i - 1) % 15 != 0)
