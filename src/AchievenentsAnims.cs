@@ -64,10 +64,10 @@ public class AchievenentsAnims : MonoBehaviour
         yield return new WaitForSeconds(0.3f);
 
         // Shader progress runs from 0.6 down to 0.12 over 0.4 s.
-        StartCoroutine(ValueMoverShine(0.6f, 0.12f, 0.4f, (a) =>
+        StartCoroutine(ValueMoverShine(0.6f, 0.12f, 0.4f, (progress) =>
         {
 
-            gameCheck.GetComponent<Renderer>().material.SetFloat("_Progress", a);
+            gameCheck.GetComponent<Renderer>().material.SetFloat("_Progress", progress);
 
 
         }));
@@ -89,7 +89,7 @@ public class AchievenentsAnims : MonoBehaviour
 
         // Example: 0.6 to 0.12 gives distance 0.48, sign -1 and speed 1.2 per second. If both
         // values are equal the loop never runs and the callback is never called.
-        float dest = Mathf.Abs(fromValue - toValue);
+        float distance = Mathf.Abs(fromValue - toValue);
 
         if (fromValue < toValue)
         {
@@ -100,12 +100,12 @@ public class AchievenentsAnims : MonoBehaviour
             multiSign = -1;
         }
 
-        while (valMove < dest)
+        while (valMove < distance)
         {
             yield return null;
 
             // The last frame can step past the target by up to one frame's worth.
-            valMove += Time.deltaTime * (dest / AnimDuration);
+            valMove += Time.deltaTime * (distance / AnimDuration);
 
             float valToMove = (valMove * multiSign) + fromValue;
 

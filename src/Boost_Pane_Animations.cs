@@ -16,8 +16,8 @@ public class Boost_Pane_Animations : MonoBehaviour
 	public GameObject randomBtn;
 	private float internalProgress;
 	private float lottRun;
-	private float newNumber;
-  private bool skalaOn = false;
+	private float sweepPercent;
+  private bool sweepGlowOn = false;
 	private int currentBoost;
 	[Range(0f,2000f)]
 	public float lotteryPercent = 100f;
@@ -114,14 +114,14 @@ public class Boost_Pane_Animations : MonoBehaviour
 		}
 	}
 
-	private void ToOneHundred(float someNumber)
+	private void ToOneHundred(float value)
 	{
-		var foo = 0f;
+		var wholeHundreds = 0f;
     // Keeps only the part of the value past whole hundreds, so a sweep from 100 to 512.5 gives
     // 0..100 four times and then 12.5 at the end.
-    foo = Mathf.Floor(someNumber/100);
-    newNumber = someNumber/100 - foo;
-    newNumber = newNumber * 100f;
+    wholeHundreds = Mathf.Floor(value/100);
+    sweepPercent = value/100 - wholeHundreds;
+    sweepPercent = sweepPercent * 100f;
 	}
 
 	public void StopAnims()
@@ -132,7 +132,7 @@ public class Boost_Pane_Animations : MonoBehaviour
 
   public void RandomClick (int bstNumber) 
   {
-		skalaOn = true;
+		sweepGlowOn = true;
 		currentBoost = bstNumber;
 		CircleOn();
     iTween.ScaleTo(randomBtn, iTween.Hash("time", 0.05f, "easetype", "easeOutBack", "scale", new Vector3(0.5f, 0.5f, 0.5f),
@@ -155,43 +155,43 @@ public class Boost_Pane_Animations : MonoBehaviour
 
 	private void BoostHit(int bstNumber)
 	{
-		var winPercent = 0f;
+		var sweepEnd = 0f;
 		var tweenDur = 0f;
 		// Randomising the duration by up to 0.7 s keeps the spin from lasting the same time on
 		// every pull.
 		var ranNumber = Random.Range(0f, 7f);
 		tweenDur = 2f + ranNumber / 10;
-		var numberForAnim = 0;
+		var winnerIndex = 0;
 		switch (bstNumber)
 		{
 			case 1:
-				// Each end value leaves newNumber at the centre of that boost's window: 512.5
+				// Each end value leaves sweepPercent at the centre of that boost's window: 512.5
 				// gives 12.5, 537.5 gives 37.5, 562.5 gives 62.5, 587.5 gives 87.5.
-				winPercent = 512.5f;
-				numberForAnim = 0;
+				sweepEnd = 512.5f;
+				winnerIndex = 0;
 			break;
 			
 			case 2:
-				numberForAnim = 1;
-				winPercent = 537.5f;
+				winnerIndex = 1;
+				sweepEnd = 537.5f;
 			break;
 
 			case 3:
-				numberForAnim = 2;
-				winPercent = 562.5f;
+				winnerIndex = 2;
+				sweepEnd = 562.5f;
 			break;
 
 			case 4:
-				numberForAnim = 3;
-				winPercent = 587.5f;
+				winnerIndex = 3;
+				sweepEnd = 587.5f;
 			break;
 		}
 
 
 		// The sweep always starts from 100, so every boost is passed four times before it stops.
 		iTweenNumber = 100f;
-		iTween.ValueTo(gameObject, iTween.Hash("from", iTweenNumber, "to", winPercent, "time", tweenDur, "oncomplete", "WinnerAnim", 
-		"oncompleteparams", numberForAnim, "oncompletetarget", gameObject, "onupdatetarget", gameObject, "onupdate", "tweenOnUpdateCallBack", "easetype", "easeOutQuad"));
+		iTween.ValueTo(gameObject, iTween.Hash("from", iTweenNumber, "to", sweepEnd, "time", tweenDur, "oncomplete", "WinnerAnim", 
+		"oncompleteparams", winnerIndex, "oncompletetarget", gameObject, "onupdatetarget", gameObject, "onupdate", "tweenOnUpdateCallBack", "easetype", "easeOutQuad"));
 	}
 
 	IEnumerator HideParticles(int particleNum)
@@ -259,8 +259,8 @@ public class Boost_Pane_Animations : MonoBehaviour
 	/// </summary>
 	void WinnerAnim(int selWin)
 	{
-		// Turning skalaOn off stops ScaleAndGlow, so the glow no longer overrides the win scaling.
-		skalaOn = false;
+		// Turning sweepGlowOn off stops ScaleAndGlow, so the glow no longer overrides the win scaling.
+		sweepGlowOn = false;
 		iTween.ScaleTo(winCircle[selWin], iTween.Hash("time", 0.35f, "easetype", "easeOutElastic", "scale", new Vector3(1f, 1f, 1f)));
 		iTween.ScaleTo(selectCircle[selWin], iTween.Hash("time", 0.35f, "easetype", "easeOutElastic", "scale", new Vector3(0.77f, 0.77f, 0.77f)));
 		iTween.ScaleTo(boost[selWin], iTween.Hash("time", 2f, "easetype", "easeOutElastic", "scale", new Vector3(1.4f, 1.4f, 1.4f)));
@@ -322,14 +322,14 @@ public class Boost_Pane_Animations : MonoBehaviour
 
 	private void ScaleAndGlow () 
   {
-    if (skalaOn == true)
+    if (sweepGlowOn == true)
     {
       // Windows overlap by about 24 units, so two neighbouring boosts can glow at once while the
       // sweep passes between them.
-      LotteryGlow(selectCircle[0], boost[0], 0f, 37f, newNumber);
-      LotteryGlow(selectCircle[1], boost[1], 13f, 62f, newNumber);
-      LotteryGlow(selectCircle[2], boost[2], 38f, 87f, newNumber);
-      LotteryGlow(selectCircle[3], boost[3], 63f, 100f, newNumber);
+      LotteryGlow(selectCircle[0], boost[0], 0f, 37f, sweepPercent);
+      LotteryGlow(selectCircle[1], boost[1], 13f, 62f, sweepPercent);
+      LotteryGlow(selectCircle[2], boost[2], 38f, 87f, sweepPercent);
+      LotteryGlow(selectCircle[3], boost[3], 63f, 100f, sweepPercent);
     }
 	}
 
@@ -340,7 +340,7 @@ public class Boost_Pane_Animations : MonoBehaviour
 		var valMove = 0f;
 		// Moves a constant distance per second, so the run takes AnimDuration whichever way it
 		// goes; the last step can pass toValue by up to one frame's share.
-		var dest = Mathf.Abs(fromValue - toValue);
+		var distance = Mathf.Abs(fromValue - toValue);
 		
 		if (fromValue < toValue)
 		{
@@ -351,10 +351,10 @@ public class Boost_Pane_Animations : MonoBehaviour
 			multiSign = -1f;
 		}
 		
-		while (valMove < dest)
+		while (valMove < distance)
     {
 			yield return null;
-      valMove = valMove + Time.deltaTime * (dest / AnimDuration);
+      valMove = valMove + Time.deltaTime * (distance / AnimDuration);
       var valToMove = valMove * multiSign + fromValue;
       if (toMove != null)
       {
@@ -373,7 +373,7 @@ public class Boost_Pane_Animations : MonoBehaviour
 		yield return null;
 		var multiSign = 1f;
 		var valMove = 0f;
-		var dest = Mathf.Abs(fromValue - toValue);
+		var distance = Mathf.Abs(fromValue - toValue);
 		
 		if (fromValue < toValue)
 		{
@@ -384,10 +384,10 @@ public class Boost_Pane_Animations : MonoBehaviour
 			multiSign = -1f;
 		}
 		
-		while (valMove < dest)
+		while (valMove < distance)
 		{
 			yield return null;
-			valMove = valMove + Time.deltaTime * (dest / AnimDuration);
+			valMove = valMove + Time.deltaTime * (distance / AnimDuration);
 			valToMove = valMove * multiSign + fromValue;
 			boost[0].GetComponent<Renderer>().material.SetFloat("_Progress", valToMove);
 		}

@@ -112,8 +112,7 @@ public class DailyRewardPane : MonoBehaviour {
 		// Advances the day counter and stamps the time of this reward, then saves. Every spin that
 		// pays out calls this, so paid spins advance the day as well.
 		PrefsManager.prefsContainer.dailyDay = currentDay + 1;
-		string time = System.DateTime.Now.ToString();
-		PrefsManager.prefsContainer.dailyReward = time;
+		PrefsManager.prefsContainer.dailyReward = System.DateTime.Now.ToString();
 		PrefsManager.instance.SavePrefs();
 	}
 
@@ -125,12 +124,11 @@ public class DailyRewardPane : MonoBehaviour {
 
 	public bool CanClose () {
 		// The pane can close only after at least one spin has finished.
-		bool lcanClose = !spinning && spinCount > 0;
-		return lcanClose;
+		return !spinning && spinCount > 0;
 	}
 	
 	public void SetRewards () {
-		float tempAngle = 0;
+		float boundaryAngle = 0;
 		// Works out which 7-day week holds the current day. For example, currentDay 0 to 6 gives
 		// week 1 and currentDay 7 gives week 2.
 		int week = Mathf.CeilToInt((currentDay+1) / 7f);
@@ -146,11 +144,11 @@ public class DailyRewardPane : MonoBehaviour {
 			// Each of the six segments spans 60 degrees going clockwise (negative). An icon sits
 			// at a segment's centre, 30 degrees before its divider. For example, segment 0 runs
 			// from 0 to -60 with its icon at -30.
-			float div = 360f / 6f;
-			rewardTr[i].localRotation = Quaternion.Euler(0, 0, tempAngle - div/2f);
-			tempAngle -= div;
-			divider[i].localRotation = Quaternion.Euler(0, 0, tempAngle); 
-			angles[i] = tempAngle;
+			float segmentAngle = 360f / 6f;
+			rewardTr[i].localRotation = Quaternion.Euler(0, 0, boundaryAngle - segmentAngle/2f);
+			boundaryAngle -= segmentAngle;
+			divider[i].localRotation = Quaternion.Euler(0, 0, boundaryAngle); 
+			angles[i] = boundaryAngle;
 			SetRewrdSprite(i, DailyRewardData.instance.daily[dailyDay].rewardType[i]);
 			dayRewards[i].sprite = rewardSprite[i].sprite;
 			rewardText[i].text = DailyRewardData.instance.daily[dailyDay].rewardValue[i].ToString();
@@ -184,12 +182,12 @@ public class DailyRewardPane : MonoBehaviour {
 		// Weighted pick: the chances are summed until the roll of 0 to 99 falls under the running
 		// total. For example, chances 50,30,... give index 0 for rolls 0 to 49 and index 1 for
 		// rolls 50 to 79. If the chances add up to less than 100, the leftover rolls return 0.
-		int temp = Random.Range(0, 100);
-		int tempAmount = 0;
+		int roll = Random.Range(0, 100);
+		int chanceTotal = 0;
 		int rewardNum = 0;
 		for(int i=0; i<6; i++) {
-			tempAmount += DailyRewardData.instance.daily[dailyDay].rewardChance[i];
-			if(temp < tempAmount) {
+			chanceTotal += DailyRewardData.instance.daily[dailyDay].rewardChance[i];
+			if(roll < chanceTotal) {
 				rewardNum = i;
 				// Setting i to 6 ends the loop at the first match.
 				i = 6;
@@ -286,27 +284,27 @@ public class DailyRewardPane : MonoBehaviour {
 			Invoke("ShowParticles", 8f);
 			rewardNum = GetReward();
 
-			float a = 0;
-			float b = 0;
-			float final = 0;
-			b = angles[rewardNum];
+			float segmentStart = 0;
+			float segmentEnd = 0;
+			float targetTurns = 0;
+			segmentEnd = angles[rewardNum];
 			if(rewardNum > 0) {
-				a = angles[rewardNum-1];
+				segmentStart = angles[rewardNum-1];
 			}else{
-				a = 0;
+				segmentStart = 0;
 			}
 
-			// Widens the segment by 3 degrees on each side: b moves toward the segment and a moves
-			// away from it.
-			a = a -3;
-			b = b +3;
+			// Narrows the segment by 3 degrees on each side (the angles run negative, so 0 to -60
+			// becomes -3 to -57).
+			segmentStart = segmentStart -3;
+			segmentEnd = segmentEnd +3;
 
 			// The target angle is divided by 360 because iTween RotateBy takes whole turns. The
 			// -10 adds ten full spins, and adding the previous final angle cancels the last offset
 			// so the new offset applies from the wheel's home position.
-			final = (Random.Range(b, a))/360f;
-			iTween.RotateBy(wheel, iTween.Hash("z", -10f - final + lastRewardAngle, "time", 6f, "easetype", "easeInOutQuint"));
-			lastRewardAngle = final;
+			targetTurns = (Random.Range(segmentEnd, segmentStart))/360f;
+			iTween.RotateBy(wheel, iTween.Hash("z", -10f - targetTurns + lastRewardAngle, "time", 6f, "easetype", "easeInOutQuint"));
+			lastRewardAngle = targetTurns;
 		}
 	}
 

@@ -160,8 +160,6 @@ public static class Device
 		
 		float _height = Screen.height / _dpi;
 		float _width = Screen.width / _dpi;
-		float _screenInch = Mathf.Sqrt(Mathf.Pow(_height, 2) + Mathf.Pow(_width, 2) );
-		
-		return _screenInch;
+		return Mathf.Sqrt(Mathf.Pow(_height, 2) + Mathf.Pow(_width, 2) );
 	}
 }

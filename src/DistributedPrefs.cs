@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Use DistributedPrefs for iClound eneble access to playerpref.
+/// Use DistributedPrefs for iCloud enabled access to playerpref.
 /// </summary>
 public static class  DistributedPrefs
 {

@@ -214,9 +214,8 @@ public class InstantVideo : MonoBehaviour {
 	/// becomes 10.1, rounded up to 11, giving 110.
 	/// </summary>
 	public static int GetRewardValue(float value) {
-		int start = (int)value;
-		String startString = start.ToString();
-		int valueLength = startString.Length;
+		int wholeValue = (int)value;
+		int valueLength = wholeValue.ToString().Length;
 		int multiplier = 1;
 		int result = 0;
 

@@ -11,7 +11,7 @@ public class IntroComixClick : MonoBehaviour
 	private float frequencyBubble = 3f;
 
 	private float sinY;
-	private float tempDeltaTime = 0;
+	private float bubblePhase = 0;
 
 	private float delaySnd = 10.5f;
 
@@ -49,15 +49,15 @@ public class IntroComixClick : MonoBehaviour
 
 	void Update ()
 	{	
-		tempDeltaTime += (frequencyBubble * Time.deltaTime);
+		bubblePhase += (frequencyBubble * Time.deltaTime);
 
-		sinY = Mathf.Sin(tempDeltaTime) / 1f;
+		sinY = Mathf.Sin(bubblePhase) / 1f;
 
 		for(int i = 0; i < textBubble.Length; i++)
 		{
-			Vector3 tempScale = textBubble[i].transform.localPosition;
-			tempScale.y = (sinY) * amplitudeBubble;
-			textBubble[i].transform.localPosition = tempScale;
+			Vector3 bubblePos = textBubble[i].transform.localPosition;
+			bubblePos.y = (sinY) * amplitudeBubble;
+			textBubble[i].transform.localPosition = bubblePos;
 		}
 
 		// Taps during an animator transition are ignored, so a page cannot be skipped mid-change.

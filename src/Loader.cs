@@ -184,8 +184,7 @@ public class Loader : MonoBehaviour {
 			}
 			
 			if (!gpsShowed) {
-				int iCloud = PlayerPrefs.GetInt("iCloudReady", 0);
-				if (iCloud != 0) {
+				if (PlayerPrefs.GetInt("iCloudReady", 0) != 0) {
 					gpsShowed = true;
 				}
 			}

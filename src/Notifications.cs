@@ -45,11 +45,11 @@ public static class Notifications
 	
 	private static DateTime NearestDay(DayOfWeek dayOfWeek, int hour)
 	{
-		DateTime dt = DateTime.Now;
+		DateTime now = DateTime.Now;
 		
 		// days until the given week day (0 when it is today)
-		DateTime nextweek = dt.AddDays(((int)dayOfWeek - (int)dt.DayOfWeek + 7) % 7);
+		DateTime targetDay = now.AddDays(((int)dayOfWeek - (int)now.DayOfWeek + 7) % 7);
 		
-		return new DateTime(nextweek.Year, nextweek.Month, nextweek.Day, hour, 0, 0, 0, nextweek.Kind);
+		return new DateTime(targetDay.Year, targetDay.Month, targetDay.Day, hour, 0, 0, 0, targetDay.Kind);
 	}
 }

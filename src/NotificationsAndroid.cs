@@ -14,8 +14,8 @@ public static class NotificationsAndroid
 	
 	static NotificationsAndroid()
 	{
-		DateTime dayBeginning = new DateTime(1970, 1, 1);
-		NotificationsAndroid.startTime = dayBeginning.AddHours((DateTime.Now - DateTime.UtcNow).TotalHours);
+		DateTime unixEpoch = new DateTime(1970, 1, 1);
+		NotificationsAndroid.startTime = unixEpoch.AddHours((DateTime.Now - DateTime.UtcNow).TotalHours);
 	}
 	
 	// Must be called before using plugin

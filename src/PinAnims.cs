@@ -78,14 +78,14 @@ public class PinAnims : MonoBehaviour
 		// Toggling off and on restarts the particle system so each burst begins fresh.
 		particleUnlock.SetActive(false);
 		particleUnlock.SetActive(true);
-		float counterTemp = 0f;
+		float elapsed = 0f;
 
 		
 		// Emits at 350 per second for about 0.1 seconds, a burst of roughly 35 particles.
-		while(counterTemp < 0.1f)
+		while(elapsed < 0.1f)
 		{
 			yield return null;
-			counterTemp += 1 * Time.deltaTime;
+			elapsed += 1 * Time.deltaTime;
 			particleUnlock.particleSystem.emissionRate = 350;
 		}
 		particleUnlock.particleSystem.emissionRate = 0;
@@ -152,12 +152,12 @@ public class PinAnims : MonoBehaviour
         yield return null;
         starParticle.SetActive(false);
         starParticle.SetActive(true);
-        float counterTemp = 0f;
+        float elapsed = 0f;
 
-        while (counterTemp < 0.1f)
+        while (elapsed < 0.1f)
         {
             yield return null;
-            counterTemp += 1 * Time.deltaTime;
+            elapsed += 1 * Time.deltaTime;
             starParticle.particleSystem.emissionRate = 350;
         }
         starParticle.particleSystem.emissionRate = 0;

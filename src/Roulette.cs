@@ -41,28 +41,28 @@ public float koko = 15;
 	
 	IEnumerator FreeSpinBtnSine() {
 		yield return null;
-		float countFS = 0;
+		float pulsePhase = 0;
 		float value = 1;		
 		while (gameObject.activeSelf) {
 			yield return null;		
-			countFS += Time.deltaTime * 15;
+			pulsePhase += Time.deltaTime * 15;
 			// Scale pulses between 1.07 and 1.13; the phase gains 15 rad/s, about 0.42 s per
 			// pulse.
-			value = 1.1f + 0.03f * Mathf.Sin(countFS);
+			value = 1.1f + 0.03f * Mathf.Sin(pulsePhase);
 			buttonFreeSpin.transform.localScale = new Vector3(value, value, 1);
 		}
 	}	
 	
 	IEnumerator RaysRotation() {
 		yield return null;
-		float count = 0;		
+		float angle = 0;		
 		while (gameObject.activeSelf) {
 			yield return null;	
-			count -= Time.deltaTime * 6;
-			raysWheel.transform.eulerAngles = new Vector3(0, 0, count);
+			angle -= Time.deltaTime * 6;
+			raysWheel.transform.eulerAngles = new Vector3(0, 0, angle);
 			// The second ray layer turns 1.5 times as fast in the opposite direction; the first
 			// turns 6 degrees per second.
-			raysWheel2.transform.eulerAngles = new Vector3(0, 0, -1.5f * count);
+			raysWheel2.transform.eulerAngles = new Vector3(0, 0, -1.5f * angle);
 		}
 	}
 	

@@ -111,8 +111,7 @@ public class UserProperties : MonoBehaviour
 	}
 
 	public void SendUserProperties(string name, int value, bool onlyHigher = false){
-		float floatValue = System.Convert.ToSingle(value);
-		SendUserProperties(name, floatValue, onlyHigher);
+		SendUserProperties(name, System.Convert.ToSingle(value), onlyHigher);
 	}
 		
 	/// <summary>

@@ -75,25 +75,25 @@ public class WheelOfRewards : MonoBehaviour {
 		ledPercent += Time.deltaTime * -50;	
 	}
 	
-	public void ToOneHundred(float someNumber) {
-        float zeroIfItsLess100 = 0;
+	public void ToOneHundred(float percent) {
+        float hundreds = 0;
 
         //formula liczy ile razy 100 jest w danej liczbie.         
-        zeroIfItsLess100 = Mathf.Floor(someNumber / 100);
+        hundreds = Mathf.Floor(percent / 100);
 
         // Example: -30 gives floor(-0.3) = -1, so (-0.3 + 1) * 100 = 70.
-        newNumber = ((someNumber / 100) - zeroIfItsLess100);
+        newNumber = ((percent / 100) - hundreds);
         newNumber = newNumber * 100;
     }
 	
 	void LedsGlow(GameObject led, float fromPercent, float toPercent, float progressIn) {
-		float zeroIfItsLess100 = 0;
+		float hundreds = 0;
 		float progress = 0;
 
         //formula liczy ile razy 100 jest w danej liczbie.         
-        zeroIfItsLess100 = Mathf.Floor(progressIn / 100);
+        hundreds = Mathf.Floor(progressIn / 100);
 
-        progress = ((progressIn / 100) - zeroIfItsLess100);
+        progress = ((progressIn / 100) - hundreds);
 		progress = progress * 100;
 
 		// With a 0-100 range, internalProgress equals progress.
@@ -138,11 +138,11 @@ public class WheelOfRewards : MonoBehaviour {
 		}
 	}
 	
-	public void LedTest(float liczba)
+	public void LedTest(float alpha)
 	{
-		led[1].GetComponent<Renderer>().material.SetColor("_TintColor", new Color(1f, 0, 1f, liczba));
+		led[1].GetComponent<Renderer>().material.SetColor("_TintColor", new Color(1f, 0, 1f, alpha));
 		
-		led[5].GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, liczba);
+		led[5].GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, alpha);
 	}
 	
 	public void MotionBlurAlphaFadeOut() {

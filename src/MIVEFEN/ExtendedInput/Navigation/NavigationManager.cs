@@ -283,7 +283,6 @@ namespace MIVEFEN.ExtendedInput.Navigation
 
             dir = dir.normalized;
 
-            Vector3 inputDir = dir;
             // With nothing selected, distances are measured from the origin and only top-priority
             // items are candidates.
             Vector2 position = currentItem == null ? Vector2.zero : currentItem.GetNaviPosition();
@@ -310,7 +309,7 @@ namespace MIVEFEN.ExtendedInput.Navigation
 
                 Vector3 toItem = curItem.GetNaviPosition() - position;
 
-                float dot = Vector3.Dot(inputDir, toItem);
+                float dot = Vector3.Dot(dir, toItem);
 
                 // Items behind the input direction are never chosen; perpendicular items (dot 0)
                 // are still allowed.

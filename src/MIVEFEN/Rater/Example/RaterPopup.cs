@@ -113,13 +113,13 @@ namespace MIVEFEN.Rater.Example
 		/// </summary>
 		private IEnumerator RaysRotation(){
 			yield return null;
-			float count = 0;
+			float angle = 0;
 			while(gameObject.activeSelf)
 			{
 				yield return null;
-				count -= Time.deltaTime*6f;
-				rays.eulerAngles = new Vector3(0,0, count);
-				rays2.eulerAngles = new Vector3(0,0, -1.5f*count);
+				angle -= Time.deltaTime*6f;
+				rays.eulerAngles = new Vector3(0,0, angle);
+				rays2.eulerAngles = new Vector3(0,0, -1.5f*angle);
 			}
 		}
 	}
