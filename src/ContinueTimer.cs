@@ -18,13 +18,11 @@ public class ContinueTimer : MonoBehaviour
 	private int videoLimit = 1;
 	private float premiumPositionY = -241.677f;
 
-	void Start()
+	void Awake()
 	{
-		// Replaces the inspector value with the global setting; OnEnable has already run on the
-		// first activation, so the first countdown is reset here.
+		// Replaces the inspector value with the global setting before OnEnable reads it, so the
+		// first countdown uses it too.
 		continueTime = GameParameters.instance.cotinueTime;
-		currentTime = System.Convert.ToSingle(continueTime);
-		timeText.text = System.Convert.ToInt32(currentTime).ToString();
 	}
 
 	void OnEnable()
