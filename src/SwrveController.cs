@@ -136,6 +136,10 @@ public class SwrveController : MonoBehaviour
                 contentReady = true;                
             }
         }       
+        else
+        {
+            contentReady = true;
+        }
 
         Rater.instance.Init();
     }

@@ -167,6 +167,16 @@ namespace Tests
 			Assert.Equal(url1, PlayerPrefs.GetString("contentUrl"));
 			Assert.Equal(0, PlayerPrefs.GetInt("replaceContent"));
 			Assert.Equal(1234, GameParameters.instance.softStartAmount);
+
+			// A launch online on which the Swrve SDK never initialises: after its wait the Loader goes on all the same.
+			Commands.Stop();
+			Game.Start(folder);
+			Game.Run("net on");
+			SwrveComponent.Instance.enabled = false;
+			Game.Run("consent");
+			Game.Until(Game.InMenu, 30f, "the loader done in NewMainMenu");
+			Assert.False(SwrveComponent.Instance.SDK.Initialised);
+			AssertSameTables(content1, folder);
 		}
 
 		// ---- analytics ----
