@@ -977,6 +977,10 @@ public class GameController : MonoBehaviour {
 										coinStartRot = 0.0f;
 									}
 									lastCoinPos = newCoin.transform.position.x;
+									// The last star is placed: this group was not cut, and a debit carried into it is paid.
+									if ( i == coinsNum - 1 ) {
+										lastCoinGroupCut = false;
+									}
 									// Each later star drifts at most one lane left or right, so a
 									// group forms a snaking line across lanes 0–3.
 									newTrackIndex = newTrackIndex + UnityEngine.Random.Range( -1, 2 );

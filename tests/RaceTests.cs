@@ -622,8 +622,9 @@ namespace Tests
 		{
 			Game.ToMap();
 			PrefsManager.prefsContainer.steering = 1;
-			// A stage whose goal is a 3-letter word; its own letters come too far apart to reach in this test.
-			ToRace(0, () => { NoTraffic(); Global.wordSize = 3; Global.coin4Type = 0; Global.coin4Distance = 100000; });
+			// A stage whose goal is a 3-letter word, with star groups of one size and no radar; its own letters come too
+			// far apart to reach in this test.
+			ToRace(0, () => { NoTraffic(); Global.wordSize = 3; Global.coin4Type = 0; Global.coin4Distance = 100000; Global.radarChance = 0; Global.maxStarsInGroup = Global.minStarsInGroup; });
 			Game.Run("tap Boosts.Start");
 			Game.Until(() => !Gc.starting, 3f, "the launch");
 			Assert.Equal(3, WordProgress.instance.word.Length);
@@ -641,7 +642,31 @@ namespace Tests
 			for (int i = 0; i < 3; i++) Place("Race/Letter", 40f + 30f * i, 1);
 			Game.Run("wait 3");
 			Assert.Equal(3, Gc.coin4Collected);
+
+			// A star group cut short where the road is blocked (what lies on layer 17) hands the stars it left to the
+			// next group alone: the one after it is whole again.
+			int whole = StarGroup();
+			float lastStar = Object.FindObjectsOfType<Coin>().Where(c => c.tag == "Coin").Max(c => c.transform.position.x);
+			float blockFrom = lastStar + 15f + GameParameters.instance.distanceBetweenCarAndNextStarGroup + 1.5f * GameParameters.instance.distanceBetweenStarsInGroup;
+			GameObject block = new GameObject("Block");
+			block.layer = 17;
+			BoxCollider box = block.AddComponent<BoxCollider>();
+			box.center = new Vector3(blockFrom + 500f, 7f, Gc.tracks[0].GetCenter());
+			box.size = new Vector3(1000f, 1f, 100f);
+			int cut = StarGroup();
+			Assert.InRange(cut, 1, whole - 1);
+			Object.Destroy(block);
+			Assert.Equal(whole + whole - cut, StarGroup());
+			Assert.Equal(whole, StarGroup());
 			Assert.Empty(Engine.Errors);
+		}
+
+		/// <summary>Runs until the race spawns its next star group; returns how many stars it placed.</summary>
+		static int StarGroup()
+		{
+			int before = Gc.coinsGenerated;
+			Game.Until(() => Gc.coinsGenerated != before, 15f, "a star group");
+			return Gc.coinsGenerated - before;
 		}
 
 		[Fact]
