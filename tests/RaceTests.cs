@@ -647,7 +647,7 @@ namespace Tests
 			// next group alone: the one after it is whole again.
 			int whole = StarGroup();
 			float lastStar = Object.FindObjectsOfType<Coin>().Where(c => c.tag == "Coin").Max(c => c.transform.position.x);
-			float blockFrom = lastStar + 15f + GameParameters.instance.distanceBetweenCarAndNextStarGroup + 1.5f * GameParameters.instance.distanceBetweenStarsInGroup;
+			float blockFrom = lastStar + GameParameters.instance.minDistToNextStarGroup + GameParameters.instance.distanceBetweenCarAndNextStarGroup + 1.5f * GameParameters.instance.distanceBetweenStarsInGroup;
 			GameObject block = new GameObject("Block");
 			block.layer = 17;
 			BoxCollider box = block.AddComponent<BoxCollider>();
